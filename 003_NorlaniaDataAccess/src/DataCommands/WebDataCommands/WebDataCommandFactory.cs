@@ -1,0 +1,13 @@
+using System;
+using System.Data.SqlClient;
+
+namespace Norlania.DataAccess.DataCommands.WebDataCommands
+{
+	public partial class WebDataCommandFactory : DataCommandFactoryBase
+	{
+		internal static string GetSafeFieldName(string fieldName)
+		{
+			return fieldName.Trim();
+		}
+	}
+}

@@ -1,0 +1,1393 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Norlania.BusinessLogic;
+using Norlania.DataAccess;
+using Norlania.DataAccess.AbstractClasses;
+using Norlania.DataAccess.DataCommands;
+using Norlania.DataAccess.DataCommands.WhereClause;
+using Norlania.Library.DataTypes;
+using Internationalization;
+using SolneTec.BusinessLayer.Entities.Lists;
+using SolneTec.BusinessLayer.Entities.OneToMany;
+using SolneTec.BusinessLayer.Enumerations;
+using SolneTec.BusinessLayer.Extensions;
+using SolneTec.BusinessLayer.ValueTypes.ProcessPermission;
+using SolneTec.DatabaseLayer.DataCrud;
+using SolneTec.DatabaseLayer.DataFilters;
+using SolneTec.DatabaseLayer.DataTypes;
+using SolneTec.DatabaseLayer.Enumerations;
+using SolneTec.DatabaseLayer.ValueTypes;
+
+namespace SolneTec.BusinessLayer.Entities
+{
+    /// <summary>
+    /// Common Base class for Invoices.
+    /// </summary>
+    public abstract class Invoice : IBusinessObject,
+        ITaggable
+    {
+        private List<Tag> _tagsList;
+        private string _tags;
+        private List<Tuple<FinalInvoice, decimal>> _remindInvoicesList;
+        protected Configuration.CompanyStructure _companyStructure = Configuration.Instance.GetCompanyStructure();
+        /// <summary>
+        /// decimal.MinValue marks the paid total as not yet calculated. It stays in that state if
+        /// the sum query returns no row, so the query runs again on the next read.
+        /// </summary>
+        private decimal _totalAmountPaid = decimal.MinValue;
+        private InvoiceData _data;
+        private Client _client;
+        private ContactPerson _contactPerson;
+        private InvoiceFixedTurnovers _turnovers;
+        protected Case _case;
+        public Invoice()
+        {
+            _data = InvoiceCrud.Instance.Create();
+            // New invoices use the default closing sentence until it is turned off.
+            _data.IsDefaultClosingSentence.Value = true;
+        }
+
+        public Invoice(Guid id)
+        {
+            _data = InvoiceCrud.Instance.Read(id);
+        }
+
+        internal Invoice(InvoiceData data)
+        {
+            _data = data;
+        }
+        internal Invoice(IData data) : this((InvoiceData)data) { }
+
+
+        public void Open(Guid invoiceId)
+        {
+            _data = InvoiceCrud.Instance.Read(invoiceId);
+        }
+        /// <see cref="CreateInstance(InvoiceData)"/>
+        public static Invoice CreateInstance(Guid invoiceId)
+        {
+            return CreateInstance(InvoiceCrud.Instance.Read(invoiceId));
+        }
+        /// <see cref="CreateInstance(InvoiceData)"/>
+        internal static Invoice CreateInstance(IData data)
+        {
+            return CreateInstance((InvoiceData)data);
+        }
+
+        /// <summary>
+        /// Creates an instance based on the type of invoice.  Will return one of 3 possible invoice types:
+        /// <list type="bullet">
+        /// <item><see cref="FinalInvoice"/></item>
+        /// <item><see cref="CreditConceptInvoice"/></item>
+        /// <item><see cref="DebetConceptInvoice"/></item>
+        /// </list>
+        /// </summary>
+        /// <param name="data"><see cref="InvoiceData"/> for the invoice.</param>
+        /// <returns>An instance of <see cref="Invoice"/>.</returns>
+        internal static Invoice CreateInstance(InvoiceData data)
+        {
+            // Concept data becomes a debit or credit concept invoice according to IsDebet.
+            // Anything that is not a concept becomes a FinalInvoice, whatever its direction.
+            if (data.IsConcept.Value)
+            {
+                if (data.IsDebet.Value)
+                {
+                    return new DebetConceptInvoice(data);
+                }
+
+                return new CreditConceptInvoice(data);
+            }
+            else
+            {
+                return new FinalInvoice(data);
+            }
+        }
+
+        /// <summary>
+        /// Creates a new <see cref="FinalInvoice"/> based on the data of the concept invoice.
+        /// </summary>
+        /// <param name="conceptInvoice">The concept invoice to read the data from.</param>
+        /// <returns></returns>
+        public static FinalInvoice CreateFinalInvoice(ConceptInvoice conceptInvoice)
+        {
+            FinalInvoice finalInvoice = new ();
+            finalInvoice.ReadFromConcept(conceptInvoice);
+            return finalInvoice;
+        }
+
+        /// <summary>
+        /// Gets the <see cref="InvoiceData"/>.
+        /// </summary>
+        internal InvoiceData Data => _data;
+
+        /// <summary>
+        /// Gets or sets the <see cref="InvoiceFixedTurnovers"/>.
+        /// </summary>
+        internal InvoiceFixedTurnovers Turnovers
+        {
+            get
+            {
+                if (_turnovers == null)
+                {
+                    // Loaded lazily by invoice id. On a new invoice this uses the id generated by
+                    // Create.
+                    _turnovers = new InvoiceFixedTurnovers(Id);
+                }
+                return _turnovers;
+            }
+            set
+            {
+                // Replacing the collection is allowed only when one side is null or both belong to
+                // the same invoice, so turnovers from another invoice cannot be attached.
+                if (_turnovers == null || value == null || _turnovers.MainId == value.MainId)
+                {
+                    _turnovers = value;
+                }
+                else
+                {
+                    throw new InvalidOperationException("InvoiceFixedTurnovers have different MainId-s");
+                }
+            }
+        }
+
+        /// <see cref="ConceptInvoice.AddFixedTurnover"/>
+        public void AddFixedTurnover(FixedTurnover turnover)
+        {
+            Turnovers.Add(turnover.Data);
+        }
+        /// <see cref="ConceptInvoice.AddFixedTurnover"/>
+        internal void AddFixedTurnover(FixedTurnoverData turnoverData)
+        {
+            Turnovers.Add(turnoverData);
+        }
+
+
+        /// <see cref="ConceptInvoice.AddFixedAmount"/>
+        public Guid AddFixedAmount(Guid caseId, TurnoverType type, string description,
+                                   decimal amount, decimal vat, decimal officeCosts)
+        {
+            if (string.IsNullOrEmpty(description))
+            {
+                throw new ArgumentException("No description.");
+            }
+
+            FixedTurnoverData data = FixedTurnoverCrud.Instance.Create();
+            data.CaseId.Value = caseId;
+            data.Type.Value = type;
+            data.Description.Value = description;
+            data.Amount.Value = amount;
+            data.VatPercentage.Value = vat;
+            data.OfficeCostPercentage.Value = officeCosts;
+
+            // The new line is tied to this invoice and starts uncredited, with no linked debit
+            // invoice.
+            data.InvoiceId.Value = Id;
+            data.IsCredited.Value = false;
+            data.DebetId.Value = Guid.Empty;
+
+            Turnovers.Add(data);
+
+            return data.RecordInformation.Id;
+        }
+
+
+        /// <see cref="ConceptInvoice.UpdateFixedAmount(System.Guid,string,decimal)"/>
+        public void UpdateFixedAmount(Guid turnoverId,
+                                      string description, decimal amount)
+        {
+            FixedTurnoverData data = Turnovers.Get(turnoverId);
+            data.Amount.Value = amount;
+            data.Description.Value = description;
+
+            Turnovers.Update(data);
+        }
+        /// <see cref="ConceptInvoice.UpdateFixedAmount(System.Guid,string,decimal)"/>
+        public void UpdateFixedAmount(Guid turnoverId,
+                                      string description, decimal amount,
+                                      decimal vatPercentage, decimal officeCosts)
+        {
+            FixedTurnoverData data = Turnovers.Get(turnoverId);
+            data.Amount.Value = amount;
+            data.Description.Value = description;
+            data.VatPercentage.Value = vatPercentage;
+            data.OfficeCostPercentage.Value = officeCosts;
+
+            Turnovers.Update(data);
+        }
+
+        /// <see cref="ConceptInvoice.GetAllFixedTurnovers"/>
+        public ICollection<FixedTurnover> GetAllFixedTurnovers()
+        {
+            List<FixedTurnover> turnovers = new List<FixedTurnover>(Turnovers.Count);
+            foreach (FixedTurnoverData data in Turnovers)
+            {
+                turnovers.Add(new FixedTurnover(data));
+            }
+
+            return turnovers;
+        }
+
+        /// <summary>
+        /// Gets the retainers that have been substracted from the fee on this (ConceptDebetInvoice)
+        /// </summary>
+        /// <returns></returns>
+        public ICollection<FixedTurnover> GetDeductedRetainers()
+        {
+            List<FixedTurnover> retainers = new List<FixedTurnover>(Turnovers.Count);
+            foreach (FixedTurnoverData data in Turnovers)
+            {
+                // Deducted retainers are stored as negative retainer lines, so positive retainer
+                // lines are left out.
+                if (data.Type.Value == TurnoverType.Retainer && data.Amount.Value < 0)
+                {
+                    retainers.Add(new FixedTurnover(data));
+                }
+            }
+
+            return retainers;
+        }
+
+
+
+        /// <seealso cref="FixedTurnover.TurnoverType"/>
+        public bool IsRetainerInvoice
+        {
+            get
+            {
+                // The sign test flips with the invoice direction. A debit invoice counts as a
+                // retainer invoice when it carries a positive retainer line, and a credit invoice
+                // when it carries a negative one.
+                if (IsDebet)
+                {
+                    return Turnovers.Any(
+                        data => data.Type.Value == TurnoverType.Retainer &&
+                                data.Amount.Value > 0);
+                }
+                else
+                {
+                    return Turnovers.Any(
+                        data => data.Type.Value == TurnoverType.Retainer &&
+                                data.Amount.Value < 0);
+                }
+            }
+        }
+        /// <seealso cref="FixedTurnover.TurnoverType"/>
+        public bool IsInsolvencyInvoice
+        {
+            get
+            {
+                // Same sign rule as IsRetainerInvoice: positive insolvency lines on a debit
+                // invoice, negative ones on a credit invoice.
+                if (IsDebet)
+                {
+                    return Turnovers.Any(
+                        data => data.Type.Value == TurnoverType.Insolvency &&
+                                data.Amount.Value > 0);
+                }
+                else
+                {
+                    return Turnovers.Any(
+                        data => data.Type.Value == TurnoverType.Insolvency &&
+                                data.Amount.Value < 0);
+                }
+            }
+        }
+
+
+
+        public bool IsDisbursementsOnlyInvoice
+        {
+            get
+            {
+                // True only when there are disbursements and neither fixed amounts nor activities.
+                return DisbursementIds.Any() && //There are disbursements
+                       !Turnovers.Any() &&   //But no fixed amounts
+                       !ActivityIds.Any();   //And no activities
+            }
+        }
+
+        public bool IsSubscriptionInvoice
+        {
+            get
+            {
+                // With no case loaded, or a case without a fee policy, this is never a
+                // subscription invoice. _case is set only through the CaseId setter, so an invoice
+                // opened without it returns false here.
+                if (_case?.FeePolicy == null)
+                {
+                    return false;
+                }
+
+                if (_case.FeePolicy.Type.IsSubscription)
+                {
+                    return Turnovers.Any(data => data.Type.Value==TurnoverType.FixedFee);
+                }
+
+                return false;
+            }
+        }
+
+        public bool IsInvoiceToLegalAidBoard
+        {
+            get
+            {
+                return Turnovers.Any(turnover =>
+                                         turnover.Type.Value == TurnoverType.RvRTotaalVergoeding ||
+                                         turnover.Type.Value == TurnoverType.RvRBasisBedrag);
+            }
+        }
+
+        public bool IsClientContributionInvoice
+        {
+            get
+            {
+                return Turnovers.Any(turnover =>
+                    turnover.Type.Value == TurnoverType.ClientContribution);
+            }
+        }
+
+
+        /// <summary>
+        /// Gets the id of this (<see cref="Invoice"/>).
+        /// </summary>
+        public Guid Id => _data.RecordInformation.Id;
+
+
+        /// <summary>
+        /// Deletes the object with the specified id from the database.
+        /// </summary>
+        /// <param name="id">The id of the data to delete.</param>
+        public static void Delete(Guid id)
+        {
+            InvoiceCrud.Instance.Delete(id);
+        }
+
+        /// <summary>
+        /// Deletes the invoice from the database. If the invoice is not a concept invoice it cannot be deleted and the function returns doing nothing.
+        /// </summary>
+        [MustHavePermission(UserPermission.Write, BusinessType = typeof(ConceptInvoice))]
+        public void Delete()
+        {
+            // Final invoices are ignored silently, as is a concept that has never been stored.
+            if (!_data.IsConcept.Value)
+            {
+                return;
+            }
+            if (_data.RecordInformation.NewData)
+            {
+                return;
+            }
+            InvoiceCrud.Instance.Delete(_data.RecordInformation.Id);
+        }
+
+        /// <seealso cref="IBusinessObject.Save"/>
+        [MustBeTransactable]
+        [MustHavePermission(UserPermission.Write, BusinessType = typeof(ConceptInvoice))]
+        public virtual void Save()
+        {
+            // A record still marked as new may already exist in the database, for example after
+            // ClaimInvoiceNumber wrote it. It is switched to an update with every field dirty so
+            // that the write stores all values instead of inserting a duplicate.
+            if (_data.RecordInformation.NewData && InvoiceCrud.Instance.Exists(_data.RecordInformation.Id))
+            {
+                _data.RecordInformation.NewData = false;
+                _data.MakeAllFieldsDirty();
+            }
+
+            // The invoice row is written before its fixed turnovers, and the payments and
+            // reminders are reset only after both are stored.
+            InvoiceCrud.Instance.Write(_data);
+            SaveFixedTurnovers();
+            InvoiceCrud.Instance.ResetPaymentsAndReminders(_data.RecordInformation.Id);
+        }
+
+        /// <summary>
+        /// Sets the foreign key and invoice id for every item in the list and stores them.
+        /// </summary>
+        private delegate void SaveConceptItemRelationship(Guid id);
+
+        private void SaveFixedTurnovers()
+        {
+            // Turnovers that were never loaded cannot have changed, so there is nothing to save.
+            if (_turnovers == null)
+            {
+                return;
+            }
+            _turnovers.Save();
+        }
+
+        /// <seealso cref="IBusinessObject.Validate()"/>
+        public DataValidation Validate()
+        {
+            DataValidation validation = new ();
+            // A missing client is a critical validation error. Field lengths are checked as well.
+            if (_data.ClientId.Value == Guid.Empty)
+            {
+                validation.AddMessage(I.T("Er is geen relatie aan de declaratie gekoppeld."), DataValidationEnumeration.Critical);
+            }
+            validation.ValidateMaxLength(InvoiceCrud.Instance, _data);
+
+            return validation;
+        }
+
+        /// <seealso cref="IBusinessObject.SetData"/>
+        public void SetData(IData data)
+        {
+            _data = (InvoiceData)data;
+        }
+
+        /// <see cref="ITaggable.AddTag"/>
+        public void AddTag(Tag tag)
+        {
+            // A link is written only if this tag is not yet on the invoice, so no duplicates are
+            // created.
+            InvoiceTagFilter filter = new ()
+            {
+                TagId = tag.Id,
+                InvoiceId = Id
+            };
+
+            //Only if the tag does not exist yet.
+            if (InvoiceTagCrud.Instance.ReadList(filter).Count == 0)
+            {
+                InvoiceTagData data = InvoiceTagCrud.Instance.Create();
+
+                data.TagId.Value = tag.Id;
+                data.InvoiceId.Value = Id;
+                InvoiceTagCrud.Instance.Write(data);
+            }
+        }
+
+        /// <see cref="ITaggable.RemoveTag"/>
+        public void RemoveTag(Tag tag)
+        {
+            InvoiceTagCrud crud = InvoiceTagCrud.Instance;
+            InvoiceTagFilter filter = new ()
+            {
+                TagId = tag.Id,
+                InvoiceId = Id
+            };
+
+            foreach (InvoiceTagData data in crud.ReadList(filter))
+            {
+                InvoiceTagCrud.Instance.Delete(data.RecordInformation.Id);
+            }
+        }
+
+        /// <see cref="ITaggable.GetAllTags"/>
+        public ICollection<Tag> GetAllTags()
+        {
+            // Tags are read once and cached. AddTag and RemoveTag do not clear this cache, so
+            // later calls return the list as it was first loaded.
+            if (_tagsList == null)
+            {
+                _tagsList = new List<Tag>();
+
+                InvoiceTagCrud crud = InvoiceTagCrud.Instance;
+
+                InvoiceTagFilter filter = new ()
+                {
+                    InvoiceId = Id
+                };
+
+                foreach (InvoiceTagData data in crud.ReadList(filter))
+                {
+                    _tagsList.Add(new Tag(data.TagId.Value));
+                }
+            }
+
+            return _tagsList;
+        }
+
+        /// <see cref="ITaggable.ContainsTag"/>
+        public bool ContainsTag(Tag tag)
+        {
+            //Always calls GetAllTags() to make sure the correct collection is used.
+            foreach (Tag innerTag in GetAllTags())
+            {
+                if (innerTag.Id == tag.Id)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <see cref="ITaggable.Tags"/>
+        public string Tags
+        {
+            get => _tags;
+            set => _tags = value;
+        }
+
+        /// <summary>
+        /// Gets or sets the identifier of the <see cref="Company"/> the invoice was sent for.
+        /// </summary>
+        public Guid CompanyId
+        {
+            get => _data.CompanyId.Value;
+            set => _data.CompanyId.Value = value;
+        }
+
+        public Guid EmployeeId
+        {
+            get => _data.EmployeeId.Value;
+            set => _data.EmployeeId.Value = value;
+        }
+
+        public bool NoVat
+        {
+            get => !_data.IsTaxable.Value;
+            set => _data.IsTaxable.Value = !value;
+        }
+
+        public bool OutsideEU
+        {
+            get => _data.OutsideEU.Value;
+            set => _data.OutsideEU.Value = value;
+        }
+
+        /// <value>
+        /// Gets the identifier of the <see cref="Case"/>.
+        /// </value>
+        public Guid CaseId
+        {
+            get => _data.CaseId.Value;
+            set
+            {
+                _data.CaseId.Value = value;
+                // The contact person is derived from the client and case pair, so it is
+                // recalculated whenever the case changes, even to the same value.
+                SetContactPersonId();
+
+                // Clearing the case also drops the cached Case. A new Case is loaded only when the
+                // id differs from the one already cached.
+                if (_data.CaseId.Value == Guid.Empty)
+                {
+                    _case = null;
+                    return;
+                }
+                if (_case == null || (_data.CaseId.Value != _case.Id))
+                {
+                    _case = new Case(_data.CaseId.Value);
+                }
+            }
+        }
+
+        /// <value>
+        /// Gets or sets the id of the <see cref="Client"/>.
+        /// </value>
+        public Guid ClientId
+        {
+            get => _data.ClientId.Value;
+            set
+            {
+                // Setting the same client is a no-op, which avoids a contact person query. A
+                // different client also clears the cached Client.
+                if (_data.ClientId.Value == value)
+                {
+                    return;
+                }
+
+                _data.ClientId.Value = value;
+                _client = null;
+                SetContactPersonId();
+            }
+        }
+
+        /// <value>
+        /// Gets the id of the <see cref="ContactPerson"/> connected to this
+        /// (<see cref="Invoice"/>) via the <see cref="Client"/> and the <see cref="Case"/>.
+        /// </value>
+        public Guid ContactPersonId
+        {
+            get => _data.ContactPersonId.Value;
+            private set
+            {
+                if (_data.ContactPersonId.Value == value)
+                {
+                    return;
+                }
+
+                _data.ContactPersonId.Value = value;
+                _contactPerson = null;
+            }
+        }
+
+        private void SetContactPersonId()
+        {
+            Guid clientId = _data.ClientId.Value;
+            Guid caseId = _data.CaseId.Value;
+            // Without both a client and a case there is no relationship to look up, so the contact
+            // person is cleared.
+            if (clientId == Guid.Empty || caseId == Guid.Empty)
+            {
+                ContactPersonId = Guid.Empty;
+                return;
+            }
+
+            using IDbSelectCommand command = DataCommandFactory.Instance.GetSelectDataCommand();
+            string caseClientRelationshipTable = CaseClientRelationshipCrud.Instance.TableName;
+            string contactPersonTable = ContactPersonCrud.Instance.TableName;
+            CaseClientRelationship relationShipTestData = new ();
+            ContactPersonData contactPersonTestData = new ();
+
+            command.TableName = caseClientRelationshipTable;
+            command.AddField(caseClientRelationshipTable+relationShipTestData.ContactPersonId.DatabaseField);
+            command.Where.AddWhere(caseClientRelationshipTable+relationShipTestData.ClientId.DatabaseField, clientId);
+            command.Where.AddWhere(caseClientRelationshipTable+relationShipTestData.CaseId.DatabaseField, caseId);
+            command.Where.AddWhere(caseClientRelationshipTable+"IsDeleted", 0);
+            // Only relationships that are not deleted, and whose contact person still exists in
+            // the contact person table, are considered. If none match, the id is cleared.
+            command.Where.AddWhereIn(caseClientRelationshipTable+relationShipTestData.ContactPersonId.DatabaseField,contactPersonTable,contactPersonTable+"GUID");
+
+            // ExecuteScalar takes the first row. If several active relationships exist, the one
+            // picked is not specified.
+            object value = command.ExecuteScalar();
+            if (value == null || Convert.IsDBNull(value))
+            {
+                ContactPersonId = Guid.Empty;
+            }
+            else
+            {
+                ContactPersonId = (Guid)value;
+            }
+        }
+
+
+        /// <summary>
+        /// Gets the <see cref="Client"/>.
+        /// </summary>
+        public virtual Client Client
+        {
+            get
+            {
+                // Returns a new EmptyClient instead of null when no client is set. That result is
+                // never cached.
+                if (_data.ClientId.Value == Guid.Empty)
+                {
+                    return new EmptyClient();
+                }
+                if (_client == null)
+                {
+                    _client = new Client(_data.ClientId.Value);
+                }
+                return _client;
+            }
+            set
+            {
+                _client = value;
+                // Assigning null clears the id. In both cases the contact person is recalculated
+                // from the new pair.
+                _data.ClientId.Value = value==null ? Guid.Empty : value.Id;
+                SetContactPersonId();
+            }
+        }
+        /// <summary>
+        /// Sets the <see cref="Client"/>'s data
+        /// </summary>
+        /// <param name="data">The client data</param>
+        /// <exception cref="IxmemexException">Will be thrown when the given <see cref="ClientData"/> does not match the id of the invoice.</exception>
+        internal void SetClientData(ClientData data)
+        {
+            // Data is accepted only for the client already linked, so the cached Client always
+            // matches ClientId.
+            if (_data.ClientId.Value != data.RecordInformation.Id)
+            {
+                throw new IxmemexException("Wrong client data." + Environment.NewLine +
+                                         "Expected identifier: " + _data.ClientId.Value + Environment.NewLine +
+                                         "Given identifier: " + data.RecordInformation.Id,
+                                         I.T("Er is geprobeerd een relatie te laden in een declaratie die niet gekoppeld is aan de relatie."));
+            }
+            _client = new Client(data);
+        }
+
+
+        /// <summary>
+        /// Gets the <see cref="ContactPerson"/>.
+        /// </summary>
+        public ContactPerson ContactPerson
+        {
+            get
+            {
+                if (_data.ContactPersonId.Value == Guid.Empty)
+                {
+                    return null;
+                }
+                if (_contactPerson == null)
+                {
+                    try
+                    {
+                        _contactPerson = new ContactPerson(_data.ContactPersonId.Value);
+                    }
+                    catch (DataNotFoundException)
+                    {
+                        // If the contact person was deleted elsewhere, the id is cleared in the
+                        // data. The change is stored only when the invoice is saved.
+                        _data.ContactPersonId.Value = Guid.Empty; //deleted in the meantime
+                        return null;
+                    }
+                }
+                return _contactPerson;
+            }
+            private set
+            {
+                _contactPerson = value;
+                _data.ContactPersonId.Value = value==null ? Guid.Empty : value.Id;
+            }
+        }
+
+        /// <seealso cref="ConceptInvoice.Email"/>
+        public Email Email
+        {
+            get
+            {
+                EmailList emailList = new EmailList();
+                emailList.ReadList(new EmailFilter
+                                   {
+                                       InvoiceId = Id
+                                   });
+                return emailList.FirstOrDefault();
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets the debet status of the invoice.
+        /// </summary>
+        /// <remarks>
+        /// true if the invoice is a debet invoice; false if the invoice is a credit invoice.
+        /// </remarks>
+        public bool IsDebet
+        {
+            get => _data.IsDebet.Value;
+            set => _data.IsDebet.Value = value;
+        }
+        /// <summary>
+        /// Gets or sets the concept status of the invoice.
+        /// </summary>
+        /// <remarks>
+        /// true if the invoice is a concept invoice; false if the invoice is a final invoice.
+        /// </remarks>
+        public bool IsConcept
+        {
+            get => _data.IsConcept.Value;
+            set => _data.IsConcept.Value = value;
+        }
+        /// <summary>
+        /// Gets or sets the paid status of the invoice.
+        /// </summary>
+        /// <remarks>
+        /// true if the invoice is settled/paid; false if the invoice is not settled/paid.
+        /// </remarks>
+        public Trivalent IsSettled
+        {
+            get => _data.IsSettled.Value;
+            set => _data.IsSettled.Value = value;
+        }
+        /// <summary>
+        /// Gets whether this invoice has been credited
+        /// </summary>
+        public bool IsCredited => _data.IsCredited.Value;
+        /// <summary>
+        /// Gets whether this invoice is uncollectable
+        /// </summary>
+        public bool IsUncollectable => _data.IsUncollectable.Value;
+
+
+        /// <summary>
+        /// Gets or sets the date.
+        /// </summary>
+        public DateTime Date
+        {
+            get => _data.Date.Value;
+            set => _data.Date.Value = value;
+        }
+        /// <summary>
+        /// Gets or sets the invoice number.
+        /// </summary>
+        public string Number
+        {
+            get => _data.Number.Value;
+            set => _data.Number.Value = value;
+        }
+        /// <summary>
+        /// Gets or sets the introducing sentence.
+        /// </summary>
+        public string IntroducingSentence
+        {
+            get => _data.IntroducingSentence.Value;
+            set => _data.IntroducingSentence.Value = value;
+        }
+
+        /// <value>
+        /// Gets the total amount of the invoice.
+        /// </value>
+        public virtual decimal TotalAmount => Data.TotalOfInvoice.Value;
+
+        /// <value>
+        /// Gets the total payed for the invoice with the corresponding <see cref="Id"/>.
+        /// </value>
+        /// <remarks>Hidden payments are NOT taken into account</remarks>
+        public decimal TotalAmountPaid
+        {
+            get
+            {
+                // The total is calculated once per instance and cached. Payments added afterwards
+                // are not reflected until a new instance is created.
+                if (_totalAmountPaid == decimal.MinValue)
+                {
+                    CalculateTotalAmountPaid();
+                }
+                return _totalAmountPaid;
+            }
+        }
+        private void CalculateTotalAmountPaid()
+        {
+            PaymentData testData = new ();
+            using (IDbSelectCommand command = DataCommandFactory.Instance.GetSelectDataCommand())
+            {
+                string paymentTable = PaymentCrud.Instance.TableName;
+                command.TableName = paymentTable;
+                command.AddSum(paymentTable + testData.Amount.DatabaseField);
+                // Only payments flagged as visible on the invoice and not deleted are summed.
+                command.Where.AddWhere(paymentTable + testData.IsVisibleOnInvoice.DatabaseField, true);
+                command.Where.AddWhere(paymentTable + testData.InvoiceId.DatabaseField, Id);
+                command.Where.AddWhere(paymentTable + "IsDeleted", false);
+
+                command.Execute();
+
+                if (command.Read())
+                {
+                    // Rounded to cents with midpoint away from zero, so 12.345 becomes 12.35 and
+                    // -12.345 becomes -12.35.
+                    _totalAmountPaid = Math.Round(command.GetDecimal(0), 2, MidpointRounding.AwayFromZero);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets the <see cref="ClosingSentence"/>.
+        /// </summary>
+        public string ClosingSentence
+        {
+            get => _data.ClosingSentence.Value;
+            set => _data.ClosingSentence.Value = value;
+        }
+        /// <summary>
+        /// Gets or sets the <see cref="IsDefaultClosingSentence"/>.
+        /// </summary>
+        public bool IsDefaultClosingSentence
+        {
+            get => _data.IsDefaultClosingSentence.Value;
+            set => _data.IsDefaultClosingSentence.Value = value;
+        }
+
+        /// <summary>
+        /// Gets the <see cref="ClosingSentence"/> in the correct language.
+        /// </summary>
+        public virtual string GetClosingSentence()
+        {
+            if (IsDefaultClosingSentence)
+            {
+                return GetDefaultClosingSentence();
+            }
+            return ClosingSentence;
+        }
+        /// <summary>
+        /// Gets the default <see cref="ClosingSentence"/>.
+        /// </summary>
+        public string GetDefaultClosingSentence()
+        {
+            string key = GetClosingSentenceSettingKey();
+            return Configuration.Instance.GetSettingAsLanguageString(key, Language);
+        }
+        /// <summary>
+        /// Gets the key of the specific default <see cref="ClosingSentence"/>.
+        /// </summary>
+        /// <returns></returns>
+        private string GetClosingSentenceSettingKey()
+        {
+            // Net balance is the invoice total plus the reminder amounts carried on it, minus the
+            // visible payments. For example, a total of 100.00 with 20.00 in reminders and 120.01
+            // paid gives -0.01, which falls inside the zero band.
+            decimal amount = Data.TotalOfInvoice.Value;
+            decimal remindInvoicesAmount = GetAllRemindInvoices().Sum(pair => pair.Item2);
+            amount += remindInvoicesAmount;
+            amount -= TotalAmountPaid;
+
+            // A balance within 0.02 either way is treated as settled, so rounding differences of a
+            // cent or two still select the zero closing sentence instead of the credit one.
+            bool zero = amount <= 0.02M && amount >= -0.02M;
+            bool credit = amount < 0;
+
+            // Branch order matters. The zero check wins over credit, and among debit balances
+            // insolvency is tested before retainer, retainer before disbursements-only, and
+            // disbursements-only before subscription, so an invoice matching several types gets
+            // the first key in this order.
+            if (!zero)
+            {
+                if (!credit)
+                {
+                    if (IsInsolvencyInvoice)
+                    {
+                        return "ClosingInsolvency";
+                    }
+
+                    if (IsRetainerInvoice)
+                    {
+                        return "ClosingRetainerInvoice";
+                    }
+
+                    if (IsDisbursementsOnlyInvoice)
+                    {
+                        return "ClosingDisbursementsOnly";
+                    }
+
+                    if (IsSubscriptionInvoice)
+                    {
+                        return "ClosingSubscription";
+                    }
+
+                    return "ClosingDefaultInvoice";
+                }
+                return "ClosingCreditInvoice";
+            }
+            return "ClosingInvoiceZero";
+        }
+
+        /// <summary>
+        /// Gets or sets the <see cref="CaseNumbers"/>.
+        /// </summary>
+        public string CaseNumbers
+        {
+            get => _data.CaseNumbers.Value;
+            set => _data.CaseNumbers.Value = value;
+        }
+        /// <summary>
+        /// Gets or sets the address.
+        /// </summary>
+        public string Address
+        {
+            get 
+            {
+                // An explicit address wins. Otherwise the contact person's address is used,
+                // falling back to the client's address. The Client getter never returns null, so
+                // the "GEEN ADRES" branch cannot be reached through it.
+                string address = !string.IsNullOrEmpty(_data.Address.Value) ? _data.Address.Value :
+                                    Client == null ? I.T("GEEN ADRES") : 
+                                    ContactPerson != null ? ContactPerson.FullAddress : Client.FullAddress;
+                // Codes in the address are replaced using the client's company name and the
+                // contact person, which may be null.
+                return Client.ManyContactPersons.SubstituteCodesFromString(address,Client.CompanyFullName, ContactPerson);
+            }
+            set => _data.Address.Value = value;
+        }
+
+
+        /// <summary>
+        /// Gets or sets the <see cref="Language"/>.
+        /// </summary>
+        public Language Language
+        {
+            get
+            {
+                Language language = _data.Language.Value;
+                // Language.Self defers to the client's language, and Dutch is the fallback when
+                // there is no client or the client also says Self.
+                if (language != Language.Self)
+                {
+                    return language;
+                }
+                if (ClientId == Guid.Empty || Client == null)
+                {
+                    return Language.Dutch;
+                }
+                language = Client.Language;
+                return language == Language.Self ? Language.Dutch : language;
+            }
+            set => _data.Language.Value = value;
+        }
+
+        /// <see cref="ConceptInvoice.Concerning"/>
+        public string Concerning
+        {
+            get => _data.Concerning.Value;
+            set => _data.Concerning.Value = value;
+        }
+
+        /// <see cref="ConceptInvoice.OurReference"/>
+        public string OurReference
+        {
+            get => _data.OurReference.Value;
+            set => _data.OurReference.Value = value;
+        }
+
+        /// <see cref="ConceptInvoice.YourReference"/>
+        public string YourReference
+        {
+            get => _data.YourReference.Value;
+            set => _data.YourReference.Value = value;
+        }
+
+        /// <see cref="ConceptInvoice.Memo"/>
+        public string Memo
+        {
+            get => _data.Memo.Value;
+            set => _data.Memo.Value = value;
+        }
+
+        /// <see cref="ConceptInvoice.DoNotRemind"/>
+        public bool DoNotRemind
+        {
+            get => _data.DoNotRemind.Value;
+            set => _data.DoNotRemind.Value = value;
+        }
+
+        public string EConnectExternalId
+        {
+            get => _data.EConnectExternalId.Value;
+            set => _data.EConnectExternalId.Value = value;
+        }
+
+        public string EConnectConsignmentId
+        {
+            get => _data.EConnectConsignmentId.Value;
+            set => _data.EConnectConsignmentId.Value = value;
+        }
+        
+        /// <value>
+        /// Gets the <see cref="AmountPaid"/>.
+        /// </value>
+        public decimal AmountPaid
+        {
+            get
+            {
+                // Settled amounts below -300000000 are reported as zero paid rather than passed
+                // through.
+                return _data.AmountSettled.Value < -300000000
+                    ? 0 //Skip checking retainers
+                    : _data.AmountSettled.Value;
+            }
+        }
+        /// <value>
+        /// Gets the <see cref="PercentagePaid"/>.
+        /// </value>
+        public decimal PercentagePaid
+        {
+            get
+            {
+                // An invoice with a zero or negative total always counts as fully paid, which also
+                // keeps the division below from dividing by zero.
+                if (_data.TotalOfInvoice.Value <= 0)
+                {
+                    return 1.0m; //invoice is paid
+                }
+                if (AmountPaid >= _data.TotalOfInvoice.Value)
+                {
+                    return 1.0m; // invoice is paid
+                }
+                if (AmountPaid == 0)
+                {
+                    return 0.0m;
+                }
+
+                // The result lies strictly between 0 and 1 here. For example, 25 paid on a total
+                // of 100 gives 0.25.
+                return AmountPaid / _data.TotalOfInvoice.Value;
+            }
+        }
+        /// <value>Gets or sets the <see cref="RetainerStillLeft"/>.</value>
+        public decimal RetainerStillLeft
+        {
+            get => _data.RetainerStillLeft.Value;
+            set => _data.RetainerStillLeft.Value = value;
+        }
+        /// <value>Gets or sets the <see cref="AmountRetainerSettled"/>.</value>
+        public decimal AmountRetainerSettled
+        {
+            get => _data.RetainerSettled.Value;
+            set => _data.RetainerSettled.Value = value;
+        }
+
+        /// <value>
+        /// True if the settlement of the retainer should be shown (accessible) on the invoice.
+        /// </value>
+        public bool ShowRetainerSettlement
+        {
+            get => _data.ShowRetainerSettlement.Value;
+            set => _data.ShowRetainerSettlement.Value = value;
+        }
+
+        /// <value>
+        /// Gets the <see cref="LastPaymentDate"/>.
+        /// </value>
+        public DateTime LastPaymentDate => _data.LastPaymentDate.Value;
+        /// <value>
+        /// Gets the <see cref="LastReminderDate"/>.
+        /// </value>
+        public DateTime LastReminderDate => _data.LastReminderDate.Value;
+        /// <value>
+        /// Gets the <see cref="LastReminderType"/>.
+        /// </value>
+        public ReminderType LastReminderType => _data.LastReminderType.Value;
+
+        /// <seealso cref="FinalInvoice.RecofaRetainerRequestId"/>
+        public Guid RecofaRetainerRequestId
+        {
+            get => _data.RecofaRetainerRequestId.Value;
+            set => _data.RecofaRetainerRequestId.Value = value;
+        }
+
+        public SendingMethodType SendingMethod
+        {
+            get => _data.SendingMethod.Value;
+            set => _data.SendingMethod.Value = value;
+        }
+
+        public int PayWithinDays
+        {
+            get => _data.PayWithinDays.Value;
+            set => _data.PayWithinDays.Value = value;
+        }
+
+        private static void AddCaseIdToCollection(ICollection<Guid> caseIds, Guid caseId)
+        {
+            // Empty ids and duplicates are skipped, so the collection keeps each case once.
+            if (caseId == Guid.Empty)
+            {
+                return;
+            }
+            if (caseIds.Contains(caseId))
+            {
+                return;
+            }
+            caseIds.Add(caseId);
+        }
+
+        /// <summary>
+        /// Returns true when the given invoiceNumber was used before.
+        /// </summary>
+        /// <param name="number"></param>
+        /// <returns></returns>
+        public static bool InvoiceNumberExists(string number)
+        {
+            // Only final invoices count. A concept carrying the same number does not make this
+            // true.
+            InvoiceFilter filter = new()
+            {
+                Number = number,
+                IsConcept = false
+            };
+            return InvoiceCrud.Instance.ReadList(filter).Count > 0;
+        }
+        /// <summary>
+        /// Removes the ConceptInvoice data from the given Invoice and assigns the given invoiceNumber
+        /// </summary>
+        /// <param name="number"></param>
+        /// <param name="invoiceId"></param>
+        public static void ClaimInvoiceNumber(string number, Guid invoiceId)
+        {
+            // If no record exists under this id, an empty one is created with that id, so the
+            // number is reserved even before the concept is saved.
+            if (!InvoiceCrud.Instance.TryRead(invoiceId, out InvoiceData data))
+            {
+                data = InvoiceCrud.Instance.Create();
+                data.RecordInformation.Id = invoiceId;
+            }
+
+            data.IsConcept.Value = false;
+            data.Number.Value = number;
+
+            InvoiceCrud.Instance.Write(data);
+        }
+
+        /// <summary>
+        /// Adds a remind invoice to this invoice.
+        /// </summary>
+        /// <param name="remindInvoice"></param>
+        public void AddRemindInvoice(FinalInvoice remindInvoice)
+        {
+            RemindInvoicesOnInvoiceData remindInvoiceData = RemindInvoicesOnInvoiceCrud.Instance.Create();
+            remindInvoiceData.ReminderInvoiceId.Value = remindInvoice.Id;
+            remindInvoiceData.OnInvoiceId.Value = Id;
+            // The amount is copied at the moment of linking and does not follow later payments on
+            // the reminded invoice.
+            remindInvoiceData.Amount.Value = remindInvoice.AmountToPay;
+
+            RemindInvoicesOnInvoiceCrud.Instance.Write(remindInvoiceData);
+            // The cached list is cleared after every add or remove so that the next read reloads
+            // it from the database.
+            _remindInvoicesList = null;
+        }
+        /// <summary>
+        /// Deletes the connection between the given remindInvoice and this invoice
+        /// </summary>
+        /// <param name="remindInvoice"></param>
+        public void RemoveRemindInvoice(FinalInvoice remindInvoice)
+        {
+            RemindInvoicesOnInvoiceCrud crud = RemindInvoicesOnInvoiceCrud.Instance;
+            RemindInvoicesOnInvoiceFilter filter = new ()
+            {
+                ReminderInvoiceId = remindInvoice.Id,
+                OnInvoiceId = Id
+            };
+
+            foreach (RemindInvoicesOnInvoiceData data in crud.ReadList(filter))
+            {
+                RemindInvoicesOnInvoiceCrud.Instance.Delete(data.RecordInformation.Id);
+            }
+
+            _remindInvoicesList = null;
+        }
+
+        /// <summary>
+        /// gets all RemindInvoices with their corresponding remindAmounts
+        /// </summary>
+        /// <returns></returns>
+        public ICollection<Tuple<FinalInvoice, decimal>> GetAllRemindInvoices()
+        {
+            // Each entry pairs a reminded final invoice with the amount stored when it was linked.
+            if (_remindInvoicesList == null)
+            {
+                _remindInvoicesList = new List<Tuple<FinalInvoice, decimal>>();
+
+                RemindInvoicesOnInvoiceCrud crud = RemindInvoicesOnInvoiceCrud.Instance;
+
+                RemindInvoicesOnInvoiceFilter filter = new ()
+                {
+                    OnInvoiceId = Id
+                };
+
+                foreach (RemindInvoicesOnInvoiceData data in crud.ReadList(filter))
+                {
+                    _remindInvoicesList.Add(new Tuple<FinalInvoice, decimal>(new FinalInvoice(data.ReminderInvoiceId.Value), data.Amount.Value));
+                }
+
+            }
+
+            return _remindInvoicesList;
+        }
+
+        /// <summary>
+        /// checks if the given invoice is one of the remind invoices of this invoice
+        /// </summary>
+        /// <param name="invoice"></param>
+        /// <returns></returns>
+        public bool ContainsRemindInvoice(FinalInvoice invoice)
+        {
+            //Always calls GetAllRemindInvoices() to make sure the correct collection is used.
+            foreach (FinalInvoice innerInvoice in GetAllRemindInvoices().Select(x => x.Item1))
+            {
+                if (innerInvoice.Id == invoice.Id)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        public ILetterSender Sender
+        {
+            get
+            {
+                // The sender is chosen once and cached. Later changes to EmployeeId, CompanyId or
+                // the company structure are not picked up after the first read.
+                if (_sender != null)
+                {
+                    return _sender;
+                }
+
+                Configuration.CompanyStructure structure = Configuration.Instance.GetCompanyStructure();
+                // With one company per lawyer the employee is the sender, and with a company list
+                // the company is. In every other case, or when the matching id is empty, the
+                // office sends the invoice.
+                if ((structure == Configuration.CompanyStructure.CompanyPerLawyer) && EmployeeId != Guid.Empty)
+                {
+                    _sender = new Employee(EmployeeId);
+                }
+                else if ((structure == Configuration.CompanyStructure.CompanyList) && CompanyId != Guid.Empty)
+                {
+                    _sender = new Company(CompanyId);
+                }
+                else
+                {
+                    _sender = Office.Instance;
+                }
+                return _sender;
+            }
+        }
+        public Guid SenderId
+        {
+            get
+            {
+                // This agrees with Sender, except that the office fallback gives Guid.Empty
+                // instead of an id.
+                if (_sender != null)
+                {
+                    return _sender.Id;
+                }
+
+                Configuration.CompanyStructure structure = Configuration.Instance.GetCompanyStructure();
+
+                if ((structure == Configuration.CompanyStructure.CompanyPerLawyer) && EmployeeId != Guid.Empty)
+                {
+                    return EmployeeId;
+                }
+
+                if ((structure == Configuration.CompanyStructure.CompanyList) && CompanyId != Guid.Empty)
+                {
+                    return CompanyId;
+                }
+
+                return Guid.Empty;
+            }
+        }
+        private ILetterSender _sender; //lazy initialization
+
+        /// <seealso cref="Invoice.Head"/>
+        public string Head
+        {
+            get
+            {
+                string key;
+                if (IsDebet)
+                {
+                    key = "InvoiceHeadDebet";
+                }
+                else
+                {
+                    key = "InvoiceHeadCredit";
+                }
+                // The setting key is the debit or credit head key followed by the language's RFC
+                // 4646 tag.
+                string rfc4646 = LanguageTools.Instance.GetRFC4646(Language);
+                key += rfc4646;
+                return Configuration.Instance.GetSettingAsString(key);
+            }
+        }
+
+        /// <summary>
+        /// The last error reported by Yuki.
+        /// </summary>
+        /// <remarks>used for debugging purposes only.</remarks>
+        public string LastYukiErrorMessage
+        {
+            get => _data.LastYukiErrorMessage.Value;
+            set => _data.LastYukiErrorMessage.Value = value;
+        }
+
+        /// <summary>
+        /// Transaction number when exported from Twinfield
+        /// </summary>
+        public string TwinfieldTransactionNumber
+        {
+            get => _data.TwinfieldTransactionNumber.Value;
+            set => _data.TwinfieldTransactionNumber.Value = value;
+        }
+
+        public abstract ICollection<Guid> DisbursementIds { get; }
+
+        public abstract ICollection<Guid> ActivityIds { get; }
+    }
+}

@@ -1,0 +1,95 @@
+namespace SolneTec.Modules.Subscriptions
+{
+	using Norlania.Library.DataTypes;
+
+	using System;
+
+	using FeePolicyType = DatabaseLayer.Enumerations.FeePolicyType;
+
+	public class SubscriptionsCalculator
+	{
+		public Period GetCurrentPeriod(FeePolicyType feePolicyType, DateTime startSubscription)
+		{
+			var startCurrentPeriod = GetStartCurrentPeriod(feePolicyType, startSubscription);
+			// A period lasts NumberOfMonthsInSubscription months minus one day. For a monthly
+			// policy starting on the 15th, it runs to the 14th of the next month.
+			var endCurrentPeriod = startCurrentPeriod.AddMonths(feePolicyType.NumberOfMonthsInSubscription).AddDays(-1);
+			return new Period(startCurrentPeriod, endCurrentPeriod);
+		}
+
+		public Period GetPreviousPeriod(FeePolicyType feePolicyType, DateTime startSubscription)
+		{
+			// The previous period starts one full subscription length before the current one.
+			var startPreviousPeriod = GetStartCurrentPeriod(feePolicyType, startSubscription).AddMonths(-1 * feePolicyType.NumberOfMonthsInSubscription);
+			var endPreviousPeriod = startPreviousPeriod.AddMonths(feePolicyType.NumberOfMonthsInSubscription).AddDays(-1);
+			return new Period(startPreviousPeriod, endPreviousPeriod);
+		}
+
+		public DateTime GetStartCurrentPeriod(FeePolicyType feePolicyType, DateTime startSubscription)
+		{
+			if (feePolicyType == FeePolicyType.MonthlySubscription)
+			{
+				return GetStartCurrentMonthlyPeriod(startSubscription);
+			}
+
+			if (feePolicyType == FeePolicyType.QuarterlySubscription)
+			{
+				return GetStartCurrentQuarterlyPeriod(startSubscription);
+			}
+
+			if (feePolicyType == FeePolicyType.YearlySubscription)
+			{
+				return GetStartCurrentYearlyPeriod(startSubscription);
+			}
+
+			// Only the monthly, quarterly and yearly policies are supported; any other throws.
+			throw new ArgumentException("Subscriptions.GetStartCurrentPeriod:", nameof(feePolicyType));
+		}
+
+		private DateTime GetStartCurrentMonthlyPeriod(DateTime startSubscription)
+		{
+			var day = startSubscription.Day;
+			var today = DateTime.Today;
+
+			// This branch needs no clamping, because a day not after today's day always exists in
+			// the current month.
+			if (day <= today.Day)
+				return new DateTime(today.Year, today.Month, day);
+
+			var previousMonth = today.AddMonths(-1);
+			// Clamps to the previous month's length. For example, day 31 becomes 30 when the
+			// previous month has 30 days.
+			return new DateTime(previousMonth.Year, previousMonth.Month, Math.Min(day, DateTime.DaysInMonth(previousMonth.Year, previousMonth.Month)));
+		}
+
+		private DateTime GetStartCurrentQuarterlyPeriod(DateTime startSubscription)
+		{
+			var today = DateTime.Today;
+
+			// Starts a year ahead and steps back in quarters until the date is not after today.
+			// AddMonths clamps to month end, and once a day is clamped, later steps keep the
+			// smaller day.
+			var startLastPeriod = new DateTime(today.Year + 1, startSubscription.Month, startSubscription.Day);
+
+			while (startLastPeriod > today)
+			{
+				startLastPeriod = startLastPeriod.AddMonths(-3);
+			}
+
+			return startLastPeriod;
+		}
+
+		private DateTime GetStartCurrentYearlyPeriod(DateTime startSubscription)
+		{
+			var dayOfYear = startSubscription.DayOfYear;
+			var today = DateTime.Today;
+
+			// Compares the day of the year: if this year's anniversary has been reached it is the
+			// start, otherwise last year's.
+			if (dayOfYear <= today.DayOfYear)
+				return new DateTime(today.Year, startSubscription.Month, startSubscription.Day);
+			else
+				return new DateTime(today.Year - 1, startSubscription.Month, startSubscription.Day);
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using SolneTec.YukiAccounting;
+
+
+namespace SolneTec.Modules
+{
+	public class YukiAccountingSoapClient : AccountingSoapClient, IYukiAuthenticate
+	{
+		public YukiAccountingSoapClient() : base("AccountingSoap")
+		{
+		}
+	}
+}

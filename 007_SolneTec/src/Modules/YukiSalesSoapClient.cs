@@ -1,0 +1,12 @@
+using SolneTec.YukiSales;
+
+
+namespace SolneTec.Modules
+{
+	public class YukiSalesSoapClient : SalesSoapClient, IYukiAuthenticate
+	{
+		public YukiSalesSoapClient() : base("SalesSoap")
+		{
+		}
+	}
+}

@@ -1,0 +1,112 @@
+using System;
+using System.Text;
+using Norlania.DataAccess.DataCommands;
+using System.Collections.Generic;
+
+namespace SolneTec
+{
+    /// <summary>
+    /// Widens character columns in the current database. Supports MySQL and Microsoft SQL Server.
+    /// </summary>
+    public class SentenceMaxSize
+    {
+        public class NewFieldSize
+        {
+            public string TableName;
+            public string FieldName;
+            public int NewMaxLength;
+        }
+
+        /// <summary>
+        ///  Grows the maximum length of the given fields where the current
+        ///  maximum length in the database is smaller than the new one.
+        /// </summary>
+        ///  <param name="fieldsWithNewSizes">SentenceMaxSize.NewFieldSize.</param>
+        public static void CheckAndGrowMaxLength(List<NewFieldSize> fieldsWithNewSizes)
+        {
+            List<NewFieldSize> fieldToGrow = new List<NewFieldSize>();
+
+            foreach (NewFieldSize fieldInfo in fieldsWithNewSizes)
+            {
+                // CheckMaxLength returns true when no widening is needed.
+                if (!CheckMaxLength(fieldInfo))
+                {
+                    fieldToGrow.Add(fieldInfo);
+                }
+            }
+
+            GrowMaxLength(fieldToGrow);
+        }
+
+        /// <summary>
+        /// A row exists only when the column is known and its CHARACTER_MAXIMUM_LENGTH is below
+        /// NewMaxLength. A missing column, a large enough column or a NULL length gives no row, so
+        /// the result is true.
+        /// </summary>
+        private static bool CheckMaxLength(NewFieldSize fieldInfo)
+        {
+            using (IDbSelectCommand selectCommand = DataCommandFactory.Instance.GetSelectDataCommand())
+            {
+                selectCommand.TableName = "INFORMATION_SCHEMA.COLUMNS";
+                selectCommand.AddField("COLUMN_NAME");
+                selectCommand.AddField("CHARACTER_MAXIMUM_LENGTH");
+
+                selectCommand.Where.AddWhere("TABLE_NAME", fieldInfo.TableName);
+                selectCommand.Where.AddWhere("COLUMN_NAME", fieldInfo.FieldName);
+                selectCommand.Where.AddWhere("CHARACTER_MAXIMUM_LENGTH", fieldInfo.NewMaxLength, DbFieldComparer.LessThan);
+
+                // MySQL's INFORMATION_SCHEMA spans every schema on the server, so the query is
+                // limited to the current database.
+                if (DataCommandFactory.Instance.IsMySQL)
+                {
+                    selectCommand.Where.AddWhere("TABLE_SCHEMA", DataCommandFactory.Instance.Database);
+                }
+
+                selectCommand.Execute();
+
+                return !selectCommand.Read(); 
+            }
+        }
+
+        private static void GrowMaxLength(List<NewFieldSize> fieldsNeedGrow)
+        {
+            StringBuilder stringBuilder = new StringBuilder();
+
+            // All ALTER statements are joined into one script and sent in a single call.
+            foreach (NewFieldSize fieldInfo in fieldsNeedGrow)
+            {
+                if (DataCommandFactory.Instance.IsMySQL)
+                {
+                    // MODIFY redefines the column as plain varchar(n). Attributes not written here
+                    // are not restated.
+                    stringBuilder.AppendLine(String.Format("ALTER TABLE `{0}` MODIFY `{1}` varchar({2});", EscapeMySqlName(fieldInfo.TableName), EscapeMySqlName(fieldInfo.FieldName), fieldInfo.NewMaxLength));
+                }
+                else if (DataCommandFactory.Instance.IsMicrosoftSQL)
+                {
+                    stringBuilder.AppendLine(String.Format("ALTER TABLE [{0}] ALTER COLUMN [{1}] varchar({2})", EscapeSqlServerName(fieldInfo.TableName), EscapeSqlServerName(fieldInfo.FieldName), fieldInfo.NewMaxLength));
+                    // GO is a batch separator of SQL Server tools, not a T-SQL statement.
+                    stringBuilder.AppendLine("GO");
+                }
+            }
+
+            // An empty list, or a provider other than these two, executes nothing.
+            if (!String.IsNullOrEmpty(stringBuilder.ToString()))
+            {
+                DataCommandFactory.Instance.ExecuteCommand(stringBuilder.ToString(), true);
+            }
+        }
+
+        /// <summary>
+        /// Doubling the closing quote keeps the name inside its delimiters.
+        /// </summary>
+        private static string EscapeMySqlName(string name)
+        {
+            return (name ?? String.Empty).Replace("`", "``");
+        }
+
+        private static string EscapeSqlServerName(string name)
+        {
+            return (name ?? String.Empty).Replace("]", "]]");
+        }
+    }
+}

@@ -1,0 +1,29 @@
+namespace IxmemexOutlookAddIn.Annotations
+{
+    /// <summary>
+    /// Condition a marked assertion parameter is expected to meet; the numeric values are fixed at
+    /// 0 to 3.
+    /// </summary>
+    public enum AssertionConditionType
+    {
+        /// <summary>
+        /// Indicates that the marked parameter should be evaluated to true.
+        /// </summary>
+        IS_TRUE = 0,
+
+        /// <summary>
+        /// Indicates that the marked parameter should be evaluated to false.
+        /// </summary>
+        IS_FALSE = 1,
+
+        /// <summary>
+        /// Indicates that the marked parameter should be evaluated to null value.
+        /// </summary>
+        IS_NULL = 2,
+
+        /// <summary>
+        /// Indicates that the marked parameter should be evaluated to not null value.
+        /// </summary>
+        IS_NOT_NULL = 3,
+    }
+}
