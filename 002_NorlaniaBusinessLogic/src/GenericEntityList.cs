@@ -84,9 +84,9 @@ namespace Norlania.BusinessLogic
             selectCmd.Execute();
             IData data = null;
 
-            // The crud fills the data variable passed by reference and returns false when the
+            // The crud fills the data variable passed as out parameter and returns false when the
             // command has no more rows.
-            while (_crud.ReadFromSelectCommand(selectCmd, ref data))
+            while (_crud.ReadFromSelectCommand(selectCmd, out data))
             {
                 dataList.Add(data);
             }

@@ -49,11 +49,11 @@ namespace Norlania.GUI
 
             // Reads the DPI of the whole-screen device context, which is the device context for a
             // null window handle. The values are taken before any scaled constant is computed.
-            var dc = GetWindowDC(IntPtr.Zero);
-            var graphics = System.Drawing.Graphics.FromHdc(dc);
-            
-            _dpiX = graphics.DpiX;
-            _dpiY = graphics.DpiY;
+            using (var graphics = System.Drawing.Graphics.FromHwnd(IntPtr.Zero))
+            {
+                _dpiX = graphics.DpiX;
+                _dpiY = graphics.DpiY;
+            }
 
             _x5 = DpiAwareX(5);
             _x10 = DpiAwareX(10);

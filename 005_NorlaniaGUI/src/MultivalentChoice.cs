@@ -42,12 +42,10 @@ namespace Norlania.GUI
     /// </summary>
     public MultivalentChoice()
     {
-      IntPtr hdc = GetWindowDC(IntPtr.Zero);
-      System.Drawing.Graphics g = System.Drawing.Graphics.FromHdc(hdc);
+      System.Drawing.Graphics g = System.Drawing.Graphics.FromHwnd(IntPtr.Zero);
       _dpiX = g.DpiX;
       _dpiY = g.DpiY;
       g.Dispose();
-      ReleaseDC(IntPtr.Zero, hdc);
 
       _3px          = DpiAwareX(3);
       _7px          = DpiAwareX(7);

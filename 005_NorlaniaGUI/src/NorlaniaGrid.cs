@@ -2655,7 +2655,7 @@ namespace Norlania.GUI
                 contents[i] = ShortenName(_columns[i].Name, colWidths[i]);
             }
 
-            retVal.AddRow(contents, null, PrintableTable.Border.Top | PrintableTable.Border.Bottom, 0, int.MaxValue, false);
+            retVal.AddRow(contents, null, PrintableTable.Border.Above | PrintableTable.Border.Below, 0, int.MaxValue, false);
 
             return retVal;
         }

@@ -1,4 +1,3 @@
-using Norlania.Library.Settings;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -19,9 +19,9 @@ namespace Internationalization
                     // No catalog means Dutch source strings are returned as-is.
                     _poCatalog = null;
                     break;
-                case Language.EnglishUK:
-                case Language.EnglishUS:
-                case Language.Other:
+                case Language.EnglishUnitedKingdom:
+                case Language.EnglishUnitedStates:
+                case Language.English:
                     ReadEmbeddedPoFile("en.po");
                     break;
                 default:

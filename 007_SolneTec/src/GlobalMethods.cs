@@ -10,9 +10,9 @@ using System.Windows.Forms;
 using Norlania.DataAccess.DataCommands;
 using Norlania.Library.Converters;
 using Norlania.Library.DataTypes;
-using SolneTec.BusinessLayer.Configuration;
+using SolneTec.BusinessLayer;
 using SolneTec.BusinessLayer.Entities;
-using SolneTec.BusinessLayer.Service;
+using TimeNotation = SolneTec.BusinessLayer.Configuration.TimeNotation;
 using SolneTec.CommandLineArguments;
 
 namespace SolneTec

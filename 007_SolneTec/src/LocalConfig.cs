@@ -84,18 +84,18 @@ namespace SolneTec
     /// choice below runs on every call, using whatever was read first.
     /// </summary>
     public void Init(DataCommandFactory dataCommandFactory) {
+      var normalPasword = true;
       if (_dictionary == null) {
         _dictionary = new Dictionary<string, string>();
         if (!ConfigFileExists()) {
           //
           // Geen config file, dan opstarten met Access database
           //
-          dataCommandFactory.Backend = DataCommandFactory.DatabaseBackend.Access;
+          dataCommandFactory.Backend = DataCommandFactory.DatabaseBackend.NoBackend;
           _log = true;
           return;
         }
         else {
-          var normalPasword = true;
           var xDoc = new XmlDocument();
           xDoc.Load(_configFile);
           foreach (XmlNode node in xDoc.DocumentElement.ChildNodes) {
@@ -131,9 +131,6 @@ namespace SolneTec
             }
           }
 
-          if (!normalPasword) {
-            UpdateConnectionString();
-          }
         }
       }
 
@@ -141,19 +138,24 @@ namespace SolneTec
       // before writing.
       if (_dictionary.ContainsKey(_msSqlConnectionKey)) {
         string connectieString = _dictionary[_msSqlConnectionKey];
-        dataCommandFactory.Backend = DataCommandFactory.DatabaseBackend.MsSql;
+        dataCommandFactory.Backend = DataCommandFactory.DatabaseBackend.MicrosoftSQL;
         _connectionStringBuilder = new System.Data.SqlClient.SqlConnectionStringBuilder(connectieString);
         dataCommandFactory.SetMsSqlConnectionString(connectieString);
 
       }
       else if (_dictionary.ContainsKey(_mySqlConnectionKey)) {
         string connectieString = _dictionary[_mySqlConnectionKey];
-        dataCommandFactory.Backend = DataCommandFactory.DatabaseBackend.MySql;
+        dataCommandFactory.Backend = DataCommandFactory.DatabaseBackend.MySQL;
         _connectionStringBuilder = new MySqlConnectionStringBuilder(connectieString);
         dataCommandFactory.SetMySqlConnectionString(connectieString);
       }
       else {
-        dataCommandFactory.Backend = DataCommandFactory.DatabaseBackend.Access;
+        dataCommandFactory.Backend = DataCommandFactory.DatabaseBackend.NoBackend;
+      }
+
+      // Only now is the backend known that UpdateConnectionString rewrites.
+      if (!normalPasword) {
+        UpdateConnectionString();
       }
     }
 
@@ -221,9 +223,9 @@ namespace SolneTec
       get {
         // Has no string for the Access backend and throws instead.
         switch (DataCommandFactory.Instance.Backend) {
-          case DataCommandFactory.DatabaseBackend.MsSql:
+          case DataCommandFactory.DatabaseBackend.MicrosoftSQL:
             return MsSqlConnectionString;
-          case DataCommandFactory.DatabaseBackend.MySql:
+          case DataCommandFactory.DatabaseBackend.MySQL:
             return MySqlConnectionString;
           default:
             throw new NotSupportedException();
@@ -285,12 +287,12 @@ namespace SolneTec
     public void UpdateConnectionString() {
       var connectionString = string.Empty;
       switch (DataCommandFactory.Instance.Backend) {
-        case DataCommandFactory.DatabaseBackend.MsSql:
+        case DataCommandFactory.DatabaseBackend.MicrosoftSQL:
           connectionString = MsSqlConnectionString;
           DeleteValue(_msSqlConnectionKey);
           WriteValue(_msSqlConnectionKey, connectionString);
           break;
-        case DataCommandFactory.DatabaseBackend.MySql:
+        case DataCommandFactory.DatabaseBackend.MySQL:
           connectionString = MySqlConnectionString;
           DeleteValue(_mySqlConnectionKey);
           WriteValue(_mySqlConnectionKey, connectionString);
@@ -395,7 +397,7 @@ namespace SolneTec
     public bool UseIxmemexCloudDatabase {
       get {
         // An exact, case-sensitive match on the server name.
-        return ("database.cloudhost.example".Equals(ServerName));
+        return (DataCommandFactory.IxmemexCloudDatabaseServer.Equals(ServerName));
       }
     }
 

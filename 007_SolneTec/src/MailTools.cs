@@ -255,7 +255,7 @@ namespace SolneTec
         private static (bool Succeeded, string ErrorMessage) SendWithMailKitSmtpClient(MailMessage mail, EmailSettingsLegalEntity emailSettings, int timeoutSec)
         {
             if (!Tools.IsValidSmtpServer(emailSettings.SmtpServer, emailSettings.Encryption, emailSettings.Port))
-                return (false, "Uitgaande mailserver '{0}' bestaat niet of heeft poort {1} niet open staan.".T(emailSettings.SmtpServer, emailSettings.Port));
+                return (false, I.T("Uitgaande mailserver '{0}' bestaat niet of heeft poort {1} niet open staan.", emailSettings.SmtpServer, emailSettings.Port));
 
             var mailClientKit = new MailKit.Net.Smtp.SmtpClient();
             // The setting is in seconds while the client expects milliseconds; the default 180
@@ -275,7 +275,7 @@ namespace SolneTec
         private static (bool Succeeded, string ErrorMessage) SendWithSystemNetSmtpClient(MailMessage mail, EmailSettingsLegalEntity emailSettings, int timeoutSec)
         {
             if (!Tools.IsValidSmtpServer(emailSettings.SmtpServer, emailSettings.Encryption, emailSettings.Port))
-                return (false, "Uitgaande mailserver '{0}' bestaat niet of heeft poort {1} niet open staan.".T(emailSettings.SmtpServer, emailSettings.Port));
+                return (false, I.T("Uitgaande mailserver '{0}' bestaat niet of heeft poort {1} niet open staan.", emailSettings.SmtpServer, emailSettings.Port));
 
             var mailClient = new SmtpClient(emailSettings.SmtpServer);
 
@@ -325,10 +325,10 @@ namespace SolneTec
                     if (ex.StatusCode == SmtpStatusCode.MailboxBusy || ex.StatusCode == SmtpStatusCode.MailboxUnavailable)
                     {
                         var strMessage = "Ixmemex kan de e-mail niet afleveren bij de mailserver.".T() + Environment.NewLine;
-                        strMessage += "Foutmelding: {0}".T(ex.Message) + Environment.NewLine;
-                        strMessage += "Statuscode: {0}".T(ex.StatusCode.ToString()) + Environment.NewLine;
+                        strMessage += I.T("Foutmelding: {0}", ex.Message) + Environment.NewLine;
+                        strMessage += I.T("Statuscode: {0}", ex.StatusCode.ToString()) + Environment.NewLine;
                         if (ex.InnerException != null)
-                            strMessage += "Onderliggende foutmelding: {0}".T(ex.InnerException.Message) + Environment.NewLine;
+                            strMessage += I.T("Onderliggende foutmelding: {0}", ex.InnerException.Message) + Environment.NewLine;
 
                         // This blocks on a modal dialog, so the method must run where a message
                         // box can be shown.
@@ -338,8 +338,8 @@ namespace SolneTec
                     else
                     {
                         return (false, "Het verzenden van de e-mail is niet gelukt.".T() + Environment.NewLine
-                                                                                         + "Foutmelding: {0}".T(ex.Message) + Environment.NewLine
-                                                                                         + "Statuscode: {0}".T(ex.StatusCode.ToString()));
+                                                                                         + I.T("Foutmelding: {0}", ex.Message) + Environment.NewLine
+                                                                                         + I.T("Statuscode: {0}", ex.StatusCode.ToString()));
                     }
                 }
                 catch (Exception ex)
@@ -351,7 +351,7 @@ namespace SolneTec
                     {
                         errorMessage += "Weet u heel zeker dat u het juiste wachtwoord heeft ingevoerd?".T() + Environment.NewLine + Environment.NewLine;
                     }
-                    errorMessage += "Foutmelding: {0}".T(ex.AllMessages(" "));
+                    errorMessage += I.T("Foutmelding: {0}", ex.AllMessages(" "));
                     return (false, errorMessage);
                 }
             }
@@ -383,6 +383,17 @@ namespace SolneTec
             }
         }
 
+        private static MailAddressCollection CopyOf(MailAddressCollection addresses)
+        {
+            if (addresses == null)
+                return null;
+
+            var copy = new MailAddressCollection();
+            foreach (var address in addresses)
+                copy.Add(address);
+            return copy;
+        }
+
         private static (bool Succeeded, string ErrorMessage) SendWithThunderbird(MailAddressCollection to, MailAddressCollection cc, MailAddressCollection bcc, string strSubject, string htmlBody, List<string> pathToAttachment, EmailSettingsLegalEntity emailSettings)
         {
             try
@@ -393,8 +404,9 @@ namespace SolneTec
                 {
                     From = emailSettings.EmailFrom,
                     To = to,
-                    Cc = cc,
-                    Bcc = bcc,
+                    // Copies, so that the settings' CC and BCC added below don't end up in the caller's collections.
+                    Cc = CopyOf(cc),
+                    Bcc = CopyOf(bcc),
                     Subject = strSubject,
                     HtmlBody = htmlBody,
                     AttachmentPaths = pathToAttachment

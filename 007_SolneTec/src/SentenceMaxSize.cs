@@ -53,7 +53,7 @@ namespace SolneTec
 
                 selectCommand.Where.AddWhere("TABLE_NAME", fieldInfo.TableName);
                 selectCommand.Where.AddWhere("COLUMN_NAME", fieldInfo.FieldName);
-                selectCommand.Where.AddWhere("CHARACTER_MAXIMUM_LENGTH", fieldInfo.NewMaxLength, DbFieldComparer.LessThan);
+                selectCommand.Where.AddWhere("CHARACTER_MAXIMUM_LENGTH", fieldInfo.NewMaxLength, DbFieldComparer.SmallerThan);
 
                 // MySQL's INFORMATION_SCHEMA spans every schema on the server, so the query is
                 // limited to the current database.

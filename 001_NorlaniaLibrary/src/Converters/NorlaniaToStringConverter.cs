@@ -9,7 +9,7 @@ namespace Norlania.Library.Converters
 {
 	public static class NorlaniaToStringConverter
 	{
-		public static string MinutesToDigitalClock(int total)
+		public static string MinutesToDigitalClock(this int total)
 		{
 			var hours = 0;
 			var minutes = 0;
@@ -18,7 +18,7 @@ namespace Norlania.Library.Converters
 			return hours + ":" + minutes.ToString("00");
 		}
 
-		public static string MinutesToDigitalClock(long total)
+		public static string MinutesToDigitalClock(this long total)
 		{
 			var hours = 0L;
 			var minutes = 0L;
@@ -32,22 +32,22 @@ namespace Norlania.Library.Converters
 			return Decimal.Divide((decimal)total, new decimal(60)).ToString("0.00").Replace('.', ',');
 		}
 
-		public static string MinutesToOneDecimalClock(int total)
+		public static string MinutesToOneDecimalClock(this int total)
 		{
 			return Decimal.Divide((decimal)total, new decimal(60)).ToString("0.0").Replace('.', ',');
 		}
 
-		public static string MinutesToTwoDecimalClock(int total)
+		public static string MinutesToTwoDecimalClock(this int total)
 		{
 			return MinutesToDecimalClock(total);
 		}
 
-		public static string MoneyToPrintableString(decimal amount)
+		public static string MoneyToPrintableString(this decimal amount)
 		{
 			return MoneyToPrintableString(amount, language: Language.Dutch);
 		}
 
-		public static string MoneyToPrintableString(decimal amount, Language language)
+		public static string MoneyToPrintableString(this decimal amount, Language language)
 		{
 			if (amount == decimal.MinValue) {
 				return "";
@@ -202,7 +202,7 @@ namespace Norlania.Library.Converters
 			return date.ToString(formatString, new CultureInfo("nl-NL"));
 		}
 
-		public static string DateToString(DateTime date)
+		public static string DateToString(this DateTime date)
 		{
 			return DateToString(date, "dd-MM-yyyy");
 		}
@@ -385,7 +385,7 @@ namespace Norlania.Library.Converters
 				case "eight":
 				case "ocho":
 				case "huit":
-				case "ott":
+				case "otto":
 					return 8;
 				case "veertien":
 				case "fourteen":

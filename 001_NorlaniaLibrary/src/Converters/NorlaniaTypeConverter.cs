@@ -19,7 +19,7 @@ namespace Norlania.Library.Converters
         /// </summary>
         /// <param name="str">Object to convert</param>
         /// <returns>If object's  string representation is one of True, T, 1 or Yes, true; otherwise false.</returns>
-        public static bool ToBool(string str)
+        public static bool ToBool(this string str)
         {
             // Null or empty input is read as a "no" rather than an error.
             if (String.IsNullOrEmpty(str))
@@ -528,7 +528,7 @@ namespace Norlania.Library.Converters
         /// </summary>
         /// <param name="str">String to convert</param>
         /// <returns>converted DateTime</returns>
-        public static DateTime ToDateTime(string str)
+        public static DateTime ToDateTime(this string str)
         {
             if (String.IsNullOrEmpty(str))
             {
@@ -621,6 +621,12 @@ namespace Norlania.Library.Converters
                 {
                     // A zero or unreadable day stops parsing early.
                     return DateUnknown;
+                }
+
+                if (end >= str.Length)
+                {
+                    // A single day is that day of the current month.
+                    return new DateTime(DateTime.Today.Year, DateTime.Today.Month, iDay);
                 }
 
                 // CHECK MONTH
@@ -764,7 +770,7 @@ namespace Norlania.Library.Converters
         /// <summary>
         /// Checks whether the date has the unknown date value.
         /// </summary>
-        public static bool IsDateUnknown(DateTime date)
+        public static bool IsDateUnknown(this DateTime date)
         {
             if (date.Ticks == 0)
             {

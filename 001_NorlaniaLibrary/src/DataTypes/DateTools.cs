@@ -96,6 +96,9 @@ namespace Norlania.Library.DataTypes
             // The rule and first day are fixed here, so week numbers do not follow the culture's
             // own week settings: weeks start on Monday and week 1 is the first week with four or
             // more days in the new year.
+            // Monday to Wednesday take the week of the Thursday after them: .NET's rule alone gives
+            // week 53 where ISO 8601 has week 1 of the next year (30 December 2024).
+            if (date.DayOfWeek >= DayOfWeek.Monday && date.DayOfWeek <= DayOfWeek.Wednesday) { date = date.AddDays(3); }
             Int32 weekOfYear = CultureInfo.CurrentCulture.Calendar.GetWeekOfYear(date, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
             Int32 year;
             // Example: 1 Jan 2021 is a Friday and falls in week 53, so Year becomes 2020.
@@ -195,7 +198,7 @@ namespace Norlania.Library.DataTypes
             return "datetime'" + ToIso8601String(date) + "'";
         }
 
-        public static DateTime FromIso8601(String str)
+        public static DateTime FromIso8601(this String str)
         {
             DateTime result;
             if (TryParseIso8601String(str, out result))
@@ -653,7 +656,7 @@ namespace Norlania.Library.DataTypes
             return d2;
         }
 
-        public static String ToShortDate(DateTime date, Language language)
+        public static String ToShortDate(this DateTime date, Language language)
         {
             if (Language.Dutch.Equals(language))
             {
@@ -688,7 +691,7 @@ namespace Norlania.Library.DataTypes
             return String.Empty;
         }
 
-        public static String ToLongDate(DateTime date, Language language, bool withNoBreakSpace = false)
+        public static String ToLongDate(this DateTime date, Language language, bool withNoBreakSpace = false)
         {
             if (date.Ticks == 0) { return String.Empty; } // Prevent Year 1 (Zero Ticks)
             String separator = withNoBreakSpace ? "\u00A0" : " ";
@@ -713,7 +716,7 @@ namespace Norlania.Library.DataTypes
         }
 
 
-        public static Boolean ValidDate(DateTime date)
+        public static Boolean ValidDate(this DateTime date)
         {
             // Both bounds are exclusive: years 1901–2299 pass, and default(DateTime) fails.
             return date.Year > 1900 && date.Year < 2300;

@@ -20,7 +20,7 @@ namespace Norlania.Library.DataTypes
         /// <summary>
         /// Determines if the object is an empty or not a guid.
         /// </summary>
-        public static Boolean IsNullOrEmpty(Object obj)
+        public static Boolean IsNullOrEmpty(this Object obj)
         {
             if (obj == null) { return true; }
             // A GUID held as a string counts as empty here.
@@ -59,6 +59,14 @@ namespace Norlania.Library.DataTypes
             if (IsNullOrEmpty(id1) || IsNullOrEmpty(id2)) { return false; }
             // Both values are non-empty boxed Guids here, so the casts succeed.
             return (Guid)id1 == (Guid)id2;
+        }
+
+        /// <summary>
+        /// The first eight hexadecimal digits, as a short readable reference.
+        /// </summary>
+        public static string ShortId(this Guid id)
+        {
+            return id.ToString("N").Substring(0, 8);
         }
     }
 }

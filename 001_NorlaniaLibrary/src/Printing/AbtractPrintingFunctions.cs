@@ -1,8 +1,6 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using Spire.Pdf;
 using Image = System.Drawing.Image;
-using Spire.Pdf.Graphics;
 
 namespace Norlania.Library.Printing
 {

@@ -336,7 +336,7 @@ namespace Norlania.Library.Printing
             this._printingPageNum++;
 
             // Offset printer hard margins
-            e.MarginBounds.Offset(-1 * (int)e.PageSettings.HardMarginX, -1 * (int)e.PageSettings.HardMarginY);
+            e.Graphics.TranslateTransform(-e.PageSettings.HardMarginX, -e.PageSettings.HardMarginY);
 
             // return properly when the page is past the end of range
             if (e.PageSettings.PrinterSettings.ToPage > 0 && this._printingPageNum > e.PageSettings.PrinterSettings.ToPage)

@@ -101,13 +101,8 @@ namespace Norlania.Library.Printing
             {
                 using (var img = new Bitmap(this._fileName))
                 {
-                    using (var graphics = Graphics.FromImage(img))
-                    {
-                        var g = new GraphicsPrintingFunctions(graphics);
-                        // Uses the image file's own DPI for the conversion, so the height reported
-                        // here can differ from the height drawn by Print.
-                        return g.CmyFromPxy(this.Scale * img.Height);
-                    }
+                    // The height in cm that Print draws: pixel height times Scale.
+                    return this.Scale * img.Height;
                 }
             }
             catch (ArgumentException)

@@ -24,7 +24,9 @@ namespace Norlania.Library.Printing
          Right = 2,
          Below = 4,
          Above = 8,
-         All = 1 + 2 + 4 + 8
+         All = 1 + 2 + 4 + 8,
+         // A double line above, as under a column of amounts before its total.
+         Dubbletop = 16
       }
 
       const int _maxRows = 200;
@@ -197,6 +199,11 @@ namespace Norlania.Library.Printing
                   float pxxTwo = graphics.PxxFromCmx(cmxLeft + cmxCellWidth);
                   if ((border & Border.Above) > 0)
                      graphics.DrawLine(Pens.Black, pxxOne, pxyOne, pxxTwo, pxyOne);
+                  if ((border & Border.Dubbletop) > 0)
+                  {
+                     graphics.DrawLine(Pens.Black, pxxOne, pxyOne, pxxTwo, pxyOne);
+                     graphics.DrawLine(Pens.Black, pxxOne, pxyOne + graphics.PxyFromCmy(0.05f), pxxTwo, pxyOne + graphics.PxyFromCmy(0.05f));
+                  }
                   if ((border & Border.Below) > 0)
                      graphics.DrawLine(Pens.Black, pxxOne, pxyTwo, pxxTwo, pxyTwo);
                   if ((border & Border.Left) > 0)

@@ -30,12 +30,6 @@ namespace Norlania.DataAccess.AbstractClasses
         public abstract string TableName {get;}
 
         /// <summary>
-        /// Used here only to tell whether a stored value is encrypted; encrypting and decrypting go
-        /// through DatabaseEncryption.Instance.
-        /// </summary>
-        private StringEncryption _stringEncryption = new StringEncryption();
-
-        /// <summary>
         /// Loads the maximum length of every varchar and nvarchar column in the
         /// table, so that string fields can be checked before they are stored.
         /// The lengths are only loaded once.
@@ -1018,8 +1012,8 @@ namespace Norlania.DataAccess.AbstractClasses
 
         /// <summary>
         /// The select picks rows by whether their string columns start with the '#encrypted#'
-        /// marker; each column is then checked again with IsEncrypted, so only columns that need it
-        /// are written.
+        /// marker; each column's stored text is then checked again for the marker, so only columns
+        /// that need it are written.
         /// </summary>
         protected void ProcessAllStrings(bool isEncryptionProcess)
         {
@@ -1044,6 +1038,8 @@ namespace Norlania.DataAccess.AbstractClasses
                 foreach (string fieldName in stringDatabaseFields)
                 {
                     dbSelect.AddField(fieldName);
+                    // GetString returns the text decrypted, so the stored state is read from SQL.
+                    dbSelect.AddFieldAs("CASE WHEN " + fieldName + " LIKE '#encrypted#%' THEN 1 ELSE 0 END", fieldName + "Encrypted");
 
                     // For a column "CustomerName" this gives "CustomerName NOT LIKE
                     // '#encrypted#%'" when encrypting and "CustomerName  LIKE '#encrypted#%'" when
@@ -1067,18 +1063,18 @@ namespace Norlania.DataAccess.AbstractClasses
                         foreach (string fieldName in stringDatabaseFields)
                         {
                             string originalString = dbSelect.GetString(fieldName);
+                            bool storedEncrypted = dbSelect.GetBoolean(fieldName + "Encrypted");
 
                             // encrypt if we need to.
-                            if ( isEncryptionProcess && !_stringEncryption.IsEncrypted(originalString))
+                            if ( isEncryptionProcess && !storedEncrypted)
                             {
                                 string encryptedString = DatabaseEncryption.Instance.Encrypt(originalString, true);
 
                                 dbUpdate.AddValue(fieldName, encryptedString);
                             }
-                            else if (!isEncryptionProcess && _stringEncryption.IsEncrypted(originalString))
+                            else if (!isEncryptionProcess && storedEncrypted)
                             {
-                                string unencryptedString = DatabaseEncryption.Instance.Decrypt(originalString);
-                                dbUpdate.AddValue(fieldName, unencryptedString);
+                                dbUpdate.AddValue(fieldName, originalString);
                             }
                         }
                         

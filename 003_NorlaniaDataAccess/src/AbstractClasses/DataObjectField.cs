@@ -93,7 +93,7 @@ namespace Norlania.DataAccess.AbstractClasses
 		private ObjectType GetUndefinedValue()
 		{
 			// First invoked statics for entity
-			typeof(ObjectType).TypeInitializer.Invoke(null, null);
+			System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(ObjectType).TypeHandle);
 
 			// Then return the static member
 			MemberInfo[] undefinedMembers = typeof(ObjectType).GetMember("Undefined");
@@ -122,7 +122,7 @@ namespace Norlania.DataAccess.AbstractClasses
 				else if (value is DatabaseType)
 				{
 					// First invoked statics for entity
-					typeof(ObjectType).TypeInitializer.Invoke(null, null);
+					System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(ObjectType).TypeHandle);
 
 					// Then return the Value
 					this.Value = (ObjectType)typeof(ObjectType).GetMethod("GetByDbValue").Invoke(typeof(ObjectType), new object[] { value });

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Norlania.Library.PatternCommand;
 using Norlania.DataAccess.DataCommands;
 
 namespace Norlania.DataAccess.AbstractClasses

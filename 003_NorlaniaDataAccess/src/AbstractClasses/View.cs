@@ -8,8 +8,6 @@ using System.Text;
 
 namespace Norlania.DataAccess.AbstractClasses
 {
-    public delegate void DataChangedEventHandler(object sender);
-
     public abstract class View<TData> : ICrud
         where TData : IData, new()
     {

@@ -128,11 +128,19 @@ namespace Norlania.DataAccess.DataCommands
             if (_backend == DatabaseBackend.MicrosoftSQL)
             {
                 if (useTransaction) Instance.BeginTransaction();
-                string[] cmds = StringTools.SplitSqlCommands(sql);
-                foreach (string cmd in cmds)
+                try
                 {
-                    ec.SetCommand(cmd);
-                    ec.Execute();
+                    string[] cmds = StringTools.SplitSqlCommands(sql);
+                    foreach (string cmd in cmds)
+                    {
+                        ec.SetCommand(cmd);
+                        ec.Execute();
+                    }
+                }
+                catch
+                {
+                    if (useTransaction) Instance.RollbackTransaction();
+                    throw;
                 }
                 if (useTransaction) Instance.CommitTransaction();
             }

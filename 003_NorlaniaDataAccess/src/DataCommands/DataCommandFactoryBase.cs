@@ -71,6 +71,10 @@ namespace Norlania.DataAccess.DataCommands
         /// the outermost transaction is active.
         /// </summary>
         protected int NestedTransactions;
+        /// <summary>
+        /// Set by an inner rollback: the outermost commit then rolls the whole transaction back.
+        /// </summary>
+        private bool _nestedRollback;
 
         /// <summary>
         /// Gets the connection to use for regular Sql commands.
@@ -222,6 +226,12 @@ namespace Norlania.DataAccess.DataCommands
                     return;
                 }
 
+                if (_nestedRollback)
+                {
+                    RollbackTransaction();
+                    throw new RollbackNestedTransactionException();
+                }
+
                 try
                 {
                     _transaction.Commit();
@@ -242,11 +252,12 @@ namespace Norlania.DataAccess.DataCommands
         {
             if (_transaction == null) return;
 
-            // An inner rollback only lowers the counter; nothing is undone until the outermost
-            // call.
+            // An inner rollback lowers the counter and marks the transaction, so the outermost
+            // commit undoes all of it instead of keeping what was rolled back.
             if (NestedTransactions > 0)
             {
                 NestedTransactions--;
+                _nestedRollback = true;
                 return;
             }
 
@@ -261,6 +272,7 @@ namespace Norlania.DataAccess.DataCommands
                 // connection use.
                 _transaction = null;
                 NestedTransactions = 0;
+                _nestedRollback = false;
 
                 CloseConnection();
             }
@@ -331,8 +343,8 @@ namespace Norlania.DataAccess.DataCommands
         }
 
         /// <summary>
-        /// Read from the current backend's connection string on first access and cached. A later
-        /// Set...ConnectionString does not change a non-empty cached value.
+        /// Read from the current backend's connection string on first access and cached until the
+        /// next Set...ConnectionString.
         /// </summary>
         public string Database
         {
@@ -358,12 +370,14 @@ namespace Norlania.DataAccess.DataCommands
         public void SetMsSqlConnectionString( string msSqlConnectionString ) {
             _backend = DatabaseBackend.MicrosoftSQL;
             MsSqlConnectionString = msSqlConnectionString;
+            _database = null;
 
         }
 
         public void SetMySqlConnectionString( string mySqlConnectionString ) {
             _backend = DatabaseBackend.MySQL;
             MySqlConnectionString = mySqlConnectionString;
+            _database = null;
 
         }
 

@@ -44,7 +44,7 @@ namespace Norlania.DataAccess.DataCommands
                 // the text is encoded for safe embedding.
                 if (encryptStrings && DatabaseEncryption.Instance.EncryptStringsInDatabase)
                 {
-                    valueString = DatabaseEncryption.Instance.Encrypt(valueString, useStringEncoding: false);
+                    valueString = DatabaseEncryption.Instance.Encrypt(valueString, false);
                 }
                 else
                 {

@@ -56,8 +56,8 @@ namespace Norlania.DataAccess.DataCommands
             get
             {
                 // Reuses the text built last time only while the WHERE clause still renders to the
-                // same string as when that text was built. Any other change is seen only if it set
-                // _commandText to null, as AddField, AddGroupByField and AddOrderByField do.
+                // same string as when that text was built. Every other change sets _commandText to
+                // null: the Add methods, Top, Distinct, and reading Having, UseIndex or IgnoreIndex.
                 if (_commandText != null && _whereText != null && _whereText.Equals(_where.ToString()))
                 {
                     return _commandText;
@@ -810,6 +810,7 @@ namespace Norlania.DataAccess.DataCommands
             set
             {
                 // A value of 0 or below means no row limit; neither TOP nor LIMIT is written.
+                _commandText = null;
                 _top = value;
             }
         }
@@ -827,6 +828,7 @@ namespace Norlania.DataAccess.DataCommands
             }
             set
             {
+                _commandText = null;
                 _distinct = value;
             }
         }
@@ -880,6 +882,7 @@ namespace Norlania.DataAccess.DataCommands
             // Unless showDeleted is set, only non-deleted joined rows match. The column is the
             // table name with IsDeleted appended: table "Orders" adds " AND OrdersIsDeleted=0".
             if (!showDeleted) join += " AND " + table + "IsDeleted=0";
+            _commandText = null;
             _joins.Add(join);
         }
         #endregion
@@ -926,6 +929,7 @@ namespace Norlania.DataAccess.DataCommands
         {
             try
             {
+                _commandText = null;
                 _fields.Add("(" + query + ") AS " + fieldName);
                 _ordinals.Add(fieldName, _ordinals.Count);
             }
@@ -976,6 +980,7 @@ namespace Norlania.DataAccess.DataCommands
             {
                 // Only the SQL alias has its spaces stripped. The ordinal key and the return value
                 // keep them, so read the result by the returned name.
+                _commandText = null;
                 _fields.Add("SUM(" + fieldName + ") AS " + newFieldName.StripAllSpaces());
                 _ordinals.Add(newFieldName, _ordinals.Count);
             }
@@ -1003,6 +1008,7 @@ namespace Norlania.DataAccess.DataCommands
             string addedFieldName = "MinOf" + fieldName.StripAllSpaces();
             try
             {
+                _commandText = null;
                 _fields.Add("Min(" + GetSafeFieldName(fieldName) + ") AS " + addedFieldName);
                 _ordinals.Add(addedFieldName, _ordinals.Count);
             }
@@ -1028,6 +1034,7 @@ namespace Norlania.DataAccess.DataCommands
             string addedFieldName = "MaxOf" + fieldName.StripAllSpaces();
             try
             {
+                _commandText = null;
                 _fields.Add("Max(" + GetSafeFieldName(fieldName) + ") AS " + addedFieldName);
                 _ordinals.Add(addedFieldName, _ordinals.Count);
             }
@@ -1056,6 +1063,7 @@ namespace Norlania.DataAccess.DataCommands
         {
             // NULL and the empty string both yield 0, anything else yields 1. The field is
             // inserted as given, without GetSafeFieldName.
+            _commandText = null;
             _fields.Add("CASE WHEN " + fieldName + " IS NULL THEN 0 WHEN " + fieldName + "='' THEN 0 ELSE 1 END AS " + newFieldName);
             _ordinals.Add(newFieldName, _ordinals.Count);
             return newFieldName;
@@ -1073,6 +1081,7 @@ namespace Norlania.DataAccess.DataCommands
             string addedFieldName = "CountOf" + fieldName.StripAllSpaces();
             try
             {
+                _commandText = null;
                 _fields.Add("COUNT(" + GetSafeFieldName(fieldName) + ") AS " + addedFieldName);
                 _ordinals.Add(addedFieldName, _ordinals.Count);
             }
@@ -1095,6 +1104,7 @@ namespace Norlania.DataAccess.DataCommands
         {
             // Copies each select-list entry exactly as rendered, in select order. Only fields
             // added before this call are included.
+            _commandText = null;
             foreach (string s in _fields)
             {
                 _groupBy.Add(s);
@@ -1187,6 +1197,7 @@ namespace Norlania.DataAccess.DataCommands
         {
             get
             {
+                _commandText = null;
                 return _having;
             }
         }
@@ -1200,6 +1211,7 @@ namespace Norlania.DataAccess.DataCommands
         {
             get
             {
+                _commandText = null;
                 return _useIndex;
             }
         }
@@ -1213,6 +1225,7 @@ namespace Norlania.DataAccess.DataCommands
         {
             get
             {
+                _commandText = null;
                 return _ignoreIndex;
             }
         }

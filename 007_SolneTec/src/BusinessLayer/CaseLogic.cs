@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Norlania.BusinessLogic;
 using Norlania.DataAccess.DataCommands;
-using Norlania.DataAccess.Dates;
 using Norlania.Library.DataTypes;
-using Norlania.Library.Exceptions;
+using Internationalization;
 using SolneTec.BusinessLayer.Entities;
 using SolneTec.BusinessLayer.Entities.Lists;
 using SolneTec.DatabaseLayer.DataCrud;
@@ -223,8 +222,8 @@ namespace SolneTec.BusinessLayer
                 cmd.Where.AddWhere("CaseForClientClientGUID", clientGuid);
                 cmd.Where.AddWhere("CasesIsDeleted", false);
                 // Phases at or after InProgress count, so earlier phases are left out.
-                cmd.Where.AddWhere("CasesPhase", CaseData.CasePhaseEnumerationType.InProgress,
-                                      DbFieldComparer.GreaterThanOrEquals);
+                cmd.Where.AddWhere("CasesPhase", SolneTec.DatabaseLayer.Enumerations.CasePhase.PhaseOpen,
+                                      DbFieldComparer.NotSmallerThan);
                 cmd.Where.AddWhere("EscrowAccountIsDeleted", false);
                 cmd.Execute();
                 while (cmd.Read())
@@ -275,7 +274,7 @@ namespace SolneTec.BusinessLayer
 
             var message = I.T("LET OP MOGELIJK BELANGENVERSTRENGELING")+ Environment.NewLine + ConflictOfInterestMessage(possibleConflicts);
 
-            validation.AddMessage(message, DataValidationEnumeration.Warning);
+            validation.AddMessage(message, DataValidationEnumeration.DataWarning);
         }
 
         private static string ConflictOfInterestMessage(ConflictOfInterestData possibleConflicts)
@@ -385,7 +384,7 @@ namespace SolneTec.BusinessLayer
                 cmd.AddField("CaseForClientClientGUID");
                 // Only links where the party had the Client role count, so earlier counterparty
                 // roles give no match.
-                cmd.Where.AddWhere("CaseForClientRole", CaseClientRelationData.CaseForClientRoleEnumeration.Client);
+                cmd.Where.AddWhere("CaseForClientRole", Role.RoleNumberClient);
                 cmd.Where.AddWhere("CaseForClientClientGUID", clientIds);
                 cmd.Where.AddWhere("CasesIsDeleted", false);
                 cmd.Execute();

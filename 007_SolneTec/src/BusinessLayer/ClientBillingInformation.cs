@@ -1,6 +1,5 @@
 using System;
 using SolneTec.BusinessLayer.Entities;
-using SolneTec.BusinessLayer.Factories;
 using SolneTec.DatabaseLayer.DataCrud;
 using SolneTec.DatabaseLayer.DataTypes;
 

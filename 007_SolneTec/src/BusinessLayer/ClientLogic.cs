@@ -1,5 +1,5 @@
 using Norlania.DataAccess.DataCommands;
-using Norlania.DataAccess.DataCommands.WhereClause;
+using static Norlania.DataAccess.DataCommands.WhereClause;
 using Norlania.GUI;
 using Norlania.Library;
 using Norlania.Library.DataTypes;
@@ -147,7 +147,7 @@ namespace SolneTec.BusinessLayer
                 dataCommand.Where.AddWhere("ContactInformationIsDeleted", false);
 
                 // Telefoonnummer bij klant of contactpersoon van klant
-                dataCommand.Where.AddWhere("ContactInformationType", new List<ContactInformationTypeEnumeration> { ContactInformationTypeEnumeration.Business, ContactInformationTypeEnumeration.Personal }, DbFieldComparer.IsIn);
+                dataCommand.Where.AddWhere("ContactInformationType", new List<ContactInformationTypeEnumeration> { ContactInformationTypeEnumeration.Phone, ContactInformationTypeEnumeration.Mobile }, DbFieldComparer.EqualTo);
 
                 dataCommand.Execute();
 
@@ -381,7 +381,7 @@ namespace SolneTec.BusinessLayer
 
             try
             {
-                SolneTec.BusinessLayer.Export.XLSXExport.ExcelWorkbook excel = new XLSXExport.ExcelWorkbook();
+                SolneTec.BusinessLayer.Export.XLSXExport.ExcelWorkbook excel = new Export.XLSXExport.ExcelWorkbook();
                 Dictionary<int, List<string>> allData = new Dictionary<int, List<string>>();
                 string[] columnNames = { "Bedrijfsnaam", "Aanhef", "MwDhr", "Naam", "Straat", "Nummer", "Postcode", "Plaats", "Staat", "Land", "Email" };
 

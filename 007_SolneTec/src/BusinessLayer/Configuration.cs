@@ -671,7 +671,7 @@ namespace SolneTec.BusinessLayer
 		}
 		public string GetSettingAsLanguageString(string keyName, Language language)
 		{
-			if (Language.None == language)
+			if (Language.Unknown == language)
 			{
 				language = Language.Dutch;
 			}
@@ -1019,7 +1019,7 @@ namespace SolneTec.BusinessLayer
 			// Encryption is chosen by key prefix, so keys such as "SMTPPassword2" or legal-entity
 			// variants like "TwinfieldApiOffice_<guid>" are encrypted too. Reads return the stored
 			// text as is, with no decryption in this class.
-			object finalValue = NeedEncryption(keyName) ? _stringEncryption.Encrypt(value) : value;
+			string finalValue = NeedEncryption(keyName) ? _stringEncryption.Encrypt(value) : value;
 
 			ConfigurationData configurationData = new ConfigurationData();
 			

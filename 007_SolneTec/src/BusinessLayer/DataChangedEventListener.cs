@@ -410,7 +410,7 @@ namespace SolneTec.BusinessLayer
             {
                 // A Multiple notice carries no single record id, so it is passed on unchanged
                 // instead of being looked up.
-                if (e.Action == DataChangedEventArgs.DataAction.Multiple)
+                if (e.Action == DataChangedEventArgs.DataAction.AllDataChanged)
                     ClientChanged(sender, e);
                 else
                 {
@@ -419,7 +419,7 @@ namespace SolneTec.BusinessLayer
                     // throws. The record is read a second time below for the contact person.
                     var args = new DataChangedEventArgs
                                    {
-                                       Action = DataChangedEventArgs.DataAction.Update,
+                                       Action = DataChangedEventArgs.DataAction.DataChanged,
                                        Id = ContactInformationCrud.Instance.Read(e.Id).ClientId.Value
                                    };
                     ClientChanged(sender, args);
@@ -427,13 +427,13 @@ namespace SolneTec.BusinessLayer
             }
             if (ContactPersonChanged != null)
             {
-                if (e.Action == DataChangedEventArgs.DataAction.Multiple)
+                if (e.Action == DataChangedEventArgs.DataAction.AllDataChanged)
                     ContactPersonChanged(sender, e);
                 else
                 {
                     var args = new DataChangedEventArgs
                                    {
-                                       Action = DataChangedEventArgs.DataAction.Update,
+                                       Action = DataChangedEventArgs.DataAction.DataChanged,
                                        Id = ContactInformationCrud.Instance.Read(e.Id).ContactPersonId.Value,
                                    };
                     // Only the contact person notice is skipped when the owner id is Guid.Empty.
@@ -451,7 +451,7 @@ namespace SolneTec.BusinessLayer
         {
             // For Multiple, every related event receives the original arguments and no record is
             // read.
-            if (e.Action == DataChangedEventArgs.DataAction.Multiple)
+            if (e.Action == DataChangedEventArgs.DataAction.AllDataChanged)
             {
                 CaseChanged?.Invoke(sender, e);
                 ContactPersonChanged?.Invoke(sender, e);
@@ -467,7 +467,7 @@ namespace SolneTec.BusinessLayer
             {
                 var args = new DataChangedEventArgs
                 {
-                    Action = DataChangedEventArgs.DataAction.Update,
+                    Action = DataChangedEventArgs.DataAction.DataChanged,
                     Id = caseClientRelationship.CaseId.Value
                 };
                 CaseChanged(sender, args); 
@@ -476,7 +476,7 @@ namespace SolneTec.BusinessLayer
             {
                 var args = new DataChangedEventArgs
                                {
-                                   Action = DataChangedEventArgs.DataAction.Update,
+                                   Action = DataChangedEventArgs.DataAction.DataChanged,
                                    Id = caseClientRelationship.ClientId.Value
                                };
                 ClientChanged(sender, args);
@@ -487,7 +487,7 @@ namespace SolneTec.BusinessLayer
             {
                 var args = new DataChangedEventArgs
                                {
-                                   Action = DataChangedEventArgs.DataAction.Multiple
+                                   Action = DataChangedEventArgs.DataAction.AllDataChanged
                                };
                 ContactPersonChanged(sender, args);
             }
@@ -514,7 +514,7 @@ namespace SolneTec.BusinessLayer
         {
             if (ActivityChanged == null) return;
 
-            var e = new DataChangedEventArgs {Action = DataChangedEventArgs.DataAction.Update};
+            var e = new DataChangedEventArgs {Action = DataChangedEventArgs.DataAction.DataChanged};
 
             ActivityChanged(sender, e);
         }
@@ -542,7 +542,7 @@ namespace SolneTec.BusinessLayer
         {
             if (InvoiceChanged == null) return;
 
-            DataChangedEventArgs args = new DataChangedEventArgs { Action = DataChangedEventArgs.DataAction.Update, Id = invoiceId };
+            DataChangedEventArgs args = new DataChangedEventArgs { Action = DataChangedEventArgs.DataAction.DataChanged, Id = invoiceId };
             InvoiceChanged(sender, args);
         }
 
@@ -651,7 +651,7 @@ namespace SolneTec.BusinessLayer
         {
             if (ClientChanged == null) return;
 
-            if (e.Action == DataChangedEventArgs.DataAction.Multiple)
+            if (e.Action == DataChangedEventArgs.DataAction.AllDataChanged)
             {
                 ClientChanged(sender, e);
                 return;
@@ -661,7 +661,7 @@ namespace SolneTec.BusinessLayer
             // ClientId to have a value.
             var args = new DataChangedEventArgs
             {
-                Action = DataChangedEventArgs.DataAction.Update,
+                Action = DataChangedEventArgs.DataAction.DataChanged,
                 Id = ExtraAddressCrud.Instance.Read(e.Id).ClientId.Value
             };
             ClientChanged(sender, args);
@@ -746,7 +746,7 @@ namespace SolneTec.BusinessLayer
         {
             // A single args instance is shared by all handlers. A subscriber that changes it
             // affects the handlers that run after it.
-            DataChangedEventArgs e = new DataChangedEventArgs { Action = DataChangedEventArgs.DataAction.Multiple };
+            DataChangedEventArgs e = new DataChangedEventArgs { Action = DataChangedEventArgs.DataAction.AllDataChanged };
             foreach (var item in _eventHandlers)
             {
                 item.Value(sender, e);
@@ -759,7 +759,7 @@ namespace SolneTec.BusinessLayer
         /// </summary>
         public void RaiseAllDataChangedEvent(object sender, string tableName)
         {
-            DataChangedEventArgs e = new DataChangedEventArgs { Action = DataChangedEventArgs.DataAction.Multiple };
+            DataChangedEventArgs e = new DataChangedEventArgs { Action = DataChangedEventArgs.DataAction.AllDataChanged };
             RaiseDataChangedEvent(sender, tableName, e);
         }
 
@@ -773,9 +773,9 @@ namespace SolneTec.BusinessLayer
 
             DataChangedEventArgs e = new DataChangedEventArgs {Id = data.RecordInformation.Id};
             if (data.RecordInformation.Deleted)
-                e.Action = DataChangedEventArgs.DataAction.Delete;
+                e.Action = DataChangedEventArgs.DataAction.DataRemoved;
             else
-                e.Action = DataChangedEventArgs.DataAction.Update;
+                e.Action = DataChangedEventArgs.DataAction.DataChanged;
 
             RaiseDataChangedEvent(sender, data.RecordInformation.TableName, e);
         }
@@ -786,7 +786,7 @@ namespace SolneTec.BusinessLayer
         /// </summary>
         public void RaiseDataAddedEvent(object sender, IData data)
         {
-            DataChangedEventArgs e = new DataChangedEventArgs { Id = data.RecordInformation.Id, Action = DataChangedEventArgs.DataAction.Add };
+            DataChangedEventArgs e = new DataChangedEventArgs { Id = data.RecordInformation.Id, Action = DataChangedEventArgs.DataAction.DataAdded };
             RaiseDataChangedEvent(sender, data.RecordInformation.TableName, e);
         }
 

@@ -6,7 +6,7 @@ namespace SolneTec.BusinessLayer
     /// One mail-merge field parsed from a letter template, with optional text around the value and
     /// a case format.
     /// </summary>
-    public class DocxMergeField
+    public partial class DocxMergeField
     {
         public string FieldName;
         public string[] Switches;
@@ -49,6 +49,7 @@ namespace SolneTec.BusinessLayer
             {
                 return string.Empty;
             }
+            str = GetEscapedText(str);
             if (string.IsNullOrWhiteSpace(Format))
             {
                 return str;

@@ -1,6 +1,11 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using Norlania.GUI;
 using Norlania.Library.Converters;
+using SolneTec.BusinessLayer.Entities;
+using SolneTec.DatabaseLayer.DataCrud;
+using SolneTec.DatabaseLayer.DataFilters;
 
 namespace SolneTec.BusinessLayer
 {
@@ -10,6 +15,24 @@ namespace SolneTec.BusinessLayer
     /// </summary>
     public static class ExtraFieldLogic
     {
+        /// <summary>
+        /// The extra fields defined for one kind of entity; those of clients and cases come from
+        /// the caches of ClientLogic and CaseLogic.
+        /// </summary>
+        public static ICollection<ExtraField> GetExtraFieldsFor(ExtraFieldFor entityType)
+        {
+            switch (entityType)
+            {
+                case ExtraFieldFor.Client:
+                    return ClientLogic.ExtraFields;
+                case ExtraFieldFor.Case:
+                    return CaseLogic.ExtraFields;
+                default:
+                    var filter = new ExtraFieldFilter { AvailableFor = EmployeeCrud.Instance.TableName };
+                    return ExtraFieldCrud.Instance.ReadList(filter).Select(data => new ExtraField(data)).ToList();
+            }
+        }
+
         public static object ConvertValueStringToObject(int fieldType, object value)
         {
             if (value == null)
@@ -41,7 +64,7 @@ namespace SolneTec.BusinessLayer
                 }
                 return null;
             }
-            else if (fieldType == (int)FlatTextBoxType.DateFormat)
+            else if (fieldType == (int)FlatTextBoxType.Date)
             {
                 // Dates pass through when already DateTime; anything else is parsed as a string,
                 // so a non-string gives the converter null.

@@ -412,7 +412,7 @@ public static class InvoiceLogic
             selectCmd.AddField("CaseForClientPercentage");
             // Phase value 2 is compared as a literal here while other queries use
             // CasePhase.PhaseArchive, so the two must stay in step if phase numbering changes.
-            selectCmd.Where.AddWhere("CasesPhase", 2, DbFieldComparer.NotEqual);
+            selectCmd.Where.AddWhere("CasesPhase", 2, DbFieldComparer.NotEqualTo);
             selectCmd.Where.AddWhere("CasesIsDeleted", false);
             selectCmd.Where.AddWhere("ClientsIsDeleted", false);
             selectCmd.Where.AddWhere("CasesShowForPeriodBilling", true);
@@ -530,8 +530,8 @@ public static class InvoiceLogic
         Guid lawyerId, Guid companyId, Guid clientId)
     {
         var whereClause = new WhereClause();
-        whereClause.AddWhere("DisbursementsDate", endDate, DbFieldComparer.SmallerOrEqualTo);
-        whereClause.AddWhere("DisbursementsDate", startDate, DbFieldComparer.GreaterOrEqualTo);
+        whereClause.AddWhere("DisbursementsDate", endDate, DbFieldComparer.NotGreaterThan);
+        whereClause.AddWhere("DisbursementsDate", startDate, DbFieldComparer.NotSmallerThan);
         if (lawyerId != Guid.Empty)
             whereClause.AddWhere("CasesDefaultLawyerGUID", lawyerId);
         if (companyId != Guid.Empty)
@@ -598,8 +598,8 @@ public static class InvoiceLogic
                 false);
             selectCmd.AddInnerJoin("Cases", "BillableActivities.CasesGUID", "Cases.CasesGUID", false);
             selectCmd.Where.AddWhere("Activities.ActivitiesDistance", 0, DbFieldComparer.GreaterThan);
-            selectCmd.Where.AddWhere("BillableActivities.ActivitiesDate", endDate, DbFieldComparer.SmallerOrEqualTo);
-            selectCmd.Where.AddWhere("BillableActivities.ActivitiesDate", startDate, DbFieldComparer.GreaterOrEqualTo);
+            selectCmd.Where.AddWhere("BillableActivities.ActivitiesDate", endDate, DbFieldComparer.NotGreaterThan);
+            selectCmd.Where.AddWhere("BillableActivities.ActivitiesDate", startDate, DbFieldComparer.NotSmallerThan);
             if (filterLawyerId != Guid.Empty)
                 selectCmd.Where.AddWhere("BillableActivities.CasesDefaultLawyerGUID", filterLawyerId);
             if (filterCompanyId != Guid.Empty)
@@ -661,8 +661,8 @@ public static class InvoiceLogic
         Guid lawyerId, Guid companyId, Guid clientId)
     {
         var whereClause = new WhereClause();
-        whereClause.AddWhere("ActivitiesDate", endDate, DbFieldComparer.SmallerOrEqualTo);
-        whereClause.AddWhere("ActivitiesDate", startDate, DbFieldComparer.GreaterOrEqualTo);
+        whereClause.AddWhere("ActivitiesDate", endDate, DbFieldComparer.NotGreaterThan);
+        whereClause.AddWhere("ActivitiesDate", startDate, DbFieldComparer.NotSmallerThan);
         if (lawyerId != Guid.Empty)
             whereClause.AddWhere("CasesDefaultLawyerGUID", lawyerId);
         if (companyId != Guid.Empty)
@@ -835,13 +835,13 @@ public static class InvoiceLogic
             selectCmd.Where.AddWhere("ActivitiesIsDeleted", false);
             selectCmd.Where.AddWhere("ActivitiesIsCanceled", false);
             selectCmd.Where.AddWhere("ActivityForClientIsDeleted", false);
-            selectCmd.Where.AddWhere("CasesPhase", 2, DbFieldComparer.NotEqual);
+            selectCmd.Where.AddWhere("CasesPhase", 2, DbFieldComparer.NotEqualTo);
             // A DateTime with zero ticks (default(DateTime)) means no lower or upper bound on the
             // activity date.
             if (from.Ticks > 0)
-                selectCmd.Where.AddWhere("ActivitiesDate", from, DbFieldComparer.GreaterOrEqualTo);
+                selectCmd.Where.AddWhere("ActivitiesDate", from, DbFieldComparer.NotSmallerThan);
             if (till.Ticks > 0)
-                selectCmd.Where.AddWhere("ActivitiesDate", till, DbFieldComparer.SmallerOrEqualTo);
+                selectCmd.Where.AddWhere("ActivitiesDate", till, DbFieldComparer.NotGreaterThan);
             if (!includeAlreadyBilled)
                 selectCmd.Where.AddWhere("ActivityForClientIsBilled", false);
             if (clientId != Guid.Empty)
@@ -1009,7 +1009,7 @@ public static class InvoiceLogic
             // count.
             command.Where.AddWhere("CaseForClientPercentage", .005m,
                 DbFieldComparer.GreaterThan);
-            command.Where.AddWhere("CasesPhase", CasePhase.PhaseArchive, DbFieldComparer.NotEqual);
+            command.Where.AddWhere("CasesPhase", CasePhase.PhaseArchive, DbFieldComparer.NotEqualTo);
             // Filter zaken specifiek op type Default i.v.m. met cliënten wederpartijen
             command.Where.AddWhere("CasesType", CaseType.Default);
             if (companyStructure == Configuration.CompanyStructure.CompanyPerLawyer && senderIds != null)
@@ -1075,13 +1075,13 @@ public static class InvoiceLogic
             // Nog niet gefactureerd
             selectSub.Where.AddWhere("CasesIsDeleted", false);
             selectSub.Where.AddWhere("FeePoliciesType",
-                new[] {FeePolicyType.OneHourFee.IntegerValue, FeePolicyType.CompletePolicy.IntegerValue});
-            selectSub.Where.AddWhere("CasesPhase", CasePhase.PhaseArchive, DbFieldComparer.NotEqual);
+                new[] {FeePolicyType.OneHourFee.GetBaseValue(), FeePolicyType.CompletePolicy.GetBaseValue()});
+            selectSub.Where.AddWhere("CasesPhase", CasePhase.PhaseArchive, DbFieldComparer.NotEqualTo);
 
             // Filter zaken specifiek op type Default i.v.m. met cliënten wederpartijen
             selectSub.Where.AddWhere("CasesType", CaseType.Default);
-            selectSub.Where.AddWhere("ActivitiesDate", periodStart, DbFieldComparer.GreaterOrEqualTo);
-            selectSub.Where.AddWhere("ActivitiesDate", periodEnd, DbFieldComparer.SmallerOrEqualTo);
+            selectSub.Where.AddWhere("ActivitiesDate", periodStart, DbFieldComparer.NotSmallerThan);
+            selectSub.Where.AddWhere("ActivitiesDate", periodEnd, DbFieldComparer.NotGreaterThan);
 
             // Filter indien een bepaalde zaakeigenaar geselecteerd is (ze worden in een lijst meegegeven, meestal maar 1)
             if (companyStructure == Configuration.CompanyStructure.CompanyPerLawyer && senderIds != null)

@@ -808,7 +808,7 @@ namespace SolneTec.BusinessLayer
 					}
 					else
 					{
-						result.Add(variableName, value);
+						result.Add(CanonicalVariableName(variableName), value);
 					}
 
 					// The counter must be numeric, or the number is treated as not generated from
@@ -900,8 +900,25 @@ namespace SolneTec.BusinessLayer
 		}
 
 		/// <summary>
-		/// Accepts the name with or without brackets. Only OND, ADV and CAT are measured; the
-		/// COM/LAW/CAT aliases accepted by GetVariableValue return -1 here.
+		/// The name under which a code is measured and grouped: the English and long names that
+		/// GetVariableValue accepts map to JJJJ, JJ, K, OND, ADV and CAT.
+		/// </summary>
+		private static string CanonicalVariableName(string variableName)
+		{
+			switch (variableName)
+			{
+				case "YYYY": return "JJJJ";
+				case "YY": return "JJ";
+				case "Q": return "K";
+				case "COM": case "ONDERNEMING": case "COMPANY": return "OND";
+				case "LAW": case "ADVOCAAT": case "LAWYER": return "ADV";
+				case "CATEGORIE": case "CATEGORY": return "CAT";
+				default: return variableName;
+			}
+		}
+
+		/// <summary>
+		/// Accepts the name with or without brackets, and the other names of a code.
 		/// </summary>
 		private int CalculateVariableLength(string variableName)
 		{
@@ -909,6 +926,7 @@ namespace SolneTec.BusinessLayer
 
 			// eg '[OND]' => 'OND'
 			if (variableName.StartsWith("[")) variableName = variableName.Trim(new char[] { '[', ']' });
+			variableName = CanonicalVariableName(variableName);
 
 			if (variableName.Equals("JJJJ")) return 4;
 			if (variableName.Equals("YYYY")) return 4;
@@ -963,6 +981,18 @@ namespace SolneTec.BusinessLayer
 			UpdateClientNumberSucceeded = 2,										// requested number was not available, but update of old number succeeded
 			ClaimNumberForNewClientFailedNumberIsInUse = 3,							// requested number was not available, ClaimNumberForNewClient test was not executed, claiming number failed
 			ClaimNumberForNewClientSucceeded = 4									// no clients have requested number, requested number was claimed
+		};
+
+		/// <summary>
+		/// Return values for methods sp_ClaimCaseNumber, sp_ClaimCaseArchiveNumber and sp_ClaimInvoiceNumber
+		/// </summary>
+		private enum ClaimResult : int
+		{
+			UpdateNumberNotNeededNumberWasAlreadyClaimedForThisEntity = 0,	// requested number was already assigned to this entity
+			UpdateNumberFailedNumberIsInUse = 1,								// requested number was not available, this update failed
+			UpdateNumberSucceeded = 2,											// requested number was not available, but update of old number succeeded
+			ClaimNumberForNewEntityFailedNumberIsInUse = 3,						// requested number was not available, claiming number failed
+			ClaimNumberForNewEntitySucceeded = 4								// no entity has requested number, requested number was claimed
 		};
 	}
 }

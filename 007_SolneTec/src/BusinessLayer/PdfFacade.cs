@@ -8,7 +8,6 @@ using System.Threading;
 using System.Windows.Forms;
 using Norlania.Library;
 using Norlania.Library.DataTypes;
-using Norlania.Library.IO;
 using Norlania.Library.Printing;
 using Internationalization;
 using Microsoft.Win32;
@@ -225,7 +224,7 @@ namespace SolneTec.BusinessLayer
             {
                 get
                 {
-                    if (_cutePdfInstalled != Trivalent.Undecided) return TrivalentLogic.ToBool(_cutePdfInstalled);
+                    if (_cutePdfInstalled != Trivalent.Unknown) return TrivalentLogic.ToBool(_cutePdfInstalled);
 
                     _cutePdfInstalled = IsPrinterInstalled("Ixmemex PDF Printer").ToTrivalent();
 
@@ -237,7 +236,7 @@ namespace SolneTec.BusinessLayer
             {
                 get
                 {
-                    if (_microsoftPdfPrinterInstalled != Trivalent.Undecided) return TrivalentLogic.ToBool(_microsoftPdfPrinterInstalled);
+                    if (_microsoftPdfPrinterInstalled != Trivalent.Unknown) return TrivalentLogic.ToBool(_microsoftPdfPrinterInstalled);
 
                     _microsoftPdfPrinterInstalled = IsPrinterInstalled("Microsoft Print to PDF").ToTrivalent();
 
@@ -262,7 +261,7 @@ namespace SolneTec.BusinessLayer
                 get
                 {
                     // Either the released or the beta ProgID counts as installed.
-                    if (_pdfForgeInstalled == Trivalent.Undecided) _pdfForgeInstalled = ComTools.Exists("PDFCreator.JobQueue", "PDFCreatorBeta.JobQueue").ToTrivalent();
+                    if (_pdfForgeInstalled == Trivalent.Unknown) _pdfForgeInstalled = ComTools.Exists("PDFCreator.JobQueue", "PDFCreatorBeta.JobQueue").ToTrivalent();
                     
                     return TrivalentLogic.ToBool(_pdfForgeInstalled);
                 }
@@ -272,7 +271,7 @@ namespace SolneTec.BusinessLayer
             {
                 get
                 {
-                    if (_bioPdfInstalled == Trivalent.Undecided) _bioPdfInstalled = ComTools.Exists("bioPDF.PDFPrinterSettings", "Bullzip.PDFPrinterSettings").ToTrivalent();
+                    if (_bioPdfInstalled == Trivalent.Unknown) _bioPdfInstalled = ComTools.Exists("bioPDF.PDFPrinterSettings", "Bullzip.PDFPrinterSettings").ToTrivalent();
 
                     return TrivalentLogic.ToBool(_bioPdfInstalled);
                 }

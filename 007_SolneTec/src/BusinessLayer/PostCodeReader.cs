@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
 using Norlania.Library.DataTypes;
-using Norlania.Library.MultiLang;
 using SolneTec.BusinessLayer.Entities;
 
 namespace SolneTec.BusinessLayer

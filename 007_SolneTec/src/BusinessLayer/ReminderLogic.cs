@@ -52,7 +52,7 @@ namespace SolneTec.BusinessLayer
             periodAndInvoiceFilter.DoNotRemind = doNotRemind;
 
             periodAndInvoiceFilter.IsConcept = false;
-            periodAndInvoiceFilter.IsDebet = Trivalent.Yes;
+            periodAndInvoiceFilter.IsDebet = Trivalent.True;
             periodAndInvoiceFilter.IsPaid = NoPartialYes.No;
 
             // Limits invoices to the sending employee or company; any other sender type adds no
@@ -134,7 +134,7 @@ namespace SolneTec.BusinessLayer
 
             if (firstReminder)
             {
-                paymentFilter.InvoiceReminded = Trivalent.No;
+                paymentFilter.InvoiceReminded = Trivalent.False;
             }
 
             if (clientId != Guid.Empty)

@@ -644,8 +644,10 @@ namespace SolneTec.BusinessLayer
                         //Get the Body of the document
                         XElement firstBody = XElement.Parse(doc.MainDocumentPart.Document.Body.OuterXml);
 
-                        //Add the content of the Body to the Base document
-                        xBody.Add(firstBody);
+                        //Add the content of the Body to the Base document, before the base's closing section properties
+                        IEnumerable<XElement> bodyContent = firstBody.Elements().Where(element => element.Name.LocalName != "sectPr");
+                        XElement baseSectPr = xBody.Elements().LastOrDefault(element => element.Name.LocalName == "sectPr");
+                        if (baseSectPr != null) baseSectPr.AddBeforeSelf(bodyContent); else xBody.Add(bodyContent);
 
                         XElement xFirstFootnotes;
                         //Add the content of the Footnotes part to the Base document
@@ -660,7 +662,7 @@ namespace SolneTec.BusinessLayer
                             }
                             else
                             {
-                                xFootnotes.Add(xFirstFootnotes);
+                                xFootnotes.Add(xFirstFootnotes.Elements());
                             }
                         }
 
@@ -675,7 +677,7 @@ namespace SolneTec.BusinessLayer
                             }
                             else
                             {
-                                xEndnotes.Add(xFirstEndnotes);
+                                xEndnotes.Add(xFirstEndnotes.Elements());
                             }
                         }
 
@@ -690,7 +692,9 @@ namespace SolneTec.BusinessLayer
                             }
                             else
                             {
-                                xStyles.Add(xFirstStyles);
+                                // Only styles the base does not define yet are added.
+                                HashSet<string> styleIds = new HashSet<string>(xStyles.Elements().Select(style => (string)style.Attributes().FirstOrDefault(a => a.Name.LocalName == "styleId")));
+                                xStyles.Add(xFirstStyles.Elements().Where(style => style.Name.LocalName == "style" && !styleIds.Contains((string)style.Attributes().FirstOrDefault(a => a.Name.LocalName == "styleId"))));
                             }
                         }
                     }
@@ -736,9 +740,9 @@ namespace SolneTec.BusinessLayer
                     }
 
                     docCombined.MainDocumentPart.Document.Save();
-                    // docCombined is never disposed, so Flush is what writes the package into
+                    // docCombined is never disposed, so Save is what writes the package into
                     // stmCombined before ToArray reads it.
-                    docCombined.Package.Flush();
+                    docCombined.Save();
 
                 }
                 //Catch any exceptions that may occur and give them into an understandable form
@@ -789,7 +793,7 @@ namespace SolneTec.BusinessLayer
                 mainPart.DeleteParts(mainPart.FooterParts);
                 //Now that the header/footer parts are deleted, delete all of the references to the headers and footers
                 //Files must be unique, so referenced headers and footers in the document will produce a corrupt file
-                Document intDocument = mainPart.Document;
+                DocumentFormat.OpenXml.Wordprocessing.Document intDocument = mainPart.Document;
                 foreach (HeaderReference headerReference in intDocument.Descendants<HeaderReference>().ToList())
                 {
                     headerReference.Remove();

@@ -1,6 +1,5 @@
 using System;
 using System.Net.Mail;
-using Norlania.BusinessLogic.Localization;
 using SolneTec.BusinessLayer.Entities;
 using SolneTec.DatabaseLayer.Enumerations;
 

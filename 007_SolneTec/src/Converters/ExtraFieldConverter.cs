@@ -58,7 +58,7 @@ namespace SolneTec.Converters
                 case FlatTextBoxType.Decimal:
                     returnValue = NorlaniaToStringConverter.DecimalToOneDecimalString(decimalValue);
                     break;
-                case FlatTextBoxType.Numeric:
+                case FlatTextBoxType.Integer:
                     returnValue = decimalValue.ToString();
                     break;
                 case FlatTextBoxType.Money:

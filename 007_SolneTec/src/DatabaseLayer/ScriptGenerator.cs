@@ -16,7 +16,7 @@ namespace SolneTec.DatabaseLayer
 	public class ScriptGenerator
 	{
 		private readonly string _nameFile = string.Empty;
-		private DataCommandFactoryBase.DatabaseBackend _serverType = DataCommandFactoryBase.DatabaseBackend.MicrosoftSql;
+		private DataCommandFactoryBase.DatabaseBackend _serverType = DataCommandFactoryBase.DatabaseBackend.MicrosoftSQL;
 
 		public ScriptGenerator(string nameFile, DataCommandFactoryBase.DatabaseBackend serverType)
 		{
@@ -129,13 +129,13 @@ namespace SolneTec.DatabaseLayer
 
 			private IEnumerable<string> GetCorrectedNumberGeneratorColumnNames(DataCommandFactoryBase.DatabaseBackend serverType)
 			{
-				if (serverType == DataCommandFactoryBase.DatabaseBackend.MySql)
+				if (serverType == DataCommandFactoryBase.DatabaseBackend.MySQL)
 				{
 					// These four names are positional and must line up with the four columns read
 					// from the table.
 					return new List<string> { "NumberGeneratorName", "NumberGeneratorGroup", "NumberGeneratorLastNumber", "NumberGeneratorLastModifiedTime" };
 				}
-				else if (serverType == DataCommandFactoryBase.DatabaseBackend.MicrosoftSql)
+				else if (serverType == DataCommandFactoryBase.DatabaseBackend.MicrosoftSQL)
 				{
 					return new List<string> { "[Name]", "[Group]", "LastNumber", "NumberGeneratorLastModifiedTime" };
 				}
@@ -322,12 +322,12 @@ namespace SolneTec.DatabaseLayer
 
 		private bool IsMySql
 		{
-			get { return _serverType == DataCommandFactoryBase.DatabaseBackend.MySql; }
+			get { return _serverType == DataCommandFactoryBase.DatabaseBackend.MySQL; }
 		}
 
 		private bool IsMicrosoftSql
 		{
-			get { return _serverType == DataCommandFactoryBase.DatabaseBackend.MicrosoftSql; }
+			get { return _serverType == DataCommandFactoryBase.DatabaseBackend.MicrosoftSQL; }
 		}
 
 		private string SqlServerName

@@ -332,7 +332,7 @@ namespace SolneTec.License
                 }
             }
 
-            return new License(office: office, expiration: expiration, numberOfFeeEarners: feeEarners, modules: modules, requiredEmployee: requiredEmployee, maxWebAppUsers: maxWebAppUsers);
+            return new License(officeName: office, expirationDate: expiration, numberOfFeeEarners: feeEarners, modules: modules, requiredEmployee: requiredEmployee, maxWebAppUsers: maxWebAppUsers);
         }
 
         /// <summary>

@@ -1,5 +1,4 @@
 using Norlania.DataAccess.DataCommands;
-using Norlania.DataAccess.Exceptions;
 using Norlania.Library.Converters;
 using Norlania.Library.DataTypes;
 using Internationalization;
@@ -157,12 +156,13 @@ namespace SolneTec.Modules
         /// </summary>
         public DateTime GetStartDateOfSynchronization()
         {
-            return Configuration.Instance.GetSettingAsDateTime(DownloadPaymentsForInvoicesFromConfigurationKey, new DateTime(0));
+            return DateTools.TryParseIso8601String(Configuration.Instance.GetLegalEntitySettingAsString(LegalEntityId, DownloadPaymentsForInvoicesFromConfigurationKey, string.Empty), out DateTime startDate)
+                ? startDate : new DateTime(0);
         }
 
         /// <summary>
         /// Reads the flag straight from the OfficeConfiguration table so that its last-modified
-        /// time is available. The query filters on key only, not on legal entity.
+        /// time is available. The key carries the legal entity as SetImportIsRunningFlag writes it.
         /// </summary>
         public bool GetImportIsRunningFlag()
         {
@@ -171,7 +171,7 @@ namespace SolneTec.Modules
                 selectCmd.TableName = "OfficeConfiguration";
                 selectCmd.AddField("OfficeConfigurationValue");
                 selectCmd.AddField("OfficeConfigurationLastModifiedTime");
-                selectCmd.Where.AddWhere("OfficeConfigurationKey", ImportIsRunningConfigurationKey);
+                selectCmd.Where.AddWhere("OfficeConfigurationKey", LegalEntityId == Guid.Empty ? ImportIsRunningConfigurationKey : ImportIsRunningConfigurationKey + "_" + LegalEntityId);
                 selectCmd.Execute();
                 if (selectCmd.Read())
                 {
@@ -309,7 +309,7 @@ namespace SolneTec.Modules
             selectCmd.Where.AddWhere("InvoicesIsConcept", false);
             selectCmd.Where.AddWhere("InvoicesIsDeleted", false);
             selectCmd.Where.AddWhere("InvoicesTotal", 0m, DbFieldComparer.GreaterThan);
-            selectCmd.Where.AddWhere("InvoicesIsPaid", 1, DbFieldComparer.NotEquals);
+            selectCmd.Where.AddWhere("InvoicesIsPaid", 1, DbFieldComparer.NotEqualTo);
 
             // Zodra er geselecteerd is vanaf welke datum openstaande facturen gebruikt moeten worden.
             string downloadPaymentsForInvoicesFrom = HasDownloadPaymentsForInvoicesFromConfigurationKey ? Configuration.Instance.GetLegalEntitySettingAsString(LegalEntityId, DownloadPaymentsForInvoicesFromConfigurationKey, "") : null;
@@ -319,7 +319,7 @@ namespace SolneTec.Modules
                 {
                     if (DateTools.ValidDate(date))
                     {
-                        selectCmd.Where.AddWhere("InvoicesDate", date, DbFieldComparer.GreaterEqualThan);
+                        selectCmd.Where.AddWhere("InvoicesDate", date, DbFieldComparer.NotSmallerThan);
                     }
                 }
             }

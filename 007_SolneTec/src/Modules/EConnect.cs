@@ -260,7 +260,7 @@ namespace SolneTec.Modules
 
             GetAccountParties values = new GetAccountParties();
 
-            GetAccountPartiesResponse result = _client.GetAccountParties(GetAuthentication(), values);
+            GetAccountPartiesReponse result = _client.GetAccountParties(GetAuthentication(), values);
 
             foreach (PartyAccountDetails party in result.Results)
             {

@@ -1,3 +1,5 @@
+using Newtonsoft.Json;
+
 namespace SolneTec.Modules
 {
 	/// <summary>
@@ -5,9 +7,13 @@ namespace SolneTec.Modules
 	/// </summary>
 	public class ExactOnlineRefreshToken
 	{
+		[JsonProperty("access_token")]
 		public string AccessToken { get; set; }
+		[JsonProperty("token_type")]
 		public string TokenType { get; set; }
+		[JsonProperty("expires_in")]
 		public string ExpiresIn { get; set; }
+		[JsonProperty("refresh_token")]
 		public string RefreshToken { get; set; }
 
 		public ExactOnlineRefreshToken() { }

@@ -48,7 +48,7 @@ namespace SolneTec.Modules
 
         #endregion
 
-        public static List<ExactOnlineDivision> listExactOnlineDivision;
+        public static List<Exact.ExactOnlineDivision> listExactOnlineDivision;
 
         private static readonly StringEncryption StringEncryption = new StringEncryption();
 
@@ -307,7 +307,7 @@ namespace SolneTec.Modules
         {
             // The list is replaced before any check, so with no code or a failed call, callers get
             // an empty list and not the previous one.
-            listExactOnlineDivision = new List<ExactOnlineDivision>();
+            listExactOnlineDivision = new List<Exact.ExactOnlineDivision>();
 
             ReadConfigurationSettings();
 
@@ -341,7 +341,7 @@ namespace SolneTec.Modules
                             var xmlRoot = xmlDocument.DocumentElement;
                             foreach (XmlNode childXml in xmlRoot.ChildNodes)
                             {
-                                var exactOnlineDivision = new ExactOnlineDivision();
+                                var exactOnlineDivision = new Exact.ExactOnlineDivision();
                                 // Expects each child element to carry a Code attribute and to have
                                 // its description as its first child element.
                                 exactOnlineDivision.Code = childXml.Attributes["Code"].Value;

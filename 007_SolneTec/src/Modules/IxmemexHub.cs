@@ -1,5 +1,4 @@
 using Norlania.DataAccess.DataCommands;
-using Norlania.DataAccess.SqlQuery;
 using Norlania.Library;
 using Norlania.Library.DataTypes;
 using MySql.Data.MySqlClient;

@@ -1,8 +1,6 @@
 using Norlania.Library;
 using Norlania.Library.Converters;
 using Norlania.Library.DataTypes;
-using Norlania.PresentationLayer;
-using Norlania.PresentationLayer.Activities;
 using HtmlAgilityPack;
 using Internationalization;
 using Ookii.Dialogs.WinForms;
@@ -17,8 +15,6 @@ using System.Xml;
 using System.Xml.Linq;
 using SolneTec.BusinessLayer;
 using SolneTec.BusinessLayer.Entities;
-using SolneTec.PresentationLayer;
-using SolneTec.PresentationLayer.Activities;
 
 namespace SolneTec.Modules
 {

@@ -113,11 +113,11 @@ namespace SolneTec.Modules
                 {
                     list.Add(new TiqTimeUser()
                     {
-                        UserId = token.GetValue<long>("UserId"),
-                        Email = token.GetValue<string>("Email"),
-                        FirstName = token.GetValue<string>("FirstName"),
-                        LastName = token.GetValue<string>("LastName"),
-                        ExternalId = token.GetValue<string>("ExternalId")
+                        UserId = token.Value<long>("UserId"),
+                        Email = token.Value<string>("Email"),
+                        FirstName = token.Value<string>("FirstName"),
+                        LastName = token.Value<string>("LastName"),
+                        ExternalId = token.Value<string>("ExternalId")
                     });
                 }
 
@@ -184,15 +184,15 @@ namespace SolneTec.Modules
                     .Value<JArray>("Result")
                     .Select(token => new TiqTimeActivityDescription()
                     {
-                        TiqTimeId = token.GetValue<long>("WbsItemGlobalId"),
-                        Name = token.GetValue<string>("Name"),
-                        IsClosed = token.GetValue<bool>("IsClosed"),
-                        ExternalId = token.GetValue<string>("ExternalId")
+                        TiqTimeId = token.Value<long>("WbsItemGlobalId"),
+                        Name = token.Value<string>("Name"),
+                        IsClosed = token.Value<bool>("IsClosed"),
+                        ExternalId = token.Value<string>("ExternalId")
                     });
             }
             catch (Exception e)
             {
-                LogLogic.LogError(LogLogic.Component.TiqTime, "Kan lijst van TIQ Time gebruikers niet ophalen." + Environment.NewLine + e.AllMessages(Environment.NewLine));
+                LogLogic.LogError(LogLogic.Component.TiqTime, "Kan lijst van TIQ Time tijdregelomschrijvingen niet ophalen." + Environment.NewLine + e.AllMessages(Environment.NewLine));
                 return new List<TiqTimeActivityDescription>();
             }
         }
@@ -334,13 +334,13 @@ namespace SolneTec.Modules
         {
             return new TiqTimeCase()
             {
-                TiqTimeId = token.GetValue<long>("ProjectId"),
-                Name = token.GetValue<string>("ProjectName"),
-                ExternalId = token.GetValue<string>("ExternalId"),
-                IsArchived = token.GetValue<bool>("IsArchived"),
-                IsInternal = token.GetValue<bool>("IsInternal"),
-                RoundHoursTo = token.GetValue<int>("RoundHoursTo"),
-                IsRecofa = token.GetValue<bool>("IsRecofa")
+                TiqTimeId = token.Value<long>("ProjectId"),
+                Name = token.Value<string>("ProjectName"),
+                ExternalId = token.Value<string>("ExternalId"),
+                IsArchived = token.Value<bool>("IsArchived"),
+                IsInternal = token.Value<bool>("IsInternal"),
+                RoundHoursTo = token.Value<int>("RoundHoursTo"),
+                IsRecofa = token.Value<bool>("IsRecofa")
             };
         }
 
@@ -348,22 +348,22 @@ namespace SolneTec.Modules
         {
             return new TiqTimeBooking()
             {
-                BookingId = token.GetValue<long>("BookingId"),
-                Date = token.GetValue<DateTime>("Date"),
-                Description = token.GetValue<string>("Description"),
-                Amount = token.GetValue<decimal>("Amount"),
-                UserId = token.GetValue<long>("UserId"),
-                ProjectId = token.GetValue<long>("ProjectId"),
-                WbsItemGlobalId = token.GetValue<long>("WbsItemGlobalId"),
-                WbsItemGlobalName = token.GetValue<string>("WbsItemGlobalName"),
-                ExternalId = token.GetValue<string>("ExternalId"),
-                ExternalProjectId = token.GetValue<string>("ExternalProjectId"),
-                ExternalUserId = token.GetValue<string>("ExternalUserId"),
-                ExternalWbsItemGlobalId = token.GetValue<string>("ExternalWbsItemGlobalId"),
-                IsDone = token.GetValue<bool>("IsDone"),
-                IsExported = token.GetValue<bool>("IsExported"),
-                ExportDate = token.GetValue<DateTime>("ExportDate"),
-                IsExportFailed = token.GetValue<bool>("IsExportFailed")
+                BookingId = token.Value<long>("BookingId"),
+                Date = token.Value<DateTime>("Date"),
+                Description = token.Value<string>("Description"),
+                Amount = token.Value<decimal>("Amount"),
+                UserId = token.Value<long>("UserId"),
+                ProjectId = token.Value<long>("ProjectId"),
+                WbsItemGlobalId = token.Value<long>("WbsItemGlobalId"),
+                WbsItemGlobalName = token.Value<string>("WbsItemGlobalName"),
+                ExternalId = token.Value<string>("ExternalId"),
+                ExternalProjectId = token.Value<string>("ExternalProjectId"),
+                ExternalUserId = token.Value<string>("ExternalUserId"),
+                ExternalWbsItemGlobalId = token.Value<string>("ExternalWbsItemGlobalId"),
+                IsDone = token.Value<bool>("IsDone"),
+                IsExported = token.Value<bool>("IsExported"),
+                ExportDate = token.Value<DateTime>("ExportDate"),
+                IsExportFailed = token.Value<bool>("IsExportFailed")
             };
         }
 

@@ -3,7 +3,7 @@ using System.Data.SqlClient;
 
 namespace Norlania.DataAccess.DataCommands.WebDataCommands
 {
-	public partial class WebDataCommandFactory : DataCommandFactoryBase
+	public abstract partial class WebDataCommandFactory : DataCommandFactoryBase
 	{
 		internal static string GetSafeFieldName(string fieldName)
 		{

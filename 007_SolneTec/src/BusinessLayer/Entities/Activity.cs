@@ -9,7 +9,6 @@ using SolneTec.DatabaseLayer.Enumerations;
 using SolneTec.DatabaseLayer.DataQueryReaders;
 using Norlania.DataAccess;
 using Internationalization;
-using Norlania.Library.Extensions;
 
 namespace SolneTec.BusinessLayer.Entities
 {
@@ -179,23 +178,23 @@ namespace SolneTec.BusinessLayer.Entities
 
             if (_data.EmployeeId.Value == Guid.Empty)
             {
-                result.AddMessage(I.T("U heeft geen advocaat aan de tijdregel toegewezen."), DataValidationEnumeration.Error);
+                result.AddMessage(I.T("U heeft geen advocaat aan de tijdregel toegewezen."), DataValidationEnumeration.DataInvalid);
             }
 
             if (_data.Factor.Value < 0)
             {
-                result.AddMessage(I.T("U heeft een ongeldige factor ingevoerd. De factor kan niet negatief zijn."), DataValidationEnumeration.Warning);
+                result.AddMessage(I.T("U heeft een ongeldige factor ingevoerd. De factor kan niet negatief zijn."), DataValidationEnumeration.DataWarning);
             }
 
             // A factor above 2 is allowed but needs confirmation; a negative factor only warns.
             if (_data.Factor.Value > 2)
             {
-                result.AddMessage(I.T("Weet u zeker dat u deze tijdregel tegen factor {0} wilt declareren.", _data.Factor.Value.ToString()), DataValidationEnumeration.Question);
+                result.AddMessage(I.T("Weet u zeker dat u deze tijdregel tegen factor {0} wilt declareren.", _data.Factor.Value.ToString()), DataValidationEnumeration.DataWarning);
             }
 
             if (_data.Duration.Value <= 0)
             {
-                result.AddMessage(I.T("U heeft een tijdsduur van 0 minuten of minder opgegeven."), DataValidationEnumeration.Error);
+                result.AddMessage(I.T("U heeft een tijdsduur van 0 minuten of minder opgegeven."), DataValidationEnumeration.DataInvalid);
             }
 
             // 600 minutes is 10 hours; longer entries ask for confirmation instead of being
@@ -203,14 +202,14 @@ namespace SolneTec.BusinessLayer.Entities
             if (_data.Duration.Value > 600)
             {
                 result.AddMessage(I.T("U heeft een tijdsduur van meer dan 600 minuten opgegeven.") + Environment.NewLine +
-                                  I.T("Weet u zeker dat u meer dan 10 uur wilt schrijven?"), DataValidationEnumeration.Question);
+                                  I.T("Weet u zeker dat u meer dan 10 uur wilt schrijven?"), DataValidationEnumeration.DataWarning);
             }
 
             // The null-conditional lets entries without a case skip this check.
             if (Case?.CaseType == CaseType.Insolvency && _data.TijdschrijfgroepId.Value == Guid.Empty)
             {
                 result.AddMessage(I.T("U schrijft tijd in een insolventie-dossier en u heeft geen tijdschrijfgroep ingevuld.") + Environment.NewLine +
-                                  I.T("Weet u zeker dat u deze tijdregel zonder tijdschrijfgroep wilt wegschrijven?"), DataValidationEnumeration.Question);
+                                  I.T("Weet u zeker dat u deze tijdregel zonder tijdschrijfgroep wilt wegschrijven?"), DataValidationEnumeration.DataWarning);
             }
 
 			return result;
@@ -222,13 +221,13 @@ namespace SolneTec.BusinessLayer.Entities
 			// The 0.005 tolerance treats tiny rounding leftovers as not billed.
 			if (PercentageIsBilled > 0.005M)
 			{
-				result.AddMessage(I.T("Deze tijdregel '{0}' is reeds voor een deel gedeclareerd. U kunt deze dus niet verwijderen.", Description), DataValidationEnumeration.Warning);
+				result.AddMessage(I.T("Deze tijdregel '{0}' is reeds voor een deel gedeclareerd. U kunt deze dus niet verwijderen.", Description), DataValidationEnumeration.DataWarning);
 			}
 
 			// Only when nothing blocks the delete is the confirmation question added.
-			if (result.Validation == DataValidationEnumeration.Ok)
+			if (result.Validation == DataValidationEnumeration.DataOK)
 			{
-				result.AddMessage(I.T("Weet u zeker dat u deze tijdregel '{0}' wilt verwijderen?", Description), DataValidationEnumeration.Question);
+				result.AddMessage(I.T("Weet u zeker dat u deze tijdregel '{0}' wilt verwijderen?", Description), DataValidationEnumeration.DataWarning);
 			}
 			return result;
 		}

@@ -86,9 +86,9 @@ namespace SolneTec.BusinessLayer.Entities
 		{
             DataValidation validation = new DataValidation();
 
-            if (validation.Validation == DataValidationEnumeration.OK)
+            if (validation.Validation == DataValidationEnumeration.DataOK)
             {
-                validation.AddMessage(Internationalization.I.T("Weet u zeker dat u afkorting '{0}' wilt verwijderen?", this.Code), DataValidationEnumeration.WARNING);
+                validation.AddMessage(Internationalization.I.T("Weet u zeker dat u afkorting '{0}' wilt verwijderen?", this.Code), DataValidationEnumeration.DataWarning);
             }
 
             return validation;
@@ -130,30 +130,30 @@ namespace SolneTec.BusinessLayer.Entities
 
             if (_data.Abbreviation.Value.Length == 0)
             {
-                validation.AddMessage(I.T("U heeft geen afkorting ingevuld."), DataValidationEnumeration.ERROR);
+                validation.AddMessage(I.T("U heeft geen afkorting ingevuld."), DataValidationEnumeration.DataInvalid);
             }
 			
-			// A space is reported as INCOMPLETE rather than ERROR.
+			// A space is reported as DataMissing rather than DataInvalid.
 			if (_data.Abbreviation.Value.Contains(" "))
 			{
-				validation.AddMessage(I.T("De afkorting mag geen spatie bevatten."), DataValidationEnumeration.INCOMPLETE);
+				validation.AddMessage(I.T("De afkorting mag geen spatie bevatten."), DataValidationEnumeration.DataMissing);
 			}
 
 			if (_data.Description.Value.Length == 0)
 			{
-				validation.AddMessage(I.T("U heeft geen omschrijving ingevuld."), DataValidationEnumeration.ERROR);
+				validation.AddMessage(I.T("U heeft geen omschrijving ingevuld."), DataValidationEnumeration.DataInvalid);
 			}
 
 			// Factors below 0 or above 2 are allowed but each raises a warning asking for
 			// confirmation.
 			if (_data.Factor.Value < 0)
 			{
-				validation.AddMessage(I.T("Weet u zeker dat u standaard een negatieve factor wilt toepassen?"), DataValidationEnumeration.WARNING);
+				validation.AddMessage(I.T("Weet u zeker dat u standaard een negatieve factor wilt toepassen?"), DataValidationEnumeration.DataWarning);
 			}
 
 			if (_data.Factor.Value > 2)
 			{
-				validation.AddMessage(I.T("Weet u zeker dat u standaard een factor groter dan 2 wilt toepassen?"), DataValidationEnumeration.WARNING);
+				validation.AddMessage(I.T("Weet u zeker dat u standaard een factor groter dan 2 wilt toepassen?"), DataValidationEnumeration.DataWarning);
 			}
 
 			validation.ValidateMaxLength(ActivityAbbreviationCrud.Instance, _data);

@@ -9,13 +9,11 @@ using SolneTec.DatabaseLayer;
 using SolneTec.DatabaseLayer.DataCrud;
 using SolneTec.DatabaseLayer.DataQueryReaders;
 using SolneTec.DatabaseLayer.DataTypes;
-using SolneTec.DatabaseLayer.Query;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Norlania.Library.Converters;
 using Internationalization;
-using Norlania.Dutch.Personal;
 using static Internationalization.I;
 
 namespace SolneTec.BusinessLayer.Entities
@@ -25,7 +23,7 @@ namespace SolneTec.BusinessLayer.Entities
     /// Relationships are kept in memory, keyed by client id, with a DataStatus each, and are only
     /// written by Save.
     /// </summary>
-    public abstract class ActivityOrDisbursement<TClientRelationship> : IActivityOrDisbursement
+    public abstract class ActivityOrDisbursement<TClientRelationship> : IActivityOrDisbursement, IBusinessObject
         where TClientRelationship : IObjectClient, IBusinessObject, new()
     {
         protected Case _case = null;
@@ -85,10 +83,10 @@ namespace SolneTec.BusinessLayer.Entities
                     // enumerating it throws.
                     foreach (ClientRelationship relationship in _relationships.Values)
                     {
-                        if (relationship.Status == DataStatus.New || relationship.Status == DataStatus.Edited)
+                        if (relationship.Status == DataStatus.Added || relationship.Status == DataStatus.Updated)
                         {
                             relationship.Relationship.Save();
-                            relationship.Status = DataStatus.ReadFromDataBase;
+                            relationship.Status = DataStatus.None;
                         }
                         else if (relationship.Status == DataStatus.Deleted)
                         {
@@ -241,7 +239,7 @@ namespace SolneTec.BusinessLayer.Entities
                 ClientRelationship clientRelationship = new ClientRelationship()
                 {
                     Relationship = new TClientRelationship(),
-                    Status = DataStatus.ReadFromDataBase
+                    Status = DataStatus.None
                 };
                 clientRelationship.Relationship.SetData(value.Relationship);
                 // When the same client appears twice, the first link is kept and each later
@@ -312,9 +310,9 @@ namespace SolneTec.BusinessLayer.Entities
             relationship.Relationship.Percentage = percentage;
             // A link that was never saved stays New, so Save still inserts it rather than updating
             // it.
-            if (relationship.Status != DataStatus.New)
+            if (relationship.Status != DataStatus.Added)
             {
-                relationship.Status = DataStatus.Edited;
+                relationship.Status = DataStatus.Updated;
             }
         }
         protected void AddClientRelationship(TClientRelationship newRelationship, Guid clientId, decimal percentage)
@@ -325,7 +323,7 @@ namespace SolneTec.BusinessLayer.Entities
             ClientRelationship clientRelationship = new ClientRelationship()
             {
                 Relationship = newRelationship,
-                Status = DataStatus.New
+                Status = DataStatus.Added
             };
             _relationships.Add(clientId, clientRelationship);
         }
@@ -350,23 +348,23 @@ namespace SolneTec.BusinessLayer.Entities
             DataValidation valSum = new DataValidation();
             if (string.IsNullOrWhiteSpace(Data.Description.Value))
             {
-                valSum.AddMessage(T("U heeft geen omschrijving ingevoerd."), DataValidationEnumeration.Blocking);
+                valSum.AddMessage(T("U heeft geen omschrijving ingevoerd."), DataValidationEnumeration.DataInvalid);
             }
             if (Data.CaseId.Value == Guid.Empty)
             {
-                valSum.AddMessage(T("U heeft geen dossier ingevoerd."), DataValidationEnumeration.Blocking);
+                valSum.AddMessage(T("U heeft geen dossier ingevoerd."), DataValidationEnumeration.DataInvalid);
             }
             if (NorlaniaTypeConverter.IsDateUnknown(Data.Date.Value))
             {
-                valSum.AddMessage(T("U heeft geen datum ingevoerd."), DataValidationEnumeration.Blocking);
+                valSum.AddMessage(T("U heeft geen datum ingevoerd."), DataValidationEnumeration.DataInvalid);
             }
             else if (Data.Date.Value > DateTime.Today)
             {
-                valSum.AddMessage(T("De door u ingevulde datum ligt in de toekomst."), DataValidationEnumeration.Warning);
+                valSum.AddMessage(T("De door u ingevulde datum ligt in de toekomst."), DataValidationEnumeration.DataWarning);
             }
             else if (Data.Date.Value < DateTime.Today.AddMonths(-11))
             {
-                valSum.AddMessage(T("De door u ingevulde datum is langer dan 11 maanden geleden."), DataValidationEnumeration.Warning);
+                valSum.AddMessage(T("De door u ingevulde datum is langer dan 11 maanden geleden."), DataValidationEnumeration.DataWarning);
             }
 
             valSum.ValidateMaxLength(_crud, Data);

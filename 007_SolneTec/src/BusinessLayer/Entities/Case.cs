@@ -5,7 +5,6 @@ using Norlania.Library;
 using Norlania.Library.Converters;
 using Norlania.Library.DataStructure;
 using Norlania.Library.DataTypes;
-using Norlania.Library.Validation;
 using Internationalization;
 using System;
 using System.Collections.Generic;
@@ -125,7 +124,7 @@ namespace SolneTec.BusinessLayer.Entities
                 var toRemove = new List<ClientRelationship>();
                 foreach (ClientRelationship clientRelation in _relationships)
                 {
-                    if (clientRelation.Status == Norlania.BusinessLogic.DataStatus.New || clientRelation.Status == Norlania.BusinessLogic.DataStatus.Changed)
+                    if (clientRelation.Status == Norlania.BusinessLogic.DataStatus.Added || clientRelation.Status == Norlania.BusinessLogic.DataStatus.Updated)
                     {
                         clientRelation.Relationship.Save();
                     }
@@ -136,7 +135,7 @@ namespace SolneTec.BusinessLayer.Entities
                     }
                     // Every processed entry, including deleted ones about to be removed, is reset
                     // so a second Save does not repeat the work.
-                    clientRelation.Status = Norlania.BusinessLogic.DataStatus.NoChanges;
+                    clientRelation.Status = Norlania.BusinessLogic.DataStatus.None;
                 }
 
                 // Removal happens after the loop because removing from the collection while
@@ -151,10 +150,10 @@ namespace SolneTec.BusinessLayer.Entities
                 // changes above.
                 if (isCaseTypeJustChanged)
                 {
-                    var nonProDeoClients = _relationships.Where(r => r.Relationship.IsProDeo != Trivalent.No);
+                    var nonProDeoClients = _relationships.Where(r => r.Relationship.IsProDeo != Trivalent.False);
                     foreach (ClientRelationship clientRelation in nonProDeoClients)
                     {
-                        clientRelation.Relationship.IsProDeo = Trivalent.No;
+                        clientRelation.Relationship.IsProDeo = Trivalent.False;
                         clientRelation.Relationship.Save();
                     }
                 }
@@ -229,7 +228,7 @@ namespace SolneTec.BusinessLayer.Entities
                 var item = new ClientRelationship();
                 item.Relationship = new CaseClient(data.Relationship);
                 item.Client = new Client((ClientData)(object)data.Data);
-                item.Status = Norlania.BusinessLogic.DataStatus.NoChanges;
+                item.Status = Norlania.BusinessLogic.DataStatus.None;
                 _relationships.Add(item);
             }
         }
@@ -319,7 +318,7 @@ namespace SolneTec.BusinessLayer.Entities
 
             var inter = new ClientRelationship();
             inter.Relationship = relationship;
-            inter.Status = Norlania.BusinessLogic.DataStatus.New;
+            inter.Status = Norlania.BusinessLogic.DataStatus.Added;
 
             _relationships.Add(inter);
 
@@ -339,7 +338,7 @@ namespace SolneTec.BusinessLayer.Entities
             if (relationship == null || relationship.Relationship.ClientId == clientId) return;
 
             relationship.Relationship.ClientId = clientId;
-            if (relationship.Status != Norlania.BusinessLogic.DataStatus.New) relationship.Status = Norlania.BusinessLogic.DataStatus.Changed;
+            if (relationship.Status != Norlania.BusinessLogic.DataStatus.Added) relationship.Status = Norlania.BusinessLogic.DataStatus.Updated;
         }
 
         public void UpdateClientRelationship(Guid relationshipId, Trivalent proDeo)
@@ -351,7 +350,7 @@ namespace SolneTec.BusinessLayer.Entities
             if (relationship == null || relationship.Relationship.IsProDeo == proDeo) return;
 
             relationship.Relationship.IsProDeo = proDeo;
-            if (relationship.Status != Norlania.BusinessLogic.DataStatus.New) relationship.Status = Norlania.BusinessLogic.DataStatus.Changed;
+            if (relationship.Status != Norlania.BusinessLogic.DataStatus.Added) relationship.Status = Norlania.BusinessLogic.DataStatus.Updated;
         }
 
         public void UpdateClientRelationship(Guid relationshipId, decimal percentage)
@@ -363,7 +362,7 @@ namespace SolneTec.BusinessLayer.Entities
             if (relationship == null || relationship.Relationship.Percentage == percentage) return;
 
             relationship.Relationship.Percentage = percentage;
-            if (relationship.Status != Norlania.BusinessLogic.DataStatus.New) relationship.Status = Norlania.BusinessLogic.DataStatus.Changed;
+            if (relationship.Status != Norlania.BusinessLogic.DataStatus.Added) relationship.Status = Norlania.BusinessLogic.DataStatus.Updated;
         }
 
         public void UpdateClientRelationship(Guid relationshipId, Guid clientId, Client party, decimal percentage, Trivalent proDeo, int roleNumber, string yourReference, Guid contactPersonId, string sendInvoiceTo, string sendInvoiceCc)
@@ -400,8 +399,8 @@ namespace SolneTec.BusinessLayer.Entities
                 relationship.Relationship.Client = party;
             }
 
-            if (relationship.Status != Norlania.BusinessLogic.DataStatus.New)
-                relationship.Status = Norlania.BusinessLogic.DataStatus.Changed;
+            if (relationship.Status != Norlania.BusinessLogic.DataStatus.Added)
+                relationship.Status = Norlania.BusinessLogic.DataStatus.Updated;
         }
 
         /// <summary>
@@ -421,8 +420,8 @@ namespace SolneTec.BusinessLayer.Entities
             relationship.Relationship.SendInvoiceTo = sendInvoiceTo;
             relationship.Relationship.SendInvoiceCc = sendInvoiceCc;
 
-            if (relationship.Status != Norlania.BusinessLogic.DataStatus.New)
-                relationship.Status = Norlania.BusinessLogic.DataStatus.Changed;
+            if (relationship.Status != Norlania.BusinessLogic.DataStatus.Added)
+                relationship.Status = Norlania.BusinessLogic.DataStatus.Updated;
         }
 
         public void SetRoleForClient(Guid clientId, Role newRole)
@@ -434,7 +433,7 @@ namespace SolneTec.BusinessLayer.Entities
             if (relationship == null || relationship.Relationship.Role == newRole) return;
 
             relationship.Relationship.Role = newRole;
-            if (relationship.Status != Norlania.BusinessLogic.DataStatus.New) relationship.Status = Norlania.BusinessLogic.DataStatus.Changed;
+            if (relationship.Status != Norlania.BusinessLogic.DataStatus.Added) relationship.Status = Norlania.BusinessLogic.DataStatus.Updated;
         }
 
         /// <summary>
@@ -463,7 +462,7 @@ namespace SolneTec.BusinessLayer.Entities
                 if (relationship.Relationship.RoleNumber == 0)
                 {
                     relationship.Relationship.Percentage = percentage;
-                    if (relationship.Status != Norlania.BusinessLogic.DataStatus.New) relationship.Status = Norlania.BusinessLogic.DataStatus.Changed;
+                    if (relationship.Status != Norlania.BusinessLogic.DataStatus.Added) relationship.Status = Norlania.BusinessLogic.DataStatus.Updated;
                 }
             }
         }
@@ -479,7 +478,7 @@ namespace SolneTec.BusinessLayer.Entities
             var relationship = GetClientRelationshipByRelationshipId(relationshipId);
             if (relationship == null) return;
 
-            if (relationship.Status == Norlania.BusinessLogic.DataStatus.New)
+            if (relationship.Status == Norlania.BusinessLogic.DataStatus.Added)
             {
                 _relationships.Remove(relationship);
                 return;
@@ -504,7 +503,7 @@ namespace SolneTec.BusinessLayer.Entities
             var relationship = new ClientRelationship();
             relationship.Relationship = new CaseClient(relationshipData);
             relationship.Client = new Client(clientData);
-            relationship.Status = Norlania.BusinessLogic.DataStatus.NoChanges;
+            relationship.Status = Norlania.BusinessLogic.DataStatus.None;
 
             _relationships.Add(relationship);
         }
@@ -630,7 +629,7 @@ namespace SolneTec.BusinessLayer.Entities
             var disbursementFilter = new DisbursementFilter();
             disbursementFilter.CaseId = Id;
             disbursementFilter.IsBilled = NoPartialYes.No;
-            disbursementFilter.IsCanceled = Trivalent.No;
+            disbursementFilter.IsCanceled = Trivalent.False;
 
             var disbursementList = new DisbursementList();
             disbursementList.ReadList(disbursementFilter);
@@ -1143,17 +1142,17 @@ namespace SolneTec.BusinessLayer.Entities
             var activities = new ActivityList();
             activities.ReadList(activityFilter);
             if (activities.Count > 0)
-                validation.AddMessage(I.P("Er is reeds {0} tijdregel voor dit dossier ingevoerd.", "Er zijn reeds {0} tijdregels voor dit dossier ingevoerd.", activities.Count), Norlania.BusinessLogic.DataValidationEnumeration.Warning);
+                validation.AddMessage(I.P("Er is reeds {0} tijdregel voor dit dossier ingevoerd.", "Er zijn reeds {0} tijdregels voor dit dossier ingevoerd.", activities.Count), Norlania.BusinessLogic.DataValidationEnumeration.DataWarning);
 
             var disbursementFilter = new DisbursementFilter();
             disbursementFilter.CaseId = Id;
             var disbursements = new DisbursementList();
             disbursements.ReadList(disbursementFilter);
             if (disbursements.Count > 0)
-                validation.AddMessage(I.P("Er is reeds {0} verschot voor dit dossier ingevoerd.", "Er zijn reeds {0} verschotten voor dit dossier ingevoerd.", disbursements.Count), Norlania.BusinessLogic.DataValidationEnumeration.Warning);
+                validation.AddMessage(I.P("Er is reeds {0} verschot voor dit dossier ingevoerd.", "Er zijn reeds {0} verschotten voor dit dossier ingevoerd.", disbursements.Count), Norlania.BusinessLogic.DataValidationEnumeration.DataWarning);
 
-            if (validation.Validation == Norlania.BusinessLogic.DataValidationEnumeration.Validated)
-                validation.AddMessage(I.T("Weet u zeker dat u dit dossier '{0}' wilt verwijderen?", Name), Norlania.BusinessLogic.DataValidationEnumeration.Question);
+            if (validation.Validation == Norlania.BusinessLogic.DataValidationEnumeration.DataOK)
+                validation.AddMessage(I.T("Weet u zeker dat u dit dossier '{0}' wilt verwijderen?", Name), Norlania.BusinessLogic.DataValidationEnumeration.DataWarning);
 
             return validation;
         }
@@ -1215,18 +1214,18 @@ namespace SolneTec.BusinessLayer.Entities
         {
             Norlania.BusinessLogic.DataValidation validation = new Norlania.BusinessLogic.DataValidation();
 
-            if (String.IsNullOrWhiteSpace(_data.Name.Value)) validation.AddMessage(I.T("U heeft geen dossiernaam ingevuld."), Norlania.BusinessLogic.DataValidationEnumeration.Error);
-            if (_data.EmployeeId.Value == Guid.Empty) validation.AddMessage(I.T("U heeft geen advocaat aan het dossier toegewezen."), Norlania.BusinessLogic.DataValidationEnumeration.Error);
+            if (String.IsNullOrWhiteSpace(_data.Name.Value)) validation.AddMessage(I.T("U heeft geen dossiernaam ingevuld."), Norlania.BusinessLogic.DataValidationEnumeration.DataInvalid);
+            if (_data.EmployeeId.Value == Guid.Empty) validation.AddMessage(I.T("U heeft geen advocaat aan het dossier toegewezen."), Norlania.BusinessLogic.DataValidationEnumeration.DataInvalid);
             // The policy is required only for normal and collection cases.
-            if ((_data.Type.Value == CaseType.Undefined || _data.Type.Value == CaseType.Incasso) && _data.FeePolicyId.Value == Guid.Empty) validation.AddMessage(I.T("U heeft geen tariefbeleid aan het dossier gekoppeld."), Norlania.BusinessLogic.DataValidationEnumeration.Error);
+            if ((_data.Type.Value == CaseType.Undefined || _data.Type.Value == CaseType.Incasso) && _data.FeePolicyId.Value == Guid.Empty) validation.AddMessage(I.T("U heeft geen tariefbeleid aan het dossier gekoppeld."), Norlania.BusinessLogic.DataValidationEnumeration.DataInvalid);
 
             // Alleen bij 'normale' dossiers en incasso-dossiers percentages controleren.
             if ((_data.Type.Value == CaseType.Undefined || _data.Type.Value == CaseType.Incasso) && _relationships != null && _relationships.Count > 0)
             {
                 decimal percentageSum = CaseForClientPercentageSum;
                 string stringPercentage = NorlaniaToStringConverter.PercentageToPrintableString(percentageSum);
-                if (percentageSum < 0.999m) validation.AddMessage(I.T("De verschillende percentages die the cliënten in dit dossier dienen te betalen tellen niet op tot 100%. Met de huidige verhouding wordt {0} gedeclareerd.", stringPercentage), Norlania.BusinessLogic.DataValidationEnumeration.Question);
-                if (percentageSum > 1.001m) validation.AddMessage(I.T("De verschillende percentages die the cliënten in dit dossier dienen te betalen komt boven de 100%. Met de huidige verhouding wordt {0} gedeclareerd.", stringPercentage), Norlania.BusinessLogic.DataValidationEnumeration.Question);
+                if (percentageSum < 0.999m) validation.AddMessage(I.T("De verschillende percentages die the cliënten in dit dossier dienen te betalen tellen niet op tot 100%. Met de huidige verhouding wordt {0} gedeclareerd.", stringPercentage), Norlania.BusinessLogic.DataValidationEnumeration.DataWarning);
+                if (percentageSum > 1.001m) validation.AddMessage(I.T("De verschillende percentages die the cliënten in dit dossier dienen te betalen komt boven de 100%. Met de huidige verhouding wordt {0} gedeclareerd.", stringPercentage), Norlania.BusinessLogic.DataValidationEnumeration.DataWarning);
             }
 
             validation.ValidateMaxLength(CaseCrud.Instance, _data);
@@ -1665,7 +1664,7 @@ namespace SolneTec.BusinessLayer.Entities
             {
                 var deadlineFilter = new DeadlineFilter();
                 deadlineFilter.CaseId = this.Id;
-                deadlineFilter.IsFinished = Trivalent.No;
+                deadlineFilter.IsFinished = Trivalent.False;
                 var deadlines = new DeadlineList();
                 deadlines.ReadList(deadlineFilter);
                 return deadlines;

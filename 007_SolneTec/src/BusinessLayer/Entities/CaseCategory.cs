@@ -1,7 +1,6 @@
 using System;
 using Norlania.BusinessLogic;
 using Norlania.DataAccess.AbstractClasses;
-using Norlania.DataAccess.DataFilters;
 using Internationalization;
 using SolneTec.DatabaseLayer.DataCrud;
 using SolneTec.DatabaseLayer.DataFilters;
@@ -57,8 +56,8 @@ namespace SolneTec.BusinessLayer.Entities {
     /// </summary>
     public Norlania.BusinessLogic.DataValidation DeleteValidation() {
       DataValidation validation = new DataValidation();
-      if (validation.Validation == DataValidationEnumeration.Ok) {
-        validation.AddMessage(I.T("Weet u zeker dat u categorie '{0}' wilt verwijderen?", new object[] { Name }), DataValidationEnumeration.Question);
+      if (validation.Validation == DataValidationEnumeration.DataOK) {
+        validation.AddMessage(I.T("Weet u zeker dat u categorie '{0}' wilt verwijderen?", new object[] { Name }), DataValidationEnumeration.DataWarning);
       }
       return validation;
     }
@@ -84,10 +83,10 @@ namespace SolneTec.BusinessLayer.Entities {
       DataValidation validation = new DataValidation();
       // Code and Name are read without a null check, so both must be non-null before validating.
       if (_data.Code.Value.Length == 0) {
-        validation.AddMessage(I.T("U heeft geen categorie ingevuld."), DataValidationEnumeration.Error);
+        validation.AddMessage(I.T("U heeft geen categorie ingevuld."), DataValidationEnumeration.DataInvalid);
       }
       if (_data.Name.Value.Length == 0) {
-        validation.AddMessage(I.T("U heeft geen omschrijving ingevuld."), DataValidationEnumeration.Error);
+        validation.AddMessage(I.T("U heeft geen omschrijving ingevuld."), DataValidationEnumeration.DataInvalid);
       }
       validation.ValidateMaxLength(CaseCategoryCrud.Instance, _data);
       return validation;

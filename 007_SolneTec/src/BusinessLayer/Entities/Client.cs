@@ -9,7 +9,6 @@ using Norlania.BusinessLogic;
 using Norlania.DataAccess.AbstractClasses;
 using Norlania.DataAccess.DataCommands;
 using Norlania.Library.DataTypes;
-using Norlania.Library.Security;
 using SolneTec.DatabaseLayer.DataCrud;
 using SolneTec.DatabaseLayer.DataFilters;
 using SolneTec.DatabaseLayer.DataQueryReaders;
@@ -809,7 +808,7 @@ namespace SolneTec.BusinessLayer.Entities
 
             string head = string.Empty;
 
-            Configuration.InvoiceShowPersonName showPersonSetting = (Configuration.InvoiceShowPersonName)Configuration.Instance.GetSettingAsByte(Configuration.SettingFileSettings.InvoiceShowPersonsName, (byte)Configuration.InvoiceShowPersonName.ShowPersonNameWithTAV);
+            Configuration.InvoiceShowPersonName showPersonSetting = (Configuration.InvoiceShowPersonName)Configuration.Instance.GetSettingAsByte(Configuration.INVOICE_SHOW_PERSONS_NAME, (byte)Configuration.InvoiceShowPersonName.ShowPersonNameWithTAV);
 
             if ("NL".Equals(this.CountryClass.Code))
             {
@@ -1398,7 +1397,7 @@ namespace SolneTec.BusinessLayer.Entities
                 CaseRelationship r = new CaseRelationship();
                 r.Case = new Case((CaseData)caseClient.Data);
                 r.Relationship = new CaseClient(caseClient.Relationship);
-                r.Status = DataStatus.Unchanged;
+                r.Status = DataStatus.None;
                 this._caseRelationships.Add(r);
             }
         }
@@ -1442,7 +1441,7 @@ namespace SolneTec.BusinessLayer.Entities
                 ActivityRelationship r = new ActivityRelationship();
                 r.Activity = new Activity((ActivityData)activityClient.Data);
                 r.Relationship = new ActivityClient(activityClient.Relationship);
-                r.Status = DataStatus.Unchanged;
+                r.Status = DataStatus.None;
                 collectionOnEntityLevel.Add(r);
             }
         }
@@ -1518,7 +1517,7 @@ namespace SolneTec.BusinessLayer.Entities
                 DisbursementRelationship r = new DisbursementRelationship();
                 r.Disbursement = new Disbursement((DisbursementData)disbursementClient.Data);
                 r.Relationship = new DisbursementClient(disbursementClient.Relationship);
-                r.Status = DataStatus.Unchanged;
+                r.Status = DataStatus.None;
                 collectionOnEntityLevel.Add(r);
             }
         }
@@ -1666,9 +1665,9 @@ namespace SolneTec.BusinessLayer.Entities
             this.InitCaseRelationships();
             foreach (CaseRelationship cr in this._caseRelationships)
             {
-                // Only relationships explicitly marked as not pro deo add fees; Trivalent.Yes and
+                // Only relationships explicitly marked as not pro deo add fees; Trivalent.True and
                 // any unset value are both skipped.
-                if (cr.Relationship.IsProDeo == Trivalent.No)
+                if (cr.Relationship.IsProDeo == Trivalent.False)
                 {
                     FeePolicy feePolicy = cr.Case.FeePolicy;
                     // Only hourly and complete fee policies bill per activity; other policy types
@@ -1677,7 +1676,7 @@ namespace SolneTec.BusinessLayer.Entities
                     {
                         foreach (ActivityRelationship ar in GetNonBilledActivities(filterOnDate, tillDate, cr.Case.Id))
                         {
-                            HourFee hourFee = feePolicy.GetHourRate(ar.Activity.EmployeeId, ar.Activity.Date);
+                            HourRate hourFee = feePolicy.GetHourRate(ar.Activity.EmployeeId, ar.Activity.Date);
                             decimal employeePercentage = ClientRelatedPropertiesLookup.Instance.GetActivityClientFactor(this.Id, ar.Activity.Id);
                             // Office costs are applied as a multiplier: a percentage of 0.06 gives
                             // 1.06, and a policy without office costs gives exactly 1.
@@ -1730,13 +1729,13 @@ namespace SolneTec.BusinessLayer.Entities
             foreach (CaseRelationship cls in this.GetAllCaseRelationships())
             {
                 if (cls.Case.IsArchived == false)
-                    validation.AddMessage(Internationalization.I.T("Nog niet alle dossiers voor relatie {0} zijn gearchiveerd.", FullName) + Environment.NewLine + Internationalization.I.T("Dossier {0} is nog niet gearchiveerd.", cls.Case.Name), DataValidationEnumeration.NotValid);
+                    validation.AddMessage(Internationalization.I.T("Nog niet alle dossiers voor relatie {0} zijn gearchiveerd.", FullName) + Environment.NewLine + Internationalization.I.T("Dossier {0} is nog niet gearchiveerd.", cls.Case.Name), DataValidationEnumeration.DataInvalid);
             }
 
             // The confirmation question is added only when no case blocks deletion, so the user is
             // never asked to confirm an invalid delete.
-            if (validation.Validation == DataValidationEnumeration.Valid)
-                validation.AddMessage(Internationalization.I.T("Weet u zeker dat u relatie {0} wilt verwijderen?", FullName), DataValidationEnumeration.Question);
+            if (validation.Validation == DataValidationEnumeration.DataOK)
+                validation.AddMessage(Internationalization.I.T("Weet u zeker dat u relatie {0} wilt verwijderen?", FullName), DataValidationEnumeration.DataWarning);
             return validation;
         }
 
@@ -1813,7 +1812,7 @@ namespace SolneTec.BusinessLayer.Entities
 
             if (this.Surname.Length == 0 && this.CompanyName.Length == 0)
             {
-                validation.AddMessage(Internationalization.I.T("U heeft geen achternaam of bedrijfsnaam opgegeven. Voer minimaal één van de namen in."), DataValidationEnumeration.Invalid);
+                validation.AddMessage(Internationalization.I.T("U heeft geen achternaam of bedrijfsnaam opgegeven. Voer minimaal één van de namen in."), DataValidationEnumeration.DataInvalid);
             }
             // Zero ticks means no birth date was entered; the year checks and the gender question
             // apply only when a date is present.
@@ -1822,21 +1821,21 @@ namespace SolneTec.BusinessLayer.Entities
                 // The range is relative to the current year: in 2024 anything before 1924 or after
                 // 2019 raises a question, not an error.
                 if (this.BirthDate.Year < DateTime.Today.Year - 100)
-                    validation.AddMessage(Internationalization.I.T("Weet u zeker dat uw relatie voor {0} is geboren?", (DateTime.Today.Year - 100)), DataValidationEnumeration.Question);
+                    validation.AddMessage(Internationalization.I.T("Weet u zeker dat uw relatie voor {0} is geboren?", (DateTime.Today.Year - 100)), DataValidationEnumeration.DataWarning);
                 if (this.BirthDate.Year > DateTime.Today.Year - 5)
-                    validation.AddMessage(Internationalization.I.T("Weet u zeker dat uw relatie na {0} is geboren?", (DateTime.Today.Year - 5)), DataValidationEnumeration.Question);
+                    validation.AddMessage(Internationalization.I.T("Weet u zeker dat uw relatie na {0} is geboren?", (DateTime.Today.Year - 5)), DataValidationEnumeration.DataWarning);
                 if (this.UnknownGender)
-                    validation.AddMessage(Internationalization.I.T("U heeft geen geslacht ingevuld voor uw relatie."), DataValidationEnumeration.Question);
+                    validation.AddMessage(Internationalization.I.T("U heeft geen geslacht ingevuld voor uw relatie."), DataValidationEnumeration.DataWarning);
             }
             if (this.StreetName.Length > 0 && this.HouseNumber.Length == 0)
             {
-                validation.AddMessage(Internationalization.I.T("U heeft wel een straat maar geen huisnummer ingevuld."), DataValidationEnumeration.Question);
+                validation.AddMessage(Internationalization.I.T("U heeft wel een straat maar geen huisnummer ingevuld."), DataValidationEnumeration.DataWarning);
             }
             if (this.SendPdfInvoice || this.UseEconnect)
             {
                 if (!MailTools.IsValidEmailAddress(this.BillingEmailAddress))
                 {
-                    validation.AddMessage(Internationalization.I.T("Geen geldig e-mailadres. Om pdf-facturen te kunnen sturen dient u een geldig e-mail adres op te geven."), DataValidationEnumeration.Question);
+                    validation.AddMessage(Internationalization.I.T("Geen geldig e-mailadres. Om pdf-facturen te kunnen sturen dient u een geldig e-mail adres op te geven."), DataValidationEnumeration.DataWarning);
                 }
             }
 
@@ -1845,7 +1844,7 @@ namespace SolneTec.BusinessLayer.Entities
             if (!string.IsNullOrWhiteSpace(this.Number) && !NumberGenerator.Instance.ClaimClientNumber(this.Number, this.Id))
             {
                 string clientNames = ClientLogic.GetClientNamesWithFollowingNumber(this.Number, this.Id);
-                validation.AddMessage(Internationalization.I.T("Het debiteurnummer '{0}' is reeds in gebruik. Weet u zeker dat u deze nieuwe relatie hetzelfde nummer wilt geven als {1}?", this.Number, clientNames), DataValidationEnumeration.Question);
+                validation.AddMessage(Internationalization.I.T("Het debiteurnummer '{0}' is reeds in gebruik. Weet u zeker dat u deze nieuwe relatie hetzelfde nummer wilt geven als {1}?", this.Number, clientNames), DataValidationEnumeration.DataWarning);
             }
 
             // Length validation
@@ -2071,7 +2070,7 @@ namespace SolneTec.BusinessLayer.Entities
             public override string ToString()
             {
                 string s = this.Case.ToString();
-                if (this.Relationship.IsProDeo == Trivalent.Yes)
+                if (this.Relationship.IsProDeo == Trivalent.True)
                 {
                     s += " " + Internationalization.I.T("(toevoeging)");
                 }

@@ -66,9 +66,9 @@ namespace SolneTec.BusinessLayer.Entities
 			DataValidation result = new DataValidation();
 			// A freshly constructed validation is checked before adding the question, so a
 			// question is only asked when nothing has marked the deletion invalid.
-			if (result.Validation == DataValidationEnumeration.Valid)
+			if (result.Validation == DataValidationEnumeration.DataOK)
 				result.AddMessage(I.T("Weet u zeker dat u categorie '{0}' wilt verwijderen?", Name),
-					DataValidationEnumeration.Question);
+					DataValidationEnumeration.DataWarning);
 			return result;
 		}
 
@@ -119,9 +119,9 @@ namespace SolneTec.BusinessLayer.Entities
 			// Length is read directly, so a null Code or Name would throw instead of producing a
 			// validation message; both checks run so all missing fields are reported together.
 			if (_data.Code.Value.Length == 0)
-				result.AddMessage(I.T("U heeft geen categorie ingevuld."), DataValidationEnumeration.Invalid);
+				result.AddMessage(I.T("U heeft geen categorie ingevuld."), DataValidationEnumeration.DataInvalid);
 			if (_data.Name.Value.Length == 0)
-				result.AddMessage(I.T("U heeft geen omschrijving ingevuld."), DataValidationEnumeration.Invalid);
+				result.AddMessage(I.T("U heeft geen omschrijving ingevuld."), DataValidationEnumeration.DataInvalid);
 			// Length limits come from the crud's column definitions and are checked after the
 			// required-field messages.
 			result.ValidateMaxLength(ClientCategoryCrud.Instance, _data);

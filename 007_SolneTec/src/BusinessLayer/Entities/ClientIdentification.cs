@@ -5,7 +5,6 @@ using Norlania.Library.Converters;
 using Newtonsoft.Json;
 using System;
 using SolneTec.BusinessLayer.Entities.Lists;
-using SolneTec.BusinessLayer.TransferObjects;
 using SolneTec.DatabaseLayer.DataCrud;
 using SolneTec.DatabaseLayer.DataFilters;
 using SolneTec.DatabaseLayer.DataTypes;

@@ -90,11 +90,11 @@ namespace SolneTec.BusinessLayer.Entities
             // validation.
             if (_data.Name.Value == null || _data.Name.Value.Length == 0)
             {
-                valSum.AddMessage(T("U heeft geen naam ingevuld."), DataValidationEnumeration.Blocking);
+                valSum.AddMessage(T("U heeft geen naam ingevuld."), DataValidationEnumeration.DataInvalid);
             }
             if (_data.Code.Value == null || _data.Code.Value.Length == 0)
             {
-                valSum.AddMessage(T("U heeft geen afkorting / code ingevuld."), DataValidationEnumeration.Blocking);
+                valSum.AddMessage(T("U heeft geen afkorting / code ingevuld."), DataValidationEnumeration.DataInvalid);
             }
 
             valSum.ValidateMaxLength(SolneTec.DatabaseLayer.DataCrud.CompanyCrud.Instance, this._data);

@@ -121,7 +121,7 @@ namespace SolneTec.BusinessLayer.Entities
         {
             get
             {
-                // Unspecified stored language means the client's language is used; reading the
+                // Unknown stored language means the client's language is used; reading the
                 // client here requires a client to be set.
                 if (UseClientLanguage)
                 {
@@ -139,13 +139,13 @@ namespace SolneTec.BusinessLayer.Entities
         {
             get
             {
-                return (base.Language == Language.Unspecified);
+                return (Data.Language.Value == Language.Unknown);
             }
             // Assigning false does nothing; the flag only clears once a concrete language is
             // assigned through Language.
             set
             {
-                if (value) base.Language = Language.Unspecified;
+                if (value) base.Language = Language.Unknown;
             }
         }
 

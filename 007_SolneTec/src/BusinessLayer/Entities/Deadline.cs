@@ -39,8 +39,8 @@ namespace SolneTec.BusinessLayer.Entities {
     }
     public Norlania.BusinessLogic.DataValidation DeleteValidation() {
       DataValidation validation = new DataValidation();
-      if (validation.Validation == DataValidationEnumeration.Ok) {
-        validation.AddMessage(I.T("Weet u zeker dat u agenda-item '{0}' wilt verwijderen?", new object[] { Description }), DataValidationEnumeration.Question);
+      if (validation.Validation == DataValidationEnumeration.DataOK) {
+        validation.AddMessage(I.T("Weet u zeker dat u agenda-item '{0}' wilt verwijderen?", new object[] { Description }), DataValidationEnumeration.DataWarning);
       }
       return validation;
     }
@@ -59,11 +59,11 @@ namespace SolneTec.BusinessLayer.Entities {
     public Norlania.BusinessLogic.DataValidation Validate() {
       DataValidation validation = new DataValidation();
       if (_data.EmployeeId.Value == Guid.Empty) {
-        validation.AddMessage(I.T("U heeft geen advocaat aan de toegewezen."), DataValidationEnumeration.Error);
+        validation.AddMessage(I.T("U heeft geen advocaat aan de toegewezen."), DataValidationEnumeration.DataInvalid);
       }
       // Description may be null here, so it is checked for null as well as for length zero.
       if (_data.Description.Value == null || _data.Description.Value.Length == 0) {
-        validation.AddMessage(I.T("U heeft geen omschrijving ingevuld."), DataValidationEnumeration.Error);
+        validation.AddMessage(I.T("U heeft geen omschrijving ingevuld."), DataValidationEnumeration.DataInvalid);
       }
       validation.ValidateMaxLength(DeadlineCrud.Instance, _data);
       return validation;

@@ -39,8 +39,8 @@ namespace SolneTec.BusinessLayer.Entities {
     }
     public Norlania.BusinessLogic.DataValidation DeleteValidation() {
       DataValidation validation = new DataValidation();
-      if (validation.Validation == DataValidationEnumeration.Ok) {
-        validation.AddMessage(I.T("Weet u zeker dat u deze afkorting '{0}' wilt verwijderen?", new object[] { Code }), DataValidationEnumeration.Question);
+      if (validation.Validation == DataValidationEnumeration.DataOK) {
+        validation.AddMessage(I.T("Weet u zeker dat u deze afkorting '{0}' wilt verwijderen?", new object[] { Code }), DataValidationEnumeration.DataWarning);
       }
       return validation;
     }
@@ -66,14 +66,14 @@ namespace SolneTec.BusinessLayer.Entities {
       DataValidation validation = new DataValidation();
       // Abbreviation and Description are read without a null check, so they must be non-null here.
       if (_data.Abbreviation.Value.Length == 0) {
-        validation.AddMessage(I.T("U heeft geen afkorting ingevuld."), DataValidationEnumeration.Error);
+        validation.AddMessage(I.T("U heeft geen afkorting ingevuld."), DataValidationEnumeration.DataInvalid);
       }
       // A space only raises a warning, so saving is still allowed.
       if (_data.Abbreviation.Value.Contains(" ")) {
-        validation.AddMessage(I.T("De afkorting mag geen spatie bevatten."), DataValidationEnumeration.Warning);
+        validation.AddMessage(I.T("De afkorting mag geen spatie bevatten."), DataValidationEnumeration.DataWarning);
       }
       if (_data.Description.Value.Length == 0) {
-        validation.AddMessage(I.T("U heeft geen omschrijving ingevuld."), DataValidationEnumeration.Error);
+        validation.AddMessage(I.T("U heeft geen omschrijving ingevuld."), DataValidationEnumeration.DataInvalid);
       }
       validation.ValidateMaxLength(DeadlineAbbreviationCrud.Instance, _data);
       return validation;

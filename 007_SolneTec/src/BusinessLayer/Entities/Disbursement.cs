@@ -77,15 +77,15 @@ namespace SolneTec.BusinessLayer.Entities
             if (PercentageIsBilled > 0.005M)
             {
                 validation.AddMessage(I.T("Dit verschot '{0}' is reeds voor een deel gedeclareerd. U kunt deze dus niet verwijderen.", this.Description),
-                    DataValidationEnumeration.Error);
+                    DataValidationEnumeration.DataInvalid);
             }
 
             // The confirmation question is only added when no error was raised, so a blocked
             // delete never asks the user to confirm.
-            if (validation.Validation == DataValidationEnumeration.Ok)
+            if (validation.Validation == DataValidationEnumeration.DataOK)
             {
                 validation.AddMessage(I.T("Weet u zeker dat u dit verschot '{0}' wilt verwijderen?", this.Description),
-                    DataValidationEnumeration.Question);
+                    DataValidationEnumeration.DataWarning);
             }
             return validation;
         }

@@ -4,8 +4,6 @@ using SolneTec.DatabaseLayer.DataFilters;
 using System;
 using Norlania.BusinessLogic;
 using Norlania.DataAccess.AbstractClasses;
-using Norlania.Library.Extensions;
-using Norlania.Library.Resources;
 using Internationalization;
 
 namespace SolneTec.BusinessLayer.Entities
@@ -52,9 +50,9 @@ namespace SolneTec.BusinessLayer.Entities
             var result = new DataValidation();
             // With no checks before it this is always Ok, so every delete gets a confirmation
             // question.
-            if (result.Validation == DataValidationEnumeration.Ok)
+            if (result.Validation == DataValidationEnumeration.DataOK)
             {
-                result.AddMessage(I.T("Weet u zeker dat u afkorting '{0}' wilt verwijderen?", Code), DataValidationEnumeration.Question);
+                result.AddMessage(I.T("Weet u zeker dat u afkorting '{0}' wilt verwijderen?", Code), DataValidationEnumeration.DataWarning);
             }
             return result;
         }
@@ -98,18 +96,18 @@ namespace SolneTec.BusinessLayer.Entities
             // produce a message.
             if (_data.Abbreviation.Value.Length == 0)
             {
-                result.AddMessage(I.T("U heeft geen afkorting ingevuld."), DataValidationEnumeration.Error);    
+                result.AddMessage(I.T("U heeft geen afkorting ingevuld."), DataValidationEnumeration.DataInvalid);    
             }
 
             // A space only warns, so a code with spaces can still be saved.
             if (_data.Abbreviation.Value.Contains(" "))
             {
-                result.AddMessage(I.T("De afkorting mag geen spatie bevatten."), DataValidationEnumeration.Warning);
+                result.AddMessage(I.T("De afkorting mag geen spatie bevatten."), DataValidationEnumeration.DataWarning);
             }
 
             if (_data.Description.Value.Length == 0)
             {
-                result.AddMessage(I.T("U heeft geen omschrijving ingevuld."), DataValidationEnumeration.Error);
+                result.AddMessage(I.T("U heeft geen omschrijving ingevuld."), DataValidationEnumeration.DataInvalid);
             }
 
             // Length limits come from the crud definition, so changing column sizes there changes

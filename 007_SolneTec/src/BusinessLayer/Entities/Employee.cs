@@ -22,7 +22,7 @@ namespace SolneTec.BusinessLayer.Entities
     /// <summary>
     /// Represents a jurist, advocaat or lid.
     /// </summary>
-    public class Employee : User, IDeletableBusinessObject, ILetterSender
+    public class Employee : User, IBusinessObject, IDeletableBusinessObject, ILetterSender
     {
         /// <summary>
         /// Shared sentinel for "no signature"; WriteSignature checks it by reference, so it must
@@ -93,16 +93,16 @@ namespace SolneTec.BusinessLayer.Entities
             if (cases.Count > 0)
             {
                 validation.AddMessage(I.T("Er staan nog {0} open dossiers op naam van {1}.", cases.Count, FullName),
-                    DataValidationEnumeration.Question);
+                    DataValidationEnumeration.DataWarning);
             }
             
 
-            // Question is accepted here too, so the confirmation is added after the open-cases
+            // A warning is accepted here too, so the confirmation is added after the open-cases
             // warning.
-            if (validation.Validation == DataValidationEnumeration.Ok || validation.Validation == DataValidationEnumeration.Question)
+            if (validation.Validation == DataValidationEnumeration.DataOK || validation.Validation == DataValidationEnumeration.DataWarning)
             {
                 validation.AddMessage(I.T("Weet u zeker dat u deze advocaat/medewerker '{0}' wilt verwijderen?", this.FullName),
-                    DataValidationEnumeration.Question);
+                    DataValidationEnumeration.DataWarning);
             }
             return validation;
         }
@@ -177,12 +177,12 @@ namespace SolneTec.BusinessLayer.Entities
             DataValidation dataValidation = new DataValidation();
             if (String.IsNullOrEmpty(_data.Name.Value))
             {
-                dataValidation.AddMessage(I.T("U heeft geen naam ingevuld."), DataValidationEnumeration.Mandatory);
+                dataValidation.AddMessage(I.T("U heeft geen naam ingevuld."), DataValidationEnumeration.DataMissing);
             }
             if (!String.IsNullOrEmpty(_data.Email.Value) && !MailTools.IsValidEmailAddress(_data.Email.Value))
             {
                 dataValidation.AddMessage(I.T("Het door u ingevoerde e-mailadres {0} is geen geldig e-mailadres.",
-                    _data.Email.Value), DataValidationEnumeration.Error);
+                    _data.Email.Value), DataValidationEnumeration.DataInvalid);
             }
             // Only active employees count as duplicates; inactive ones are handled by reactivation
             // in Save.
@@ -193,7 +193,7 @@ namespace SolneTec.BusinessLayer.Entities
             ))
             {
                 dataValidation.AddMessage(I.T("Advocaat en/of medewerker {0} is al ingevoerd.", FullName),
-                    DataValidationEnumeration.Error);
+                    DataValidationEnumeration.DataInvalid);
             }
 
             dataValidation.ValidateMaxLength(EmployeeCrud.Instance, _data);

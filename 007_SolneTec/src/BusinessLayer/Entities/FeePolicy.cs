@@ -5,7 +5,6 @@ namespace SolneTec.BusinessLayer.Entities
     using Norlania.BusinessLogic;
     using Norlania.Library.Converters;
     using Norlania.Library.DataTypes;
-    using Norlania.Library.DataTypes.Addresses;
     using Internationalization;
     using Newtonsoft.Json.Linq;
     using SolneTec.BusinessLayer.Entities.Lists;
@@ -232,13 +231,13 @@ namespace SolneTec.BusinessLayer.Entities
             // An empty name prevents saving; whitespace alone is not rejected by this check.
             if ((_data.Name.Value == null) || (_data.Name.Value.Length == 0))
             {
-                validator.AddMessage(I.T("U heeft geen naam ingevuld"), DataValidationEnumeration.PreventSaving);
+                validator.AddMessage(I.T("U heeft geen naam ingevuld"), DataValidationEnumeration.DataInvalid);
             }
 
             // Both Undefined and Unknown count as no type chosen.
             if ((_data.Type.Value == FeePolicyType.Undefined) || (_data.Type.Value == FeePolicyType.Unknown))
             {
-                validator.AddMessage(I.T("U heeft geen type opgegeven"), DataValidationEnumeration.PreventSaving);
+                validator.AddMessage(I.T("U heeft geen type opgegeven"), DataValidationEnumeration.DataInvalid);
             }
 
             // Adds messages for fields longer than the column lengths the data layer defines.
@@ -481,7 +480,7 @@ namespace SolneTec.BusinessLayer.Entities
             list.ReadList(filter);
             if (list.Count > 0)
             {
-                result.AddMessage(I.P("Er is nog {0} openstaand dossier aan dit tariefbeleid verbonden.", "Er zijn nog {0} openstaande dossiers aan dit tariefbeleid verbonden.", list.Count), DataValidationEnumeration.Warning);
+                result.AddMessage(I.P("Er is nog {0} openstaand dossier aan dit tariefbeleid verbonden.", "Er zijn nog {0} openstaande dossiers aan dit tariefbeleid verbonden.", list.Count), DataValidationEnumeration.DataWarning);
             }
 
             // The same filter and list are reused, with only the phase changed, to count closed
@@ -490,14 +489,14 @@ namespace SolneTec.BusinessLayer.Entities
             list.ReadList(filter);
             if (list.Count > 0)
             {
-                result.AddMessage(I.P("Er is nog {0} gesloten dossier aan dit tariefbeleid verbonden. Dit dossier is mogelijk nog niet geheel uit gedeclareerd.", "Er zijn nog {0} gesloten dossiers aan dit tariefbeleid verbonden. Deze dossiers zijn mogelijk nog niet geheel uit gedeclareerd.", list.Count), DataValidationEnumeration.Warning);
+                result.AddMessage(I.P("Er is nog {0} gesloten dossier aan dit tariefbeleid verbonden. Dit dossier is mogelijk nog niet geheel uit gedeclareerd.", "Er zijn nog {0} gesloten dossiers aan dit tariefbeleid verbonden. Deze dossiers zijn mogelijk nog niet geheel uit gedeclareerd.", list.Count), DataValidationEnumeration.DataWarning);
             }
 
             // The plain confirmation question is added only when no case warning was raised, so
             // the user sees either the case counts or this question.
-            if (result.Validation == DataValidationEnumeration.OK)
+            if (result.Validation == DataValidationEnumeration.DataOK)
             {
-                result.AddMessage(I.T("Weet u heel zeker dat u tariefgroep '{0}' wilt verwijderen?", Name), DataValidationEnumeration.Warning);
+                result.AddMessage(I.T("Weet u heel zeker dat u tariefgroep '{0}' wilt verwijderen?", Name), DataValidationEnumeration.DataWarning);
             }
 
             return result;

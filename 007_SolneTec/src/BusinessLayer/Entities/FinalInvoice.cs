@@ -266,7 +266,7 @@ namespace SolneTec.BusinessLayer.Entities {
                     outerSelectCommand.Where.AddWhere("RequestId", RecofaRetainerRequestId);
                 } else {
                     outerSelectCommand.Top = 1;
-                    outerSelectCommand.Where.AddWhere("RequestDate", Date, Norlania.DataAccess.DataCommands.DbFieldComparer.LessThanOrEqualTo);
+                    outerSelectCommand.Where.AddWhere("RequestDate", Date, Norlania.DataAccess.DataCommands.DbFieldComparer.NotGreaterThan);
                     outerSelectCommand.AddOrderByField("RequestDate", false);
                 }
                 outerSelectCommand.Execute();

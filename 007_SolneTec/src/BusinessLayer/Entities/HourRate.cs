@@ -3,7 +3,6 @@ using SolneTec.DatabaseLayer.DataTypes;
 using Norlania.BusinessLogic;
 using Norlania.DataAccess.AbstractClasses;
 using SolneTec.DatabaseLayer.DataCrud;
-using Norlania.Library.Extensions;
 using Norlania.Library.Converters;
 using Internationalization;
 
@@ -96,18 +95,18 @@ namespace SolneTec.BusinessLayer.Entities
 			// A negative fee warns without blocking, so it stays possible to enter.
 			if (_data.HourFee.Value < 0M)
 			{
-				result.AddMessage(I.T("Het uurtarief is negatief."), DataValidationEnumeration.Warning);
+				result.AddMessage(I.T("Het uurtarief is negatief."), DataValidationEnumeration.DataWarning);
 			}
 
 			if (NorlaniaTypeConverter.IsDateUnknown(_data.StartDate.Value))
 			{
-				result.AddMessage(I.T("U heeft geen ingangsdatum opgegeven"), DataValidationEnumeration.Error);
+				result.AddMessage(I.T("U heeft geen ingangsdatum opgegeven"), DataValidationEnumeration.DataInvalid);
 			}
 
 			// Only the policy link is required; an empty EmployeeId passes validation.
 			if (_data.PolicyId.Value.Equals(Guid.Empty))
 			{
-				result.AddMessage(I.T("Er is niet aangegeven tot welk tariefbeleid dit tarief behoord."), DataValidationEnumeration.Error);
+				result.AddMessage(I.T("Er is niet aangegeven tot welk tariefbeleid dit tarief behoord."), DataValidationEnumeration.DataInvalid);
 			}
 
 			result.ValidateMaxLength(HourRateCrud.Instance, _data);

@@ -1,5 +1,3 @@
-using SolneTec.BusinessLayer.Entities.BusinessInterfaces;
-using SolneTec.BusinessLayer.Tools;
 
 namespace SolneTec.BusinessLayer.Entities
 {

@@ -85,9 +85,9 @@ namespace SolneTec.BusinessLayer.Entities
         public DataValidation DeleteValidation()
         {
             DataValidation result = new DataValidation();
-            if (result.Validation == DataValidationEnumeration.Ok)
+            if (result.Validation == DataValidationEnumeration.DataOK)
             {
-                result.AddMessage(I.T("Weet je zeker dat je de vordering wilt verwijderen?"), DataValidationEnumeration.Question);
+                result.AddMessage(I.T("Weet je zeker dat je de vordering wilt verwijderen?"), DataValidationEnumeration.DataWarning);
             }
 
             return result;

@@ -5,13 +5,10 @@ using Norlania.BusinessLogic;
 using Norlania.DataAccess;
 using Norlania.DataAccess.AbstractClasses;
 using Norlania.DataAccess.DataCommands;
-using Norlania.DataAccess.DataCommands.WhereClause;
 using Norlania.Library.DataTypes;
 using Internationalization;
 using SolneTec.BusinessLayer.Entities.Lists;
 using SolneTec.BusinessLayer.Entities.OneToMany;
-using SolneTec.BusinessLayer.Enumerations;
-using SolneTec.BusinessLayer.Extensions;
 using SolneTec.BusinessLayer.ValueTypes.ProcessPermission;
 using SolneTec.DatabaseLayer.DataCrud;
 using SolneTec.DatabaseLayer.DataFilters;
@@ -424,7 +421,7 @@ namespace SolneTec.BusinessLayer.Entities
             // A missing client is a critical validation error. Field lengths are checked as well.
             if (_data.ClientId.Value == Guid.Empty)
             {
-                validation.AddMessage(I.T("Er is geen relatie aan de declaratie gekoppeld."), DataValidationEnumeration.Critical);
+                validation.AddMessage(I.T("Er is geen relatie aan de declaratie gekoppeld."), DataValidationEnumeration.DataInvalid);
             }
             validation.ValidateMaxLength(InvoiceCrud.Instance, _data);
 
@@ -993,9 +990,9 @@ namespace SolneTec.BusinessLayer.Entities
             get
             {
                 Language language = _data.Language.Value;
-                // Language.Self defers to the client's language, and Dutch is the fallback when
-                // there is no client or the client also says Self.
-                if (language != Language.Self)
+                // Language.Unknown defers to the client's language, and Dutch is the fallback when
+                // there is no client or the client also says Unknown.
+                if (language != Language.Unknown)
                 {
                     return language;
                 }
@@ -1004,7 +1001,7 @@ namespace SolneTec.BusinessLayer.Entities
                     return Language.Dutch;
                 }
                 language = Client.Language;
-                return language == Language.Self ? Language.Dutch : language;
+                return language == Language.Unknown ? Language.Dutch : language;
             }
             set => _data.Language.Value = value;
         }

@@ -1,5 +1,6 @@
 using System;
 using Norlania.BusinessLogic;
+using Norlania.DataAccess.AbstractClasses;
 using SolneTec.DatabaseLayer.DataCrud;
 using SolneTec.DatabaseLayer.DataTypes;
 

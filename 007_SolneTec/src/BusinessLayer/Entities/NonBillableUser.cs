@@ -2,8 +2,6 @@ using System;
 using Norlania.BusinessLogic;
 using Norlania.DataAccess.AbstractClasses;
 using Norlania.DataAccess.DataCommands;
-using Norlania.DataAccess.Exceptions;
-using Norlania.GUI.Windows.Dialogs;
 using Internationalization;
 using SolneTec.DatabaseLayer;
 using SolneTec.DatabaseLayer.DataCrud;
@@ -61,9 +59,9 @@ namespace SolneTec.BusinessLayer.Entities
             DataValidation result = new DataValidation();
 
             // Nothing can block the delete, so this always ends with the confirmation question.
-            if (result.Validation == DataValidationEnumeration.Ok)
+            if (result.Validation == DataValidationEnumeration.DataOK)
             {
-                result.AddMessage(I.T("Weet u zeker dat u gebruiker '{0}' wilt verwijderen?", FullName), DataValidationEnumeration.Question);
+                result.AddMessage(I.T("Weet u zeker dat u gebruiker '{0}' wilt verwijderen?", FullName), DataValidationEnumeration.DataWarning);
             }
 
             return result;
@@ -84,7 +82,7 @@ namespace SolneTec.BusinessLayer.Entities
             DataValidation result = new DataValidation();
             if(string.IsNullOrEmpty(_data.Name.Value))
             {
-                result.AddMessage(I.T("U heeft geen naam ingevuld."), DataValidationEnumeration.Error);
+                result.AddMessage(I.T("U heeft geen naam ingevuld."), DataValidationEnumeration.DataInvalid);
             }
 
             // An email is optional, and an invalid one is only a warning, so the user can still be
@@ -93,7 +91,7 @@ namespace SolneTec.BusinessLayer.Entities
             {
                 if(!MailTools.IsValidEmailAddress(_data.Email.Value))
                 {
-                    result.AddMessage(I.T("Het door u ingevoerde e-mailadres {0} is geen geldig e-mailadres." , _data.Email.Value), DataValidationEnumeration.Warning);                    
+                    result.AddMessage(I.T("Het door u ingevoerde e-mailadres {0} is geen geldig e-mailadres." , _data.Email.Value), DataValidationEnumeration.DataWarning);                    
                 }
             }
 

@@ -83,7 +83,7 @@ namespace SolneTec.BusinessLayer.Entities
 			{
 				result.AddMessage(
 					I.T("U kunt voor dezelfde datum geen verschillende percentages instellen."),
-					DataValidationEnumeration.Error
+					DataValidationEnumeration.DataInvalid
 				);
 			}
 
@@ -91,7 +91,7 @@ namespace SolneTec.BusinessLayer.Entities
 			{
 				result.AddMessage(
 					I.T("Weet u heel zeker dat u een negatief percentage wenst in te voeren?"),
-					DataValidationEnumeration.Warning
+					DataValidationEnumeration.DataWarning
 				);
 			}
 
@@ -100,7 +100,7 @@ namespace SolneTec.BusinessLayer.Entities
 			{
 				result.AddMessage(
 					I.T("Weet u heel zeker dat u 0% bedoelt? Dit zal de kantoorkosten-functie uitschakelen."),
-					DataValidationEnumeration.Warning
+					DataValidationEnumeration.DataWarning
 				);
 			}
 
@@ -110,7 +110,7 @@ namespace SolneTec.BusinessLayer.Entities
 			{
 				result.AddMessage(
 					I.T("Weet u heel zeker dat u een percentage van boven de 10% wenst? Gebruikelijke percentages zijn 5% en 6%."),
-					DataValidationEnumeration.Warning
+					DataValidationEnumeration.DataWarning
 				);
 			}
 			result.ValidateMaxLength(OfficeCostsCrud.Instance, _data);
@@ -129,7 +129,7 @@ namespace SolneTec.BusinessLayer.Entities
 				sql.Where.AddWhere("OfficeCostsStartDate", _data.StartDate.Value);
 				// Excludes this record itself so saving an existing percentage does not conflict
 				// with its own row.
-				sql.Where.AddWhere("OfficeCostsGUID", Id,  DbFieldComparer.Unequal);
+				sql.Where.AddWhere("OfficeCostsGUID", Id,  DbFieldComparer.NotEqualTo);
 				sql.Execute();
 				if (sql.Read())
 				{
@@ -148,7 +148,7 @@ namespace SolneTec.BusinessLayer.Entities
 			{
 				result.AddMessage(
 					I.T("Dit percentage is in het verleden in gegaan en mogelijk reeds gebruikt. Weet u zeker dat u het oude percentage wenst te verwijderen?"),
-					DataValidationEnumeration.Warning
+					DataValidationEnumeration.DataWarning
 				);
 			}
 			return result;

@@ -164,9 +164,9 @@ namespace SolneTec.BusinessLayer.Entities
 		{
 			DataValidation validation = new DataValidation();
 
-			if (validation.Validation == Norlania.BusinessLogic.DataValidationEnumeration.OK || validation.Validation == Norlania.BusinessLogic.DataValidationEnumeration.WARNING)
+			if (validation.Validation == Norlania.BusinessLogic.DataValidationEnumeration.DataOK || validation.Validation == Norlania.BusinessLogic.DataValidationEnumeration.DataWarning)
 			{
-				validation.AddMessage(I.T("Weet u zeker dat u deze betaling van {0} wilt verwijderen?", GlobalMethods.MoneyToPrintableStringWithCurrencySymbol(this.Amount)), Norlania.BusinessLogic.DataValidationEnumeration.WARNING);
+				validation.AddMessage(I.T("Weet u zeker dat u deze betaling van {0} wilt verwijderen?", GlobalMethods.MoneyToPrintableStringWithCurrencySymbol(this.Amount)), Norlania.BusinessLogic.DataValidationEnumeration.DataWarning);
 			}
 
 			return validation;
@@ -218,28 +218,28 @@ namespace SolneTec.BusinessLayer.Entities
             // back to the client.
             if (_data.Amount.Value == 0)
             {
-                validation.AddMessage(I.T("Het bedrag kan niet 0 zijn."), DataValidationEnumeration.ERROR);
+                validation.AddMessage(I.T("Het bedrag kan niet 0 zijn."), DataValidationEnumeration.DataInvalid);
             }
             if (_data.Amount.Value < 0)
             {
                 validation.AddMessage(I.T("Weet u zeker dat u een negatief bedrag wilt invoeren?") + Environment.NewLine
-                    + I.T("Dit impliceert dat u de relatie geldt terug heeft betaald."), DataValidationEnumeration.WARNING);
+                    + I.T("Dit impliceert dat u de relatie geldt terug heeft betaald."), DataValidationEnumeration.DataWarning);
             }
 
             if (_data.InvoiceId.Value == Guid.Empty)
             {
-                validation.AddMessage(I.T("U heeft geen declaratie ingevuld."), DataValidationEnumeration.ERROR);
+                validation.AddMessage(I.T("U heeft geen declaratie ingevuld."), DataValidationEnumeration.DataInvalid);
             }
             
             // An unknown date is an error; a date after today is only a warning.
             if (NorlaniaTypeConverter.IsDateUnknown(_data.Date.Value))
             {
-                validation.AddMessage(I.T("U heeft geen datum ingevoerd."), DataValidationEnumeration.ERROR);
+                validation.AddMessage(I.T("U heeft geen datum ingevoerd."), DataValidationEnumeration.DataInvalid);
             }
             else if (_data.Date.Value > DateTime.Today)
             {
                 validation.AddMessage(I.T("U heeft een datum in de toekomst ingevuld.") + Environment.NewLine
-                    + I.T("Weet u zeker dat de datum {0} juist is.", _data.Date.Value.ToLongDateString()), DataValidationEnumeration.WARNING);
+                    + I.T("Weet u zeker dat de datum {0} juist is.", _data.Date.Value.ToLongDateString()), DataValidationEnumeration.DataWarning);
             }
 			
 			validation.ValidateMaxLength(PaymentCrud.Instance, _data);

@@ -43,9 +43,9 @@ namespace SolneTec.BusinessLayer.Entities
         public DataValidation DeleteValidation()
         {
             var validation = new DataValidation();
-            if (validation.Validation == DataValidationEnumeration.Valid)
+            if (validation.Validation == DataValidationEnumeration.DataOK)
             {
-                validation.AddMessage(I.T("Weet u zeker dat u fase '{0}' wilt verwijderen?", this.Name), DataValidationEnumeration.Confirm);
+                validation.AddMessage(I.T("Weet u zeker dat u fase '{0}' wilt verwijderen?", this.Name), DataValidationEnumeration.DataWarning);
             }
             return validation;
         }

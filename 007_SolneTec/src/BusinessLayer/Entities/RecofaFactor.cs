@@ -94,15 +94,15 @@ namespace SolneTec.BusinessLayer.Entities
             // a negative value never also gets the zero warning.
             if (this._data.Factor.Value < 0)
             {
-                valSum.AddMessage(T("U kunt geen negatieve ervaringsfactor in voeren?"), DataValidationEnumeration.Error);
+                valSum.AddMessage(T("U kunt geen negatieve ervaringsfactor in voeren?"), DataValidationEnumeration.DataInvalid);
             }
             else if (this._data.Factor.Value == 0)
             {
-                valSum.AddMessage(T("Weet u heel zeker dat u de ervaringsfactor 0 (nul) bedoeldt?"), DataValidationEnumeration.Warning);
+                valSum.AddMessage(T("Weet u heel zeker dat u de ervaringsfactor 0 (nul) bedoeldt?"), DataValidationEnumeration.DataWarning);
             }
             else if (this._data.Factor.Value > 1.6m)
             {
-                valSum.AddMessage(T("Weet u heel zeker dat u een ervaringsfactor boven de 1.6 wenst? Gebruikelijke factoren liggen tussen 0.4 en 1.6."), DataValidationEnumeration.Warning);
+                valSum.AddMessage(T("Weet u heel zeker dat u een ervaringsfactor boven de 1.6 wenst? Gebruikelijke factoren liggen tussen 0.4 en 1.6."), DataValidationEnumeration.DataWarning);
             }
             valSum.ValidateMaxLength(RecofaEmployeeFactorsCrud.Instance, _data);
             return valSum;
@@ -116,7 +116,7 @@ namespace SolneTec.BusinessLayer.Entities
             // later gives no warning, and the delete itself is never blocked here.
             if (this._data.StartDate.Value < DateTime.Today)
             {
-                valSum.AddMessage(T("Deze ervaringsfactor is in het verleden reeds gebruikt. Weet u zeker dat u het oude ervaringsfactor wenst te verwijderen? De reeds gemaakte salarisverzoeken zullen worden aangepast."), DataValidationEnumeration.Warning);
+                valSum.AddMessage(T("Deze ervaringsfactor is in het verleden reeds gebruikt. Weet u zeker dat u het oude ervaringsfactor wenst te verwijderen? De reeds gemaakte salarisverzoeken zullen worden aangepast."), DataValidationEnumeration.DataWarning);
             }
             return valSum;
         }

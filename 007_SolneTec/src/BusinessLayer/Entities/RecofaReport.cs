@@ -47,9 +47,9 @@ namespace SolneTec.BusinessLayer.Entities
 			filter.Number = number;
 			// Looks for a live report with this case and number first, then falls back to deleted
 			// ones; if neither exists _data stays null and Id and the other members will fail.
-			if (!CollectionTools<RecofaReportData>.TryGetFirst(RecofaReportCrud.Instance.ReadList(filter), ref _data))
+			if (!CollectionTools<RecofaReportData>.TryGetFirst(RecofaReportCrud.Instance.ReadList(filter), out _data))
 			{
-				if (!CollectionTools<RecofaReportData>.TryGetFirst(RecofaReportCrud.Instance.ReadListIncludingDeletedRecords(filter), ref _data))
+				if (!CollectionTools<RecofaReportData>.TryGetFirst(RecofaReportCrud.Instance.ReadListIncludingDeletedRecords(filter), out _data))
 				{
 					_data = null;
 				}
@@ -186,7 +186,7 @@ namespace SolneTec.BusinessLayer.Entities
 			filter.CaseId = _data.CaseId.Value;
 			filter.FromDate = _data.BeginDate.Value;
 			filter.ToDate = _data.EndDate.Value;
-			filter.IsCanceled = Trivalent.NotSet;
+			filter.IsCanceled = Trivalent.Unknown;
 			
 			_activities = new ActivityList();
 			_activities.ReadList(filter);			
@@ -199,8 +199,8 @@ namespace SolneTec.BusinessLayer.Entities
 				//calculate totals up to the beginning of this report
 				var totalsUpToBeginDate = SumQueries.CalculateTotalTimeTijdschrijfgroep(
 					caseId: _data.CaseId.Value,
-					frontDate: NorlaniaTypeConverter.DateUnknown,
-					toDate: _data.BeginDate.Value.AddDays(-1)
+					beginDate: NorlaniaTypeConverter.DateUnknown,
+					endDate: _data.BeginDate.Value.AddDays(-1)
 				);
 				foreach (var pair in totalsUpToBeginDate)
 				{
@@ -223,8 +223,8 @@ namespace SolneTec.BusinessLayer.Entities
 			//calculate this reports totals
 			var totalsForThisPeriod = SumQueries.CalculateTotalTimeTijdschrijfgroep(
 				caseId: _data.CaseId.Value,
-				frontDate: _data.BeginDate.Value,
-				toDate: _data.EndDate.Value
+				beginDate: _data.BeginDate.Value,
+				endDate: _data.EndDate.Value
 			);
 
 			// Merges per group: groups that only have time in this period get a previous total of
@@ -260,7 +260,7 @@ namespace SolneTec.BusinessLayer.Entities
 			af.CaseId = _data.CaseId.Value;
 			af.FromDate = _data.BeginDate.Value;
 			af.ToDate = _data.EndDate.Value;
-			af.IsCanceled = Trivalent.NotSet;
+			af.IsCanceled = Trivalent.Unknown;
 			var list = new ActivityList();
 			list.ReadList(af);
 

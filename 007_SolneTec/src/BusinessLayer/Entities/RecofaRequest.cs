@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Norlania.BusinessLogic;
 using Norlania.DataAccess.AbstractClasses;
 using Norlania.Library.DataStructure;
 using Norlania.Library.DataTypes;
@@ -361,7 +362,7 @@ namespace SolneTec.BusinessLayer.Entities
             activityFilter.CaseId = CaseId;
             activityFilter.FromDate = BeginDate;
             activityFilter.ToDate = EndDate;
-            activityFilter.IsCanceled = Trivalent.No;
+            activityFilter.IsCanceled = Trivalent.False;
 
             _activities = new ActivityList();
             _activities.ReadList(activityFilter);
@@ -385,7 +386,7 @@ namespace SolneTec.BusinessLayer.Entities
             disbursementFilter.CaseId = CaseId;
             disbursementFilter.FromDate = BeginDate;
             disbursementFilter.ToDate = EndDate;
-            disbursementFilter.IsCanceled = Trivalent.No;
+            disbursementFilter.IsCanceled = Trivalent.False;
 
             _disbursements = new DisbursementList();
             _disbursements.ReadList(disbursementFilter);
@@ -579,7 +580,7 @@ namespace SolneTec.BusinessLayer.Entities
             public decimal CalculateUnspecifiedDisbursements()
             {
                 decimal hourRate;
-                if (Configuration.Instance.GetDisbursementsCompensationMethod == DisbursementsCompensationMethod.Hour)
+                if (Configuration.Instance.GetDisbursementsCompensationMethod == Configuration.DisbursementsCompensationMethod.OnBasicSalary)
                 {
                     hourRate = RecofaTools.GetBasicHourRate(Period.EndDate.Year);
                     return hourRate * decimal.Divide(Time, 60) * 0.04m;
@@ -621,7 +622,7 @@ namespace SolneTec.BusinessLayer.Entities
         public decimal CalculateExtraUnspecifiedDisbursements()
         {
             decimal hourRate;
-            if (Configuration.Instance.GetDisbursementsCompensationMethod == DisbursementsCompensationMethod.Hour)
+            if (Configuration.Instance.GetDisbursementsCompensationMethod == Configuration.DisbursementsCompensationMethod.OnBasicSalary)
             {
                 hourRate = ExtraHours * RecofaTools.GetBasicHourRate(EndDate.Year);
             }

@@ -1,7 +1,7 @@
 using System;
 using System.Xml.Serialization;
+using Norlania.BusinessLogic;
 using Norlania.Library.DataTypes;
-using Norlania.Library.ExtensionMethods;
 using Norlania.Library.Printing;
 using SolneTec.BusinessLayer.Entities.Lists;
 using SolneTec.DatabaseLayer.DataCrud;
@@ -11,7 +11,7 @@ using SolneTec.Printing;
 
 namespace SolneTec.BusinessLayer.Entities
 {
-  public class RecofaRetainerRequest : RecofaRequest
+  public class RecofaRetainerRequest : RecofaRequest, IBusinessObject
   {
     private RecofaRetainerRequestData _data;
     

@@ -155,12 +155,12 @@ namespace SolneTec.BusinessLayer.Entities
         {
             get
             {
-                // Language.None in the stored field means "follow the client". A client who also
+                // Language.Unknown in the stored field means "follow the client". A client who also
                 // has no language falls back to Dutch.
                 if (UseClientLanguage)
                 {
                     Language clientLanguage = Client.Language;
-                    return clientLanguage == Language.None ? Language.Dutch : clientLanguage;
+                    return clientLanguage == Language.Unknown ? Language.Dutch : clientLanguage;
                 }
                 return _data.Language.Value;
             }
@@ -177,7 +177,7 @@ namespace SolneTec.BusinessLayer.Entities
         {
             get
             {
-                return _data.Language.Value == Language.None;
+                return _data.Language.Value == Language.Unknown;
             }
             // Only true is acted on. Setting false leaves the field at None, and it stops
             // following the client only once Language is given a concrete value.
@@ -185,7 +185,7 @@ namespace SolneTec.BusinessLayer.Entities
             {
                 if (value)
                 {
-                    _data.Language.Value = Language.None;
+                    _data.Language.Value = Language.Unknown;
                 }
             }
         }
@@ -885,9 +885,9 @@ namespace SolneTec.BusinessLayer.Entities
         {
             var validation = new DataValidation();
             // A new validation object is unchecked, so this confirmation message is always added.
-            if (validation.Validation == DataValidationEnumeration.Unchecked)
+            if (validation.Validation == DataValidationEnumeration.DataOK)
             {
-                validation.AddMessage(I.T("Weet u zeker dat u herinnering {0} wilt verwijderen?", Client.FullName), DataValidationEnumeration.Information);
+                validation.AddMessage(I.T("Weet u zeker dat u herinnering {0} wilt verwijderen?", Client.FullName), DataValidationEnumeration.DataWarning);
             }
             return validation;
         }
@@ -1150,7 +1150,7 @@ namespace SolneTec.BusinessLayer.Entities
                 var companyStructure = Configuration.Instance.GetCompanyStructure();
                 // A single office, or a reminder without invoices, always sends as the office. A
                 // structure that is not recognised also falls back to the office.
-                if (companyStructure == Configuration.CompanyStructure.SingleCompanyOffice || InvoiceIds.Count == 0)
+                if (companyStructure == Configuration.CompanyStructure.OneCompany || InvoiceIds.Count == 0)
                 {
                     return Office.Instance;
                 }

@@ -306,20 +306,20 @@ namespace SolneTec.BusinessLayer.Entities
                 validation.AddMessage(I.T("Dit voorschot is gemaakt op declaratie {0} d.d. {1}.",
                     invoice.Number, invoice.Date.ToLongDateString()) + Environment.NewLine
 						+ I.T("Mits het voorschot nog niet gebruikt is kunt u dit voorschot vereffenen door de voorschotdeclaratie te crediteren."),
-						DataValidationEnumeration.WARNING);
+						DataValidationEnumeration.DataWarning);
 			}
 			
 			// Any use at all, i.e. AmountLeft below Amount, blocks deletion with a warning.
 			if (_data.AmountLeft.Value < _data.Amount.Value)
 			{
-				validation.AddMessage(I.T("Het voorschot is al gebruikt. U kunt dit voorschot niet verwijderen."), DataValidationEnumeration.WARNING);
+				validation.AddMessage(I.T("Het voorschot is al gebruikt. U kunt dit voorschot niet verwijderen."), DataValidationEnumeration.DataWarning);
 			}
 
 			// The confirmation question is added only when no earlier warning was raised.
-			if (validation.Validation == DataValidationEnumeration.OK)
+			if (validation.Validation == DataValidationEnumeration.DataOK)
 			{
 				validation.AddMessage(I.T("Weet u heel zeker dat u het voorschot van {0} wilt verwijderen?",
-					NorlaniaToStringConverter.MoneyToPrintableString(_data.Amount.Value)), DataValidationEnumeration.WARNING);
+					NorlaniaToStringConverter.MoneyToPrintableString(_data.Amount.Value)), DataValidationEnumeration.DataWarning);
 			}
 
 			return validation;

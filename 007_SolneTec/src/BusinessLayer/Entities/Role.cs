@@ -56,8 +56,8 @@ namespace SolneTec.BusinessLayer.Entities {
     }
     public Norlania.BusinessLogic.DataValidation DeleteValidation() {
       DataValidation validation = new DataValidation();
-      if (validation.Validation == DataValidationEnumeration.Ok) {
-        validation.AddMessage(I.T("Weet u zeker dat u rol '{0}' wilt verwijderen?", new object[] { Name }), DataValidationEnumeration.Question);
+      if (validation.Validation == DataValidationEnumeration.DataOK) {
+        validation.AddMessage(I.T("Weet u zeker dat u rol '{0}' wilt verwijderen?", new object[] { Name }), DataValidationEnumeration.DataWarning);
       }
       return validation;
     }
@@ -103,7 +103,7 @@ namespace SolneTec.BusinessLayer.Entities {
     public string Name {
       get {
         // Under the PelsaZo license the client role shows a fixed name, whatever name is stored.
-        if (_data.Number.Value == RoleNumberClient && LicenseManager.Instance.PelsaZo) {
+        if (_data.Number.Value == RoleNumberClient && License.LicenseManager.Instance.PelsaZo) {
           return "Melder";
         }
         return _data.Name.Value;

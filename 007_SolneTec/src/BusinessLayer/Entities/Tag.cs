@@ -167,11 +167,11 @@ namespace SolneTec.BusinessLayer.Entities
         public DataValidation DeleteValidation()
         {
             var validation = new DataValidation();
-            if (validation.Validation == DataValidationEnumeration.Valid)
+            if (validation.Validation == DataValidationEnumeration.DataOK)
             {
                 // Always reached, because a new DataValidation is checked before any message is
                 // added; the user must confirm before deleting.
-                validation.AddMessage(I.T("Weet u zeker dat u label '{0}' wilt verwijderen?", this.Name), DataValidationEnumeration.Confirm);
+                validation.AddMessage(I.T("Weet u zeker dat u label '{0}' wilt verwijderen?", this.Name), DataValidationEnumeration.DataWarning);
             }
             return validation;
         }

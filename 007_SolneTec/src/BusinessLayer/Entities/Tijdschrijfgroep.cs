@@ -160,7 +160,7 @@ namespace SolneTec.BusinessLayer.Entities
 
             if (_data.Name.Value.Length == 0)
             {
-                validation.AddMessage(I.T("U heeft geen naam ingevuld."), DataValidationEnumeration.ERROR);
+                validation.AddMessage(I.T("U heeft geen naam ingevuld."), DataValidationEnumeration.DataInvalid);
             }
 			
 

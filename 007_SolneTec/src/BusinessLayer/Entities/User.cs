@@ -1,10 +1,15 @@
+using System.Linq;
 using Norlania.Library.DataTypes;
 
 using Internationalization;
 
+using SolneTec.BusinessLayer.Entities.Lists;
 using SolneTec.DatabaseLayer.DataCrud;
+using SolneTec.DatabaseLayer.DataFilters;
 using SolneTec.DatabaseLayer.DataTypes;
 using SolneTec.DatabaseLayer.Enumerations;
+using SolneTec.Modules.UserPermissions;
+using SolneTec.Modules.UserPermissions.UserProfiles;
 
 namespace SolneTec.BusinessLayer.Entities
 {
@@ -53,6 +58,24 @@ namespace SolneTec.BusinessLayer.Entities
 			// A blank new password stores an empty hash, after which HasPassword reports false.
 			PasswordHash = GetPasswordHash(newPassword);
 			return true;
+		}
+
+		/// <summary>
+		/// What this user may do with a data type: the user's own row for it (its stored action may
+		/// name several), else the profile a row of the user names, else everything, as a NULL
+		/// whitelist means.
+		/// </summary>
+		public WhiteList GetWhiteList(UserPermissionDataType dataType, UserPermissionAction action)
+		{
+			var permissions = new UserPermissionList();
+			permissions.ReadList(new UserPermissionFilter { UserId = Id });
+			WhiteList whiteList = permissions.FirstOrDefault(p => p.DataType == dataType && p.Action.DatabaseValue.Contains(action.DatabaseValue))?.WhiteList;
+			UserPermissions profileRow = permissions.FirstOrDefault(p => !string.IsNullOrEmpty(p.Profile));
+			if (whiteList == null && profileRow != null)
+			{
+				whiteList = UserProfile.OpenProfile(profileRow.Profile).GetWhiteList(dataType, action);
+			}
+			return whiteList ?? new WhiteList { Type = WhiteList.WhiteListType.All };
 		}
 
 		#endregion // Concrete Methods

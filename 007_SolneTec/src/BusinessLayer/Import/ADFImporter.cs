@@ -7,8 +7,8 @@ using Norlania.Library.DataTypes;
 namespace SolneTec.BusinessLayer.Import
 {
     /// <summary>
-    /// Reads a fixed-width payment file. Any error on any line discards all rows, so a partly bad
-    /// file yields an empty list.
+    /// Reads a fixed-width payment file. A line that is too short or malformed is skipped; a file
+    /// that cannot be read yields an empty list.
     /// </summary>
     public sealed class ADFImporter
     {
@@ -25,10 +25,12 @@ namespace SolneTec.BusinessLayer.Import
                         string row = rd.ReadLine();
                         if (row != null)
                         {
+                          try
+                          {
                             var item = new PaymentRow();
                             // Fixed column positions: the date is at 165–174, the invoice
                             // reference at 175–189, the amount at 301–316 and the memo at 0–49. A
-                            // shorter line throws and empties the result.
+                            // shorter line throws and is skipped.
                             string date = row.Substring(165, 10).Trim();
 
                             try
@@ -54,12 +56,17 @@ namespace SolneTec.BusinessLayer.Import
                             }
 
                             string paymentInvoiceNumber = row.Substring(175, 15).Trim();
-                            // Keeps the part before the first '/'; a reference without '/' makes
-                            // IndexOf return -1 and Substring throw, which empties all rows.
-                            item.PaymentInvoiceNumber = paymentInvoiceNumber.Substring(0, paymentInvoiceNumber.IndexOf('/'));
+                            // Keeps the part before the first '/', or the whole reference without one.
+                            int slash = paymentInvoiceNumber.IndexOf('/');
+                            item.PaymentInvoiceNumber = slash < 0 ? paymentInvoiceNumber : paymentInvoiceNumber.Substring(0, slash);
                             item.PaymentMemo = row.Substring(0, 20).Trim() + "," + row.Substring(20, 30).Trim();
 
                             _rows.Add(item);
+                          }
+                          catch (Exception)
+                          {
+                            // A short or malformed line is skipped; the other lines still count.
+                          }
                         }
                     }
                 }

@@ -71,17 +71,21 @@ namespace SolneTec.BusinessLayer.Import
 
                 _namespace = string.IsNullOrEmpty(reader.NamespaceURI) ? _namespace : reader.NamespaceURI;
 
-                while (reader.Read())
+                reader.Read();
+                while (!reader.EOF)
                 {
                     if (reader.NodeType == XmlNodeType.Element &&
                         reader.Name.ToLowerInvariant() == "sbline")
                     {
-                        // ReadFrom already moves the reader past the element, and the following
-                        // Read then skips one more node, so two adjacent sbline elements with
-                        // nothing between them would lose the second.
+                        // ReadFrom already moves the reader past the element, so no Read follows
+                        // it; two adjacent sbline elements are both returned.
                         var el = XNode.ReadFrom(reader) as XElement;
                         if (el != null)
                             yield return el;
+                    }
+                    else
+                    {
+                        reader.Read();
                     }
                 }
             }

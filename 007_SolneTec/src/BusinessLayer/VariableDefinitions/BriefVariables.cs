@@ -1,6 +1,5 @@
 using Norlania.GUI;
 using Norlania.Library.DataTypes;
-using Norlania.Library.MultiLang;
 using Norlania.Library.Printing;
 using SolneTec.BusinessLayer.Entities;
 

@@ -1,4 +1,3 @@
-using Norlania.DataAccess.DataFilters;
 using Norlania.Library.DataTypes;
 using Norlania.Library.Printing;
 using System;

@@ -179,7 +179,7 @@ namespace SolneTec.BusinessLayer.VariableDefinitions
 						// always written as a long Dutch date, whatever the client's language.
 						return NorlaniaTypeConverter.IsDateUnknown(_client.BirthDate)
 							? string.Empty
-							: DateTools.ToLongDate(_client.BirthDate, Language.Nederlands, false);
+							: DateTools.ToLongDate(_client.BirthDate, Language.Dutch, false);
 
 					case "contactpersoon":
 						return (logicPerson == null ? null : logicPerson.FormalName) ?? string.Empty;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Norlania.Library.DataTypes;
 using Norlania.Library.Printing;
 using SolneTec.BusinessLayer.Entities;
@@ -38,7 +39,7 @@ namespace SolneTec.BusinessLayer.VariableDefinitions
 				AddVariableDefinition(new LetterVariables(_invoice));
 				AddVariableDefinition(new BriefVariables(_invoice));
 				AddVariableDefinition(new ClientVariables(_invoice.Client, _invoice.ContactPerson));
-				AddVariableDefinition(TemplateTextVariables.GetInstance(Language.DutchNetherlands));
+				AddVariableDefinition(TemplateTextVariables.GetInstance(Language.Dutch));
 				AddVariableDefinition(new OfficeVariables());
                 AddVariableDefinition(new KantoorVariables());
                 AddVariableDefinition(new CaseVariables(_invoice));
@@ -49,6 +50,15 @@ namespace SolneTec.BusinessLayer.VariableDefinitions
 		#endregion
 
 		#region Overrides
+
+		/// <summary>
+		/// The body only supplies variables: one empty page.
+		/// </summary>
+		public override bool CreatePageContent(out ICollection<PrintableObject> result)
+		{
+			result = new List<PrintableObject>();
+			return false;
+		}
 
 		public override Guid SourceId
 		{

@@ -361,8 +361,8 @@ namespace SolneTec.BusinessLayer.VariableDefinitions
 		private decimal GetAmountToPay()
 		{
 			return _invoice.TotalAmount + _invoice.GetAllRemindInvoices().Sum(x => x.Item2)
-				- InvoiceLogic.GetVisibleOnInvoicePayments(_invoice.Id, Enumerations.PaymentType.PaymentIndicativeDate).Sum(x => x.Amount)
-				- InvoiceLogic.GetVisibleOnInvoicePayments(_invoice.Id, Enumerations.PaymentType.ThirdPartyAccount).Sum(x => x.Amount);
+				- InvoiceLogic.GetVisibleOnInvoicePayments(_invoice.Id, DatabaseLayer.Enumerations.PaymentType.PaymentIndicativeDate).Sum(x => x.Amount)
+				- InvoiceLogic.GetVisibleOnInvoicePayments(_invoice.Id, DatabaseLayer.Enumerations.PaymentType.ThirdPartyAccount).Sum(x => x.Amount);
 		}
 
 	}

@@ -2,7 +2,6 @@ using Norlania.Library.Printing;
 using System;
 using Norlania.Library.DataTypes;
 using SolneTec.BusinessLayer.Entities;
-using SolneTec.BusinessLayer.Layers.Printing;
 using SolneTec.DatabaseLayer;
 
 namespace SolneTec.BusinessLayer.VariableDefinitions
@@ -86,12 +85,12 @@ namespace SolneTec.BusinessLayer.VariableDefinitions
 				case "letter.emailto":
 					// Email recipients are printed only for clients who receive by email;
 					// otherwise the result is empty.
-					if (_letter.Client.SendingMethod != Enumerations.SendingMethodType.SendByEmail)
+					if (_letter.Client.SendingMethod != DatabaseLayer.Enumerations.SendingMethodType.SendByEmail)
 						return string.Empty;
 					return ILetterObjectLogic.GetEmailTo(_letter).ToString();
 
 				case "letter.emailcc":
-					if (_letter.Client.SendingMethod != Enumerations.SendingMethodType.SendByEmail)
+					if (_letter.Client.SendingMethod != DatabaseLayer.Enumerations.SendingMethodType.SendByEmail)
 						return string.Empty;
 					return ILetterObjectLogic.GetEmailCc(_letter).ToString();
 
@@ -189,7 +188,7 @@ namespace SolneTec.BusinessLayer.VariableDefinitions
 					return YES;
 				case "letter.en":
 					// All three English variants count as English.
-					if (_letter.Language != Language.English && _letter.Language != Language.English_UK && _letter.Language != Language.EnglishSlovakia)
+					if (_letter.Language != Language.English && _letter.Language != Language.EnglishUnitedKingdom && _letter.Language != Language.EnglishUnitedStates)
 						return string.Empty;
 					return YES;
 				case "letter.fr":

@@ -72,13 +72,13 @@ namespace SolneTec.BusinessLayer.VariableDefinitions
 				case "toev.nummer":
 					return _legalAidApplication.Number;
 				case "toev.eigenbijdrage":
-					return NorlaniaToStringConverter.MoneyToPrintableString(_legalAidApplication.ClientsContribution, Language.DutchNetherlands);
+					return NorlaniaToStringConverter.MoneyToPrintableString(_legalAidApplication.ClientsContribution, Language.Dutch);
 				case "toev.totalevergoedingrvr":
-					return NorlaniaToStringConverter.MoneyToPrintableString(_legalAidApplication.TotalFee, Language.DutchNetherlands);
+					return NorlaniaToStringConverter.MoneyToPrintableString(_legalAidApplication.TotalFee, Language.Dutch);
 				case "toev.aftrekvergoedingkostenrechtsbijstand":
-					return NorlaniaToStringConverter.MoneyToPrintableString(_legalAidApplication.VergoedingKostenRechtsbijstandSubstractedByRvR, Language.DutchNetherlands);
+					return NorlaniaToStringConverter.MoneyToPrintableString(_legalAidApplication.VergoedingKostenRechtsbijstandSubstractedByRvR, Language.Dutch);
 				case "toev.proceskostenveroordelingdoorrechtbank":
-					return NorlaniaToStringConverter.MoneyToPrintableString(_legalAidApplication.ProceskostenveroordelingImposedByCourt, Language.DutchNetherlands);
+					return NorlaniaToStringConverter.MoneyToPrintableString(_legalAidApplication.ProceskostenveroordelingImposedByCourt, Language.Dutch);
 				case "toev.datumaanvraag":
 					return DateTools.ToLongDutchDate(_legalAidApplication.ApplicationDate);
 				case "toev.datumbesluit":

@@ -96,7 +96,7 @@ namespace SolneTec.BusinessLayer.VariableDefinitions
 					string description = string.Empty;
 					// The three retainer variables skip the same entries (amount not above zero),
 					// so their lines stay aligned when printed side by side.
-					foreach (AlreadyBilled retainer in _salaryRequest.ListRetainers)
+					foreach (Entities.AlreadyBilled retainer in _salaryRequest.ListRetainers)
 					{
 						if (retainer.Amount > 0)
 						{
@@ -107,7 +107,7 @@ namespace SolneTec.BusinessLayer.VariableDefinitions
 					return description;
 				case "recofa.retainerdevider":
 					string devider = string.Empty;
-					foreach (AlreadyBilled retainer in _salaryRequest.ListRetainers)
+					foreach (Entities.AlreadyBilled retainer in _salaryRequest.ListRetainers)
 					{
 						if (retainer.Amount > 0)
 						{
@@ -118,7 +118,7 @@ namespace SolneTec.BusinessLayer.VariableDefinitions
 					return devider;
 				case "recofa.retaineramount":
 					string retaineramount = string.Empty;
-					foreach (AlreadyBilled retainer in _salaryRequest.ListRetainers)
+					foreach (Entities.AlreadyBilled retainer in _salaryRequest.ListRetainers)
 					{
 						if (retainer.Amount > 0)
 						{

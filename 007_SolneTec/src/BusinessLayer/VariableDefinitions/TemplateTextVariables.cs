@@ -24,7 +24,7 @@ namespace SolneTec.BusinessLayer.VariableDefinitions
 
 		private TemplateTextVariables()
 		{
-			_undefinedLanguageCode = LanguageTools.Instance.GetRFC4646(Language.UndefinedLanguage);
+			_undefinedLanguageCode = LanguageTools.Instance.GetRFC4646(Language.Unknown);
 		}
 
 		public static TemplateTextVariables GetInstance(Language language)
@@ -71,7 +71,7 @@ namespace SolneTec.BusinessLayer.VariableDefinitions
 				throw new ArgumentException("Variable name is too short. The name should start with 't.'", "variableName");
 			}
 
-			string tag = variableName.Substring(2); // Remove the 't.'
+			string tag = variableName.Substring(2).ToLower(); // Remove the 't.'; keys are stored lower-case
 			string returnValue;
 			if (_dictionary.TryGetValue(tag, out returnValue))
 			{

@@ -1,7 +1,5 @@
 using Norlania.DataAccess.AbstractClasses;
 using Norlania.DataAccess.DataCommands;
-using Norlania.DataAccess.DataCommands.Value;
-using Norlania.DataAccess.Helpers;
 using Norlania.Library;
 using System;
 using System.Collections.Generic;
@@ -127,8 +125,9 @@ namespace SolneTec.DatabaseLayer.DataCrud{
         }
 
         /// <summary>
-        /// Fills missing begin and end dates of retainer requests. The change event is raised in
-        /// the finally block, so listeners are notified even when an update fails.
+        /// Fills missing begin and end dates of retainer requests, then recomputes the insolvency
+        /// status of the activities. The change event is raised in the finally block, so
+        /// listeners are notified even when an update fails.
         /// </summary>
         public void ResetInsolvencyStatus() {
             OnProcessStarted();
@@ -139,6 +138,7 @@ namespace SolneTec.DatabaseLayer.DataCrud{
                 // NULL.
                 this.SetRecofaRetainerRequestsBeginDateIfNull();
                 this.SetRecofaRetainerRequestsEndDateIfNull();
+                this.SetActivitiesInsolvencyStatus();
             } finally {
                 OnProcessFinished();
                 DataChangedEventListener.Instance.RaiseActivityChangeEvent(this);

@@ -127,14 +127,14 @@ namespace SolneTec.DatabaseLayer.DataCrud
                 select1.Where.AddWhere("CaseForClientProDeo", Trivalent.True);
                 select1.Where.AddWhere("CaseForClientIsDeleted", false);
                 // Links with a zero percentage are left out, so they place a case in neither set.
-                select1.Where.AddWhere("CaseForClientPercentage", 0, DbFieldComparer.Gt);
+                select1.Where.AddWhere("CaseForClientPercentage", 0, DbFieldComparer.GreaterThan);
                 
                 select2.TableName = "CaseForClient";
                 select2.AddField("CaseForClientCaseGUID");
                 // Any ProDeo value other than True counts as a non pro deo share.
-                select2.Where.AddWhere("CaseForClientProDeo", Trivalent.True, DbFieldComparer.Ne);
+                select2.Where.AddWhere("CaseForClientProDeo", Trivalent.True, DbFieldComparer.NotEqualTo);
                 select2.Where.AddWhere("CaseForClientIsDeleted", false);
-                select2.Where.AddWhere("CaseForClientPercentage", 0, DbFieldComparer.Gt);
+                select2.Where.AddWhere("CaseForClientPercentage", 0, DbFieldComparer.GreaterThan);
 
                 CaseData caseData = new CaseData();
                 string tableName = Instance.TableName;

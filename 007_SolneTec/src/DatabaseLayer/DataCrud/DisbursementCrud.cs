@@ -1,7 +1,5 @@
 using Norlania.DataAccess.AbstractClasses;
 using Norlania.DataAccess.DataCommands;
-using Norlania.DataAccess.DataCommands.Value;
-using Norlania.DataAccess.Helpers;
 using System;
 using System.Collections.Generic;
 using SolneTec.DatabaseLayer.DataTypes;

@@ -186,7 +186,7 @@ namespace SolneTec.DatabaseLayer.DataCrud
                 iSubSelectCommand.AddField($"{paymentTableName}{paymentData.InvoiceId.DatabaseField}");
                 iSubSelectCommand.Where.AddWhere($"{paymentTableName}IsDeleted", false);
                 cCommand.Where.AddWhereNotIn($"{invoiceTableName}GUID", iSubSelectCommand);
-                cCommand.Where.AddWhere($"{invoiceTableName}{invoiceData.AmountSettled.DatabaseField}", decimal.Zero, DbFieldComparer.NotEqual);
+                cCommand.Where.AddWhere($"{invoiceTableName}{invoiceData.AmountSettled.DatabaseField}", decimal.Zero, DbFieldComparer.NotEqualTo);
                 cCommand.Execute();
             }
 
@@ -239,7 +239,7 @@ namespace SolneTec.DatabaseLayer.DataCrud
             using (IDbUpdateCommand updateCommand = DataCommandFactory.Instance.GetUpdateDataCommand())
             {
                 updateCommand.TableName = TableName;
-                updateCommand.AddValue("InvoicesIsPaid", Trivalent.No);
+                updateCommand.AddValue("InvoicesIsPaid", Trivalent.False);
                 // A NULL or non-positive amount counts as unpaid.
                 updateCommand.Where.AddWhere("(InvoicesAmountPaid<=0 OR InvoicesAmountPaid IS NULL)");
                 if (!Guid.Empty.Equals(invoiceId))
@@ -254,7 +254,7 @@ namespace SolneTec.DatabaseLayer.DataCrud
             {
                 updateCommand.TableName = TableName;
                 updateCommand.AddValue("InvoicesIsPaid", Trivalent.Unknown);
-                updateCommand.Where.AddWhere("InvoicesAmountPaid", 0, DbFieldComparer.Greater);
+                updateCommand.Where.AddWhere("InvoicesAmountPaid", 0, DbFieldComparer.GreaterThan);
                 // Marks invoices as part-paid when 0 < paid < total. The next step can still turn
                 // these into fully paid.
                 updateCommand.Where.AddWhere("InvoicesAmountPaid<InvoicesTotal");
@@ -269,7 +269,7 @@ namespace SolneTec.DatabaseLayer.DataCrud
             using (IDbUpdateCommand updateCommand = DataCommandFactory.Instance.GetUpdateDataCommand())
             {
                 updateCommand.TableName = TableName;
-                updateCommand.AddValue("InvoicesIsPaid", Trivalent.Yes);
+                updateCommand.AddValue("InvoicesIsPaid", Trivalent.True);
                 // Allows a shortfall of up to 0.02. With a total of 100.00 and 99.98 paid, the
                 // invoice is marked Yes, overriding the part-paid status it was just given.
                 updateCommand.Where.AddWhere("InvoicesAmountPaid+0.02>=InvoicesTotal");

@@ -121,8 +121,7 @@ namespace SolneTec.DatabaseLayer.DataCrud
 
         /// <summary>
         /// Returns the number of the case's report whose period covers the date, or -1 when none
-        /// does. Begin is exclusive and end inclusive: a report from 1 March to 31 March covers 31
-        /// March but not 1 March.
+        /// does. Both ends are inclusive: a report from 1 March to 31 March covers 1 and 31 March.
         /// </summary>
         public int ReportNumberOfDayAndCase(DateTime date, Guid caseId)
         {
@@ -138,9 +137,9 @@ namespace SolneTec.DatabaseLayer.DataCrud
 
                 command.Where.AddWhere(tableName + reportData.CaseId.DatabaseField, caseId);
                 command.Where.AddWhere(
-                    tableName + reportData.BeginDate.DatabaseField, date, DbFieldComparer.Lt);
+                    tableName + reportData.BeginDate.DatabaseField, date, DbFieldComparer.NotGreaterThan);
                 command.Where.AddWhere(
-                    tableName + reportData.EndDate.DatabaseField, date, DbFieldComparer.GtEq);
+                    tableName + reportData.EndDate.DatabaseField, date, DbFieldComparer.NotSmallerThan);
 
                 // Null or DBNull means no report covers the date, which becomes -1.
                 object result = command.ExecuteScalar();

@@ -1,5 +1,4 @@
 using Norlania.DataAccess.AbstractClasses;
-using Norlania.DataAccess.DataCommands.Value;
 using SolneTec.DatabaseLayer.DataTypes;
 
 namespace SolneTec.DatabaseLayer.DataCrud{

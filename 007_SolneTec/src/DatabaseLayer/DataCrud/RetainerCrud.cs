@@ -71,23 +71,23 @@ namespace SolneTec.DatabaseLayer.DataCrud
                 subSelect1.AddInnerJoin("Invoices", "FixedTurnoverInvoiceGUID", "InvoicesGUID", false);
                 subSelect1.AddSum("FixedTurnoverAmount");
                 subSelect1.Where.AddWhere("FixedTurnoverRetainerGUID=RetainersGUID");
-                subSelect1.Where.AddWhere("FixedTurnoverRetainerGUID", Guid.Empty, DbFieldComparer.NotEqual);
+                subSelect1.Where.AddWhere("FixedTurnoverRetainerGUID", Guid.Empty, DbFieldComparer.NotEqualTo);
                 subSelect1.Where.AddWhere("FixedTurnoverGUID <> FixedTurnoverDebetGUID");
-                subSelect1.Where.AddWhere("FixedTurnoverType", (byte)TurnoverType.TrustAccounting);
+                subSelect1.Where.AddWhere("FixedTurnoverType", (byte)TurnoverType.Retainer);
                 subSelect1.Where.AddWhere("FixedTurnoverIsDeleted", false);
                 subSelect1.Where.AddWhere("InvoicesIsDeleted", false);
                 subSelect1.Where.AddWhere("InvoicesIsConcept", false);
                 subSelect1.AddGroupByField("FixedTurnoverRetainerGUID");
-                // ISNULL gives 0 instead of NULL for a retainer with no matching turnover. The
+                // COALESCE gives 0 instead of NULL for a retainer with no matching turnover. The
                 // command text is read before the command is disposed.
-                subSelect2 = $"ISNULL(({subSelect1.CommandText}),0)";
+                subSelect2 = $"COALESCE(({subSelect1.CommandText}),0)";
             }
             // A retainer linked to an invoice keeps only the turnover sum as its amount left.
             using (IDbUpdateCommand updateCommand = DataCommandFactory.Instance.GetUpdateDataCommand())
             {
                 updateCommand.TableName = "Retainers";
                 updateCommand.AddValue($"RetainersAmountLeft={subSelect2}");
-                updateCommand.Where.AddWhere("RetainersInvoiceGUID", Guid.Empty, DbFieldComparer.NotEqual);
+                updateCommand.Where.AddWhere("RetainersInvoiceGUID", Guid.Empty, DbFieldComparer.NotEqualTo);
                 if (!GuidTools.IsNullOrEmpty(retainerId))
                 {
                     updateCommand.Where.AddWhere("RetainersGUID", retainerId);
@@ -114,7 +114,7 @@ namespace SolneTec.DatabaseLayer.DataCrud
             {
                 updateCommand.TableName = "Retainers";
                 updateCommand.AddValue("RetainersIsSettled", true);
-                updateCommand.Where.AddWhere("RetainersAmountLeft", 0.02, DbFieldComparer.LessOrEqual);
+                updateCommand.Where.AddWhere("RetainersAmountLeft", 0.02, DbFieldComparer.NotGreaterThan);
                 if (retainerId != Guid.Empty)
                 {
                     updateCommand.Where.AddWhere("RetainersGUID", retainerId);
@@ -125,7 +125,7 @@ namespace SolneTec.DatabaseLayer.DataCrud
             {
                 updateCommand.TableName = "Retainers";
                 updateCommand.AddValue("RetainersIsSettled", false);
-                updateCommand.Where.AddWhere("RetainersAmountLeft", 0.02, DbFieldComparer.Greater);
+                updateCommand.Where.AddWhere("RetainersAmountLeft", 0.02, DbFieldComparer.GreaterThan);
                 if (retainerId != Guid.Empty)
                 {
                     updateCommand.Where.AddWhere("RetainersGUID", retainerId);

@@ -1,7 +1,7 @@
 using System;
 using Norlania.DataAccess.AbstractClasses;
 using Norlania.DataAccess.DataCommands;
-using Norlania.DataAccess.DataCommands.WhereClause;
+using Condition = Norlania.DataAccess.DataCommands.WhereClause.Condition;
 using Norlania.Library.DataTypes;
 using SolneTec.DatabaseLayer.DataCrud;
 using SolneTec.DatabaseLayer.DataTypes;
@@ -52,10 +52,10 @@ namespace SolneTec.DatabaseLayer.DataFilters
 			}
 			// A billed-state filter also requires a percentage above zero, so links with 0 percent
 			// never match either billed or unbilled.
-			if(_isBilled != Trivalent.None)
+			if(_isBilled != Trivalent.Unknown)
 			{
 				selectCmd.Where.AddWhere(isBilledField, _isBilled.ToBool());
-				selectCmd.Where.AddWhere(tableName + data.Percentage.DatabaseField, 0m, DbFieldComparer.Greater);
+				selectCmd.Where.AddWhere(tableName + data.Percentage.DatabaseField, 0m, DbFieldComparer.GreaterThan);
 			}
 			// Keeps only activities that appear on the given draft invoice.
 			if(_conceptInvoiceId != Guid.Empty)
@@ -81,7 +81,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
 				                           {
 					                           FieldName = activityTableName + data2.Date.DatabaseField,
 					                           Value = _endDate,
-					                           Comparison = DbFieldComparer.SmallerOrEquals
+					                           Comparison = DbFieldComparer.NotGreaterThan
 				                           });
 			}
 			if(_caseId != Guid.Empty)

@@ -3,7 +3,7 @@ using SolneTec.DatabaseLayer.DataCrud;
 using SolneTec.DatabaseLayer.DataTypes;
 using Norlania.DataAccess.AbstractClasses;
 using Norlania.DataAccess.DataCommands;
-using Norlania.DataAccess.DataCommands.WhereClause;
+using Condition = Norlania.DataAccess.DataCommands.WhereClause.Condition;
 using Norlania.Library.DataTypes;
 
 namespace SolneTec.DatabaseLayer.DataFilters
@@ -19,7 +19,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
             Reset();
             // Reset leaves HasMemo unchanged, so it has to be set here, and callers reusing a
             // filter must clear it themselves.
-            HasMemo = Trivalent.Undefined;
+            HasMemo = Trivalent.Unknown;
         }
 
         public Trivalent HasMemo;
@@ -58,11 +58,11 @@ namespace SolneTec.DatabaseLayer.DataFilters
             }
             // A memo holding only an empty string counts as absent, so Yes and No together cover
             // every row.
-            if(HasMemo == Trivalent.Yes)
+            if(HasMemo == Trivalent.True)
             {
                 selectCmd.Where.AddWhereIsNotNullOrStringEmpty("ActivitiesMemo");
             }
-            if(HasMemo == Trivalent.No)
+            if(HasMemo == Trivalent.False)
             {
                 selectCmd.Where.AddWhereIsNullOrStringEmpty("ActivitiesMemo");
             }

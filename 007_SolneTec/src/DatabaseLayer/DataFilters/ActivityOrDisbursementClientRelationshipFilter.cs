@@ -71,7 +71,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
         public override void Reset()
         {
             _clientId = Guid.Empty;
-            _isBilled = Trivalent.Unchecked;
+            _isBilled = Trivalent.Unknown;
             _conceptInvoiceId = Guid.Empty;
             _caseId = Guid.Empty;
             _companyId = Guid.Empty;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Norlania.DataAccess.DataCommands;
-using Norlania.DataAccess.DataCommands.WhereClause;
+using Condition = Norlania.DataAccess.DataCommands.WhereClause.Condition;
 using Norlania.Library.Converters;
 using Norlania.Library.DataTypes;
 using Internationalization;
@@ -243,20 +243,20 @@ namespace SolneTec.DatabaseLayer.DataFilters
         /// </summary>
         public override void Reset()
         {
-            _isBilled = NoPartialYes.NoPartialYes_All;
+            _isBilled = NoPartialYes.All;
             _from = NorlaniaTypeConverter.DateUnknown;
             _to = NorlaniaTypeConverter.DateUnknown;
             _caseId = Guid.Empty;
             _caseIds = null;
             _clientId = Guid.Empty;
-            _isBilledForClient = Trivalent.All;
+            _isBilledForClient = Trivalent.Unknown;
             _itemId = Guid.Empty;
             EmployeeIds = null;
             _caseEmployeeId = Guid.Empty;
             _casePhase = CasePhase.Undefined;
             _ignoreCaseIndex = false;
 
-            _isCanceled = Trivalent.All;
+            _isCanceled = Trivalent.Unknown;
             _caseType = CaseType.Undefined;
             _tijdschrijfgroepId = AllTijdschrijfgroepenFilterId;
             _policyId = Guid.Empty;
@@ -270,34 +270,34 @@ namespace SolneTec.DatabaseLayer.DataFilters
         protected void SetIsBilledWhereClauses(IDbWhereClause selectCmd, string isBilledColumn)
         {
             // All and Nill both add no condition, so every billing state is returned.
-            if (_isBilled == NoPartialYes.NoPartialYes_All)
+            if (_isBilled == NoPartialYes.All)
                 return;
 
-            if (_isBilled == NoPartialYes.NoPartialYes_Nill)
+            if (_isBilled == NoPartialYes.Undefined)
                 return;
 
             string clause = null;
             switch (_isBilled)
             {
-                case NoPartialYes.NoPartialYes_No:
+                case NoPartialYes.No:
                     // A share at or under 0.005 counts as not billed, and NULL is treated as not
                     // billed too. The OR is wrapped in parentheses below so it does not bind with
                     // the other AND-ed conditions.
                     clause = isBilledColumn + " IS NULL OR " + isBilledColumn + "<0.005";
                     break;
-                case NoPartialYes.NoPartialYes_Partially:
+                case NoPartialYes.Partial:
                     // Strict bounds on both ends: a value of exactly 0.005 or 0.995 matches
                     // neither Partially nor Yes, while No still takes up to 0.005 and
                     // NoAndPartially up to 0.995.
                     clause = isBilledColumn + ">0.005 AND " + isBilledColumn + "<0.995";
                     break;
-                case NoPartialYes.NoPartialYes_Yes:
+                case NoPartialYes.Yes:
                     clause = isBilledColumn + ">0.995";
                     break;
-                case NoPartialYes.NoPartialYes_NoAndPartially:
+                case NoPartialYes.PartialAndNo:
                     clause = isBilledColumn + " IS NULL OR " + isBilledColumn + "<0.995";
                     break;
-                case NoPartialYes.NoPartialYes_PartiallyAndYes:
+                case NoPartialYes.PartialAndYes:
                     clause = isBilledColumn + ">0.005";
                     break;
             }
@@ -319,10 +319,10 @@ namespace SolneTec.DatabaseLayer.DataFilters
             else
             {
                 if (!NorlaniaTypeConverter.IsDateUnknown(_from))
-                    selectCmd.Where.AddWhere(dateColumn, _from, DbFieldComparer.dbFieldLargerOrEqual);
+                    selectCmd.Where.AddWhere(dateColumn, _from, DbFieldComparer.NotSmallerThan);
 
                 if (!NorlaniaTypeConverter.IsDateUnknown(_to))
-                    selectCmd.Where.AddWhere(dateColumn, _to, DbFieldComparer.dbFieldSmallerOrEqual);
+                    selectCmd.Where.AddWhere(dateColumn, _to, DbFieldComparer.NotGreaterThan);
             }
         }
 
@@ -346,7 +346,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
                 if (_ignoreCaseIndex)
                 {
                     selectCmd.Where.AddWhere(
-                        "+[" + caseIdColumn + "]=" + DataCommandFactory.Instance.ConvertToSqlValue(_caseId, true));
+                        "+" + caseIdColumn + "=" + DataCommandFactory.Instance.ConvertToSqlValue(_caseId, true));
                 }
                 else
                 {
@@ -438,16 +438,16 @@ namespace SolneTec.DatabaseLayer.DataFilters
                     cmd.AddField("CasesGUID");
                     cmd.Where.AddWhere("FeePoliciesGUID=CasesFeePolicyGUID");
                     cmd.Where.AddWhere("FeePoliciesIsDeleted", false);
-                    if (_rateType == RateType.Hourly)
+                    if (_rateType == RateType.HourlyRate)
                     {
                         cmd.Where.AddWhere("FeePoliciesType",
                             new List<FeePolicyType>() {FeePolicyType.OneHourFee, FeePolicyType.CompletePolicy}
-                                .Select(type => type.IntegerValue));
+                                .Select(type => type.GetBaseValue()));
                     }
                     else if (_rateType == RateType.FixedPrice)
                     {
                         cmd.Where.AddWhere("FeePoliciesType",
-                            new List<FeePolicyType>() {FeePolicyType.FixedPrice}.Select(type => type.IntegerValue));
+                            new List<FeePolicyType>() {FeePolicyType.FixedPrice}.Select(type => type.GetBaseValue()));
                     }
                     else if (_rateType == RateType.Subscription)
                     {
@@ -457,7 +457,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
                                 FeePolicyType.QuarterlySubscription,
                                 FeePolicyType.YearlySubscription
                             }
-                            .Select(type => type.IntegerValue));
+                            .Select(type => type.GetBaseValue()));
                     }
 
                     // A RateType other than Hourly, FixedPrice or Subscription still adds the
@@ -488,20 +488,20 @@ namespace SolneTec.DatabaseLayer.DataFilters
             clientRelSelectCmd.Where.AddWhere(relationshipTable + "ClientGUID", _clientId);
             clientRelSelectCmd.Where.AddWhere(relationshipTable + "IsDeleted", false);
 
-            if (_isBilledForClient != Trivalent.All)
+            if (_isBilledForClient != Trivalent.Unknown)
                 clientRelSelectCmd.Where.AddWhere(relationshipTable + "IsBilled", _isBilledForClient.ToBool());
 
             // Only relationships with a positive percentage count, so a client with a zero share
             // does not match the items.
             clientRelSelectCmd.Where.AddWhere(relationshipTable + "Percentage", 0,
-                DbFieldComparer.dbFieldLarger);
+                DbFieldComparer.GreaterThan);
 
             selectCmd.Where.AddWhereIn(idColumn, clientRelSelectCmd);
         }
 
         protected void SetIsCanceledWhereClause(IDbWhereClause selectCmd, string isCanceledColumn)
         {
-            if (_isCanceled == Trivalent.All)
+            if (_isCanceled == Trivalent.Unknown)
                 return;
 
             string clause = null;
@@ -533,7 +533,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
                 if (_ignoreCaseIndex)
                 {
                     selectCmd.Where.AddWhere(
-                        "+[" + caseIdColumn + "]=" + DataCommandFactory.Instance.ConvertToSqlValue(_caseId, true));
+                        "+" + caseIdColumn + "=" + DataCommandFactory.Instance.ConvertToSqlValue(_caseId, true));
                 }
                 else
                 {
@@ -570,12 +570,12 @@ namespace SolneTec.DatabaseLayer.DataFilters
 
                     rltClientCaseCmd.AddField(table + data.CaseId.DatabaseField);
                     rltClientCaseCmd.Where.AddWhere(table + data.ProDeo.DatabaseField, _proDeoExactValue.Value);
-                    rltClientCaseCmd.Where.AddWhere(table + data.Role.DatabaseField, ClientCaseRole.MainClient);
+                    rltClientCaseCmd.Where.AddWhere(table + data.Role.DatabaseField, Role.RoleNumberClient);
                     // The percentage check applies only when the requested value is All, which is
                     // still compared as an exact ProDeo value above.
-                    if (_proDeoExactValue.Value == Trivalent.All)
+                    if (_proDeoExactValue.Value == Trivalent.Unknown)
                         rltClientCaseCmd.Where.AddWhere(table + data.Percentage.DatabaseField, decimal.Zero,
-                            DbFieldComparer.dbFieldLarger);
+                            DbFieldComparer.GreaterThan);
                     rltClientCaseCmd.Where.AddWhere(table + "IsDeleted", false);
 
                     selectCmd.Where.AddWhereIn(caseIdColumn, rltClientCaseCmd);
@@ -635,7 +635,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
                 venster.Add(I.T("Fase: {0}", CaseEnums.CasePhaseToString(_casePhase)));
             }
 
-            if (_isBilled != NoPartialYes.NoPartialYes_All)
+            if (_isBilled != NoPartialYes.All)
                 venster.Add(I.T("Gedeclareerd: {0}", NorlaniaToStringConverter.NoPartialYesToString(_isBilled)));
 
             // The text lists only period, case, employees, case owner, phase and billing state;

@@ -37,19 +37,19 @@ namespace SolneTec.DatabaseLayer.DataFilters
             CategoryIds = null;
             EmployeeIds = null;
             _archiveNumber = null;
-            _isProDeo = Trivalent.Undefined;
-            _billSeparately = Trivalent.Undefined;
+            _isProDeo = Trivalent.Unknown;
+            _billSeparately = Trivalent.Unknown;
             _fixedFeeOnly = false;
             _hourFeeOnly = false;
             _subscriptionsOnly = false;
             _noCompany = false;
             _proDeoExactValue = null;
             CategoryId = Guid.Empty;
-            _hasDocumentsFolder = Trivalent.Undefined;
+            _hasDocumentsFolder = Trivalent.Unknown;
             _tagId = Guid.Empty;
             _noInternal = false;
-            _isWwft = Trivalent.Undefined;
-            _hasTiqTimeId = Trivalent.Undefined;
+            _isWwft = Trivalent.Unknown;
+            _hasTiqTimeId = Trivalent.Unknown;
         }
 
         public override void SetWhereClauses(IDbWhereClause selectCmd)
@@ -68,7 +68,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
             }
             if (_number != null && _number.Length > 0)
             {
-                selectCmd.Where.AddWhere(tableName + data.Number.DatabaseField, _number, DbFieldComparer.Like);
+                selectCmd.Where.AddWhereContains(tableName + data.Number.DatabaseField, _number);
             }
             if ((int)_casePhase > -1)
             {
@@ -86,21 +86,21 @@ namespace SolneTec.DatabaseLayer.DataFilters
 
             if (_notArchived)
             {
-                selectCmd.Where.AddWhere(tableName + data.Phase.DatabaseField, (int)CasePhase.Archived, DbFieldComparer.IsNotEqual);
+                selectCmd.Where.AddWhere(tableName + data.Phase.DatabaseField, (int)CasePhase.PhaseArchive, DbFieldComparer.NotEqualTo);
             }
 
             if (_notClosed)
             {
-                selectCmd.Where.AddWhere(tableName + data.Phase.DatabaseField, (int)CasePhase.Closed, DbFieldComparer.IsNotEqual);
+                selectCmd.Where.AddWhere(tableName + data.Phase.DatabaseField, (int)CasePhase.PhaseClosed, DbFieldComparer.NotEqualTo);
             }
 
-            if (_billSeparately != Trivalent.Undefined)
+            if (_billSeparately != Trivalent.Unknown)
             {
                 var booleanValue = _billSeparately.ToBool();
                 selectCmd.Where.AddWhere(tableName + data.BillSeparately.DatabaseField, booleanValue);
             }
 
-            if (_isWwft != Trivalent.Undefined)
+            if (_isWwft != Trivalent.Unknown)
             {
                 var value = _isWwft.ToBool();
                 selectCmd.Where.AddWhere(tableName + data.Wwft.DatabaseField, value);
@@ -111,11 +111,11 @@ namespace SolneTec.DatabaseLayer.DataFilters
                 selectCmd.Where.AddWhere(tableName + data.Type.DatabaseField, (int)_caseType);
             }
 
-            if (_hasTiqTimeId == Trivalent.Yes)
+            if (_hasTiqTimeId == Trivalent.True)
             {
-                selectCmd.Where.AddWhere(tableName + data.TiqTimeId.DatabaseField, 0, DbFieldComparer.IsLargerThan);
+                selectCmd.Where.AddWhere(tableName + data.TiqTimeId.DatabaseField, 0, DbFieldComparer.GreaterThan);
             }
-            else if (_hasTiqTimeId == Trivalent.No)
+            else if (_hasTiqTimeId == Trivalent.False)
             {
                 selectCmd.Where.AddWhereIsNullOrZero(tableName + data.TiqTimeId.DatabaseField);
             }
@@ -139,9 +139,9 @@ namespace SolneTec.DatabaseLayer.DataFilters
                                            });
             }
 
-            if (_isProDeo != Trivalent.Undefined)
+            if (_isProDeo != Trivalent.Unknown)
             {
-                selectCmd.Where.AddWhere(tableName + data.IsProDeo.DatabaseField, _isProDeo.Not(), DbFieldComparer.IsNotEqual);
+                selectCmd.Where.AddWhere(tableName + data.IsProDeo.DatabaseField, _isProDeo.Not(), DbFieldComparer.NotEqualTo);
             }
             else if (_proDeoExactValue != null)
             {
@@ -151,7 +151,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
                     nested.TableName = tableNameNested;
                     nested.AddField(tableNameNested + caseClientRelationship.CaseId.DatabaseField);
                     nested.Where.AddWhere(tableNameNested + caseClientRelationship.ProDeo.DatabaseField, _proDeoExactValue.Value);
-                    nested.Where.AddWhere(tableNameNested + caseClientRelationship.Percentage.DatabaseField, 0.005m, DbFieldComparer.IsLargerThan);
+                    nested.Where.AddWhere(tableNameNested + caseClientRelationship.Percentage.DatabaseField, 0.005m, DbFieldComparer.GreaterThan);
                     nested.Where.AddWhere(tableNameNested + "IsDeleted", false);
                     selectCmd.Where.AddWhereIn(tableName + "GUID", nested);
                 }
@@ -210,7 +210,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
 
             if (_noInternal)
             {
-                selectCmd.Where.AddWhere(CaseCrud.Instance.TableName + data.Type.DatabaseField, (int)CaseType.Internal, DbFieldComparer.IsNotEqual);
+                selectCmd.Where.AddWhere(CaseCrud.Instance.TableName + data.Type.DatabaseField, (int)CaseType.Internal, DbFieldComparer.NotEqualTo);
             }
 
             if (_archiveNumber != null)
@@ -229,11 +229,11 @@ namespace SolneTec.DatabaseLayer.DataFilters
 
             var fullDocumentFolderName = CaseCrud.Instance.TableName + data.DocumentsFolder.DatabaseField;
 
-            if (_hasDocumentsFolder == Trivalent.No)
+            if (_hasDocumentsFolder == Trivalent.False)
             {
                 selectCmd.Where.AddWhereIsNullOrStringEmpty(fullDocumentFolderName);
             }
-            else if (_hasDocumentsFolder == Trivalent.Yes)
+            else if (_hasDocumentsFolder == Trivalent.True)
             {
                 selectCmd.Where.AddWhereIsNotNullOrStringEmpty(fullDocumentFolderName);
             }
@@ -478,20 +478,20 @@ namespace SolneTec.DatabaseLayer.DataFilters
                 terms.Add(I.T("niet gesloten"));
             }
 
-            if (_billSeparately == Trivalent.Yes)
+            if (_billSeparately == Trivalent.True)
             {
                 terms.Add(I.T("separaat declareren"));
             }
-            if (_billSeparately == Trivalent.No)
+            if (_billSeparately == Trivalent.False)
             {
-                terms.Add(I.T("wel separaat declareren"));
+                terms.Add(I.T("niet separaat declareren"));
             }
 
-            if (_isWwft == Trivalent.No)
+            if (_isWwft == Trivalent.False)
             {
                 terms.Add(I.T("niet wwft")); 
             }
-            if (_isWwft == Trivalent.Yes)
+            if (_isWwft == Trivalent.True)
             {
                 terms.Add(I.T("al wwft"));
             }
@@ -511,11 +511,11 @@ namespace SolneTec.DatabaseLayer.DataFilters
                 terms.Add(Get<Client>(ClientId).CompanyOrPersonFullName);
             }
 
-            if (_isProDeo == Trivalent.Yes)
+            if (_isProDeo == Trivalent.True)
             {
                 terms.Add(I.T("alleen toevoegingen"));
             }
-            if (_isProDeo == Trivalent.No)
+            if (_isProDeo == Trivalent.False)
             {
                 terms.Add(I.T("alleen betalende dossiers"));
             }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Norlania.Library.DataTypes;
 using Norlania.DataAccess.AbstractClasses;
 using Norlania.DataAccess.DataCommands;
-using Norlania.DataAccess.DataCommands.WhereClause;
+using Condition = Norlania.DataAccess.DataCommands.WhereClause.Condition;
 using SolneTec.DatabaseLayer.DataCrud;
 using SolneTec.DatabaseLayer.DataTypes;
 using SolneTec.DatabaseLayer.Enumerations;
@@ -68,23 +68,23 @@ namespace SolneTec.DatabaseLayer.DataFilters
 				selectCmd.Where.AddWhere(_tableName+"GUID", ClientIds);
 			}
 
-			// Excludes both Dutch and Undefined, so clients with no language recorded are also
+			// Excludes both Dutch and Unknown, so clients with no language recorded are also
 			// left out.
 			if(NonDutch)
 			{
 				string field = _tableName + data.Language.DatabaseField + "<>" + DataCommandFactory.Instance.ConvertToSqlValue(Language.Dutch, true);
 				field += " AND " +
-				         _tableName + data.Language.DatabaseField + "<>" + DataCommandFactory.Instance.ConvertToSqlValue(Language.Undefined, true);
+				         _tableName + data.Language.DatabaseField + "<>" + DataCommandFactory.Instance.ConvertToSqlValue(Language.Unknown, true);
 				selectCmd.Where.AddWhere(field);
 			}
 			if(!string.IsNullOrWhiteSpace(PostalCode))
 			{
-				selectCmd.Where.AddWhere(_tableName+data.PostalCode.DatabaseField, PostalCode, DbFieldComparer.Like);
+				selectCmd.Where.AddWhereContains(_tableName+data.PostalCode.DatabaseField, PostalCode);
 			}
 
 			if(!string.IsNullOrWhiteSpace(City))
 			{
-				selectCmd.Where.AddWhere(_tableName+data.City.DatabaseField, City, DbFieldComparer.Like);
+				selectCmd.Where.AddWhereContains(_tableName+data.City.DatabaseField, City);
 			}
 
 			if(!GuidTools.IsNullOrEmpty(CategoryId))
@@ -161,11 +161,11 @@ namespace SolneTec.DatabaseLayer.DataFilters
 				// phase rather than as a stored value.
 				if(CaseIsNotArchived || CasePhase == CasePhase.NotClosedOrArchived || CasePhase == CasePhase.NotArchived)
 				{
-					selectCmd2.Where.AddWhere(caseTable + data3.Phase.DatabaseField, CasePhase.PhaseArchive, DbFieldComparer.Unequals);
+					selectCmd2.Where.AddWhere(caseTable + data3.Phase.DatabaseField, CasePhase.PhaseArchive, DbFieldComparer.NotEqualTo);
 				}
 				if(CasePhase == CasePhase.NotClosedOrArchived)
 				{
-					selectCmd2.Where.AddWhere(caseTable + data3.Phase.DatabaseField, CasePhase.PhaseClosed, DbFieldComparer.Unequals);
+					selectCmd2.Where.AddWhere(caseTable + data3.Phase.DatabaseField, CasePhase.PhaseClosed, DbFieldComparer.NotEqualTo);
 				}
 
 				// Only the subquery route needs linking back; with joins, the conditions were
@@ -188,15 +188,15 @@ namespace SolneTec.DatabaseLayer.DataFilters
 			}
 			if(!string.IsNullOrEmpty(BillingEmailAddress))
 			{
-				selectCmd.Where.AddWhere(_tableName+data.BillingEmailAddress.DatabaseField, BillingEmailAddress, DbFieldComparer.Like);
+				selectCmd.Where.AddWhereContains(_tableName+data.BillingEmailAddress.DatabaseField, BillingEmailAddress);
 			}
 
 			if(!string.IsNullOrEmpty(Number))
 			{
-				selectCmd.Where.AddWhere(_tableName+data.Number.DatabaseField, Number, DbFieldComparer.Like);
+				selectCmd.Where.AddWhereContains(_tableName+data.Number.DatabaseField, Number);
 			}
 
-			if(TypeOrganization == TypeOrganization.Business)
+			if(TypeOrganization == TypeOrganization.Company)
 			{
 				selectCmd.Where.AddWhereIsNotNullOrStringEmpty(_tableName + data.CompanyName.DatabaseField);
 			}

@@ -121,10 +121,10 @@ namespace SolneTec.DatabaseLayer.DataFilters {
 				return;
 			}
 			if(!NorlaniaTypeConverter.IsDateUnknown(_from)) {
-				selectCmd.Where.AddWhere(dateColumn, _from, DbFieldComparer.GreaterOrEqual);
+				selectCmd.Where.AddWhere(dateColumn, _from, DbFieldComparer.NotSmallerThan);
 			}
 			if(!NorlaniaTypeConverter.IsDateUnknown(_to)) {
-				selectCmd.Where.AddWhere(dateColumn, _to, DbFieldComparer.LessOrEqual);
+				selectCmd.Where.AddWhere(dateColumn, _to, DbFieldComparer.NotGreaterThan);
 			}
 			// Rows with no date, or a date strictly before the cutoff, match; this is added on top
 			// of any From/To range.
@@ -133,7 +133,7 @@ namespace SolneTec.DatabaseLayer.DataFilters {
 				noDataCondition.AddWhereIsNullOrStringEmpty(dateColumn);
 
 				WhereClause beforeCondition = new WhereClause();
-				beforeCondition.AddWhere(dateColumn, WithoutDateOrBefore, DbFieldComparer.Less);
+				beforeCondition.AddWhere(dateColumn, WithoutDateOrBefore, DbFieldComparer.SmallerThan);
 
 				selectCmd.Where.AddWhereOr(noDataCondition, beforeCondition);
 			}

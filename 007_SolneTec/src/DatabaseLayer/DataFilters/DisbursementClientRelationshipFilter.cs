@@ -42,10 +42,10 @@ namespace SolneTec.DatabaseLayer.DataFilters
 
             // When billing state is requested, links with a zero percentage are also dropped,
             // since their share is nothing.
-            if (_isBilled != Trivalent.Undefined)
+            if (_isBilled != Trivalent.Unknown)
             {
                 selectCmd.Where.AddWhere(tableName + data.IsBilled.DatabaseField, TrivalentLogic.ToBool(_isBilled));
-                selectCmd.Where.AddWhere(tableName + data.Percentage.DatabaseField, decimal.Zero, DbFieldComparer.Different);
+                selectCmd.Where.AddWhere(tableName + data.Percentage.DatabaseField, decimal.Zero, DbFieldComparer.NotEqualTo);
             }
 
             // Keeps only links whose disbursement belongs to the given concept invoice.

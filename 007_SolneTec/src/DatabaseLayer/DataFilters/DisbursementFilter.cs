@@ -5,7 +5,7 @@ using SolneTec.DatabaseLayer.DataCrud;
 using SolneTec.DatabaseLayer.DataTypes;
 using Norlania.DataAccess.AbstractClasses;
 using Norlania.DataAccess.DataCommands;
-using Norlania.DataAccess.DataCommands.WhereClause;
+using Condition = Norlania.DataAccess.DataCommands.WhereClause.Condition;
 using Norlania.Library.DataTypes;
 
 namespace SolneTec.DatabaseLayer.DataFilters
@@ -30,7 +30,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
             // The base reset must run first so the shared date, case, client and billing criteria
             // are cleared along with the fields declared here.
             base.Reset();
-            IsTaxed = Trivalent.Undefined;
+            IsTaxed = Trivalent.Unknown;
             CompanyIds = null;
         }
 
@@ -75,13 +75,13 @@ namespace SolneTec.DatabaseLayer.DataFilters
             }
             // Taxed means a VAT percentage above zero; Undefined adds nothing. A negative
             // percentage matches neither Yes nor No.
-            if (IsTaxed == Trivalent.Yes)
+            if (IsTaxed == Trivalent.True)
             {
-                selectCmd.Where.AddWhere(disbTableName + disbData.VatPercentage.DatabaseField, decimal.Zero, DbFieldComparer.Greater);
+                selectCmd.Where.AddWhere(disbTableName + disbData.VatPercentage.DatabaseField, decimal.Zero, DbFieldComparer.GreaterThan);
             }
-            else if (IsTaxed == Trivalent.No)
+            else if (IsTaxed == Trivalent.False)
             {
-                selectCmd.Where.AddWhere(disbTableName + disbData.VatPercentage.DatabaseField, decimal.Zero, DbFieldComparer.Equals);
+                selectCmd.Where.AddWhere(disbTableName + disbData.VatPercentage.DatabaseField, decimal.Zero, DbFieldComparer.EqualTo);
             }
 
             var cData = new DisbursementClientRelationship();

@@ -22,11 +22,11 @@ namespace SolneTec.DatabaseLayer.DataFilters
       {
         // Undefined and SecondValue both read as false, so this getter cannot tell "unset" apart
         // from "inactive".
-        return this._isActive.Equals((object)Trivalent.FirstValue);
+        return this._isActive.Equals((object)Trivalent.True);
       }
       set
       {
-        this._isActive = value ? Trivalent.FirstValue : Trivalent.SecondValue;
+        this._isActive = value ? Trivalent.True : Trivalent.False;
       }
     }
 
@@ -46,7 +46,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
     public override void Reset()
     {
       this.SortByName = true;
-      this._isActive = Trivalent.Undefined;
+      this._isActive = Trivalent.Unknown;
       this.WebAppUser = string.Empty;
       this.EmployeeIds = (IEnumerable<Guid>) null;
       this.CaseIds = (IEnumerable<Guid>) null;
@@ -55,8 +55,8 @@ namespace SolneTec.DatabaseLayer.DataFilters
     public override void SetWhereClauses(IDbWhereClause selectCmd)
     {
       EmployeeData employeeData = new EmployeeData();
-      if (!this._isActive.Equals((object)Trivalent.Undefined))
-        selectCmd.Where.AddWhere(EmployeeCrud.Instance.TableName + employeeData.IsActive.DatabaseField, (object)this._isActive.Equals((object)Trivalent.FirstValue));
+      if (!this._isActive.Equals((object)Trivalent.Unknown))
+        selectCmd.Where.AddWhere(EmployeeCrud.Instance.TableName + employeeData.IsActive.DatabaseField, (object)this._isActive.Equals((object)Trivalent.True));
       if (this.EmployeeIds != null)
         selectCmd.Where.AddWhere(EmployeeCrud.Instance.TableName + "GUID", (object)this.EmployeeIds);
       // Ordering is added in the middle of the where conditions, which is allowed because it goes

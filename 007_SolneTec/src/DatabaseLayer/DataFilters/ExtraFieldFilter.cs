@@ -53,7 +53,7 @@ namespace SolneTec.DatabaseLayer.DataFilters {
 			}
 
 			if (!string.IsNullOrEmpty(_name)) {
-				selectCmd.Where.AddWhere(tableName + tempData.Name.DatabaseField, _name, DbFieldComparer.StartsWith);
+				selectCmd.Where.AddWhereStartsWith(tableName + tempData.Name.DatabaseField, _name);
 			}
 
 			if (_type != int.MinValue) {
@@ -61,7 +61,7 @@ namespace SolneTec.DatabaseLayer.DataFilters {
 			}
 
 			if (!string.IsNullOrEmpty(_availableFor)) {
-				selectCmd.Where.AddWhere(tableName + tempData.AvailableFor.DatabaseField, _availableFor, DbFieldComparer.StartsWith);
+				selectCmd.Where.AddWhereStartsWith(tableName + tempData.AvailableFor.DatabaseField, _availableFor);
 			}
 
 			((IDbSelectCommand)selectCmd).AddOrderByField(tableName + tempData.Name.DatabaseField);

@@ -51,7 +51,7 @@ namespace SolneTec.DatabaseLayer.DataFilters {
 			}
 			// Prefix match, so "Ab" also finds "Abc"; null or empty text applies no condition.
 			if (!string.IsNullOrEmpty (_value)) {
-				selectCmd.Where.AddWhere(tableName + tempData.Value.DatabaseField, _value, DbFieldComparer.StartsWith);
+				selectCmd.Where.AddWhereStartsWith(tableName + tempData.Value.DatabaseField, _value);
 			}
 		}
 

@@ -58,10 +58,10 @@ namespace SolneTec.DatabaseLayer.DataFilters
         public override void Reset()
         {
             _type = FeePolicyType.Undefined;
-            _officeCosts = Trivalent.Undefined;
+            _officeCosts = Trivalent.Unknown;
             _name = string.Empty;
             _caseIds = null;
-            _hasReduction = Trivalent.Undefined;
+            _hasReduction = Trivalent.Unknown;
         }
 
         private Trivalent _hasReduction;
@@ -80,16 +80,16 @@ namespace SolneTec.DatabaseLayer.DataFilters
             {
                 selectCmd.Where.AddWhere(tableName + data.Type.DatabaseField, _type);
             }
-            if (_officeCosts != Trivalent.Undefined)
+            if (_officeCosts != Trivalent.Unknown)
             {
                 // Only Yes or No reach this call; ToBool turns them into the stored boolean.
                 selectCmd.Where.AddWhere(tableName + data.CalculateOfficeCosts.DatabaseField, TrivalentLogic.ToBool(_officeCosts));
             }
-            if (_hasReduction != Trivalent.Undefined)
+            if (_hasReduction != Trivalent.Unknown)
             {
                 // A policy has a reduction when its rate differs from zero, so Yes selects rate !=
                 // 0 and No selects rate = 0.
-                DbFieldComparer comp = TrivalentLogic.ToBool(_hasReduction) ? DbFieldComparer.Different : DbFieldComparer.Equals;
+                DbFieldComparer comp = TrivalentLogic.ToBool(_hasReduction) ? DbFieldComparer.NotEqualTo : DbFieldComparer.EqualTo;
                 selectCmd.Where.AddWhere(tableName + data.ReductionRate.DatabaseField, 0, comp);
             }
             // An exact match on the name, not a partial one; null and empty both skip it.

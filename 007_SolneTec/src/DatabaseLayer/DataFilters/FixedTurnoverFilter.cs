@@ -89,9 +89,9 @@ namespace SolneTec.DatabaseLayer.DataFilters
           dbSelectCommand.AddField("InvoicesGUID");
           // Both bounds are strict, so invoices dated exactly on either end date are left out.
           if (!NorlaniaTypeConverter.IsDateUnknown(this._invoicedFromDate))
-            dbSelectCommand.Where.AddWhere("InvoicesDate", (object) this._invoicedFromDate, DbFieldComparer.GT);
+            dbSelectCommand.Where.AddWhere("InvoicesDate", (object) this._invoicedFromDate, DbFieldComparer.GreaterThan);
           if (!NorlaniaTypeConverter.IsDateUnknown(this._invoicedToDate))
-            dbSelectCommand.Where.AddWhere("InvoicesDate", (object) this._invoicedToDate, DbFieldComparer.LT);
+            dbSelectCommand.Where.AddWhere("InvoicesDate", (object) this._invoicedToDate, DbFieldComparer.SmallerThan);
           // A final invoice is one that is not a concept, so the requested value is negated.
           if (this.InvoiceIsFinal.HasValue)
             dbSelectCommand.Where.AddWhere("InvoicesIsConcept", (object) !this.InvoiceIsFinal.Value);

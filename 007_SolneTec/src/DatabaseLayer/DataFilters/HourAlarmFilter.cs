@@ -64,7 +64,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
 			_policyId = Guid.Empty;
 			_caseId = Guid.Empty;
 			_ltHours = -1;
-			_isShown = Trivalent.Unspecified;
+			_isShown = Trivalent.Unknown;
 		}
 
         public override void SetWhereClauses(IDbWhereClause selectCmd)
@@ -90,11 +90,11 @@ namespace SolneTec.DatabaseLayer.DataFilters
 			{
 				// The comparison is inclusive: a ceiling of 8 keeps alarms of exactly 8 hours.
 				selectCmd.Where.AddWhere(tableName + dummyData.Hours.DatabaseField, 
-					_ltHours, DbFieldComparer.IsEqualOrLessThan);
+					_ltHours, DbFieldComparer.NotGreaterThan);
 			}
 			
 			// Is shown = true/false
-			if (this._isShown != Trivalent.Unspecified)
+			if (this._isShown != Trivalent.Unknown)
 			{
 				selectCmd.Where.AddWhere(tableName + dummyData.IsShown.DatabaseField, 
 					TrivalentLogic.ToBool(_isShown));

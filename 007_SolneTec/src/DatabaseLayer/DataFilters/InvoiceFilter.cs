@@ -62,8 +62,8 @@ namespace SolneTec.DatabaseLayer.DataFilters
 			_employeeIds = new List<Guid>();
 			_companyIds = new List<Guid>();
 			_number = null;
-			_isConcept = Trivalent.Undefined;
-			_isDebet = Trivalent.Undefined;
+			_isConcept = Trivalent.Unknown;
+			_isDebet = Trivalent.Unknown;
 			_isPaid = NoPartialYes.Undefined;
 			_firstReminderDateBefore = NorlaniaTypeConverter.DateUnknown;
 			_secondReminderDateBefore = NorlaniaTypeConverter.DateUnknown;
@@ -80,12 +80,12 @@ namespace SolneTec.DatabaseLayer.DataFilters
 			_sortByNumber = false;
 			_fromPaymentDate = NorlaniaTypeConverter.DateUnknown;
 			_toPaymentDate = NorlaniaTypeConverter.DateUnknown;
-			HasInvoiceLines = Trivalent.Undefined;
+			HasInvoiceLines = Trivalent.Unknown;
 			_tagId = Guid.Empty;
 
-			_doNotRemind = Trivalent.Undefined;
-			HasYourReference = Trivalent.Undefined;
-			HasYukiError = Trivalent.Undefined;
+			_doNotRemind = Trivalent.Unknown;
+			HasYourReference = Trivalent.Unknown;
+			HasYukiError = Trivalent.Unknown;
 			_isSentToEConnect = false;
 			_daysAfterInvoiceDue = null;
 
@@ -127,10 +127,10 @@ namespace SolneTec.DatabaseLayer.DataFilters
 			if (_number != null)
 				selectCmd.Where.AddWhere(invoiceTable + data.Number.DatabaseField, _number);
 
-			if (_isConcept != Trivalent.Undefined)
+			if (_isConcept != Trivalent.Unknown)
 				selectCmd.Where.AddWhere(invoiceTable + data.IsConcept.DatabaseField, TrivalentLogic.ToBool(_isConcept));
 
-			if (_isDebet != Trivalent.Undefined)
+			if (_isDebet != Trivalent.Unknown)
 				selectCmd.Where.AddWhere(invoiceTable + data.IsDebet.DatabaseField, TrivalentLogic.ToBool(_isDebet));
 
 			// An empty, non-null id collection still adds the condition, unlike the employee and
@@ -160,14 +160,14 @@ namespace SolneTec.DatabaseLayer.DataFilters
 				{
 					case NoPartialYes.Yes: selectCmd.Where.AddWhere(invoiceTable + data.IsSettled.DatabaseField, Trivalent.True); break;
 					case NoPartialYes.No: selectCmd.Where.AddWhere(invoiceTable + data.IsSettled.DatabaseField, Trivalent.False); break;
-					// Partial maps to Trivalent.Undefined, so a partly paid invoice is one whose
+					// Partial maps to Trivalent.Unknown, so a partly paid invoice is one whose
 					// IsSettled holds the undefined state rather than True or False.
-					case NoPartialYes.Partial: selectCmd.Where.AddWhere(invoiceTable + data.IsSettled.DatabaseField, Trivalent.Undefined); break;
+					case NoPartialYes.Partial: selectCmd.Where.AddWhere(invoiceTable + data.IsSettled.DatabaseField, Trivalent.Unknown); break;
 					// With the flag values combined, "not fully settled" is expressed as IsSettled
 					// unequal to True, so both No and Partial rows match; likewise Partial|Yes
 					// below excludes only False.
-					case NoPartialYes.No | NoPartialYes.Partial: selectCmd.Where.AddWhere(invoiceTable + data.IsSettled.DatabaseField, Trivalent.True, DbFieldComparer.Unequal); break;
-					case NoPartialYes.Partial | NoPartialYes.Yes: selectCmd.Where.AddWhere(invoiceTable + data.IsSettled.DatabaseField, Trivalent.False, DbFieldComparer.Unequal); break;
+					case NoPartialYes.No | NoPartialYes.Partial: selectCmd.Where.AddWhere(invoiceTable + data.IsSettled.DatabaseField, Trivalent.True, DbFieldComparer.NotEqualTo); break;
+					case NoPartialYes.Partial | NoPartialYes.Yes: selectCmd.Where.AddWhere(invoiceTable + data.IsSettled.DatabaseField, Trivalent.False, DbFieldComparer.NotEqualTo); break;
 				}
 			}
 
@@ -200,7 +200,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
 				// "today" value is appended as a literal condition instead of a parameterized
 				// field.
 				selectCmd.Where.AddWhere(dateDiffFunction + " <= " + today);
-				selectCmd.Where.AddWhere(invoiceTable + data.IsSettled.DatabaseField, Trivalent.True, DbFieldComparer.Unequal);
+				selectCmd.Where.AddWhere(invoiceTable + data.IsSettled.DatabaseField, Trivalent.True, DbFieldComparer.NotEqualTo);
 			}
 
 			// Ordering is only added when the command is a select command; other where-clause
@@ -214,7 +214,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
 
 			// Tests existence of any invoice line for the invoice through an IN or NOT IN subquery
 			// on the invoice GUID.
-			if (HasInvoiceLines != Trivalent.Undefined)
+			if (HasInvoiceLines != Trivalent.Unknown)
 			{
 				string invoiceLineTable = InvoiceLineCrud.Instance.TableName;
 				InvoiceLineData dataLine = new InvoiceLineData();
@@ -236,7 +236,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
 					// with a non-zero hourly rate; both subqueries must match.
 					case LineType.FeeUurbasis:
 						selectCmd.Where.AddWhereIn(invoiceTable + "GUID", "InvoiceLines", "InvoiceLinesInvoiceGUID", new WhereClause.Condition { FieldName = "InvoiceLinesType", Value = LineType.Fee });
-						selectCmd.Where.AddWhereIn(invoiceTable + "GUID", "InvoicedActivities", "InvoicedActivitiesInvoiceGUID", new WhereClause.Condition { FieldName = "InvoicedActivitiesHourlyRate", Value = 0M, Comparison = DbFieldComparer.Unequal});
+						selectCmd.Where.AddWhereIn(invoiceTable + "GUID", "InvoicedActivities", "InvoicedActivitiesInvoiceGUID", new WhereClause.Condition { FieldName = "InvoicedActivitiesHourlyRate", Value = 0M, Comparison = DbFieldComparer.NotEqualTo});
 						break;
 					// A fixed-price fee invoice needs a Fee line and a fixed-fee turnover row
 					// whose description is none of the three listed texts; these descriptions mark
@@ -245,9 +245,9 @@ namespace SolneTec.DatabaseLayer.DataFilters
 						selectCmd.Where.AddWhereIn(invoiceTable + "GUID", "InvoiceLines", "InvoiceLinesInvoiceGUID", new WhereClause.Condition { FieldName = "InvoiceLinesType", Value = LineType.Fee });
 						selectCmd.Where.AddWhereIn(invoiceTable + "GUID", fixedTurnoverTable, fixedTurnoverTable + dataTurnover.InvoiceId.DatabaseField,
 								   new WhereClause.Condition { FieldName = fixedTurnoverTable + dataTurnover.Type.DatabaseField, Value = TurnoverType.FixedFee},
-								   new WhereClause.Condition { FieldName = fixedTurnoverTable + dataTurnover.Description.DatabaseField, Comparison = DbFieldComparer.Unequal, Value = "Af: wegens reductie" },
-								   new WhereClause.Condition { FieldName = fixedTurnoverTable + dataTurnover.Description.DatabaseField, Comparison = DbFieldComparer.Unequal, Value = "Verschotten" },
-								   new WhereClause.Condition { FieldName = fixedTurnoverTable + dataTurnover.Description.DatabaseField, Comparison = DbFieldComparer.Unequal, Value = "Honorarium curator" }
+								   new WhereClause.Condition { FieldName = fixedTurnoverTable + dataTurnover.Description.DatabaseField, Comparison = DbFieldComparer.NotEqualTo, Value = "Af: wegens reductie" },
+								   new WhereClause.Condition { FieldName = fixedTurnoverTable + dataTurnover.Description.DatabaseField, Comparison = DbFieldComparer.NotEqualTo, Value = "Verschotten" },
+								   new WhereClause.Condition { FieldName = fixedTurnoverTable + dataTurnover.Description.DatabaseField, Comparison = DbFieldComparer.NotEqualTo, Value = "Honorarium curator" }
 						);
 						break;
 					// Any fixed-turnover row for the invoice is enough here, whatever its type or
@@ -278,7 +278,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
 
 			}
 
-			if (_doNotRemind != Trivalent.Undefined)
+			if (_doNotRemind != Trivalent.Unknown)
 				selectCmd.Where.AddWhere(invoiceTable + data.DoNotRemind.DatabaseField, TrivalentLogic.ToBool(_doNotRemind));
 
 			// Only True filters; setting the property to false leaves no condition, unlike
@@ -297,21 +297,20 @@ namespace SolneTec.DatabaseLayer.DataFilters
 				{
 					DbFieldComparer comparer;
 					// Mixed choices are checked before single ones, so zero plus above zero
-					// becomes ">= 0" rather than "> 0". Above and below together without zero fall
-					// through to "<> 0" because Above is tested first only when Below is not also
-					// set.
+					// becomes ">= 0" rather than "> 0", and above and below together without zero
+					// become "<> 0".
 					if (TotalZero && TotalAboveZero)
-						comparer = DbFieldComparer.GreaterOrEqual;
+						comparer = DbFieldComparer.NotSmallerThan;
 					else if (TotalZero && TotalBelowZero)
-						comparer = DbFieldComparer.LessOrEqual;
-					else if(TotalAboveZero)
-						comparer = DbFieldComparer.Greater;
-					else if (TotalBelowZero)
-						comparer = DbFieldComparer.Less;
-					else if (TotalZero)
-						comparer = DbFieldComparer.Equals;
+						comparer = DbFieldComparer.NotGreaterThan;
 					else if (TotalNotZero || (TotalAboveZero && TotalBelowZero))
-						comparer = DbFieldComparer.Unequal;
+						comparer = DbFieldComparer.NotEqualTo;
+					else if(TotalAboveZero)
+						comparer = DbFieldComparer.GreaterThan;
+					else if (TotalBelowZero)
+						comparer = DbFieldComparer.SmallerThan;
+					else if (TotalZero)
+						comparer = DbFieldComparer.EqualTo;
 					else
 						throw new InvalidOperationException("Invalid combination of TotalZero, TotalNotZero, TotalAboveZero, TotalBelowZero.");
 
@@ -329,9 +328,9 @@ namespace SolneTec.DatabaseLayer.DataFilters
 			else
 			{
 				if (!_from.IsDateUnknown())
-					selectCmd.Where.AddWhere(dateColumn, _from, DbFieldComparer.GreaterOrEqual);
+					selectCmd.Where.AddWhere(dateColumn, _from, DbFieldComparer.NotSmallerThan);
 				if (!_to.IsDateUnknown())
-					selectCmd.Where.AddWhere(dateColumn, _to, DbFieldComparer.LessOrEqual);
+					selectCmd.Where.AddWhere(dateColumn, _to, DbFieldComparer.NotGreaterThan);
 			}
 		}
 
@@ -347,8 +346,8 @@ namespace SolneTec.DatabaseLayer.DataFilters
 			// ignored here, although ToString still reports it.
 			if (!_fromPaymentDate.IsDateUnknown() && !_toPaymentDate.IsDateUnknown())
 				selectCmd.Where.AddWhereIn(invoiceTable + "GUID", paymentTable, paymentTable + dataP.InvoiceId.DatabaseField,
-					new WhereClause.Condition { FieldName = paymentTable + dataP.Date.DatabaseField, Value = _fromPaymentDate, Comparison = DbFieldComparer.GreaterOrEqual },
-					new WhereClause.Condition { FieldName = paymentTable + dataP.Date.DatabaseField, Value = _toPaymentDate, Comparison = DbFieldComparer.LessOrEqual }
+					new WhereClause.Condition { FieldName = paymentTable + dataP.Date.DatabaseField, Value = _fromPaymentDate, Comparison = DbFieldComparer.NotSmallerThan },
+					new WhereClause.Condition { FieldName = paymentTable + dataP.Date.DatabaseField, Value = _toPaymentDate, Comparison = DbFieldComparer.NotGreaterThan }
 				);
 		}
 

@@ -4,7 +4,7 @@ using Norlania.DataAccess.DataCommands;
 using Norlania.Library.Converters;
 using Norlania.Library.DataTypes;
 using SolneTec.DatabaseLayer.DataTypes;
-using Norlania.DataAccess.DataCommands.WhereClause;
+using Condition = Norlania.DataAccess.DataCommands.WhereClause.Condition;
 
 namespace SolneTec.DatabaseLayer.DataFilters
 {
@@ -43,8 +43,8 @@ namespace SolneTec.DatabaseLayer.DataFilters
             EmployeeId = Guid.Empty;
             ClientId = Guid.Empty;
 
-            IsCredited = Trivalent.Unchecked;
-            IsDebet = Trivalent.Unchecked;
+            IsCredited = Trivalent.Unknown;
+            IsDebet = Trivalent.Unknown;
 
             InvoicedFromDate = NorlaniaTypeConverter.DateUnknown;
             InvoicedToDate = NorlaniaTypeConverter.DateUnknown;
@@ -99,7 +99,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
                     new Condition { FieldName = "InvoicesEmployeeGUID", Value = EmployeeId });
             }
 
-            if (IsDebet != Trivalent.Unchecked)
+            if (IsDebet != Trivalent.Unknown)
             {
                 selectCmd.Where.AddWhereIn(
                     tableName + "InvoiceGUID",
@@ -108,7 +108,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
                     new Condition { FieldName = "InvoicesIsDebet", Value = TrivalentLogic.ToBool(IsDebet) });
             }
 
-            if(IsCredited != Trivalent.Unchecked)
+            if(IsCredited != Trivalent.Unknown)
                 selectCmd.Where.AddWhere(tableName + "IsCredited", TrivalentLogic.ToBool(IsCredited));
 
             // Both bounds are strict comparisons, so rows dated exactly on FromDate or ToDate are

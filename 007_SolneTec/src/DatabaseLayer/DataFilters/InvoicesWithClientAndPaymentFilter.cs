@@ -35,7 +35,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
 			_lastReminderType = ReminderType.Undefined;
 			_hasReminderOfType = ReminderType.Undefined;
 			_hasNoReminderOfType = ReminderType.Undefined;
-			_invoiceIsReminded = Trivalent.None;
+			_invoiceIsReminded = Trivalent.Unknown;
 		}
 
 		public override void SetWhereClauses(IDbWhereClause selectCmd)
@@ -105,7 +105,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
 			if(_invoiceIsReminded == Trivalent.True)
 			{
 				selectCmd.Where.AddWhere(tableName + data2.LastReminderType.DatabaseField,
-				                         ReminderType.Undefined, DbFieldComparer.Unequals);
+				                         ReminderType.Undefined, DbFieldComparer.NotEqualTo);
 			}
 			else if(_invoiceIsReminded == Trivalent.False)
 			{

@@ -39,7 +39,7 @@ namespace SolneTec.DatabaseLayer.DataFilters {
 			LegalAidData tempData = new LegalAidData();
 
 			if(!String.IsNullOrEmpty(Number)) {
-				selectCmd.Where.AddWhere(tableName + tempData.Number.DatabaseField, Number, DbFieldComparer.StartsWith);
+				selectCmd.Where.AddWhereStartsWith(tableName + tempData.Number.DatabaseField, Number);
 			}
 
 			if(CaseId != Guid.Empty) {
@@ -49,8 +49,7 @@ namespace SolneTec.DatabaseLayer.DataFilters {
 				selectCmd.Where.AddWhere(tableName + tempData.ClientId.DatabaseField, ClientId);
 			}
 			if(Decision != LegalAidDecision.Undefined) {
-				// The decision is compared with StartsWith rather than equality.
-				selectCmd.Where.AddWhere(tableName + tempData.Decision.DatabaseField, Decision, DbFieldComparer.StartsWith);
+				selectCmd.Where.AddWhere(tableName + tempData.Decision.DatabaseField, Decision);
 			}
 
 			((IDbSelectCommand)selectCmd).AddOrderByField(tableName + tempData.ApplicationDate.DatabaseField);

@@ -35,10 +35,9 @@ namespace SolneTec.DatabaseLayer.DataFilters
             if (_type != LogType.Undefined)
                 selectCmd.Where.AddWhere(tableName + logData.Type.DatabaseField, _type);
 
-            // Component is matched with Like, so the value is passed as given, pattern characters
-            // included.
+            // Component matches when it contains the value; pattern characters in it are escaped.
             if (!string.IsNullOrEmpty(_component))
-                selectCmd.Where.AddWhere(tableName + logData.Component.DatabaseField, _component, DbFieldComparer.Like);
+                selectCmd.Where.AddWhereContains(tableName + logData.Component.DatabaseField, _component);
 
             SetDateWhereClause(selectCmd, tableName + logData.Timestamp.DatabaseField);
         }

@@ -22,7 +22,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
         
         public override void Reset()
         {
-            _isActive = Trivalent.Unchecked;
+            _isActive = Trivalent.Unknown;
             NonBillableUserIds = null;
         }
 
@@ -31,8 +31,8 @@ namespace SolneTec.DatabaseLayer.DataFilters
             NonBillableUserData nonBillableUser = new NonBillableUserData();
             // Unchecked adds no condition; any other state filters on active equal to (state is
             // Checked).
-            if (!_isActive.Equals(Trivalent.Unchecked))
-                selectCmd.Where.AddWhere(NonBillableUserCrud.Instance.TableName + nonBillableUser.IsActive.DatabaseField, _isActive.Equals(Trivalent.Checked));
+            if (!_isActive.Equals(Trivalent.Unknown))
+                selectCmd.Where.AddWhere(NonBillableUserCrud.Instance.TableName + nonBillableUser.IsActive.DatabaseField, _isActive.Equals(Trivalent.True));
 
             // Null means no id restriction.
             if(NonBillableUserIds != null)
@@ -41,12 +41,12 @@ namespace SolneTec.DatabaseLayer.DataFilters
 
         public bool IsActive
         {
-            get { return _isActive.Equals(Trivalent.Checked); }
+            get { return _isActive.Equals(Trivalent.True); }
             set
             {
                 // Setting false stores Indeterminate, which still filters on inactive users; only
                 // Reset returns to Unchecked.
-                _isActive = (value) ? Trivalent.Checked : Trivalent.Indeterminate;
+                _isActive = (value) ? Trivalent.True : Trivalent.False;
             }
         }
 

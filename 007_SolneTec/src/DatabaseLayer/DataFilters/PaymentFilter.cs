@@ -148,7 +148,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
       this._invoiceId = Guid.Empty;
       this._ids = (IEnumerable<Guid>) null;
       this._sortByDate = false;
-      this._isIsVisibleOnInvoice = Trivalent.Undefined;
+      this._isIsVisibleOnInvoice = Trivalent.Unknown;
       this._type = PaymentType.Undefined;
       // Decimal.MinValue stands for "no amount filter", because zero is a valid amount to search
       // for.
@@ -177,12 +177,12 @@ namespace SolneTec.DatabaseLayer.DataFilters
       {
         if (!NorlaniaTypeConverter.IsDateUnknown(this._from))
         {
-          selectCmd.Where.AddWhere(tableName + paymentData.Date.DatabaseField, (object) this._from, DbFieldComparer.GT);
+          selectCmd.Where.AddWhere(tableName + paymentData.Date.DatabaseField, (object) this._from, DbFieldComparer.GreaterThan);
         }
 
         if (!NorlaniaTypeConverter.IsDateUnknown(this._to))
         {
-          selectCmd.Where.AddWhere(tableName + paymentData.Date.DatabaseField, (object) this._to, DbFieldComparer.LT);
+          selectCmd.Where.AddWhere(tableName + paymentData.Date.DatabaseField, (object) this._to, DbFieldComparer.SmallerThan);
         }
       }
 
@@ -191,7 +191,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
         selectCmd.Where.AddWhere(tableName + paymentData.InvoiceId.DatabaseField, (object) this._invoiceId);
       }
 
-      if (!this._isIsVisibleOnInvoice.Equals(Trivalent.Undefined))
+      if (!this._isIsVisibleOnInvoice.Equals(Trivalent.Unknown))
       {
         selectCmd.Where.AddWhere(tableName + paymentData.IsVisibleOnInvoice.DatabaseField, (object)TrivalentLogic.ToBool(this._isIsVisibleOnInvoice));
       }

@@ -41,7 +41,7 @@ namespace SolneTec.DatabaseLayer.DataFilters {
 			}
 
 			if (!string.IsNullOrEmpty(_name)) {
-				selectCmd.Where.AddWhere(tableName + tempData.Name.DatabaseField, _name, DbFieldComparer.StartsWith);
+				selectCmd.Where.AddWhereStartsWith(tableName + tempData.Name.DatabaseField, _name);
 			}
 
 			((IDbSelectCommand)selectCmd).AddOrderByField(tableName + tempData.Name.DatabaseField);

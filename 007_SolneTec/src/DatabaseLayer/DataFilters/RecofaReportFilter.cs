@@ -103,12 +103,12 @@ namespace SolneTec.DatabaseLayer.DataFilters
             {
                 // Both bounds are exclusive: FirstNumber 3 and LastNumber 7 keep report numbers 4
                 // to 6.
-                selectCmd.Where.AddWhere(this._tableName + this._dummyData.ReportNumber.DatabaseField, this._firstNumber, DbFieldComparer.IsGreaterThan);
+                selectCmd.Where.AddWhere(this._tableName + this._dummyData.ReportNumber.DatabaseField, this._firstNumber, DbFieldComparer.GreaterThan);
             }
 
             if (this._lastNumber > 0)
             {
-                selectCmd.Where.AddWhere(this._tableName + this._dummyData.ReportNumber.DatabaseField, this._lastNumber, DbFieldComparer.IsLessThan);
+                selectCmd.Where.AddWhere(this._tableName + this._dummyData.ReportNumber.DatabaseField, this._lastNumber, DbFieldComparer.SmallerThan);
             }
 
             if (this._orderByReportNumber && selectCmd is IDbSelectCommand)
@@ -124,8 +124,8 @@ namespace SolneTec.DatabaseLayer.DataFilters
 			{
 				// Strict comparisons mean a report that begins or ends exactly on the activity
 				// date is not matched.
-				selectCmd.Where.AddWhere(_tableName + this._dummyData.BeginDate.DatabaseField, _activityDate, DbFieldComparer.IsGreaterThan);
-				selectCmd.Where.AddWhere(_tableName + this._dummyData.EndDate.DatabaseField,_activityDate, DbFieldComparer.IsLessThan);
+				selectCmd.Where.AddWhere(_tableName + this._dummyData.BeginDate.DatabaseField, _activityDate, DbFieldComparer.GreaterThan);
+				selectCmd.Where.AddWhere(_tableName + this._dummyData.EndDate.DatabaseField,_activityDate, DbFieldComparer.SmallerThan);
 			}
 		}
 

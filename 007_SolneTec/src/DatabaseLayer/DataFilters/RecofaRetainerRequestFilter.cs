@@ -75,7 +75,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
 			this.CaseOwnerId = Guid.Empty;
 			this.CaseOwnerIds = null;
 			this.SortByDate = false;
-			this.TotalsSet = Trivalent.Unspecified;
+			this.TotalsSet = Trivalent.Unknown;
 			this.BeginWithinPeriod = null;
 			this.EndWithinPeriod = null;
 			this.BeginOrEndWithinPeriod = null;
@@ -106,7 +106,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
             }
 
 			// Based on retainers with or without entered totals:
-			if (TotalsSet != Trivalent.Unspecified)
+			if (TotalsSet != Trivalent.Unknown)
             {
                 var totalSalaryField = this._tableName + this._dummyData.TotalSalary.DatabaseField;
                 var totalAmountField = this._tableName + this._dummyData.TotalAmount.DatabaseField;
@@ -154,10 +154,10 @@ namespace SolneTec.DatabaseLayer.DataFilters
 			if (OverlapsWithPeriod != null)
 			{
 				// (StartDate <= PeriodEnd && EndDate >= PeriodStart)
-				selectCmd.Where.AddWhere("RecofaRetainerRequestsBeginDate", this.OverlapsWithPeriod.EndDate, DbFieldComparer.IsEqualOrLessThan);
+				selectCmd.Where.AddWhere("RecofaRetainerRequestsBeginDate", this.OverlapsWithPeriod.EndDate, DbFieldComparer.NotGreaterThan);
 				// The two conditions are inclusive, so periods that touch on a single shared day
 				// count as overlapping.
-				selectCmd.Where.AddWhere("RecofaRetainerRequestsEndDate", this.OverlapsWithPeriod.StartDate, DbFieldComparer.IsEqualOrGreaterThan);
+				selectCmd.Where.AddWhere("RecofaRetainerRequestsEndDate", this.OverlapsWithPeriod.StartDate, DbFieldComparer.NotSmallerThan);
 			}
 
 			// Case ownership is stored on the case, so owners are resolved through a subquery of

@@ -91,8 +91,8 @@ namespace SolneTec.DatabaseLayer.DataFilters {
 			if(OverlapsWithPeriod != null) {
 				// Strict comparisons mean a request ending exactly on the period start, or
 				// beginning exactly on its end, is not treated as overlapping.
-				selectCmd.Where.AddWhere("RecofaSalaryRequestsBeginDate", OverlapsWithPeriod.EndDate, DbFieldComparer.Less);
-				selectCmd.Where.AddWhere("RecofaSalaryRequestsEndDate", OverlapsWithPeriod.StartDate, DbFieldComparer.Greater);
+				selectCmd.Where.AddWhere("RecofaSalaryRequestsBeginDate", OverlapsWithPeriod.EndDate, DbFieldComparer.SmallerThan);
+				selectCmd.Where.AddWhere("RecofaSalaryRequestsEndDate", OverlapsWithPeriod.StartDate, DbFieldComparer.GreaterThan);
 			}
 		}
 

@@ -41,7 +41,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
     public override void Reset()
     {
       this._clientId = Guid.Empty;
-      this._isConcept = Trivalent.Undefined;
+      this._isConcept = Trivalent.Unknown;
       this._ids = (IEnumerable<Guid>) null;
       this._from = NorlaniaTypeConverter.DateUnknown;
       this._to = NorlaniaTypeConverter.DateUnknown;
@@ -82,7 +82,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
       }
       // Only Undefined skips this filter, so an explicit false still adds a condition on the
       // concept column.
-      if (this._isConcept != Trivalent.Undefined)
+      if (this._isConcept != Trivalent.Unknown)
       {
         selectCmd.Where.AddWhere(tableName + reminderData.IsConcept.DatabaseField, (object) TrivalentLogic.ToBool(this._isConcept));
       }
@@ -110,14 +110,14 @@ namespace SolneTec.DatabaseLayer.DataFilters
         if (!cmd.CommandText.Contains("JOIN PaidReminders"))
           cmd.AddInnerJoin("PaidReminders", "PaidRemindersRemindersGUID", "RemindersGUID", true);
         List<Trivalent> valuesToSearch = new List<Trivalent>();
-        // Each flag maps to a stored Trivalent code: YesInPeriod to Undefined, YesDirectly to
-        // FirstValue and Partial to SecondValue.
+        // Each flag maps to a stored Trivalent code: YesInPeriod to Unknown (0), YesDirectly to
+        // True (1) and Partial to False (2).
         if (_isPaid.HasFlag(NoPartialYes.YesInPeriod))
-          valuesToSearch.Add(Trivalent.Undefined);
+          valuesToSearch.Add(Trivalent.Unknown);
         if (_isPaid.HasFlag(NoPartialYes.YesDirectly))
-          valuesToSearch.Add(Trivalent.FirstValue);
+          valuesToSearch.Add(Trivalent.True);
         if (_isPaid.HasFlag(NoPartialYes.Partial))
-          valuesToSearch.Add(Trivalent.SecondValue);
+          valuesToSearch.Add(Trivalent.False);
         // When no mapped flag is set, the inner join is still added but no value condition is.
         if (valuesToSearch.Any())
           selectCmd.Where.AddWhere("ReminderIsPaid", (object) valuesToSearch);
@@ -177,12 +177,12 @@ namespace SolneTec.DatabaseLayer.DataFilters
 
       if (!NorlaniaTypeConverter.IsDateUnknown(this._from))
       {
-        selectCmd.Where.AddWhere(dateColumn, (object) this._from, DbFieldComparer.GT);
+        selectCmd.Where.AddWhere(dateColumn, (object) this._from, DbFieldComparer.GreaterThan);
       }
 
       if (!NorlaniaTypeConverter.IsDateUnknown(this._to))
       {
-        selectCmd.Where.AddWhere(dateColumn, (object) this._to, DbFieldComparer.LT);
+        selectCmd.Where.AddWhere(dateColumn, (object) this._to, DbFieldComparer.SmallerThan);
       }
     }
 
@@ -242,7 +242,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
     {
       get
       {
-        return this._isConcept == Trivalent.FirstValue;
+        return this._isConcept == Trivalent.True;
       }
       set
       {

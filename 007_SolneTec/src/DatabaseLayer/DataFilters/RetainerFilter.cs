@@ -138,11 +138,11 @@ namespace SolneTec.DatabaseLayer.DataFilters
     {
       get
       {
-        return this._isSettled == Trivalent.FirstValue;
+        return this._isSettled == Trivalent.True;
       }
       set
       {
-        this._isSettled = value ? Trivalent.FirstValue : Trivalent.SecondValue;
+        this._isSettled = value ? Trivalent.True : Trivalent.False;
       }
     }
 
@@ -171,7 +171,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
       this._employeeId = Guid.Empty;
       this._employeeIds = (IEnumerable<Guid>) null;
       this._caseId = Guid.Empty;
-      this._isSettled = Trivalent.Undefined;
+      this._isSettled = Trivalent.Unknown;
       this._noCompany = false;
       this._noCase = false;
       this._noIsolatedCase = false;
@@ -251,9 +251,9 @@ namespace SolneTec.DatabaseLayer.DataFilters
         }
       }
 
-      if (this._isSettled != Trivalent.Undefined)
+      if (this._isSettled != Trivalent.Unknown)
       {
-        selectCmd.Where.AddWhere(tableName + retainerData.IsSettled.DatabaseField, (object)(this._isSettled == Trivalent.FirstValue));
+        selectCmd.Where.AddWhere(tableName + retainerData.IsSettled.DatabaseField, (object)(this._isSettled == Trivalent.True));
       }
       
       //Ordenamos por facdate

@@ -71,7 +71,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
 			_number = -1;
 			_name = null;
 			_code = null;
-			_isCustomizedRole = Trivalent.Unspecified;
+			_isCustomizedRole = Trivalent.Unknown;
 		}
 
 		public override void SetWhereClauses(IDbWhereClause selectCmd)
@@ -88,25 +88,25 @@ namespace SolneTec.DatabaseLayer.DataFilters
 			// Name filter.
 			if (!String.IsNullOrEmpty(_name))
 			{
-				// Name and Code use IsLike, so any wildcard characters in the value are passed
-				// through to the comparison. A null or empty value adds no condition.
-				selectCmd.Where.AddWhere(tableName + dummyData.Name.DatabaseField, _name, DbFieldComparer.IsLike);
+				// Name and Code match when they contain the value, wildcard characters escaped.
+				// A null or empty value adds no condition.
+				selectCmd.Where.AddWhereContains(tableName + dummyData.Name.DatabaseField, _name);
 			}
 
 			// Code filter.
 			if (!String.IsNullOrEmpty(_code))
 			{
-				selectCmd.Where.AddWhere(tableName + dummyData.Code.DatabaseField, _code, DbFieldComparer.IsLike);
+				selectCmd.Where.AddWhereContains(tableName + dummyData.Code.DatabaseField, _code);
 			}
 
 			// Filter customized roles.
 			if (_isCustomizedRole == Trivalent.True)
 			{
-				selectCmd.Where.AddWhere(tableName + dummyData.Number.DatabaseField, _minCustomizedRoleNumber, DbFieldComparer.IsLessThan);
+				selectCmd.Where.AddWhere(tableName + dummyData.Number.DatabaseField, _minCustomizedRoleNumber, DbFieldComparer.NotSmallerThan);
 			}
 			else if (_isCustomizedRole == Trivalent.False)
 			{
-				selectCmd.Where.AddWhere(tableName + dummyData.Number.DatabaseField, _minCustomizedRoleNumber, DbFieldComparer.IsEqualOrLessThan);
+				selectCmd.Where.AddWhere(tableName + dummyData.Number.DatabaseField, _minCustomizedRoleNumber, DbFieldComparer.SmallerThan);
 			}
 		}
 

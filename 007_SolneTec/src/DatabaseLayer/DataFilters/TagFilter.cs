@@ -112,14 +112,14 @@ namespace SolneTec.DatabaseLayer.DataFilters
 		{
 			_code = string.Empty;
             _name = string.Empty;
-            _availableForRelations = Trivalent.Unspecified;
-            _availableForCases = Trivalent.Unspecified;
-            _availableForActivities = Trivalent.Unspecified;
-			_availableForDisbursements = Trivalent.Unspecified;
-			_availableForInvoices = Trivalent.Unspecified;
-			_availableForReminders = Trivalent.Unspecified;
-			_availableForDeadlines = Trivalent.Unspecified;
-			_availableForEscrowAccount = Trivalent.Unspecified;
+            _availableForRelations = Trivalent.Unknown;
+            _availableForCases = Trivalent.Unknown;
+            _availableForActivities = Trivalent.Unknown;
+			_availableForDisbursements = Trivalent.Unknown;
+			_availableForInvoices = Trivalent.Unknown;
+			_availableForReminders = Trivalent.Unknown;
+			_availableForDeadlines = Trivalent.Unknown;
+			_availableForEscrowAccount = Trivalent.Unknown;
         }
 
         public override void SetWhereClauses(IDbWhereClause selectCmd)
@@ -141,49 +141,49 @@ namespace SolneTec.DatabaseLayer.DataFilters
             }
 
             // Available for Relations.
-            if (_availableForRelations != Trivalent.Unspecified)
+            if (_availableForRelations != Trivalent.Unknown)
             {
                 selectCmd.Where.AddWhere(tableName + dummyData.AvailableForRelations.DatabaseField, TrivalentLogic.ToBool(_availableForRelations));
             }
 
 			// Available for Cases.
-			if (_availableForCases != Trivalent.Unspecified)
+			if (_availableForCases != Trivalent.Unknown)
 			{
 				selectCmd.Where.AddWhere(tableName + dummyData.AvailableForCases.DatabaseField, TrivalentLogic.ToBool(_availableForCases));
 			}
 
 			// Available for Activities.
-            if (_availableForActivities != Trivalent.Unspecified)
+            if (_availableForActivities != Trivalent.Unknown)
             {
                 selectCmd.Where.AddWhere(tableName + dummyData.AvailableForActivities.DatabaseField, TrivalentLogic.ToBool(_availableForActivities));
             }
 
 			// Available for Disbursements.
-			if (_availableForDisbursements != Trivalent.Unspecified)
+			if (_availableForDisbursements != Trivalent.Unknown)
 			{
 				selectCmd.Where.AddWhere(tableName + dummyData.AvailableForDisbursements.DatabaseField, TrivalentLogic.ToBool(_availableForDisbursements));
 			}
 
 			// Available for Invoices.
-			if (_availableForInvoices != Trivalent.Unspecified)
+			if (_availableForInvoices != Trivalent.Unknown)
 			{
 				selectCmd.Where.AddWhere(tableName + dummyData.AvailableForInvoices.DatabaseField, TrivalentLogic.ToBool(_availableForInvoices));
 			}
 
 			// Available for Reminders.
-			if (_availableForReminders != Trivalent.Unspecified)
+			if (_availableForReminders != Trivalent.Unknown)
 			{
 				selectCmd.Where.AddWhere(tableName + dummyData.AvailableForReminders.DatabaseField, TrivalentLogic.ToBool(_availableForReminders));
 			}
 
 			// Available for Deadlines.
-			if (_availableForDeadlines != Trivalent.Unspecified)
+			if (_availableForDeadlines != Trivalent.Unknown)
 			{
 				selectCmd.Where.AddWhere(tableName + dummyData.AvailableForDeadlines.DatabaseField, TrivalentLogic.ToBool(_availableForDeadlines));
 			}
 
 			// Available for Escrow Account.
-			if (_availableForEscrowAccount != Trivalent.Unspecified)
+			if (_availableForEscrowAccount != Trivalent.Unknown)
 			{
 				selectCmd.Where.AddWhere(tableName + dummyData.AvailableForEscrowAccount.DatabaseField, TrivalentLogic.ToBool(_availableForEscrowAccount));
 			}

@@ -156,11 +156,11 @@ namespace SolneTec.DatabaseLayer.DataFilters
             }
             if (!NorlaniaTypeConverter.IsDateUnknown(_from))
             {
-                selectCmd.Where.AddWhere(dateColumn, _from, DbFieldComparer.GreaterOrEqualThan);
+                selectCmd.Where.AddWhere(dateColumn, _from, DbFieldComparer.NotSmallerThan);
             }
             if (!NorlaniaTypeConverter.IsDateUnknown(_to))
             {
-                selectCmd.Where.AddWhere(dateColumn, _to, DbFieldComparer.SmallerOrEqualThan);
+                selectCmd.Where.AddWhere(dateColumn, _to, DbFieldComparer.NotGreaterThan);
             }
         }
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Norlania.DataAccess.DataCommands;
-using Norlania.DataAccess.Other;
 using Norlania.Library;
 using Norlania.Library.DataTypes;
 using SolneTec.DatabaseLayer.DataCrud;
@@ -175,8 +174,8 @@ namespace SolneTec.DatabaseLayer.DataGridReaders
 						clientRow.Country = clientCommand.GetString("ClientsCountry");
 						clientRow.City = clientCommand.GetString("ClientsCity");
                         // Only update runs can return deleted clients, so first runs always yield
-                        // Unmodified rows.
-                        clientRow.RowStatus = updateRun && clientCommand.GetBoolean("ClientsIsDeleted") ? RowStatus.ToBeDeleted : RowStatus.Unmodified;
+                        // AddOrUpdate rows.
+                        clientRow.RowStatus = updateRun && clientCommand.GetBoolean("ClientsIsDeleted") ? RowStatus.Delete : RowStatus.AddOrUpdate;
 						// Add throws on a duplicate id; ClientsGUID is expected to be unique in
 						// this result.
 						clients.Add(clientRow.Id, clientRow);
@@ -365,7 +364,7 @@ namespace SolneTec.DatabaseLayer.DataGridReaders
                                                        Country = addressesCommand.GetString("ExtraAddressesCountry"),
                                                        HouseNumber = addressesCommand.GetString("ExtraAddressesHouseNumber"),
                                                        PostalCode = addressesCommand.GetString("ExtraAddressesPostalCode"), 
-                                                       Street = addressesCommand.GetString("ExtraAddressesAddress")
+                                                       StreetName = addressesCommand.GetString("ExtraAddressesAddress")
                                                    };
 
 							clients[client].ExtraAddresses.Add(extraAddress);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TypeConverters = Norlania.Library.DataTypes.TypeConverters;
 using Norlania.DataAccess.AbstractClasses;
 using Norlania.DataAccess.DataCommands;
 using SolneTec.DatabaseLayer.DataGridReaders.Infrastructure;

@@ -5,6 +5,7 @@ using Norlania.DataAccess.AbstractClasses;
 using SolneTec.BusinessLayer.Entities;
 using SolneTec.BusinessLayer.Entities.Lists;
 using SolneTec.DatabaseLayer.DataCrud;
+using SolneTec.DatabaseLayer.DataTypes;
 
 namespace SolneTec.DatabaseLayer.DataQueryReaders
 {
@@ -92,7 +93,7 @@ namespace SolneTec.DatabaseLayer.DataQueryReaders
                 dataCommand.Execute();
 
                 // Reading the data until we can't read it no more
-                while (crudService.ReadFromSelectCommand(dataCommand, ref data))
+                while (crudService.ReadFromSelectCommand(dataCommand, out data))
                 {
                     ITagRelationshipData tagRelationshipData = data as ITagRelationshipData;
 

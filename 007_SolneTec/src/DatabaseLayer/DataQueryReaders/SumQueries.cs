@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using SolneTec.DatabaseLayer.DataCrud;
 using SolneTec.DatabaseLayer.DataTypes;
-using Norlania.Library.Exceptions;
 using Norlania.DataAccess.AbstractClasses;
 using SolneTec.DatabaseLayer.DataFilters;
 using Norlania.DataAccess.DataCommands;
@@ -30,11 +29,11 @@ namespace SolneTec.DatabaseLayer.DataQueryReaders
 
                 if (from.HasValue)
                 {
-                    cmd.Where.AddWhere(tableName + data.Date.DatabaseField, from.Value, DbFieldComparer.GreaterThanOrEqual);
+                    cmd.Where.AddWhere(tableName + data.Date.DatabaseField, from.Value, DbFieldComparer.NotSmallerThan);
                 }
                 if (till.HasValue)
                 {
-                    cmd.Where.AddWhere(tableName + data.Date.DatabaseField, till.Value, DbFieldComparer.SmallerThanOrEqual);
+                    cmd.Where.AddWhere(tableName + data.Date.DatabaseField, till.Value, DbFieldComparer.NotGreaterThan);
                 }
 
                 // Grouping by case id leaves at most one row, and that row is read as the scalar.
@@ -147,8 +146,8 @@ namespace SolneTec.DatabaseLayer.DataQueryReaders
             
             var filter = new ActivityFilter();
             filter.CaseId = caseId;
-            // Trivalent.Both keeps canceled and non-canceled activities alike.
-            filter.IsCanceled = Trivalent.Both;
+            // Trivalent.Unknown keeps canceled and non-canceled activities alike.
+            filter.IsCanceled = Trivalent.Unknown;
 
             // A default DateTime has Ticks 0, so passing it leaves that side of the range open.
             // For example, a default beginDate with endDate set gives everything up to endDate.

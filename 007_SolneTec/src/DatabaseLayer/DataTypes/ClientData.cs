@@ -92,10 +92,10 @@ namespace SolneTec.DatabaseLayer.DataTypes {
     /// gender unknown.
     /// </summary>
     protected override void InitializeFields() {
-      _language.Value = Language.Dutch;
+      _language.Value = Norlania.Library.DataTypes.Language.Dutch;
       _outsideEU.Value = false;
       _noVat.Value = false;
-      _gender.Value = Gender.Unknown;
+      _gender.Value = Enumerations.Gender.Unknown;
     }
 
     /// <summary>

@@ -131,7 +131,7 @@ namespace SolneTec.DatabaseLayer.DataTypes
         protected override void InitializeFields() {
             // Gender is the only field given a default here. The other fields keep whatever their
             // own field type starts with.
-            _gender.Value = Gender.Unknown;
+            _gender.Value = Enumerations.Gender.Unknown;
         }
 
         /// <summary>

@@ -6,7 +6,7 @@ namespace SolneTec.DatabaseLayer.DataTypes
 	/// <summary>
 	/// Interface for records in table 'users'
 	/// </summary>
-	public interface IUserData : IData
+	public interface IUserData : IGenderUserData
 	{
 		#region Personalia
 
@@ -35,11 +35,6 @@ namespace SolneTec.DatabaseLayer.DataTypes
 		/// </summary>
 		/// <seealso cref="LawyerPermission"/>
 		DataField<LawyerPermission> UserRights { get; }
-
-		/// <summary>
-		/// Gender of the person
-		/// </summary>
-		DataObjectField<Gender, int> Gender { get; }
 
 		/// <summary>
 		/// Phone number of person

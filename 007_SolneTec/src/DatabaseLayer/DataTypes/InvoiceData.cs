@@ -108,7 +108,7 @@ namespace SolneTec.DatabaseLayer.DataTypes
 			_isPaid = new DataField<Trivalent>("IsPaid");
 			// Payment state has three values, and Unset means it has not been decided yet, as
 			// opposed to paid or unpaid.
-			_isPaid.Value = Trivalent.Unset;
+			_isPaid.Value = Trivalent.Unknown;
 			_amountPaid = new DataField<decimal>("AmountPaid");
 			_lastPaymentDate = new DataField<DateTime>("LastPaymentDate");
 			_lastReminderDate = new DataField<DateTime>("LastReminderDate");

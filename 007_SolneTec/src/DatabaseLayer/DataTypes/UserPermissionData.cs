@@ -19,8 +19,7 @@ namespace SolneTec.DatabaseLayer.DataTypes
 
         public UserPermissionData()
         {
-            // The table name is taken from EmailCrud rather than UserPermissionCrud.
-            RecordInformation.TableName = EmailCrud.Instance.TableName;
+            RecordInformation.TableName = UserPermissionCrud.Instance.TableName;
         }
 
         public DataField<Guid> UserId

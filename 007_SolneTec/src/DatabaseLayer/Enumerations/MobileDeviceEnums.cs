@@ -1,5 +1,3 @@
-using SolneTec.Language;
-
 namespace SolneTec.DatabaseLayer.Enumerations
 {
     /// <summary>

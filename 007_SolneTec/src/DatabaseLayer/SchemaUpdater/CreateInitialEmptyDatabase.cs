@@ -23,6 +23,7 @@ namespace SolneTec.DatabaseLayer.SchemaUpdater
 				// applied on top of the tables it creates.
 				DataCommandFactory.Instance.ExecuteStream(GetEmbeddedCreateDb());
 				DatabaseUpdater.UpdateSchema(form);
+				AddDefaultValues();
 			}
 			finally
 			{

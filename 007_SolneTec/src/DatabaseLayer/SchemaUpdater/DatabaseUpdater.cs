@@ -28,14 +28,14 @@ namespace SolneTec.DatabaseLayer.SchemaUpdater
 
         public static void UpdateSchema(IInformUser progressMessage)
         {
-            if (DataCommandFactory.Instance.Backend == DataCommandFactoryBase.DatabaseBackend.None)
+            if (DataCommandFactory.Instance.Backend == DataCommandFactoryBase.DatabaseBackend.NoBackend)
             {
                 return;
             }
 
             int[] array = GetVersions();
-            Configuration configuration = ((array.Max() > 38) ? Configuration.Instance : null);
-            bool @bool = configuration?.GetSettingAsBoolean("UpdateSchemaIsRunning") ?? false;
+            Configuration configuration = ((array.Length > 0 && array.Max() > 38) ? Configuration.Instance : null);
+            bool @bool = configuration?.GetSettingAsBoolean("UpdateSchemaIsRunning", false) ?? false;
             DateTime result;
             DateTools.TryParseIso8601String(configuration?.GetSettingAsString("LastUpdateSchemaTime", string.Empty), out result);
             TimeSpan timeSpan = Tools.GetServerTime() - result;
@@ -117,7 +117,7 @@ namespace SolneTec.DatabaseLayer.SchemaUpdater
 
         public static void UpdateValues(IInformUser progressMessage)
         {
-            bool @bool = Configuration.Instance.GetSettingAsBoolean("UpdateValuesIsRunning");
+            bool @bool = Configuration.Instance.GetSettingAsBoolean("UpdateValuesIsRunning", false);
             string setting = Configuration.Instance.GetSettingAsString("LastUpdateVersion", "0.0.0.1");
             DateTime setting2 = Configuration.Instance.GetSettingAsDateTime("LastUpdateTime", new DateTime(2000, 1, 1));
             TimeSpan timeSpan = Tools.GetServerTime() - setting2;
@@ -196,7 +196,7 @@ namespace SolneTec.DatabaseLayer.SchemaUpdater
 
         private static void CorrectCharacterSetAndCollation()
         {
-            if (DataCommandFactory.Instance.Backend != DataCommandFactoryBase.DatabaseBackend.MySql)
+            if (DataCommandFactory.Instance.Backend != DataCommandFactoryBase.DatabaseBackend.MySQL)
             {
                 return;
             }
@@ -401,7 +401,7 @@ namespace SolneTec.DatabaseLayer.SchemaUpdater
                     dbSelectCommand.AddField("FixedTurnoverDebetGUID");
                     dbSelectCommand.Where.AddWhere("FixedTurnoverType", 5);
                     dbSelectCommand.Where.AddWhere("FixedTurnoverRetainerGUID", Guid.Empty);
-                    dbSelectCommand.Where.AddWhere("FixedTurnoverDebetGUID", Guid.Empty, DbFieldComparer.NotEqual);
+                    dbSelectCommand.Where.AddWhere("FixedTurnoverDebetGUID", Guid.Empty, DbFieldComparer.NotEqualTo);
                     dbSelectCommand.Execute();
                     while (dbSelectCommand.Read())
                     {
@@ -416,7 +416,7 @@ namespace SolneTec.DatabaseLayer.SchemaUpdater
                             dbSelectCommand2.Execute();
                             if (!dbSelectCommand2.Read())
                             {
-                                break;
+                                continue;
                             }
 
                             value = dbSelectCommand2.GetGuid("FixedTurnoverRetainerGUID");
@@ -496,7 +496,7 @@ namespace SolneTec.DatabaseLayer.SchemaUpdater
                 dbSelectCommand.Where.AddWhere("PaymentsInvoiceGUID = InvoicesGUID");
                 dbSelectCommand.Where.AddWhere("PaymentsIsDeleted = 0");
                 dbSelectCommand.Where.AddWhere("PaymentsDate <= InvoicesDate");
-                text = "ISNULL((" + dbSelectCommand.CommandText + "),0)";
+                text = "COALESCE((" + dbSelectCommand.CommandText + "),0)";
             }
 
             using IDbUpdateCommand dbUpdateCommand = DataCommandFactory.Instance.GetUpdateDataCommand();
@@ -639,7 +639,7 @@ namespace SolneTec.DatabaseLayer.SchemaUpdater
                 IDbUpdateCommand dbUpdateCommand = DataCommandFactory.Instance.GetUpdateDataCommand();
                 dbUpdateCommand.TableName = "Invoices, FixedTurnover";
                 dbUpdateCommand.Where.AddWhere("FixedTurnoverInvoiceGUID=InvoicesGUID");
-                dbUpdateCommand.Where.AddWhere("InvoicesClientGUID", ClientLogic.LegalAidBoardId, DbFieldComparer.NotEqual);
+                dbUpdateCommand.Where.AddWhere("InvoicesClientGUID", ClientLogic.LegalAidBoardId, DbFieldComparer.NotEqualTo);
                 dbUpdateCommand.Where.AddWhere("FixedTurnoverType", TurnoverType.RvRTotaalVergoeding);
                 dbUpdateCommand.AddValue("InvoicesClientGUID", ClientLogic.LegalAidBoardId);
                 dbUpdateCommand.Execute();
@@ -934,7 +934,7 @@ namespace SolneTec.DatabaseLayer.SchemaUpdater
                     SmtpUser = Configuration.Instance.GetSettingAsString("SMTPLogin"),
                     SmtpPassword = Configuration.Instance.GetSettingAsString("SMTPPassword"),
                     Port = Configuration.Instance.GetSettingAsInteger("SMTPPort"),
-                    AskReadConfirmation = Configuration.Instance.GetSettingAsBoolean("AskForReadReceipt")
+                    AskReadConfirmation = Configuration.Instance.GetSettingAsBoolean("AskForReadReceipt", false)
                 }.SetEmailSettingsByGuidToConfiguration();
             }
         }

@@ -99,8 +99,9 @@ public class Camt053Reader
 
     private string GetDescriptionFromEntry(XmlNode entry)
     {
-        // Entries without AddtlTxInf throw here, which aborts reading the whole file.
-        return entry.SelectSingleNode("./c:NtryDtls/c:TxDtls/c:AddtlTxInf", _xnsm)!.InnerText;
+        // AddtlTxInf, else the unstructured remittance text; an entry with neither gets "".
+        return (entry.SelectSingleNode("./c:NtryDtls/c:TxDtls/c:AddtlTxInf", _xnsm)
+                ?? entry.SelectSingleNode("./c:NtryDtls/c:TxDtls/c:RmtInf/c:Ustrd", _xnsm))?.InnerText ?? "";
     }
     
     private DateTime GetDateFromXmlNode(XmlNode date)

@@ -35,17 +35,17 @@ namespace SolneTec.Modules.Documents
             string bronpad = string.Empty;
             if ((newPhase == -1 ? c.CasePhase : newPhase) == ArchivePhase)
             {
-                bronpad = Configuration.Instance.GetSettingAsFolder(Setting.LetterCaseArchiveFolder, "");
+                bronpad = Configuration.Instance.GetSettingAsFolder(Configuration.LETTER_CASE_ARCHIVE_FOLDER, "");
             }
 
             // Also reached in the archive phase when no archive folder is configured, so the case
             // then stays under the base folder.
             if (string.IsNullOrEmpty(bronpad))
             {
-                bronpad = Configuration.Instance.GetSettingAsFolder(Setting.LetterCaseBaseFolder, "");
+                bronpad = Configuration.Instance.GetSettingAsFolder(Configuration.LETTER_CASE_BASE_FOLDER, "");
             }
 
-            string pad = Configuration.Instance.GetSettingAsString(Setting.LetterCaseFolderTemplate);
+            string pad = Configuration.Instance.GetSettingAsString(Configuration.LETTER_CASE_FOLDER_TEMPLATE);
             // Pattern codes in the combined base folder and template are filled from the case, so
             // the result changes whenever those case fields change.
             return FolderPatternCodes.ReplacePatternCodes(Path.Combine(bronpad, pad), c);
@@ -223,7 +223,7 @@ namespace SolneTec.Modules.Documents
                 return true;
             }
 
-            if (string.IsNullOrEmpty(Configuration.Instance.GetSettingAsString(Setting.LetterCaseArchiveFolder)))
+            if (string.IsNullOrEmpty(Configuration.Instance.GetSettingAsString(Configuration.LETTER_CASE_ARCHIVE_FOLDER)))
             {
                 return true;
             }

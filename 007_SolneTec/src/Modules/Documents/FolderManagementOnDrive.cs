@@ -119,7 +119,7 @@ namespace SolneTec.Modules.Documents
         public void OpenFileWithDefaultApplication(string path)
         {
             path = Environment.ExpandEnvironmentVariables(path);
-            path.OpenFileWithDefaultApplication();
+            PathTools.OpenFileWithDefaultApplication(path);
         }
 
         public string CombinePath(params string[] paths)

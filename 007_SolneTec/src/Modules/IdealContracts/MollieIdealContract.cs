@@ -33,17 +33,17 @@ namespace SolneTec.Modules.IdealContracts
                 if (String.IsNullOrWhiteSpace(profileName))
                 {
                     validation.AddMessage(I.T("Voor de ingevulde API-sleutel {0} kon geen bedrijfsnaam achterhaald worden. Weer u zeker dat dit uw API-sleutel is?",
-                        ApiKey), DataValidationEnumeration.Warning);
+                        ApiKey), DataValidationEnumeration.DataWarning);
                 }
                 else
                 {
-                    validation.AddMessage(I.T("De ingevulde API-sleutel {0} hoort bij {1}. Is dit de naam van uw kantoor?", ApiKey, profileName), DataValidationEnumeration.Warning);
+                    validation.AddMessage(I.T("De ingevulde API-sleutel {0} hoort bij {1}. Is dit de naam van uw kantoor?", ApiKey, profileName), DataValidationEnumeration.DataWarning);
                 }
             }
             else
             {
                 validation.AddMessage(I.T("De ingevulde API-sleutel {0} is geen geldig API-sleutel bij Mollie.", ApiKey) + Environment.NewLine +
-                    I.T("Foutmelding: {0}", errorMessage), DataValidationEnumeration.Error);
+                    I.T("Foutmelding: {0}", errorMessage), DataValidationEnumeration.DataInvalid);
             }
         }
 

@@ -267,6 +267,7 @@ namespace SolneTec.Modules.Microsoft365
                         { "grant_type", "refresh_token" },
                         { "refresh_token", _session.RefreshToken },
                         { "client_id", _applicationId },
+                        { "client_secret", _applicationSecret },
                         { "scope", GraphScopeString },
                         { "redirect_uri", _redirectUrl }
                     });

@@ -67,9 +67,10 @@ namespace SolneTec.Modules.Subscriptions
 			var today = DateTime.Today;
 
 			// Starts a year ahead and steps back in quarters until the date is not after today.
+			// AddYears turns a 29 February start into 28 February in other years.
 			// AddMonths clamps to month end, and once a day is clamped, later steps keep the
 			// smaller day.
-			var startLastPeriod = new DateTime(today.Year + 1, startSubscription.Month, startSubscription.Day);
+			var startLastPeriod = startSubscription.AddYears(today.Year + 1 - startSubscription.Year);
 
 			while (startLastPeriod > today)
 			{
@@ -87,9 +88,9 @@ namespace SolneTec.Modules.Subscriptions
 			// Compares the day of the year: if this year's anniversary has been reached it is the
 			// start, otherwise last year's.
 			if (dayOfYear <= today.DayOfYear)
-				return new DateTime(today.Year, startSubscription.Month, startSubscription.Day);
+				return startSubscription.AddYears(today.Year - startSubscription.Year);
 			else
-				return new DateTime(today.Year - 1, startSubscription.Month, startSubscription.Day);
+				return startSubscription.AddYears(today.Year - 1 - startSubscription.Year);
 		}
 	}
 }

@@ -51,8 +51,8 @@ namespace SolneTec.Modules.Subscriptions
 			selectCase.AddField("CasesStartDateSubscription");
 			selectCase.AddField("FeePoliciesBundleMinutes");
 			selectCase.AddField("FeePoliciesType");
-			selectCase.Where.AddWhere("FeePoliciesType", FeePolicyType.Subscriptions.Select(policyType => policyType.IntegerValue));
-			selectCase.Where.AddWhere("CasesPhase", CasePhase.PhaseArchive, DbFieldComparer.IsNotEqual);
+			selectCase.Where.AddWhere("FeePoliciesType", FeePolicyType.Subscriptions.Select(policyType => policyType.GetBaseValue()));
+			selectCase.Where.AddWhere("CasesPhase", CasePhase.PhaseArchive, DbFieldComparer.NotEqualTo);
 			return selectCase;
 		}
 

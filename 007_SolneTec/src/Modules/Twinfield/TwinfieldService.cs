@@ -581,7 +581,7 @@ namespace SolneTec.Modules.Twinfield
 				command.Where.AddWhere("InvoicesIsDeleted", false);
 				// Invoices with a zero total are left out, since they have no payment to read
 				// back.
-				command.Where.AddWhere("InvoicesTotal", decimal.Zero, DbFieldComparer.NotEqual);
+				command.Where.AddWhere("InvoicesTotal", decimal.Zero, DbFieldComparer.NotEqualTo);
 				var invoiceSyncCriteria = new List<string>();
 				// An invoice is checked if it is not yet paid, or if it received a payment within
 				// the last month, so that recent corrections to paid invoices are still picked up.
@@ -591,7 +591,7 @@ namespace SolneTec.Modules.Twinfield
 				// An invalid start date means no lower limit on the invoice date.
 				if (since.ValidDate())
 				{
-					command.Where.AddWhere("InvoicesDate", since, DbFieldComparer.MoreEqual);
+					command.Where.AddWhere("InvoicesDate", since, DbFieldComparer.NotSmallerThan);
 				}
 
 				SetWhereInvoiceBelongsToLegalEntity(command);

@@ -19,9 +19,9 @@ namespace SolneTec.Modules.UserPermissions
         {
             _user = user;
             _permissions = legacyPermissions;
-            // AllRights allows every page; any other level gets SelectionOnly, and since no ids
+            // AllRights allows every page; any other level gets a List selection, and since no ids
             // are added here, whether any page passes depends on WhiteList.
-            _whiteList.Type = (_permissions == LawyerPermission.AllRights) ? WhiteList.WhiteListType.All : WhiteList.WhiteListType.SelectionOnly;
+            _whiteList.Type = (_permissions == LawyerPermission.AllRights) ? WhiteList.WhiteListType.All : WhiteList.WhiteListType.List;
         }
 
         public bool MayEdit(ISettings settingsPage)

@@ -171,7 +171,7 @@ namespace SolneTec.Modules.UserPermissions
 
 			if (Type == WhiteListType.List && List != null)
 			{
-				return StringTools.JoinSkipEmpty(";", List.Select(id => id.ToString()));
+				return List.Select(id => id.ToString()).JoinSkipEmpty(";");
 			}
 
 			// A List type with a null List is written as an empty string, which reads back as an

@@ -54,7 +54,7 @@ namespace SolneTec.BusinessLayer.DTOs.Readers
                 // The filter is applied after the fixed where clauses and adds to them.
                 if (filter != null)
                 {
-                    filter.SetWhereClauses(command.Where);
+                    filter.SetWhereClauses(command);
                 }
 
                 command.Execute();

@@ -52,7 +52,7 @@ namespace SolneTec.BusinessLayer.DTOs.Readers
                 command.Where.AddWhereIsNotNullOrStringEmpty($"{ClientsTable}{DummyClient.CompanyName.DatabaseField}");
                 if (filter != null)
                 {
-                    filter.SetWhereClauses(command.Where);
+                    filter.SetWhereClauses(command);
                 }
 
                 command.Execute();
@@ -83,7 +83,7 @@ namespace SolneTec.BusinessLayer.DTOs.Readers
                 command.Where.AddWhereIsNotNullOrStringEmpty($"{ClientsTable}{DummyClient.Surname.DatabaseField}");
                 if (filter != null)
                 {
-                    filter.SetWhereClauses(command.Where);
+                    filter.SetWhereClauses(command);
                 }
 
                 command.Execute();
@@ -108,24 +108,22 @@ namespace SolneTec.BusinessLayer.DTOs.Readers
 
             using (IDbSelectCommand command = DataCommandFactory.Instance.GetSelectDataCommand())
             {
-                // Comma join with the GUID equality below acts as an inner join; contact persons
-                // share the GUID of their client.
+                // Comma join with the client GUID equality below acts as an inner join.
                 command.TableName = $"{ClientsTable}, {ContactPersonsTable}";
                 command.AddField($"{ContactPersonsTable}GUID");
                 command.AddField($"{ContactPersonsTable}{DummyContactPerson.Surname.DatabaseField}");
                 command.AddField($"{ContactPersonsTable}{DummyContactPerson.Initials.DatabaseField}");
                 command.AddField($"{ContactPersonsTable}{DummyContactPerson.SurnamePrefix.DatabaseField}");
-                // The role is looked up by the contact person's GUID, which is the same value as
-                // the client GUID.
-                command.AddTop1As(SelectRoleByClientId($"{ContactPersonsTable}GUID"), "Role");
-                command.Where.AddWhere($"{ContactPersonsTable}GUID={ClientsTable}GUID");
+                // The role is the one of the client the contact person belongs to.
+                command.AddTop1As(SelectRoleByClientId($"{ClientsTable}GUID"), "Role");
+                command.Where.AddWhere($"{ContactPersonsTable}{DummyContactPerson.ClientId.DatabaseField}={ClientsTable}GUID");
                 command.Where.AddWhere("ContactPersonsIsDeleted", false);
                 command.Where.AddWhere($"{ClientsTable}{DummyClient.Type.DatabaseField}", DatabaseLayer.Enumerations.ClientType.CompanyManyContacts);
                 command.Where.AddWhere("ClientsIsDeleted", false);
                 command.Where.AddWhereIsNotNullOrStringEmpty($"{ContactPersonsTable}{DummyContactPerson.Surname.DatabaseField}");
                 if (filter != null)
                 {
-                    filter.SetWhereClauses(command.Where);
+                    filter.SetWhereClauses(command);
                 }
 
                 command.Execute();

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Norlania.BusinessLogic;
-using SolneTec.BusinessLayer.Entities.Client;
+using static SolneTec.BusinessLayer.Entities.Client;
 using SolneTec.DatabaseLayer.DataCrud;
 
 namespace SolneTec.BusinessLayer.Entities.Lists

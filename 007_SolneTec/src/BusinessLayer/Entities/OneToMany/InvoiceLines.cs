@@ -37,7 +37,7 @@ namespace SolneTec.BusinessLayer.Entities.OneToMany
             {
                 // Two lines with the same record id make Add throw an ArgumentException.
                 _dataList.Add(invoiceLineData.RecordInformation.Id, invoiceLineData);
-                _statusList.Add(invoiceLineData.RecordInformation.Id, DataStatus.Unchanged);
+                _statusList.Add(invoiceLineData.RecordInformation.Id, DataStatus.None);
             }
         }
     }

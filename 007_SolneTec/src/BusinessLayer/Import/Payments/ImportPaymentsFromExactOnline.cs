@@ -170,7 +170,7 @@ namespace SolneTec.BusinessLayer.Import.Payments
 
             // Only unpaid, non-draft, non-deleted invoices, joined to their client so the client
             // number can be matched to the debtor code.
-            var filter = new InvoiceFilter() { IsPaid = NoPartialYes.ValueA, IsConcept = false };
+            var filter = new InvoiceFilter() { IsPaid = NoPartialYes.PartialAndNo, IsConcept = false };
 
             using (Norlania.DataAccess.DataCommands.IDbSelectCommand command = Norlania.DataAccess.DataCommands.DataCommandFactory.Instance.GetSelectDataCommand())
             {

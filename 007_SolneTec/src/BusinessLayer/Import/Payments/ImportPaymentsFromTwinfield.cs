@@ -121,7 +121,7 @@ namespace SolneTec.BusinessLayer.Import.Payments
         private static PaymentList GetPayments(Guid invoiceId)
         {
             var list = new PaymentList();
-            list.ReadList(new PaymentFilter() { InvoiceId = invoiceId, Type = PaymentType.SynchronizedPayment, IsVisibleOnInvoice = Trivalent.ValueA }) ;
+            list.ReadList(new PaymentFilter() { InvoiceId = invoiceId, Type = PaymentType.SynchronizedPayment, IsVisibleOnInvoice = Trivalent.False }) ;
             return list;
         }
    

@@ -5,8 +5,7 @@ using Norlania.GUI.DataGrid;
 using Norlania.Library;
 using Norlania.Library.DataTypes;
 using Norlania.Library.Printing;
-using SolneTec.BusinessLayer.CountryLogic;
-using SolneTec.BusinessLayer.ExtraFields;
+using static SolneTec.BusinessLayer.CountryLogic;
 using SolneTec.DatabaseLayer.DataGridReaders.Dto;
 using SolneTec.DatabaseLayer.DataGridReaders.Infrastructure;
 using SolneTec.DatabaseLayer.Enumerations;
@@ -62,14 +61,14 @@ namespace SolneTec.DatabaseLayer.DataGridReaders.RowData
         /// The country lookup is cached on first access; if Country changes later, the cached
         /// result is not refreshed.
         /// </summary>
-        public Country CountryClass => _countryClass ?? (_countryClass = CountryLogic.GetCountry(Country)); // might cause lag
+        public Country CountryClass => _countryClass ?? (_countryClass = GetCountry(Country)); // might cause lag
 
         /// <summary>
         /// Phone and mobile numbers are merged into one cell, one per line, and empty values are
         /// skipped.
         /// </summary>
-        public string PhoneNumbers => StringTools.JoinSkipEmpty(ClientContactInformation.Where(x => x.ContactInformationType == ContactInformationTypeEnumeration.PhoneNumber || x.ContactInformationType == ContactInformationTypeEnumeration.MobilePhoneNumber).Select(x => x.Data), Environment.NewLine);
-        public string EmailAddresses => StringTools.JoinSkipEmpty(ClientContactInformation.Where(x => x.ContactInformationType == ContactInformationTypeEnumeration.EmailAddress).Select(x => x.Data), Environment.NewLine);
+        public string PhoneNumbers => StringTools.JoinSkipEmpty(ClientContactInformation.Where(x => x.ContactInformationType == ContactInformationTypeEnumeration.Phone || x.ContactInformationType == ContactInformationTypeEnumeration.Mobile).Select(x => x.Data), Environment.NewLine);
+        public string EmailAddresses => StringTools.JoinSkipEmpty(ClientContactInformation.Where(x => x.ContactInformationType == ContactInformationTypeEnumeration.Email).Select(x => x.Data), Environment.NewLine);
 
         public IDictionary<Guid, string> ExtraFieldValues { get; set; } = new Dictionary<Guid, string>();
 
@@ -221,7 +220,7 @@ namespace SolneTec.DatabaseLayer.DataGridReaders.RowData
         }
 
 
-        public string FormattedAddress => CountryClass.FormatAddress(Street, HouseNumber, PostalCode, City);
+        public string FormattedAddress => CountryClass.FormatAddress(new ExtraAddressDto { StreetName = Street, HouseNumber = HouseNumber, PostalCode = PostalCode ?? string.Empty, City = City ?? string.Empty, State = string.Empty, Country = Country });
 
         /// <summary>
         /// limit is the maximum number of addresses to show; -1 and 0 mean no limit, and 1 returns
@@ -246,7 +245,7 @@ namespace SolneTec.DatabaseLayer.DataGridReaders.RowData
                 output += "1. " + StringTools.JoinSkipEmpty(", ", $"{Street} {HouseNumber}".Trim(), PostalCode, City, CountryClass.IsDefaultCountry ? string.Empty : CountryClass.Short);
                 foreach (var item in ExtraAddresses)
                 {
-                    output += Environment.NewLine + counter + ". " + StringTools.JoinSkipEmpty(", ", $"{item.Street} {item.HouseNumber}".Trim(), item.PostalCode, item.City, item.CountryClass.IsDefaultCountry ? string.Empty : item.CountryClass.Short);
+                    output += Environment.NewLine + counter + ". " + StringTools.JoinSkipEmpty(", ", $"{item.StreetName} {item.HouseNumber}".Trim(), item.PostalCode, item.City, item.CountryClass.IsDefaultCountry ? string.Empty : item.CountryClass.Short);
                     counter++;
                     // counter has already been advanced to the next number, so the loop stops once
                     // limit addresses have been written.

@@ -1,0 +1,10 @@
+namespace Norlania.Library.Printing
+{
+	public enum TextAlignment
+	{
+		Left,
+		Right,
+		Center,
+		Justify
+	}
+}

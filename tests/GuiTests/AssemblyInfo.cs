@@ -1,0 +1,4 @@
+using Xunit;
+
+// The controls share static icons and fonts, and WinForms wants one thread at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]

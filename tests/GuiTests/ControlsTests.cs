@@ -1,0 +1,40 @@
+using System.Drawing;
+using System.Windows.Forms;
+using Norlania.GUI;
+using Xunit;
+
+namespace GuiTests
+{
+    public class ControlsTests
+    {
+        [Fact]
+        public void ControlsOpenInTabsAndClose()
+        {
+            using (var form = new IxmemexForm { Size = new Size(600, 400) })
+            {
+                var inputs = new NorlaniaPanel();
+                var list = new CheckBoxListWithCheckAll { Top = 120, Height = 100, Width = 200 };
+                inputs.Controls.AddRange(new Control[]
+                {
+                    new FlatTextBox { Type = FlatTextBoxType.Date, Text = "1-1-2025" },
+                    new ChoiceTextBox { Top = 30 },
+                    new DetailLabel { Top = 60 },
+                    new TrivalentChoice { Top = 90 },
+                    list,
+                    new NorlaniaGroupBox("Groep") { Top = 230 },
+                });
+                var tabs = new NorlaniaTab { Dock = DockStyle.Fill };
+                tabs.AddTab(new TabItem("Invoer", inputs));
+                tabs.AddTab(new TabItem("Melding", new MessagePanel("Let op")));
+                form.Controls.Add(tabs);
+
+                form.Show();
+                list.Add("een", 1);
+                Ui.Pump(300);
+                tabs.SelectedTab = 1;
+                Ui.Pump(300);
+                form.Close();
+            }
+        }
+    }
+}

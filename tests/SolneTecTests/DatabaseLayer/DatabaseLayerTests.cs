@@ -1,0 +1,169 @@
+using System;
+using System.Linq;
+using Norlania.Library.DataTypes;
+using SolneTec.DatabaseLayer.DataCrud;
+using SolneTec.DatabaseLayer.DataFilters;
+using SolneTec.DatabaseLayer.DataQueryReaders;
+using SolneTec.DatabaseLayer.DataTypes;
+using SolneTec.DatabaseLayer.Enumerations;
+using Xunit;
+
+namespace SolneTecTests.DatabaseLayer
+{
+    /// <summary>
+    /// The rules the filters, Crud classes and readers rest on, against MariaDB.
+    /// </summary>
+    public class DatabaseLayerTests : IClassFixture<TestDatabase>
+    {
+        private readonly TestDatabase _db;
+
+        public DatabaseLayerTests(TestDatabase db)
+        {
+            _db = db;
+            _db.Connect();
+        }
+
+        private static CaseData NewCase(CaseType type)
+        {
+            CaseData caseData = CaseCrud.Instance.Create();
+            caseData.Number.Value = Guid.NewGuid().ToString("N").Substring(0, 10);
+            caseData.Name.Value = "zaak";
+            caseData.Type.Value = type;
+            CaseCrud.Instance.Write(caseData);
+            return caseData;
+        }
+
+        private static ActivityData NewActivity(Guid caseId, DateTime date)
+        {
+            ActivityData activity = ActivityCrud.Instance.Create();
+            activity.CaseId.Value = caseId;
+            activity.Date.Value = date;
+            activity.Description.Value = "werk " + date.ToString("d-M");
+            activity.Duration.Value = 30;
+            ActivityCrud.Instance.Write(activity);
+            return activity;
+        }
+
+        [Fact]
+        public void ActivityFilter_date_range_holds_both_end_days()
+        {
+            Guid caseId = NewCase(CaseType.Default).RecordInformation.Id;
+            NewActivity(caseId, new DateTime(2024, 4, 30));
+            NewActivity(caseId, new DateTime(2024, 5, 1));
+            NewActivity(caseId, new DateTime(2024, 5, 31));
+            NewActivity(caseId, new DateTime(2024, 6, 1));
+
+            var filter = new ActivityFilter { CaseId = caseId, FromDate = new DateTime(2024, 5, 1), ToDate = new DateTime(2024, 5, 31) };
+            var dates = ActivityCrud.Instance.ReadList(filter).Select(a => a.Date.Value).OrderBy(d => d).ToList();
+
+            Assert.Equal(new[] { new DateTime(2024, 5, 1), new DateTime(2024, 5, 31) }, dates);
+        }
+
+        [Fact]
+        public void Delete_keeps_the_row_marked_deleted_and_lists_leave_it_out()
+        {
+            Guid caseId = NewCase(CaseType.Default).RecordInformation.Id;
+            ActivityData kept = NewActivity(caseId, new DateTime(2024, 3, 1));
+            ActivityData deleted = NewActivity(caseId, new DateTime(2024, 3, 2));
+
+            ActivityCrud.Instance.Delete(deleted.RecordInformation.Id);
+
+            var ids = ActivityCrud.Instance.ReadList(new ActivityFilter { CaseId = caseId }).Select(a => a.RecordInformation.Id);
+            Assert.Equal(new[] { kept.RecordInformation.Id }, ids);
+            Assert.Equal(1L, Convert.ToInt64(_db.Raw("SELECT ActivitiesIsDeleted FROM Activities WHERE ActivitiesGUID=@p0", deleted.RecordInformation.Id.ToString())));
+        }
+
+        [Fact]
+        public void ActivityWithCaseReader_gives_each_activity_its_case()
+        {
+            CaseData caseData = NewCase(CaseType.Default);
+            NewActivity(caseData.RecordInformation.Id, new DateTime(2024, 2, 1));
+
+            var activities = ActivityWithCaseReader.ReadQuery(new ActivityFilter { CaseId = caseData.RecordInformation.Id });
+
+            Assert.Equal(caseData.Number.Value, Assert.Single(activities).Case.Number);
+        }
+
+        [Fact]
+        public void RoleFilter_customized_roles_are_those_from_number_100()
+        {
+            foreach (int number in new[] { 99, 100 })
+            {
+                RoleData role = RoleCrud.Instance.Create();
+                role.Number.Value = number;
+                role.Name.Value = "rol " + number;
+                RoleCrud.Instance.Write(role);
+            }
+
+            var custom = RoleCrud.Instance.ReadList(new RoleFilter { IsCustomizedRole = Trivalent.True }).Select(r => r.Number.Value).ToList();
+            var builtIn = RoleCrud.Instance.ReadList(new RoleFilter { IsCustomizedRole = Trivalent.False }).Select(r => r.Number.Value).ToList();
+
+            Assert.Contains(100, custom);
+            Assert.DoesNotContain(99, custom);
+            Assert.Contains(99, builtIn);
+            Assert.DoesNotContain(100, builtIn);
+        }
+
+        [Fact]
+        public void ReportNumberOfDayAndCase_finds_the_report_that_starts_that_day()
+        {
+            Guid caseId = NewCase(CaseType.Insolvency).RecordInformation.Id;
+            RecofaReportData report = RecofaReportCrud.Instance.Create();
+            report.CaseId.Value = caseId;
+            report.ReportNumber.Value = 3;
+            report.BeginDate.Value = new DateTime(2024, 3, 1);
+            report.EndDate.Value = new DateTime(2024, 3, 31);
+            RecofaReportCrud.Instance.Write(report);
+
+            Assert.Equal(3, RecofaReportCrud.Instance.ReportNumberOfDayAndCase(new DateTime(2024, 3, 1), caseId));
+            Assert.Equal(-1, RecofaReportCrud.Instance.ReportNumberOfDayAndCase(new DateTime(2024, 4, 1), caseId));
+        }
+
+        [Fact]
+        public void ResetInsolvencyStatus_sets_the_status_of_activities_in_a_report()
+        {
+            Guid caseId = NewCase(CaseType.Insolvency).RecordInformation.Id;
+            RecofaReportData report = RecofaReportCrud.Instance.Create();
+            report.CaseId.Value = caseId;
+            report.ReportNumber.Value = 1;
+            report.BeginDate.Value = new DateTime(2024, 1, 1);
+            report.EndDate.Value = new DateTime(2024, 1, 31);
+            RecofaReportCrud.Instance.Write(report);
+            ActivityData inReport = NewActivity(caseId, new DateTime(2024, 1, 15));
+            ActivityData afterReport = NewActivity(caseId, new DateTime(2024, 2, 15));
+
+            ActivityCrud.Instance.ResetInsolvencyStatus();
+
+            Assert.Equal(2, (int)ActivityCrud.Instance.Read(inReport.RecordInformation.Id).InsolvencyStatus.Value);
+            Assert.Equal(1, (int)ActivityCrud.Instance.Read(afterReport.RecordInformation.Id).InsolvencyStatus.Value);
+        }
+
+        [Fact]
+        public void ClientFilter_BillingMethod_picks_clients_by_how_they_are_billed()
+        {
+            Guid pdf = NewClient(sendPdf: true, econnect: true);
+            Guid econnect = NewClient(sendPdf: false, econnect: true);
+            Guid post = NewClient(sendPdf: false, econnect: false);
+            var ours = new[] { pdf, econnect, post };
+
+            Guid[] Read(BillingMethod method) => ClientCrud.Instance.ReadList(new ClientFilter { ClientIds = ours, BillingMethod = method })
+                .Select(c => c.RecordInformation.Id).OrderBy(id => id).ToArray();
+
+            Assert.Equal(new[] { pdf }, Read(BillingMethod.Email));
+            Assert.Equal(new[] { econnect }, Read(BillingMethod.Econnect));
+            Assert.Equal(new[] { post }, Read(BillingMethod.Post));
+            Assert.Equal(ours.OrderBy(id => id).ToArray(), Read(BillingMethod.Undefined));
+        }
+
+        private static Guid NewClient(bool sendPdf, bool econnect)
+        {
+            ClientData client = ClientCrud.Instance.Create();
+            client.Number.Value = Guid.NewGuid().ToString("N").Substring(0, 8);
+            client.Surname.Value = "Jansen";
+            client.SendPdfInvoice.Value = sendPdf;
+            client.UseEconnect.Value = econnect;
+            ClientCrud.Instance.Write(client);
+            return client.RecordInformation.Id;
+        }
+    }
+}

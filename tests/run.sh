@@ -1,0 +1,41 @@
+#!/usr/bin/env bash
+# Installs what is missing, starts MariaDB, builds and runs all tests (under Mono and Xvfb).
+set -eu -o pipefail
+cd "$(dirname "$0")/.."
+ROOT=$PWD
+TEST_PROJECTS="${TEST_PROJECTS:-LibraryTests DataAccessTests}"
+
+need=""
+for p in mono-devel libgdiplus xvfb xauth mariadb-server fonts-dejavu-core; do
+  dpkg -s "$p" >/dev/null 2>&1 || need="$need $p"
+done
+if [ -n "$need" ]; then
+  apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $need >/dev/null
+fi
+
+# A private MariaDB server on 127.0.0.1:3306 for the tests.
+D=${IXMEMEX_DB_DIR:-/tmp/ixmemex-mariadb}
+if ! mysqladmin --socket="$D/sock" ping >/dev/null 2>&1; then
+  rm -rf "$D" && mkdir -p "$D"
+  mysql_install_db --user=root --datadir="$D" >/dev/null
+  mysqld --user=root --datadir="$D" --socket="$D/sock" --port=3306 --bind-address=127.0.0.1 >"$D/log" 2>&1 &
+  for _ in $(seq 60); do mysqladmin --socket="$D/sock" ping >/dev/null 2>&1 && break; sleep 1; done
+fi
+mysql --socket="$D/sock" -uroot -e "CREATE USER IF NOT EXISTS 'ixmemex'@'127.0.0.1' IDENTIFIED BY 'ixmemex'; GRANT ALL ON *.* TO 'ixmemex'@'127.0.0.1' WITH GRANT OPTION;"
+export IXMEMEX_TEST_MYSQL="Server=127.0.0.1;Port=3306;Uid=ixmemex;Pwd=ixmemex"
+export MONO_IOMAP=all
+
+dlls=""
+for t in $TEST_PROJECTS; do
+  dotnet build "tests/$t/$t.csproj" --artifacts-path "$ROOT/artifacts" -nologo -clp:ErrorsOnly
+  dlls="$dlls $ROOT/artifacts/bin/$t/debug/$t.dll"
+done
+
+set +e
+xvfb-run -a mono "$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" $dlls -noappdomain | tee "$ROOT/artifacts/test.log"
+rc=${PIPESTATUS[0]}
+set -e
+total=$( (grep -oE "Total: +[0-9]+" "$ROOT/artifacts/test.log" || true) | awk '{s+=$2} END {print s+0}')
+failed=$( (grep -oE "(Errors|Failed): +[0-9]+" "$ROOT/artifacts/test.log" || true) | awk '{s+=$2} END {print s+0}')
+echo "$((total - failed)) passed, $failed failed"
+exit "$rc"
