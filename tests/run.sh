@@ -3,7 +3,7 @@
 set -eu -o pipefail
 cd "$(dirname "$0")/.."
 ROOT=$PWD
-TEST_PROJECTS="${TEST_PROJECTS:-LibraryTests DataAccessTests}"
+TEST_PROJECTS="${TEST_PROJECTS:-LibraryTests DataAccessTests GuiTests SolneTecTests BusinessLayerTests ModulesTests ExportPrintingTests}"
 
 need=""
 for p in mono-devel libgdiplus xvfb xauth mariadb-server fonts-dejavu-core; do
@@ -32,7 +32,7 @@ for t in $TEST_PROJECTS; do
 done
 
 set +e
-xvfb-run -a mono "$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" $dlls -noappdomain | tee "$ROOT/artifacts/test.log"
+xvfb-run -a mono "$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" $dlls -noshadow | tee "$ROOT/artifacts/test.log"
 rc=${PIPESTATUS[0]}
 set -e
 total=$( (grep -oE "Total: +[0-9]+" "$ROOT/artifacts/test.log" || true) | awk '{s+=$2} END {print s+0}')

@@ -35,10 +35,12 @@ namespace Ixmemex.GUI
 			if ((this._dpiX > 0) && (this._dpiY > 0))
 				return;
 
-			System.Drawing.Graphics g = 
-				System.Drawing.Graphics.FromHdc(Dpi.GetWindowDC(System.IntPtr.Zero));
-			this._dpiX = g.DpiX;
-			this._dpiY = g.DpiY;
+			// The screen's DPI: a null window handle stands for the whole screen.
+			using (System.Drawing.Graphics g = System.Drawing.Graphics.FromHwnd(System.IntPtr.Zero))
+			{
+				this._dpiX = g.DpiX;
+				this._dpiY = g.DpiY;
+			}
 		}
 
 		/// <summary>
@@ -369,7 +371,7 @@ namespace Ixmemex.GUI
 			bool isSettingPerEntity = SolneTec.BusinessLayer.Configuration.Instance.IsSettingPerLegalEntity("EmailSettings");
 
 			// not used per legal entity
-			bool mailSettingsEqual = structure == SolneTec.BusinessLayer.Configuration.CompanyStructure.Solo || !isSettingPerEntity;
+			bool mailSettingsEqual = structure == SolneTec.BusinessLayer.Configuration.CompanyStructure.OneCompany || !isSettingPerEntity;
 			if (mailSettingsEqual)  // Also includes the case where all entities share the same e-mail sender 
 			{
 				// one object for all
@@ -377,7 +379,7 @@ namespace Ixmemex.GUI
 				singleMailSettings.LoadEmailSettingsForLegalEntity(System.Guid.Empty);
 				mailSettingsList.Add(string.Empty, singleMailSettings);  // empty string as key to prevent prepending entity description strings in final error message
 			}
-			else if (structure == SolneTec.BusinessLayer.Configuration.CompanyStructure.Many)
+			else if (structure == SolneTec.BusinessLayer.Configuration.CompanyStructure.CompanyPerLawyer)
 			{
 				// per user
 				SolneTec.BusinessLayer.Entities.Lists.EmployeeList users = new SolneTec.BusinessLayer.Entities.Lists.EmployeeList();
@@ -390,7 +392,7 @@ namespace Ixmemex.GUI
 					mailSettingsList.Add(e.FullName, mailSettings);
 				}
 			}
-			else if (structure == SolneTec.BusinessLayer.Configuration.CompanyStructure.Firm)
+			else if (structure == SolneTec.BusinessLayer.Configuration.CompanyStructure.CompanyList)
 			{
 				// per company
 				SolneTec.BusinessLayer.Entities.Lists.CompanyList companies = new SolneTec.BusinessLayer.Entities.Lists.CompanyList();

@@ -356,14 +356,18 @@ namespace Norlania.GUI
         }
 
         /// <summary>
-        /// Only moves the selection when the removed tab is the selected one; removing an earlier
-        /// tab shifts the indexes under the selection.
+        /// Removing the selected tab selects the one before it; removing an earlier tab keeps the
+        /// same tab selected.
         /// </summary>
         public void RemoveTab(int index)
         {
             if (_selectedTab == index)
             {
                 _selectedTab = Math.Max(index - 1, 0);
+            }
+            else if (index < _selectedTab)
+            {
+                _selectedTab--;
             }
             _tabItems.RemoveAt(index);
         }

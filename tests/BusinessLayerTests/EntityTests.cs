@@ -45,6 +45,18 @@ namespace BusinessLayerTests
         }
 
         [Fact]
+        public void ClientDtoReader_ListsTheContactPersonsOfACompany()
+        {
+            var company = new Client { CompanyName = "Acme", Type = ClientType.CompanyManyContacts };
+            company.Save();
+            var person = new ContactPerson { Surname = "Pieters", Initials = "K.", ClientId = company.Id };
+            person.Save();
+
+            var contact = SolneTec.BusinessLayer.DTOs.Readers.ClientDtoReader.Read().Single(dto => dto.Id == person.Id);
+            Assert.Equal("Pieters, K.", contact.Name);
+        }
+
+        [Fact]
         public void ContactPerson_MissingIdThrowsDataNotFound()
         {
             Assert.Throws<Norlania.DataAccess.DataNotFoundException>(() => new ContactPerson(Guid.NewGuid()));
@@ -67,6 +79,21 @@ namespace BusinessLayerTests
             var concept = new DebetConceptInvoice { ClientId = client.Id, UseClientLanguage = true };
             Assert.True(concept.UseClientLanguage);
             Assert.Equal(Language.English, concept.Language);
+        }
+
+        [Fact]
+        public void NumberGenerator_EnglishYearCodeCountsPerYear()
+        {
+            SolneTec.BusinessLayer.Configuration.Instance.SetOfficeSetting("CaseNumberPerPeriod", ((int)DateTools.PeriodEnumeration.Year).ToString());
+            SolneTec.BusinessLayer.Configuration.Instance.SetOfficeSetting("CaseNumberPattern", "[YYYY]-[NNN]");
+            var generator = SolneTec.BusinessLayer.NumberGenerator.Instance;
+            var date = new DateTime(2026, 5, 1);
+
+            string first = generator.GenerateNewCaseNumber(date, Guid.Empty, Guid.Empty, Guid.Empty);
+            Assert.Equal("2026-001", first);
+            Assert.True(generator.ClaimCaseNumber(first, Guid.NewGuid()));
+            Assert.Equal("2026-002", generator.GenerateNewCaseNumber(date, Guid.Empty, Guid.Empty, Guid.Empty));
+            Assert.Equal("2027-001", generator.GenerateNewCaseNumber(date.AddYears(1), Guid.Empty, Guid.Empty, Guid.Empty));
         }
 
         [Fact]

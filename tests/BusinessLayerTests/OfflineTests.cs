@@ -49,6 +49,26 @@ namespace BusinessLayerTests
             Assert.Equal(string.Empty, field.FormatValue("  "));
         }
 
+        [Fact]
+        public void ADFImporter_SkipsAShortLineAndKeepsTheOthers()
+        {
+            string path = Path.GetTempFileName();
+            string line = "Betaling".PadRight(165) + "13122026".PadRight(10) + "2026.001".PadRight(126) + "12345".PadLeft(16, '0');
+            File.WriteAllLines(path, new[] { line, "kort" });
+            try
+            {
+                var rows = new SolneTec.BusinessLayer.Import.ADFImporter(path).Rows;
+                Assert.Single(rows);
+                Assert.Equal("2026.001", rows[0].PaymentInvoiceNumber);
+                Assert.Equal(123.45m, rows[0].PaymentAmount);
+                Assert.Equal(new DateTime(2026, 12, 13), rows[0].PaymentDate);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
         private static MemoryStream Docx(string text)
         {
             var stream = new MemoryStream();

@@ -24,6 +24,7 @@ namespace GuiTests
                     new NorlaniaGroupBox("Groep") { Top = 230 },
                 });
                 var tabs = new NorlaniaTab { Dock = DockStyle.Fill };
+                tabs.Clear();
                 tabs.AddTab(new TabItem("Invoer", inputs));
                 tabs.AddTab(new TabItem("Melding", new MessagePanel("Let op")));
                 form.Controls.Add(tabs);
@@ -31,10 +32,28 @@ namespace GuiTests
                 form.Show();
                 list.Add("een", 1);
                 Ui.Pump(300);
+                Assert.True(inputs.Visible);
                 tabs.SelectedTab = 1;
                 Ui.Pump(300);
+                Assert.False(inputs.Visible);
                 form.Close();
             }
+        }
+
+        [Fact]
+        public void RemovingAnEarlierTabKeepsTheSelectedTab()
+        {
+            var tabs = new NorlaniaTab();
+            var third = new TabItem("Drie");
+            tabs.Clear();
+            tabs.AddTab(new TabItem("Een"));
+            tabs.AddTab(new TabItem("Twee"));
+            tabs.AddTab(third);
+            tabs.SelectedTab = 2;
+
+            tabs.RemoveTab(0);
+
+            Assert.Same(third, tabs[tabs.SelectedTab]);
         }
     }
 }

@@ -62,7 +62,10 @@ namespace ModulesTests
                 signedXml.AddReference(reference);
                 signedXml.ComputeSignature();
                 signed.DocumentElement.AppendChild(signed.ImportNode(signedXml.GetXml(), true));
-                Assert.True(signedXml.CheckSignature(key));
+
+                var check = new SignedXml(signed);
+                check.LoadXml((XmlElement)signed.GetElementsByTagName("Signature")[0]);
+                Assert.True(check.CheckSignature(key));
             }
             Assert.False(LicenseManager.Instance.VerifyLicense(signed));
         }
@@ -146,6 +149,26 @@ namespace ModulesTests
             Assert.Equal(121.00m, transaction.Amount);
             Assert.Equal("Jansen", transaction.NameCounterParty);
             Assert.True(transaction.Receiving);
+        }
+        [Fact]
+        public void MessageReader_ReadsSavedEml()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "mod007-" + Guid.NewGuid().ToString("N") + ".eml");
+            File.WriteAllText(file, "From: Jan <jan@kantoor.example>\r\nTo: klant@example.com\r\nSubject: Dossier 2024-12\r\n" +
+                                    "MIME-Version: 1.0\r\nContent-Type: text/html; charset=utf-8\r\n\r\n<p>Geachte klant,</p>\r\n");
+            try
+            {
+                MessageReaderInfo info = MessageReader.GetMessageReaderInfo(file);
+
+                Assert.Equal("jan@kantoor.example", info.From);
+                Assert.Contains("klant@example.com", info.To);
+                Assert.Equal("Dossier 2024-12", info.Subject);
+                Assert.Contains("Geachte klant", MessageReader.GetHtmlBody(file));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
         }
     }
 }

@@ -540,5 +540,7 @@ namespace Norlania.Library.DataTypes
 
     public delegate void MethodOneArgument<T>(T arg);
 
+    public delegate void MethodOneByRefArgument<T>(ref T arg);
+
     public delegate T FunctionZeroArguments<T>();
 }

@@ -132,5 +132,36 @@ namespace Ixmemex.GUI.Forms
 				AbbreviationApplied(this, selectedEntity);
 			}
 		}
+
+		private void GridRowDoubleClicked(object sender,
+		                                  GridClickedEventArgs e)
+		{
+			ApplySelectedRow();
+		}
+
+		private void OnGridKeyDown(object sender,
+		                           KeyEventArgs e)
+		{
+			if (e.KeyCode == Keys.Return)
+			{
+				ApplySelectedRow();
+			}
+		}
+
+		/// <summary>
+		/// Puts the chosen row's abbreviation (its first column) in the input box and expands it
+		/// there as if it had been typed, which raises AbbreviationApplied and hides the form.
+		/// </summary>
+		private void ApplySelectedRow()
+		{
+			var rows = _grid.GetSelectedRows();
+			if (_inputBox == null || rows.Count == 0)
+			{
+				return;
+			}
+
+			_inputBox.Text = rows[0].GetValue(0);
+			OnInputBoxLeave(_grid, EventArgs.Empty);
+		}
 	}
 }

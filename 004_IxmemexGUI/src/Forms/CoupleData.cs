@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Norlania.BusinessLogic;
 using Norlania.GUI;
 using Norlania.Library.DataStructure;
-using Norlania.Library.Extensions;
 using Norlania.Library.DataTypes;
 using Internationalization;
 using SolneTec;

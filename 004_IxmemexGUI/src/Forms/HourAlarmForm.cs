@@ -123,6 +123,8 @@ namespace Ixmemex.GUI.Forms
         public void ShowDialog(HourAlarm alarm)
         {
             _alarm = alarm;
+            // The form is reused for each alarm, so the box starts unticked for every one.
+            _checkIsShown.Checked = false;
             _labelMessage.Text = _alarm.AlarmMessage + Environment.NewLine + _alarm.Message;
 
             ShowDialog();

@@ -58,7 +58,7 @@ namespace Ixmemex.GUI.Forms
                     }
 					break;
 
-                case FlatTextBoxType.DateTime:
+                case FlatTextBoxType.Time:
 					_value = _textValue.DateValue;
 					break;
                 
@@ -126,7 +126,7 @@ namespace Ixmemex.GUI.Forms
                         _textValue.DecimalValue = (decimal)_value;
                         break;
                     case FlatTextBoxType.Date:
-                    case FlatTextBoxType.DateTime:
+                    case FlatTextBoxType.Time:
                         _textValue.DateValue = (DateTime)_value;
                         break;
                     default:

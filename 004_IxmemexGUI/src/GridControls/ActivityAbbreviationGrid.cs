@@ -23,9 +23,9 @@ namespace Ixmemex.GUI.GridControls
             Name = "ActivityAbbreviationGrid";
 
             _columnAbbreviation = AddColumn(Internationalization.I.T("Afk."));
-            _columns[_columnAbbreviation].WidthType = Norlania.GUI.NorlaniaGridColumn.ColumnWidthType.Fixed;
+            _columns[_columnAbbreviation].WidthType = Norlania.GUI.NorlaniaGridColumn.ColumnWidthType.ExactWidth;
             _columnDescription  = AddColumn(Internationalization.I.T(""));
-            _columns[_columnDescription].WidthType = Norlania.GUI.NorlaniaGridColumn.ColumnWidthType.AutoFill;
+            _columns[_columnDescription].WidthType = Norlania.GUI.NorlaniaGridColumn.ColumnWidthType.FillWidth;
 
             var tempColumn = new Norlania.GUI.NorlaniaGridColumn("Factor", _x50);
             tempColumn.AlignLeft = false;

@@ -24,9 +24,9 @@ namespace Ixmemex.GUI.GridControls
             Name = "DeadlineAbbreviationGrid";
 
             _columnAbbreviation = AddColumn(Internationalization.I.T("Afk."));
-            _columns[_columnAbbreviation].WidthType = Norlania.GUI.NorlaniaGridColumn.ColumnWidthType.Fixed;
+            _columns[_columnAbbreviation].WidthType = Norlania.GUI.NorlaniaGridColumn.ColumnWidthType.ExactWidth;
             _columnDescription  = AddColumn(Internationalization.I.T(""));		
-            _columns[_columnDescription].WidthType = Norlania.GUI.NorlaniaGridColumn.ColumnWidthType.AutoFill;
+            _columns[_columnDescription].WidthType = Norlania.GUI.NorlaniaGridColumn.ColumnWidthType.FillWidth;
             var tempColumn = new Norlania.GUI.NorlaniaGridColumn(Internationalization.I.T("Soort"), DpiAwareX(70));
             _columnDefaultType  = AddColumn(tempColumn);
 

@@ -22,9 +22,9 @@ namespace Ixmemex.GUI.GridControls
             Name = "DisbursementAbbreviationGrid";
 
             _columnAbbreviation = AddColumn(Internationalization.I.T("Afk."), DpiAwareX(50));
-            _columns[_columnAbbreviation].WidthType = Norlania.GUI.NorlaniaGridColumn.ColumnWidthType.Fixed;
+            _columns[_columnAbbreviation].WidthType = Norlania.GUI.NorlaniaGridColumn.ColumnWidthType.ExactWidth;
             _columnDescription  = AddColumn(Internationalization.I.T(""), DpiAwareX(150));
-            _columns[_columnDescription].WidthType = Norlania.GUI.NorlaniaGridColumn.ColumnWidthType.AutoFill;
+            _columns[_columnDescription].WidthType = Norlania.GUI.NorlaniaGridColumn.ColumnWidthType.FillWidth;
 
             SolneTec.BusinessLayer.DataChangedEventListener.Instance.DisbursementAbbreviationChanged += (c, e) =>
             {

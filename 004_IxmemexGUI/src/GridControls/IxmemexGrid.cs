@@ -5,14 +5,12 @@ using System.Windows.Forms;
 using Norlania.DataAccess.AbstractClasses;
 using Norlania.GUI;
 using Norlania.Library;
-using Norlania.Library.Extensions;
 using Norlania.Library.DataTypes;
 using Norlania.Library.Comparers;
 using Norlania.Library.Printing;
 using Internationalization;
 using SolneTec;
 using SolneTec.BusinessLayer.Entities;
-using SolneTec.BusinessLayer.Export.GridExport;
 using SolneTec.Converters;
 using SolneTec.BusinessLayer;
 using SolneTec.BusinessLayer.Export.XLSXExport;
@@ -461,7 +459,7 @@ namespace Ixmemex.GUI.GridControls
 		protected void AddExtraFieldColumn(ExtraField extraField)
 		{
 			var col = AddColumn(extraField.Name);
-			_columns[col].WidthType = NorlaniaGridColumn.ColumnWidthType.Star;
+			_columns[col].WidthType = NorlaniaGridColumn.ColumnWidthType.FitWidth;
 			_columns[col].MaxWidth = _x200;
 
 			_columnList.Add(col);
@@ -474,7 +472,7 @@ namespace Ixmemex.GUI.GridControls
 				_columns[col].Comparer = NumericStringComparer.Instance;
 			}
 
-			if (type == (int)FlatTextBoxType.ExtraFieldDate)
+			if (type == (int)FlatTextBoxType.Date)
 			{
 				_columns[col].Comparer = DateStringComparer.Instance;
 			}

@@ -34,13 +34,17 @@ namespace SolneTec.EConnectService {
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class PartyDetails { }
 
+    // The DataContract attributes give the same header where WCF (as Mono's) writes headers with the DataContractSerializer.
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class Authentication {
         [System.Xml.Serialization.XmlElementAttribute(Order=0)]
+        [System.Runtime.Serialization.DataMemberAttribute]
         public string SecurityToken { get; set; }
     }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class Login {
         [System.Xml.Serialization.XmlElementAttribute(Order=0)]
         public string ConsumerKey { get; set; }
@@ -49,6 +53,7 @@ namespace SolneTec.EConnectService {
     }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class LoginResponse {
         [System.Xml.Serialization.XmlElementAttribute(Order=0)]
         public string SecurityToken { get; set; }
@@ -67,9 +72,11 @@ namespace SolneTec.EConnectService {
     }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class GetInboxDocuments { }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class GetInboxDocumentsResponse { }
 
     [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
@@ -87,9 +94,11 @@ namespace SolneTec.EConnectService {
     }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class GetInboxDocument { }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class GetInboxDocumentResponse { }
 
     [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
@@ -107,9 +116,11 @@ namespace SolneTec.EConnectService {
     }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class SetInboxDocumentStatus { }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class SetInboxDocumentStatusResponse { }
 
     [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
@@ -127,9 +138,11 @@ namespace SolneTec.EConnectService {
     }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class GetInboxDocumentStatus { }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class GetInboxDocumentStatusResponse { }
 
     [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
@@ -147,9 +160,11 @@ namespace SolneTec.EConnectService {
     }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class GetOutboxDocuments { }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class GetOutboxDocumentsResponse { }
 
     [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
@@ -167,9 +182,11 @@ namespace SolneTec.EConnectService {
     }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class GetOutboxDocument { }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class GetOutboxDocumentResponse { }
 
     [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
@@ -187,12 +204,14 @@ namespace SolneTec.EConnectService {
     }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class GetOutboxDocumentStatus {
         [System.Xml.Serialization.XmlElementAttribute(Order=0)]
         public string ExternalId { get; set; }
     }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class GetOutboxDocumentStatusResponse {
         [System.Xml.Serialization.XmlElementAttribute(Order=0)]
         public DocumentStatusDetails Details { get; set; }
@@ -213,9 +232,11 @@ namespace SolneTec.EConnectService {
     }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class GetDocuments { }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class GetDocumentsResponse { }
 
     [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
@@ -233,9 +254,11 @@ namespace SolneTec.EConnectService {
     }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class GetDocument { }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class GetDocumentResponse { }
 
     [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
@@ -253,6 +276,7 @@ namespace SolneTec.EConnectService {
     }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class SendDocument {
         [System.Xml.Serialization.XmlElementAttribute(Order=0)]
         public Recipient To { get; set; }
@@ -267,6 +291,7 @@ namespace SolneTec.EConnectService {
     }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class SendDocumentResponse {
         [System.Xml.Serialization.XmlElementAttribute(Order=0)]
         public string ExternalId { get; set; }
@@ -287,9 +312,11 @@ namespace SolneTec.EConnectService {
     }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class GetDocumentPdf { }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class GetDocumentPdfResponse { }
 
     [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
@@ -307,9 +334,11 @@ namespace SolneTec.EConnectService {
     }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class GetParties { }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class GetPartiesResponse { }
 
     [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
@@ -327,12 +356,14 @@ namespace SolneTec.EConnectService {
     }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class GetParty {
         [System.Xml.Serialization.XmlElementAttribute(Order=0)]
         public string ReferenceId { get; set; }
     }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class GetPartyResponse {
         [System.Xml.Serialization.XmlElementAttribute(Order=0)]
         public PartyDetails Details { get; set; }
@@ -353,9 +384,11 @@ namespace SolneTec.EConnectService {
     }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class GetAccountDetails { }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class GetAccountDetailsResponse { }
 
     [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
@@ -373,9 +406,11 @@ namespace SolneTec.EConnectService {
     }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class GetAccountParties { }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class GetAccountPartiesReponse {
         [System.Xml.Serialization.XmlArrayAttribute(Order=0)]
         public PartyAccountDetails[] Results { get; set; }
@@ -396,9 +431,11 @@ namespace SolneTec.EConnectService {
     }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class RequestAppIntegration { }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class RequestAppIntegrationResponse { }
 
     [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
@@ -416,9 +453,11 @@ namespace SolneTec.EConnectService {
     }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class RequestAppIntegrationCredentials { }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class RequestAppIntegrationCredentialsResponse { }
 
     [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
@@ -436,6 +475,7 @@ namespace SolneTec.EConnectService {
     }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class GetAdvisedInvoiceRecipientId {
         [System.Xml.Serialization.XmlArrayAttribute(Order=0)]
         [System.Xml.Serialization.XmlArrayItemAttribute("ReferenceId")]
@@ -443,6 +483,7 @@ namespace SolneTec.EConnectService {
     }
 
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://api.everbinding.nl/v3_1/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://api.everbinding.nl/v3_1/")]
     public class GetAdvisedInvoiceRecipientIdResponse {
         [System.Xml.Serialization.XmlElementAttribute(Order=0)]
         public string ReferenceId { get; set; }

@@ -5,7 +5,7 @@ using Internationalization;
 namespace SolneTec.Modules
 {
     /// <summary>
-    /// Shows Exact Online's login page. When the browser is sent on to the redirect address with a
+    /// Shows Exact Online's login page. When the browser is about to go to the redirect address with a
     /// "code" in its query, GetCodeExactOnline gets that code and the window closes.
     /// </summary>
     public class ExactOnlineLoginForm : Form
@@ -22,17 +22,19 @@ namespace SolneTec.Modules
             StartPosition = FormStartPosition.CenterScreen;
 
             _webBrowser = new WebBrowser { Dock = DockStyle.Fill, ScriptErrorsSuppressed = true };
-            _webBrowser.Navigated += OnNavigated;
+            _webBrowser.Navigating += OnNavigating;
             Controls.Add(_webBrowser);
 
             _webBrowser.Navigate(url);
         }
 
-        private void OnNavigated(object sender, WebBrowserNavigatedEventArgs e)
+        private void OnNavigating(object sender, WebBrowserNavigatingEventArgs e)
         {
             string code = System.Web.HttpUtility.ParseQueryString(e.Url.Query).Get("code");
             if (!string.IsNullOrEmpty(code))
             {
+                // The redirect address itself needn't load.
+                e.Cancel = true;
                 GetCodeExactOnline?.Invoke(code);
                 DialogResult = DialogResult.OK;
                 Close();

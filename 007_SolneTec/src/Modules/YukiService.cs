@@ -110,7 +110,7 @@ namespace SolneTec.Modules
                 }
                 if (String.IsNullOrWhiteSpace(accessKey))
                 {
-                    message = T("");
+                    message = T("Toegangssleutel is leeg.");
                     return false;
                 }
                 YukiAccountingSoapClient accountingClient = new YukiAccountingSoapClient();

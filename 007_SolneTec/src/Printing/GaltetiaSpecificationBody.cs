@@ -9,9 +9,7 @@ using Norlania.Library.Printing;
 
 using SolneTec.BusinessLayer;
 using SolneTec.BusinessLayer.Entities;
-using SolneTec.BusinessLayer.Predicates;
 using SolneTec.License;
-using SolneTec.Printing.Font;
 
 namespace SolneTec.Printing
 {
@@ -55,7 +53,7 @@ namespace SolneTec.Printing
             Guid previousCaseId = Guid.Empty;
             Guid previousEmployeeId = Guid.Empty;
 
-            if (_currentSection == SpecificationSection.ActivitiesSection)
+            if (_currentSection == SpecificationSection.ActivitySection)
             {
                 if (_activities.MoveNext())
                 {

@@ -327,7 +327,7 @@ namespace SolneTec.Printing
             colHeadTexts[this._caseTimeInHours] = Internationalization.I.T("Tijd in uren");
             this._caseAmount = table.AddColumn(1.9f, TextAlignment.Right);
             colHeadTexts[this._caseAmount] = Internationalization.I.T("Bedrag");
-            table.AddRow(colHeadTexts, TABLE_HEAD_STYLE, PrintableTable.Border.Bottom);
+            table.AddRow(colHeadTexts, TABLE_HEAD_STYLE, PrintableTable.Border.Below);
         }
 
         private void AddCaseLine(PrintableTable table, CaseSpecificationLine specification)
@@ -389,7 +389,7 @@ namespace SolneTec.Printing
             StringTools.SetValueIfInBound(texts, this._caseTimeInHours, (this._totalDuration / 60m).ToString("0.0"));
             StringTools.SetValueIfInBound(texts, this._caseAmount, Norlania.Library.Converters.NorlaniaToStringConverter.MoneyToPrintableString(this._totalFeeAmount));
 
-            table.AddRow(texts, style, lineAbove ? PrintableTable.Border.Top : PrintableTable.Border.None);
+            table.AddRow(texts, style, lineAbove ? PrintableTable.Border.Above : PrintableTable.Border.None);
         }
 
         protected void AddDisbursementsTotalLine(PrintableTable table)
@@ -421,7 +421,7 @@ namespace SolneTec.Printing
 
             if (lineAbove)
             {
-                table.AddRow(texts, style, PrintableTable.Border.Top);
+                table.AddRow(texts, style, PrintableTable.Border.Above);
             }
             else
             {
@@ -456,7 +456,7 @@ namespace SolneTec.Printing
             {
                 oneLevelArray[col] = colHeadTexts[col];
             }
-            table.AddRow(oneLevelArray, TABLE_HEAD_STYLE, PrintableTable.Border.Bottom);
+            table.AddRow(oneLevelArray, TABLE_HEAD_STYLE, PrintableTable.Border.Below);
         }
 
         private void AddDisbursementLine(PrintableTable table, InvoicedDisbursement disbursement)

@@ -3,12 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SolneTec.BusinessLayer.Entities;
-using SolneTec.Services;
 using Norlania.Library.Printing;
 using Norlania.Library.Converters;
-using Norlania.CommonClasses;
-using SolneTec.BusinessLayer.BusinessServices;
-using Norlania.BusinessLogic.Common;
 
 namespace SolneTec.Printing
 {

@@ -1,4 +1,3 @@
-using Norlania.GUI.Controllers;
 using Norlania.Library.Converters;
 using Norlania.Library.DataTypes;
 using Norlania.Library.Printing;
@@ -167,7 +166,7 @@ namespace SolneTec.Printing
       headRow[_colTotalPeriod] = "Periode totaal";
       headRow[_colTotalNew] = "Nieuw totaal";
 
-      table.AddRow(headRow, string.Empty, PrintableTable.Border.Bottom);
+      table.AddRow(headRow, string.Empty, PrintableTable.Border.Below);
 
       var totals = _report.Tijdschrijfgroepen;
       var grandTotalPrevious = 0;
@@ -316,7 +315,7 @@ namespace SolneTec.Printing
 
       // Values are taken in insertion order, which matches the column order because columns are
       // added in the same sequence.
-      table.AddRow(headRow.Values.ToArray(), string.Empty, PrintableTable.Border.Bottom);
+      table.AddRow(headRow.Values.ToArray(), string.Empty, PrintableTable.Border.Below);
 
       // The name column is resized so the table keeps a fixed 16.6 cm width: with 4 category
       // columns, 16.6 - 4*1.25 = 11.6 cm. The 1.4 cm total column is not included in that 16.6.

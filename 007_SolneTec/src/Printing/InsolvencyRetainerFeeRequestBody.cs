@@ -48,6 +48,7 @@ namespace SolneTec.Printing {
             SetBodyProperties(bodyProperties);
             _pageType = PageEnumeration.FirstPage; 
             _currentPeriod = null;
+            _totalDisbursementAmount = 0;
             _specificationBuilder = new InsolvencyActivitiesSpecification(_cmyPageHeadHeight, _retainerRequest.Activities, _styles, this);
         }
 
@@ -68,6 +69,8 @@ namespace SolneTec.Printing {
 
             if (_pageType == PageEnumeration.DisbursementsPage) {
                 result.Add(CreateDisbursementsTable());
+                _pageType = PageEnumeration.ActivityPage;
+                return _retainerRequest.Activities.Count > 0;
             }
 
             if (_pageType == PageEnumeration.ActivityPage) {
@@ -205,7 +208,7 @@ namespace SolneTec.Printing {
                 table = startTable;
                 string[] rijTotaal = new string[table.ColCount];
                 rijTotaal[this._colDescription] = I.T("vervolg op volgende pagina");
-                table.AddRow(rijTotaal, string.Empty, PrintableTable.Border.Top);
+                table.AddRow(rijTotaal, string.Empty, PrintableTable.Border.Above);
                 return false;
             }
 
@@ -251,7 +254,7 @@ namespace SolneTec.Printing {
             result.AddColumn(2f, TextAlignment.Right);
             result.AddColumn(2f, TextAlignment.Right);
 
-            result.AddRow(headingValues, string.Empty, PrintableTable.Border.Bottom);
+            result.AddRow(headingValues, string.Empty, PrintableTable.Border.Below);
 
             foreach (Disbursement disbursement in _retainerRequest.Disbursements) {
                 AddDisbursementLine(result, disbursement);
@@ -282,7 +285,7 @@ namespace SolneTec.Printing {
 
             rowValue[1] = description;
             rowValue[2] = NorlaniaToStringConverter.MoneyToPrintableString(_totalDisbursementAmount);
-            if (lineAbove) table.AddRow(rowValue, style, PrintableTable.Border.Top);
+            if (lineAbove) table.AddRow(rowValue, style, PrintableTable.Border.Above);
             else table.AddRow(rowValue, style);
         }
 
@@ -301,7 +304,7 @@ namespace SolneTec.Printing {
             rowValue[1] = ":";
             rowValue[2] = value;
 
-            if (lineAbove) table.AddRow(rowValue, null, PrintableTable.Border.Top);
+            if (lineAbove) table.AddRow(rowValue, null, PrintableTable.Border.Above);
             else table.AddRow(rowValue, null);
         }
 

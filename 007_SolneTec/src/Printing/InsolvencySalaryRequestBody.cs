@@ -51,6 +51,7 @@ namespace SolneTec.Printing
             SetBodyProperties(bodyProperties);
             _pageType = PageEnumeration.FirstPage;
             _currentPeriod = null;
+            _totalDisbursementAmount = 0;
             // The activities specification shares this body's styles and head height, so its pages
             // line up with these.
             _specificationBuilder = new InsolvencyActivitiesSpecification(this._cmyPageHeadHeight,
@@ -83,11 +84,11 @@ namespace SolneTec.Printing
                 return true;
             }
             
-            // The disbursements page returns no value here. It falls through and also prints the
-            // totals table of the current period again, below the disbursements table.
             if (_pageType == PageEnumeration.DisbursementsPage)
             {
                 result.Add(CreateDisbursementsTable());
+                _pageType = PageEnumeration.ActivityPage;
+                return _salaryRequest.Activities.Count > 0;
             }
 
             if (_pageType == PageEnumeration.ActivityPage)
@@ -193,9 +194,7 @@ namespace SolneTec.Printing
             // The period is matched by reference against the last element of Periods.
             if (_currentPeriod == GetLastPeriod())
             {
-                // Disbursements come before activities. The page-type check keeps the
-                // disbursements page from being requested a second time when this method runs
-                // again on the last period.
+                // Disbursements come before activities.
                 if (_salaryRequest.Disbursements.Count > 0 && _pageType != PageEnumeration.DisbursementsPage)
                 {
                     _pageType = PageEnumeration.DisbursementsPage;
@@ -308,7 +307,7 @@ namespace SolneTec.Printing
                 // add last row
                 var oldValues = new string[table.ColCount];
                 oldValues[this._colDescription] = "vervolg op volgende pagina";
-                table.AddRow(oldValues, string.Empty, PrintableTable.Border.Top);
+                table.AddRow(oldValues, string.Empty, PrintableTable.Border.Above);
                 return false;
             }
            
@@ -349,7 +348,7 @@ namespace SolneTec.Printing
             tableDisbursements.AddColumn(10);
             tableDisbursements.AddColumn(2, TextAlignment.Right);
             tableDisbursements.AddColumn(2, TextAlignment.Right);
-            tableDisbursements.AddRow(header, string.Empty, PrintableTable.Border.Bottom);
+            tableDisbursements.AddRow(header, string.Empty, PrintableTable.Border.Below);
 
             var disbursements = _salaryRequest.Disbursements;
             foreach (var disbursement in disbursements)
@@ -378,8 +377,7 @@ namespace SolneTec.Printing
 
             table.AddRow(values, "");
 
-            // _totalDisbursementAmount is never reset within this class, so it keeps growing each
-            // time the disbursements table is built. Null entries are skipped and not counted.
+            // Null entries are skipped and not counted.
             _totalDisbursementAmount += disbursement.Amount;
         }
 
@@ -389,7 +387,7 @@ namespace SolneTec.Printing
             values[1] = description;
             values[2] = NorlaniaToStringConverter.MoneyToPrintableString(_totalDisbursementAmount);
             if (lineAbove)
-                table.AddRow(values, style, PrintableTable.Border.Top);
+                table.AddRow(values, style, PrintableTable.Border.Above);
             else
                 table.AddRow(values, style, PrintableTable.Border.None);
         }
@@ -414,7 +412,7 @@ namespace SolneTec.Printing
             values[1] = ":";
             values[2] = value;
             if (lineAbove)
-                table.AddRow(values, null, PrintableTable.Border.Top);
+                table.AddRow(values, null, PrintableTable.Border.Above);
             else
                 table.AddRow(values, null, PrintableTable.Border.None);
         }

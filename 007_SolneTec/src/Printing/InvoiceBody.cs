@@ -303,18 +303,18 @@ namespace SolneTec.Printing
                 cells[0] = message;
                 cells[1] = Configuration.Instance.CurrencySymbol;
                 cells[2] = Norlania.Library.Converters.NorlaniaToStringConverter.MoneyToPrintableString(invoiceTotalAmount, _invoice.Language);
-                table.AddRow(cells, TOTAL_LINE_STYLE, PrintableTable.Border.Top, 1, 2);
+                table.AddRow(cells, TOTAL_LINE_STYLE, PrintableTable.Border.Above, 1, 2);
             }
             else if (table.ColCount == 6)
             {
                 cells[4] = Configuration.Instance.CurrencySymbol;
                 cells[5] = Norlania.Library.Converters.NorlaniaToStringConverter.MoneyToPrintableString(otherInvoices.Amount - paymentLines.Amount, _invoice.Language);
-                table.AddRow(cells, null, PrintableTable.Border.Top, 1, 2);
+                table.AddRow(cells, null, PrintableTable.Border.Above, 1, 2);
                 cells = new string[table.ColCount];
                 cells[0] = message;
                 cells[4] = Configuration.Instance.CurrencySymbol;
                 cells[5] = Norlania.Library.Converters.NorlaniaToStringConverter.MoneyToPrintableString(invoiceTotalAmount, _invoice.Language);
-                table.AddRow(cells, TOTAL_LINE_STYLE, PrintableTable.Border.Top, 4, 5);
+                table.AddRow(cells, TOTAL_LINE_STYLE, PrintableTable.Border.Above, 4, 5);
             }
         }
 
@@ -336,7 +336,7 @@ namespace SolneTec.Printing
             var result = string.Empty;
             // English (UK) puts "VAT" before the percentage and never adds the base amount; other
             // languages add it only when subtotals are shown.
-            if (Invoice.Language == Language.EnglishUk)
+            if (Invoice.Language == Language.EnglishUnitedKingdom)
             {
                 // The percentage is rounded to three decimals before printing.
                 result = "[%t.+vat%] (" + Norlania.Library.Converters.NorlaniaToStringConverter.PercentageToPrintableString(decimal.Round(vatGroup.Key, 3), Invoice.Language) + ")";

@@ -257,7 +257,7 @@ namespace SolneTec.Printing
             totalLine[_colEuro] = Configuration.Instance.CurrencySymbol;
             totalLine[_colAmount] = NorlaniaToStringConverter.MoneyToPrintableString(_total, _invoice.Language);
             // The total row is framed above and below across the currency and amount columns only.
-            table.AddRow(totalLine, TOTAL_LINE_STYLE, PrintableTable.Border.Both, _colEuro, _colAmount);
+            table.AddRow(totalLine, TOTAL_LINE_STYLE, PrintableTable.Border.Above | PrintableTable.Border.Below, _colEuro, _colAmount);
 
             //
             // in case of invoices outside the EU, the tax shift needs to be included
@@ -266,7 +266,7 @@ namespace SolneTec.Printing
             AddLineForInvoiceWithoutVAT(table);
 
             // we must remember the current top and result arrays incase we need to put the payments due line on the next page
-            SetTotalMinusPaymentsAndOpenInvoiceLines(ref table, delegate(ref PrintableTable t) { _pageBodies.Add(result); t = new PrintableTable(); PrepareNextPage(ref cmyTop, ref result, ref table); AddTableColumns(table, cmyTop); });
+            SetTotalMinusPaymentsAndOpenInvoiceLines(ref table, delegate(ref PrintableTable t) { _pageBodies.Add(result); t = new PrintableTable(); PrepareNextPage(ref cmyTop, ref result, ref table); AddTableColumns(table, cmyTop); t = table; });
 
             // The remaining-retainer lines are added last, and the height check after them moves
             // them whole to a new page instead of splitting them.
@@ -354,7 +354,7 @@ namespace SolneTec.Printing
             string[] line = new string[table.ColCount];
             line[_colEuro] = Configuration.Instance.CurrencySymbol;
             line[_colAmount] = NorlaniaToStringConverter.MoneyToPrintableString(subtotal, _invoice.Language);
-            table.AddRow(line, null, PrintableTable.Border.Both, _colEuro, _colAmount);
+            table.AddRow(line, null, PrintableTable.Border.Above | PrintableTable.Border.Below, _colEuro, _colAmount);
         }
 
         void AddLine(PrintableTable table, string description, decimal amount)

@@ -133,7 +133,7 @@ namespace SolneTec.Printing
             totalInvoice[_colGroupEuro] = Configuration.Instance.CurrencySymbol;
             totalInvoice[_colGroupAmount] = NorlaniaToStringConverter.MoneyToPrintableString(_total, _invoice.Language);
 
-            table.AddRow(totalInvoice, TOTAL_LINE_STYLE, PrintableTable.Border.Both, _colGroupEuro, _colGroupAmount);
+            table.AddRow(totalInvoice, TOTAL_LINE_STYLE, PrintableTable.Border.Above | PrintableTable.Border.Below, _colGroupEuro, _colGroupAmount);
 
             // we must remember the current top and result arrays incase we need to put the payments due line on the next page
             AddLineForInvoiceWithoutVAT(table);
@@ -294,7 +294,7 @@ namespace SolneTec.Printing
                     subtotalLine[_colLineEuro] = Configuration.Instance.CurrencySymbol;
                     subtotalLine[_colLineAmount] = NorlaniaToStringConverter.MoneyToPrintableString(groupSubtotal, _invoice.Language);
 
-                    table.AddRow(subtotalLine, null, PrintableTable.Border.Both, _colLineEuro, _colLineAmount);
+                    table.AddRow(subtotalLine, null, PrintableTable.Border.Above | PrintableTable.Border.Below, _colLineEuro, _colLineAmount);
                 }
 
                 // if there is more the one vat added we need to print the vatcomponent as well
@@ -325,7 +325,7 @@ namespace SolneTec.Printing
 
             // The borders are drawn on the line-amount columns, while the total text is in the
             // group columns.
-            table.AddRow(subtotalLine, null, PrintableTable.Border.Both, _colLineEuro, _colLineAmount);
+            table.AddRow(subtotalLine, null, PrintableTable.Border.Above | PrintableTable.Border.Below, _colLineEuro, _colLineAmount);
             return groupTotal;
         }
 

@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using SolneTec.BusinessLayer;
-using SolneTec.BusinessLayer.Entities.FinalInvoice;
+using InvoiceLine = SolneTec.BusinessLayer.Entities.FinalInvoice.InvoiceLine;
 
 namespace SolneTec.Printing
 {
@@ -130,7 +130,7 @@ namespace SolneTec.Printing
 				// across every column instead of only the currency and amount cells.
 				endCol = int.MaxValue;
 			}
-			table.AddRow(line, TOTAL_LINE_STYLE, PrintableTable.Border.Top, startCol, endCol);
+			table.AddRow(line, TOTAL_LINE_STYLE, PrintableTable.Border.Above, startCol, endCol);
 			AddLineForInvoiceWithoutVAT(table);
 			// add retainer still left
 			SetRetainerStillLeft(table);
@@ -168,7 +168,7 @@ namespace SolneTec.Printing
 			line[0] = "[%t.+subtotal%]";
 			line[1] = Configuration.Instance.CurrencySymbol;
 			line[2] = NorlaniaToStringConverter.MoneyToPrintableString(_subtotal, _invoice.Language);
-			table.AddRow(line, String.Empty, PrintableTable.Border.Top, 0, int.MaxValue);
+			table.AddRow(line, String.Empty, PrintableTable.Border.Above, 0, int.MaxValue);
 		}
 
 		protected virtual void AddTableColumns(PrintableTable table, float cmyTop)
@@ -187,7 +187,7 @@ namespace SolneTec.Printing
 			tableHead[2] = "[%t.+amount%]";
 			if (!Invoice.OutsideEU)
 				tableHead[3] = "[%t.+vat%]";
-			table.AddRow(tableHead, TABLE_HEAD_STYLE, PrintableTable.Border.Bottom);
+			table.AddRow(tableHead, TABLE_HEAD_STYLE, PrintableTable.Border.Below);
 		}
 
 		protected virtual void AddInvoiceLine(PrintableTable table, InvoiceLine line)

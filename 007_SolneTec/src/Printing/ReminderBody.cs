@@ -278,7 +278,7 @@ namespace SolneTec.Printing
 			el[_colDescription] = subtotal ? "[%t.+subtotal%]" : "[%t.+total%]";
 			el[_colEuro] = Configuration.Instance.CurrencySymbol;
 			el[_colAmount] = NorlaniaToStringConverter.MoneyToPrintableString(_subtotal, _reminder.Language);
-			table.AddRow(el, TOTAL_LINE_STYLE, PrintableTable.Border.Top, _colEuro, _colAmount);
+			table.AddRow(el, TOTAL_LINE_STYLE, PrintableTable.Border.Above, _colEuro, _colAmount);
 		}
 
 		protected virtual void AddLegalInterestLine(PrintableTable table)
@@ -357,12 +357,11 @@ namespace SolneTec.Printing
 				removed = true;
 				table.RemoveRow();
 			}
+			// Removes the final total row as well; when cost lines were removed, a subtotal takes
+			// its place on the closed page.
+			table.RemoveRow();
 			if (removed)
 			{
-				// Removes the final total row as well, then puts a subtotal in its place for the
-				// closed page. If none of the cost lines were added, the total row is left as it
-				// is.
-				table.RemoveRow();
 				AddTotalLine(table);
 			}
 		}

@@ -112,7 +112,7 @@ namespace SolneTec.Printing
          string[] tuple = new string[table.ColCount];
          for (int col = 0; col < table.ColCount; ++col)
             tuple[col] = lines[col];
-         table.AddRow(tuple, TABLE_HEAD_STYLE, PrintableTable.Border.Bottom);
+         table.AddRow(tuple, TABLE_HEAD_STYLE, PrintableTable.Border.Below);
 
       }
 
@@ -277,7 +277,7 @@ namespace SolneTec.Printing
          tuple[_actEuroIndex] = Configuration.Instance.CurrencySymbol;
          tuple[_actMoneyIndex] = NorlaniaToStringConverter.MoneyToPrintableString(_subtotal, _reminder.Language);
 
-         table.AddRow(tuple, TOTAL_LINE_STYLE, PrintableTable.Border.Top);
+         table.AddRow(tuple, TOTAL_LINE_STYLE, PrintableTable.Border.Above);
       }
 
       protected override void AddLegalInterestLine(PrintableTable table)

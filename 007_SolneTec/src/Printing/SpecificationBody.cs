@@ -448,7 +448,7 @@ namespace SolneTec.Printing
 
       if (Configuration.Instance.GetSettingAsBoolean("SpecificationEmploeeDurationVisible", true))
       {
-        _emplDurationIndex = table.AddColumn(Configuration.Instance.GetSettingAsFloat("SpecificationEmploeeDurationWidth", 2.0f), TextAlignment.Centered);
+        _emplDurationIndex = table.AddColumn(Configuration.Instance.GetSettingAsFloat("SpecificationEmploeeDurationWidth", 2.0f), TextAlignment.Center);
         headers[_emplDurationIndex] = PrintableObject.SubstituteVariables("[%t.+duration%]", this);
       }
 
@@ -456,19 +456,19 @@ namespace SolneTec.Printing
       {
         if (Configuration.Instance.GetSettingAsBoolean("SpecificationEmploeeBillableTimeVisible", false))
         {
-          _emplBillableTimeIndex = table.AddColumn(Configuration.Instance.GetSettingAsFloat("SpecificationEmploeeBillableTimeWidth", 2.0f), TextAlignment.Centered);
+          _emplBillableTimeIndex = table.AddColumn(Configuration.Instance.GetSettingAsFloat("SpecificationEmploeeBillableTimeWidth", 2.0f), TextAlignment.Center);
           headers[_emplBillableTimeIndex] = PrintableObject.SubstituteVariables("[%t.+billabletime%]", this);
         }
 
         if (showEmployeeRate)
         {
-          _emplRateIndex = table.AddColumn(Configuration.Instance.GetSettingAsFloat("SpecificationEmploeeRateWidth", 2.0f), TextAlignment.Centered);
+          _emplRateIndex = table.AddColumn(Configuration.Instance.GetSettingAsFloat("SpecificationEmploeeRateWidth", 2.0f), TextAlignment.Center);
           headers[_emplRateIndex] = PrintableObject.SubstituteVariables("[%t.+hourrate%]", this);
         }
 
         if (showEmployeeAmount)
         {
-          _emplAmountIndex = table.AddColumn(Configuration.Instance.GetSettingAsFloat("SpecificationEmploeeAmountWidth", 2.0f), TextAlignment.Centered);
+          _emplAmountIndex = table.AddColumn(Configuration.Instance.GetSettingAsFloat("SpecificationEmploeeAmountWidth", 2.0f), TextAlignment.Center);
           headers[_emplAmountIndex] = PrintableObject.SubstituteVariables("[%t.+amount%]", this);
         }
       }
@@ -478,7 +478,7 @@ namespace SolneTec.Printing
       {
         headerValues[i] = headers[i];
       }
-      table.AddRow(headerValues, TABLE_HEAD_STYLE, PrintableTable.Border.Bottom);
+      table.AddRow(headerValues, TABLE_HEAD_STYLE, PrintableTable.Border.Below);
     }
 
     /// <summary>
@@ -549,34 +549,34 @@ namespace SolneTec.Printing
       headers[_actDescriptionIndex] = PrintableObject.SubstituteVariables("[%t.+description%]", this);
       if (Configuration.Instance.GetSettingAsBoolean("SpecificationFeeDurationVisible", true))
       {
-        _actDurationIndex = table.AddColumn(Configuration.Instance.GetSettingAsFloat("SpecificationFeeDurationWidth", 1.0f), TextAlignment.Centered);
+        _actDurationIndex = table.AddColumn(Configuration.Instance.GetSettingAsFloat("SpecificationFeeDurationWidth", 1.0f), TextAlignment.Center);
         headers[_actDurationIndex] = PrintableObject.SubstituteVariables("[%t.+duration%]", this);
       }
       if (!fixedFeeInvoice)
       {
         if (showBillableTime)
         {
-          _actBillableTimeIndex = table.AddColumn(Configuration.Instance.GetSettingAsFloat("SpecificationFeeBillableTimeWidth", 1.5f), TextAlignment.Centered);
+          _actBillableTimeIndex = table.AddColumn(Configuration.Instance.GetSettingAsFloat("SpecificationFeeBillableTimeWidth", 1.5f), TextAlignment.Center);
           headers[_actBillableTimeIndex] = PrintableObject.SubstituteVariables("[%t.+billabletime%]", this);
         }
         if (showHourRate)
         {
-          _actHourRateIndex = table.AddColumn(Configuration.Instance.GetSettingAsFloat("SpecificationFeeHourRateWidth", 2.0f), TextAlignment.Centered);
+          _actHourRateIndex = table.AddColumn(Configuration.Instance.GetSettingAsFloat("SpecificationFeeHourRateWidth", 2.0f), TextAlignment.Center);
           headers[_actHourRateIndex] = PrintableObject.SubstituteVariables("[%t.+hourrate%]", this);
         }
         if (showYourPart)
         {
-          _actYourPartIndex = table.AddColumn(Configuration.Instance.GetSettingAsFloat("SpecificationFeeYourPartWidth", 1.5f), TextAlignment.Centered);
+          _actYourPartIndex = table.AddColumn(Configuration.Instance.GetSettingAsFloat("SpecificationFeeYourPartWidth", 1.5f), TextAlignment.Center);
           headers[_actYourPartIndex] = PrintableObject.SubstituteVariables("[%t.+yourpart%]", this);
         }
         if (showFactor)
         {
-          _actFactorIndex = table.AddColumn(Configuration.Instance.GetSettingAsFloat("SpecificationFeeFactorWidth", 1.0f), TextAlignment.Centered);
+          _actFactorIndex = table.AddColumn(Configuration.Instance.GetSettingAsFloat("SpecificationFeeFactorWidth", 1.0f), TextAlignment.Center);
           headers[_actFactorIndex] = PrintableObject.SubstituteVariables("[%t.+factor%]", this);
         }
         if (showAmount)
         {
-          _actAmountIndex = table.AddColumn(Configuration.Instance.GetSettingAsFloat("SpecificationFeeAmountWidth", 2.0f), TextAlignment.Centered);
+          _actAmountIndex = table.AddColumn(Configuration.Instance.GetSettingAsFloat("SpecificationFeeAmountWidth", 2.0f), TextAlignment.Center);
           headers[_actAmountIndex] = PrintableObject.SubstituteVariables("[%t.+amount%]", this);
         }
       }
@@ -586,7 +586,7 @@ namespace SolneTec.Printing
       {
         headerValues[i] = headers[i];
       }
-      table.AddRow(headerValues, TABLE_HEAD_STYLE, PrintableTable.Border.Bottom);
+      table.AddRow(headerValues, TABLE_HEAD_STYLE, PrintableTable.Border.Below);
     }
 
     /// <summary>
@@ -700,7 +700,7 @@ namespace SolneTec.Printing
       StringTools.SetValueIfInBound(values, _actDurationIndex, GlobalMethods.FormatDuration(_totalDuration));
       StringTools.SetValueIfInBound(values, _actBillableTimeIndex, GlobalMethods.FormatDuration(_totalBillableTime));
       StringTools.SetValueIfInBound(values, _actAmountIndex, NorlaniaToStringConverter.MoneyToPrintableString(_totalFeeAmount, _invoice.Language));
-      table.AddRow(values, style, lineAbove ? PrintableTable.Border.Top : PrintableTable.Border.None);
+      table.AddRow(values, style, lineAbove ? PrintableTable.Border.Above : PrintableTable.Border.None);
     }
 
     /// <summary>
@@ -714,7 +714,7 @@ namespace SolneTec.Printing
       StringTools.SetValueIfInBound(values, _emplDurationIndex, GlobalMethods.FormatDuration(_totalDuration));
       StringTools.SetValueIfInBound(values, _emplBillableTimeIndex, GlobalMethods.FormatDuration(_totalBillableTime));
       StringTools.SetValueIfInBound(values, _emplAmountIndex, NorlaniaToStringConverter.MoneyToPrintableString(_totalFeeAmount, _invoice.Language));
-      table.AddRow(values, TOTAL_LINE_STYLE, PrintableTable.Border.Top);
+      table.AddRow(values, TOTAL_LINE_STYLE, PrintableTable.Border.Above);
     }
 
     protected void AddDisbursementsTotalLine(PrintableTable table)
@@ -748,7 +748,7 @@ namespace SolneTec.Printing
       StringTools.SetValueIfInBound(values, _disbAmountIndex, NorlaniaToStringConverter.MoneyToPrintableString(_totalDisbursementAmount, _invoice.Language));
       if (lineAbove)
       {
-        table.AddRow(values, style, PrintableTable.Border.Top);
+        table.AddRow(values, style, PrintableTable.Border.Above);
       }
       else
       {
@@ -772,12 +772,12 @@ namespace SolneTec.Printing
       _disbDescriptionIndex = table.AddColumn(Configuration.Instance.GetSettingAsFloat("SpecificationDisbursementDescriptionWidth", 4.0f));
       headers[_disbDescriptionIndex] = PrintableObject.SubstituteVariables("[%t.+description%]", this);
 
-      _disbAmountIndex = table.AddColumn(Configuration.Instance.GetSettingAsFloat("SpecificationDisbursementAmountWidth", 2.0f), TextAlignment.Centered);
+      _disbAmountIndex = table.AddColumn(Configuration.Instance.GetSettingAsFloat("SpecificationDisbursementAmountWidth", 2.0f), TextAlignment.Center);
       headers[_disbAmountIndex] = PrintableObject.SubstituteVariables("[%t.+amount%]", this);
 
       if (!_invoice.NoVat)
       {
-        _disbVatIndex = table.AddColumn(Configuration.Instance.GetSettingAsFloat("SpecificationDisbursementVatWidth", 1.0f), TextAlignment.Centered);
+        _disbVatIndex = table.AddColumn(Configuration.Instance.GetSettingAsFloat("SpecificationDisbursementVatWidth", 1.0f), TextAlignment.Center);
         headers[_disbVatIndex] = PrintableObject.SubstituteVariables("[%t.+vat%]", this);
       }
 
@@ -786,7 +786,7 @@ namespace SolneTec.Printing
       {
         headerValues[i] = headers[i];
       }
-      table.AddRow(headerValues, TABLE_HEAD_STYLE, PrintableTable.Border.Bottom);
+      table.AddRow(headerValues, TABLE_HEAD_STYLE, PrintableTable.Border.Below);
     }
 
     /// <summary>

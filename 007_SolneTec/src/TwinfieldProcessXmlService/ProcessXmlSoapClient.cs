@@ -5,12 +5,16 @@ using SolneTec.Modules.Twinfield.Services;
 
 namespace SolneTec.TwinfieldProcessXmlService {
 
+    // The DataContract attributes give the same header where WCF (as Mono's) writes headers with the DataContractSerializer.
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.twinfield.com/")]
+    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://www.twinfield.com/")]
     public class Header {
         [System.Xml.Serialization.XmlElementAttribute(Order=0)]
+        [System.Runtime.Serialization.DataMemberAttribute(Order=0)]
         public string AccessToken { get; set; }
 
         [System.Xml.Serialization.XmlElementAttribute(Order=1)]
+        [System.Runtime.Serialization.DataMemberAttribute(Order=1)]
         public string CompanyCode { get; set; }
     }
 

@@ -85,6 +85,23 @@ namespace SolneTecTests.DatabaseLayer
         }
 
         [Fact]
+        public void NonBilledActivitiesByClientAndCase_reads_the_client_share_without_the_case_index()
+        {
+            Guid caseId = NewCase(CaseType.Default).RecordInformation.Id;
+            Guid clientId = NewClient(sendPdf: false, econnect: false);
+            ActivityData activity = NewActivity(caseId, new DateTime(2024, 6, 3));
+            ActivityClientRelationship share = ActivityClientRelationshipCrud.Instance.Create();
+            share.ActivityId.Value = activity.RecordInformation.Id;
+            share.ClientId.Value = clientId;
+            share.Percentage.Value = 1m;
+            ActivityClientRelationshipCrud.Instance.Write(share);
+
+            var rows = ActivityClientAndRelationshipReader.Instance.GetNonBilledActivitiesByClientAndCaseId(clientId, caseId, new DateTime(2024, 6, 30));
+
+            Assert.Equal(activity.RecordInformation.Id, Assert.Single(rows).Data.RecordInformation.Id);
+        }
+
+        [Fact]
         public void RoleFilter_customized_roles_are_those_from_number_100()
         {
             foreach (int number in new[] { 99, 100 })

@@ -126,9 +126,11 @@ namespace SolneTec.BusinessLayer.Export
                         parsedValue = parsedValue.Replace(_delimiter, " ");
 
                     // Values get no escaping of inner quotes; a value holding the delimiter is
-                    // only wrapped. That is why exporters that turn on RemoveDelimitersFromValue
-                    // replace the delimiter before this check.
-                    if (parsedValue.Contains(_delimiter) || _wrapValuesAndHeadersWithQuotes)
+                    // only wrapped, unless CreateValidString already wrapped it. That is why
+                    // exporters that turn on RemoveDelimitersFromValue replace the delimiter
+                    // before this check.
+                    bool alreadyQuoted = parsedValue.Length > 1 && parsedValue[0] == '\"' && parsedValue[parsedValue.Length - 1] == '\"';
+                    if ((parsedValue.Contains(_delimiter) || _wrapValuesAndHeadersWithQuotes) && !alreadyQuoted)
                         parsedValue = '\"' + parsedValue + '\"';
 
                     sb.Append(parsedValue);

@@ -78,9 +78,9 @@ namespace SolneTec.DatabaseLayer.DataCrud
                 subSelect1.Where.AddWhere("InvoicesIsDeleted", false);
                 subSelect1.Where.AddWhere("InvoicesIsConcept", false);
                 subSelect1.AddGroupByField("FixedTurnoverRetainerGUID");
-                // COALESCE gives 0 instead of NULL for a retainer with no matching turnover. The
+                // ISNULL gives 0 instead of NULL for a retainer with no matching turnover. The
                 // command text is read before the command is disposed.
-                subSelect2 = $"COALESCE(({subSelect1.CommandText}),0)";
+                subSelect2 = $"ISNULL(({subSelect1.CommandText}),0)";
             }
             // A retainer linked to an invoice keeps only the turnover sum as its amount left.
             using (IDbUpdateCommand updateCommand = DataCommandFactory.Instance.GetUpdateDataCommand())

@@ -496,7 +496,7 @@ namespace SolneTec.DatabaseLayer.SchemaUpdater
                 dbSelectCommand.Where.AddWhere("PaymentsInvoiceGUID = InvoicesGUID");
                 dbSelectCommand.Where.AddWhere("PaymentsIsDeleted = 0");
                 dbSelectCommand.Where.AddWhere("PaymentsDate <= InvoicesDate");
-                text = "COALESCE((" + dbSelectCommand.CommandText + "),0)";
+                text = "ISNULL((" + dbSelectCommand.CommandText + "),0)";
             }
 
             using IDbUpdateCommand dbUpdateCommand = DataCommandFactory.Instance.GetUpdateDataCommand();

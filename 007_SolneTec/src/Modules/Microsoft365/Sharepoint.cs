@@ -46,7 +46,8 @@ namespace SolneTec.Modules.Microsoft365
 					return Task.CompletedTask;
 				});
 
-			return new GraphServiceClient(authProvider);
+			// The office setting Microsoft365GraphUrl may point at another Graph address.
+			return new GraphServiceClient(Configuration.Instance.GetSettingAsString("Microsoft365GraphUrl", "https://graph.microsoft.com/v1.0"), authProvider);
 		}
 
 		public IEnumerable<string> GetLibraryNamesBySiteId(string siteId)

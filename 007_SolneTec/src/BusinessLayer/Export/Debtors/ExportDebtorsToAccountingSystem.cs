@@ -1,6 +1,4 @@
 using Norlania.DataAccess.DataCommands;
-using Norlania.Library.Exceptions;
-using Norlania.Library.Global;
 using System.Collections.Generic;
 using System.Linq;
 using SolneTec.BusinessLayer.Entities.Lists;
@@ -49,7 +47,7 @@ namespace SolneTec.BusinessLayer.Export.Debtors
                 ClientCrud.Instance.SetDataFields(selectCommand);
 
                 // Clients with an empty number are skipped.
-                selectCommand.Where.AddWhere(ClientCrud.Instance.TableName + invoiceData.Number.DatabaseField, string.Empty, Norlania.DataAccess.DataCommands.DbFieldComparer.NotEqual);
+                selectCommand.Where.AddWhere(ClientCrud.Instance.TableName + invoiceData.Number.DatabaseField, string.Empty, Norlania.DataAccess.DataCommands.DbFieldComparer.NotEqualTo);
                 invoiceFilter.SetWhereClauses(selectCommand);
 
                 clientList.ReadList(selectCommand);

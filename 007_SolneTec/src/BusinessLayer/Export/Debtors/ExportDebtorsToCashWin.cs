@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using Norlania.DataAccess;
 using SolneTec.BusinessLayer.Entities;
-using SolneTec.DatabaseLayer.Entities;
 using Norlania.Library.Converters;
 using Norlania.Library.DataTypes;
 

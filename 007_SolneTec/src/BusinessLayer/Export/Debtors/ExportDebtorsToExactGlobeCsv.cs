@@ -4,7 +4,6 @@ using System.Text;
 using Norlania.DataAccess;
 using Norlania.Library.DataTypes;
 using SolneTec.BusinessLayer.Entities;
-using SolneTec.DatabaseLayer.Entities;
 
 namespace SolneTec.BusinessLayer.Export.Debtors
 {

@@ -179,7 +179,7 @@ namespace SolneTec.BusinessLayer.Export.Debtors
             var vat = client.VatNumber;
             // The country code is prefixed when it is missing, so "123B01" with country "NL"
             // becomes "NL123B01". The result is cut to 15 characters.
-            if (!vat.StartsWith(country))
+            if (!string.IsNullOrEmpty(vat) && !vat.StartsWith(country))
             {
                 vat = country + vat;
             }

@@ -132,5 +132,10 @@ namespace SolneTec.BusinessLayer.Export.Debtors
                 return "false";
             return "true";
         }
+
+        public override void CreateExportFile()
+        {
+            throw new System.NotSupportedException();
+        }
     }
 }

@@ -2,7 +2,6 @@ using System.Net.Mail;
 using Norlania.Library.DataTypes;
 using MsgReader;
 using SolneTec.BusinessLayer.Entities;
-using SolneTec.BusinessLayer.Mail;
 using SolneTec.Modules;
 
 namespace SolneTec.BusinessLayer.Export.Invoices

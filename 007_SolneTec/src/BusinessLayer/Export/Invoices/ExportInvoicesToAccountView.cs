@@ -70,7 +70,7 @@ namespace SolneTec.BusinessLayer.Export.Invoices
 
             foreach (FinalInvoice invoice in batch)
 			{
-				var invoiceLines = invoice.CreateAccountingLines(createForTwinfield: false, accountingGrouped: false, anonymizeData: AnonimizeData);
+				var invoiceLines = invoice.CreateAccountingLines(false, false, AnonimizeData);
 
 				// Invoices without accounting lines are skipped but still count toward the 100 of
 				// their batch.

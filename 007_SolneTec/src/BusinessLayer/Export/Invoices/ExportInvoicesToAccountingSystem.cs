@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SolneTec.BusinessLayer.Entities;
-using SolneTec.BusinessLayer.Entities.Helpers;
 using SolneTec.BusinessLayer.Entities.Lists;
 using SolneTec.DatabaseLayer.DataCrud;
 using SolneTec.DatabaseLayer.DataFilters;
@@ -121,7 +120,7 @@ public abstract class ExportInvoicesToAccountingSystem : ExportToAccountingSyste
          selLines.Execute();
          while (InvoiceLineCrud.Instance.ReadFromSelectCommand(selLines, out InvoiceLineData lineData))
          {
-            lines[(Guid)lineData.InvoiceId].Add(lineData);
+            lines[lineData.InvoiceId.Value].Add(lineData);
          }
       }
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using SolneTec.BusinessLayer.Entities;
-using Norlania.DataAccess.DataTypes;
 using Norlania.Library.DataTypes;
 
 namespace SolneTec.BusinessLayer.Export.Invoices

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Norlania.Library.DataTypes;
-using Norlania.DataAccess.DataTypes;
 using SolneTec.BusinessLayer.Entities;
 using SolneTec.BusinessLayer.Export.XLSXExport;
-using Norlania.DataAccess.SQLGenerator;
 
 
 namespace SolneTec.BusinessLayer.Export.Invoices

@@ -270,7 +270,7 @@ namespace SolneTec.BusinessLayer.Export.Invoices
 					{
 						new TextType
 						{
-							Value = _finalInvoice.ClosingSentence.SubstituteVariables(_templateBody)
+							Value = PrintableObject.SubstituteVariables(_finalInvoice.ClosingSentence, _templateBody)
 						}
 					}
 				}
@@ -327,7 +327,7 @@ namespace SolneTec.BusinessLayer.Export.Invoices
 					},
 					Item = new ItemType
 					{
-						Name = StringReplaceEuroSign(line.Description.SubstituteVariables(_templateBody)),
+						Name = StringReplaceEuroSign(PrintableObject.SubstituteVariables(line.Description, _templateBody)),
 						ClassifiedTaxCategory = new List<TaxCategoryType>
 						{
 							GetTaxCategory(line.VatPercentage)

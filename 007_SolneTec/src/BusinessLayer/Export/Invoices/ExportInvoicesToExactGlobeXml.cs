@@ -34,6 +34,7 @@ namespace SolneTec.BusinessLayer.Export.Invoices
         }
         public override void CreateExportFile()
         {
+            _generatedFiles = new List<string>();
             var invoiceList = GetInvoiceList();
             // Up to 100 invoices use the given file name unchanged, so a single file never gets a
             // batch suffix.
@@ -76,7 +77,7 @@ namespace SolneTec.BusinessLayer.Export.Invoices
             var glTransactionsElement = xmlDocument.CreateElement("GLTransactions");
             foreach (FinalInvoice invoice in batch)
             {
-                var lines = invoice.CreateAccountingLines(creditCapitalDeduceVat: false, includeZeroAmountLines: true, anonimizeData: AnonimizeData);
+                var lines = invoice.CreateAccountingLines(false, true, AnonimizeData);
                 if (lines.Count() == 0)
                 {
                     continue;
@@ -88,6 +89,7 @@ namespace SolneTec.BusinessLayer.Export.Invoices
 
             xmlDocument.AppendChild(rootElement);
             xmlDocument.Save(batchFileName);
+            _generatedFiles.Add(batchFileName);
         }
         /// <summary>
         /// The suffix is zero-padded to two digits and the extension is always replaced by .xml.

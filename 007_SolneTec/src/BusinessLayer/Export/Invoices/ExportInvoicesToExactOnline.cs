@@ -6,7 +6,6 @@ using System.Xml;
 using Norlania.DataAccess.DataCommands;
 using Norlania.Library.Converters;
 using Norlania.Library.DataTypes;
-using Norlania.Library.DataTypes.Invoice;
 
 using SolneTec.BusinessLayer.Entities;
 using SolneTec.Modules.Documents;

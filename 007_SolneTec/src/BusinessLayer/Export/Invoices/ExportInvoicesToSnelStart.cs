@@ -73,7 +73,7 @@ namespace SolneTec.BusinessLayer.Export.Invoices
             List<string> lineData = new List<string>();
             lineData.Add(debtorsBook.ToString()); // Dagboek is always debtorsbook
             lineData.Add(transactionNumber.ToString()); // Boekingscode
-            lineData.Add(DateTools.ToShortDate(invoice.Date, Language.Standard));
+            lineData.Add(DateTools.ToShortDate(invoice.Date, Language.Dutch));
             lineData.Add(line.BookNumber.ToString());
             // The amount goes into either the Debet column or the Credit column, and the other
             // column gets "0".

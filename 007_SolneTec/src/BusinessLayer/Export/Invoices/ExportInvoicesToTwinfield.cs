@@ -92,7 +92,7 @@ namespace SolneTec.BusinessLayer.Export.Invoices
 
 			// The total line is added before the detail lines, so it is always the first line of
 			// each transaction.
-			var invoiceLines = invoice.CreateAccountingLines(createForTwinfield: false, accountingGrouped: false, anonymizeData: AnonimizeData);
+			var invoiceLines = invoice.CreateAccountingLines(false, false, AnonimizeData);
 
 			detailLinesElement.AppendChild(CreateTotalLine(doc, invoice, invoiceLines));
 			foreach (var line in invoiceLines)

@@ -221,7 +221,8 @@ public class ExportInvoicesToYuki : ExportInvoicesToAccountingSystem
       }
 
       //Zorg dat de algemene omschrijving bovenaan komt te staan.
-      elInvoiceLines.FirstChild?.InsertAfter(CreateRemarks(doc, invoice), elInvoiceLines.FirstChild.FirstChild);
+      if (!AnonimizeData)
+         elInvoiceLines.FirstChild?.InsertAfter(CreateRemarks(doc, invoice), elInvoiceLines.FirstChild.FirstChild);
 
       elSalesInvoice.AppendChild(elInvoiceLines);
 
@@ -258,12 +259,10 @@ public class ExportInvoicesToYuki : ExportInvoicesToAccountingSystem
       elContact.AppendTextChildIfNotEmpty("Zipcode", client.PostalCode);
       elContact.AppendTextChildIfNotEmpty("AddressLine_1", StringTools.JoinSkipEmpty(" ", client.StreetName, client.HouseNumber));
 
-      // E-mail, trade register and VAT number are read from the original client, so they are
-      // written even when AnonimizeData is set.
-      var emailAddress = MailTools.CleanEmailAddress(invoice.Client.GetAllEmailAddresses().FirstOrDefault());
+      var emailAddress = MailTools.CleanEmailAddress(client.GetAllEmailAddresses().FirstOrDefault());
       elContact.AppendTextChildIfNotEmpty("EmailAddress", emailAddress);
-      elContact.AppendTextChildIfNotEmpty("CoCNumber", invoice.Client.TradeRegisterNumber);
-      elContact.AppendTextChildIfNotEmpty("VATNumber", invoice.Client.VatNumber);
+      elContact.AppendTextChildIfNotEmpty("CoCNumber", client.TradeRegisterNumber);
+      elContact.AppendTextChildIfNotEmpty("VATNumber", client.VatNumber);
       elContact.AppendTextChild("ContactType", client.IsCompany ? "Company" : "Person");
 
       return elContact;

@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Norlania.Library.DataTypes;
+using Norlania.Library.Printing;
+using SolneTec.BusinessLayer;
+using SolneTec.BusinessLayer.Entities;
+using SolneTec.BusinessLayer.VariableDefinitions;
+using SolneTec.DatabaseLayer.Enumerations;
+using SolneTec.Printing;
+using Xunit;
+
+namespace ExportPrintingTests
+{
+    /// <summary>
+    /// Printing bodies on MariaDB (IXMEMEX_TEST_MYSQL), through DocumentGenerator and a short template.
+    /// </summary>
+    public class PrintingTests : IClassFixture<ExportDatabase>
+    {
+        private static readonly string Template = Path.Combine(Path.GetDirectoryName(typeof(PrintingTests).Assembly.Location), "Data", "reminder.xml");
+
+        public PrintingTests(ExportDatabase db)
+        {
+            db.Connect();
+        }
+
+        /// <summary>
+        /// The pages of a body as DocumentGenerator lays them out, before heads and foots are added.
+        /// </summary>
+        private static List<ICollection<PrintableObject>> CreatePageBodies(ITemplateBody body)
+        {
+            var template = new DocumentTemplate(Template);
+            body.CmyReportHeadHeight = template.CmyReportHeadHeight;
+            body.CmyReportFootTop = template.CmyReportFootTop;
+            body.CmyPageHeadHeight = template.CmyPageHeadHeight;
+            body.CmyPageFootTop = template.CmyPageFootTop;
+            body.Styles = template.Styles;
+            body.BeforePrint(template.BodyProperties);
+            var pages = new List<ICollection<PrintableObject>>();
+            bool morePages = true;
+            while (morePages)
+            {
+                morePages = body.CreatePageContent(out ICollection<PrintableObject> page);
+                pages.Add(page);
+            }
+            body.AfterPrint();
+            return pages;
+        }
+
+        [Fact]
+        public void Reminder_TotalIsPrintedOnceWhenTheInvoicesFillThePage()
+        {
+            var client = new Client { CompanyName = "Bakkerij Noord", Number = "2002", Language = Language.Dutch };
+            client.Save();
+            var reminder = new Reminder { ClientId = client.Id, Date = new DateTime(2026, 4, 1) };
+            string total = TemplateTextVariables.GetInstance(Language.Dutch).GetValue("t.+total");
+
+            // One invoice more each round, up to the first one that needs a second page.
+            int pages = 1;
+            for (int n = 1; pages == 1 && n < 40; n++)
+            {
+                var invoice = new FinalInvoice { ClientId = client.Id, Date = new DateTime(2026, 3, 1), Number = "2026" + n.ToString("000") };
+                invoice.Save();
+                reminder.AddInvoice(invoice.Id);
+
+                ReminderBody body = ReminderBody.GetBody();
+                body.Reminder = reminder;
+                List<ICollection<PrintableObject>> pageBodies = CreatePageBodies(body);
+
+                pages = pageBodies.Count;
+                int totals = pageBodies.SelectMany(page => page).OfType<PrintableTable>()
+                    .Sum(table => Enumerable.Range(0, table.RowCount).Count(row => table.GetRow(row).Any(cell => cell?.Text == total)));
+                Assert.Equal(1, totals);
+            }
+            Assert.Equal(2, pages);
+        }
+
+        [Fact]
+        public void Invoice_PaymentRowsGoOnTheNextPageWhenTheyFillThePage()
+        {
+            var client = new Client { CompanyName = "Drukkerij Oost", Number = "2003", Language = Language.Dutch };
+            client.Save();
+            var invoice = new FinalInvoice { ClientId = client.Id, Date = new DateTime(2026, 2, 1), Number = "20260101" };
+            invoice.Save();
+            for (int n = 1; n <= 20; n++)
+                new Payment { InvoiceId = invoice.Id, Amount = n, Type = PaymentType.PaymentIndicativeDate, Date = new DateTime(2026, 2, n), IsVisibleOnInvoice = true }.Save();
+            InvoiceLogic.InitializeVisiblePaymentsByInvoiceIdCache();
+
+            InvoiceBody body = InvoiceBody.GetBody();
+            body.Invoice = invoice;
+            List<ICollection<PrintableObject>> pageBodies = CreatePageBodies(body);
+
+            Assert.True(pageBodies.Count > 1);
+            int paymentRows = pageBodies.SelectMany(page => page).OfType<PrintableTable>()
+                .Sum(table => Enumerable.Range(0, table.RowCount).Count(row => table.GetRow(row)[0]?.Text == "[%t.+alreadypaidbyyou%]"));
+            Assert.Equal(20, paymentRows);
+        }
+    }
+}
