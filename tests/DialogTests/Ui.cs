@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+// WinForms wants one thread at a time, and the tests share one database.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace DialogTests
+{
+    /// <summary>
+    /// Drives modal dialogs from timers: each step runs on a tick of its own timer, started before
+    /// the previous step runs, so a step that opens a modal window does not hold back the next.
+    /// Disposing stops what is left and closes every window still open, so a test always ends.
+    /// </summary>
+    internal sealed class Ui : IDisposable
+    {
+        private static readonly List<Exception> _errors = new List<Exception>();
+        private readonly List<Timer> _timers = new List<Timer>();
+
+        static Ui()
+        {
+            Application.ThreadException += (sender, e) => _errors.Add(e.Exception);
+        }
+
+        public Ui(params Action[] steps)
+        {
+            var all = steps.Concat(new Action[] { CloseAll }).ToArray();
+            Schedule(all, 0);
+        }
+
+        private void Schedule(Action[] steps, int index)
+        {
+            if (index >= steps.Length)
+                return;
+            var timer = new Timer { Interval = index == steps.Length - 1 ? 10000 : 300 };
+            _timers.Add(timer);
+            timer.Tick += (sender, e) =>
+            {
+                timer.Stop();
+                Schedule(steps, index + 1);
+                try { steps[index](); }
+                catch (Exception ex) { _errors.Add(ex); CloseAll(); }
+            };
+            timer.Start();
+        }
+
+        private static void CloseAll()
+        {
+            foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                form.Close();
+        }
+
+        public static T Open<T>() where T : Form => Application.OpenForms.OfType<T>().Last();
+
+        public static T Find<T>(Control parent, string name) where T : Control => (T)parent.Controls.Find(name, true).Single();
+
+        public static Button FindButton(Control parent, string text) =>
+            parent.Controls.OfType<Button>().SingleOrDefault(button => button.Text == text)
+            ?? parent.Controls.Cast<Control>().Select(child => FindButton(child, text)).FirstOrDefault(button => button != null);
+
+        /// <summary>
+        /// Closes the open message box; false when none is open.
+        /// </summary>
+        public static bool CloseMessageBox()
+        {
+            Form box = Application.OpenForms.Cast<Form>().LastOrDefault(form => form.GetType().Name.Contains("MessageBox"));
+            box?.Close();
+            return box != null;
+        }
+
+        /// <summary>
+        /// Lets timers and queued paints run, and fails on an exception raised by one of them.
+        /// </summary>
+        public static void Pump(int milliseconds)
+        {
+            var end = DateTime.Now.AddMilliseconds(milliseconds);
+            while (DateTime.Now < end)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+            ThrowErrors();
+        }
+
+        public static void ThrowErrors()
+        {
+            var errors = _errors.ToList();
+            _errors.Clear();
+            Assert.Empty(errors);
+        }
+
+        public void Dispose()
+        {
+            foreach (var timer in _timers)
+            {
+                timer.Stop();
+                timer.Dispose();
+            }
+            CloseAll();
+            ThrowErrors();
+        }
+    }
+}
