@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 
 using Microsoft.Office.Interop.Outlook;
@@ -39,11 +40,10 @@ namespace IxmemexOutlookAddIn
 				window = new IxmemexOutlookAddIn.SaveEmailGui.SaveEmailWindow(MailItems);
 			else
 			{
-				var inspector = this.Context as Inspector;
-				if (inspector != null)
+				var explorer = this.Context as Explorer;
+				if (explorer != null)
 				{
-					var mailItem = inspector.CurrentItem as MailItem;
-					MailItems = new List<MailItem>() { mailItem };
+					MailItems = explorer.Selection.OfType<MailItem>().ToList();
 					window = new IxmemexOutlookAddIn.SaveEmailGui.SaveEmailWindow(MailItems);
 				}
 			}

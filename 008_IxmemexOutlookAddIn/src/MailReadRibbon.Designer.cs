@@ -25,6 +25,7 @@ namespace IxmemexOutlookAddIn
 			this.tabReadMessage = this.Factory.CreateRibbonTab();
 			this.groupMailIxmemex = this.Factory.CreateRibbonGroup();
 			this.buttonMessageWindowSaveMessageInCaseFolder = this.Factory.CreateRibbonButton();
+			this.buttonMessageWindowStartStopwatch = this.Factory.CreateRibbonButton();
 			this.tabReadMessage.SuspendLayout();
 			this.groupMailIxmemex.SuspendLayout();
 			this.SuspendLayout();
@@ -40,6 +41,7 @@ namespace IxmemexOutlookAddIn
 			// groupMailIxmemex
 			// 
 			this.groupMailIxmemex.Items.Add(this.buttonMessageWindowSaveMessageInCaseFolder);
+			this.groupMailIxmemex.Items.Add(this.buttonMessageWindowStartStopwatch);
 			this.groupMailIxmemex.Label = "Ixmemex";
 			this.groupMailIxmemex.Name = "groupMailIxmemex";
 			// 
@@ -53,6 +55,17 @@ namespace IxmemexOutlookAddIn
 			this.buttonMessageWindowSaveMessageInCaseFolder.ShowImage = true;
 			this.buttonMessageWindowSaveMessageInCaseFolder.SuperTip = "Slaat deze e-mail op in de dossiermap zoals ingesteld in Ixmemex. Deze knop werkt alleen indien u de module Documentenbeheer gebruikt.";
 			this.buttonMessageWindowSaveMessageInCaseFolder.Click += new Microsoft.Office.Tools.Ribbon.RibbonControlEventHandler(this.OnSaveInIxmemexClick);
+			// 
+			// buttonMessageWindowStartStopwatch
+			// 
+			this.buttonMessageWindowStartStopwatch.ControlSize = Microsoft.Office.Core.RibbonControlSize.RibbonControlSizeLarge;
+			this.buttonMessageWindowStartStopwatch.Image = ((System.Drawing.Image)(resources.GetObject("buttonMessageWindowStartStopwatch.Image")));
+			this.buttonMessageWindowStartStopwatch.Label = "Start Stopwatch ";
+			this.buttonMessageWindowStartStopwatch.Name = "buttonMessageWindowStartStopwatch";
+			this.buttonMessageWindowStartStopwatch.ScreenTip = "Start Ixmemex Stopwatch";
+			this.buttonMessageWindowStartStopwatch.ShowImage = true;
+			this.buttonMessageWindowStartStopwatch.SuperTip = "Start de Ixmemex Stopwatch. Deze knop werkt alleen als u een standaard medewerker heeft ingesteld in Ixmemex, instellingenscherm Kantoor > Medewerkers.";
+			this.buttonMessageWindowStartStopwatch.Click += new Microsoft.Office.Tools.Ribbon.RibbonControlEventHandler(this.OnStartStopwatchClick);
 			// 
 			// MailReadRibbon
 			// 
@@ -68,6 +81,7 @@ namespace IxmemexOutlookAddIn
 
 		internal Microsoft.Office.Tools.Ribbon.RibbonGroup groupMailIxmemex;
 		internal Microsoft.Office.Tools.Ribbon.RibbonButton buttonMessageWindowSaveMessageInCaseFolder;
+		internal Microsoft.Office.Tools.Ribbon.RibbonButton buttonMessageWindowStartStopwatch;
 		internal Microsoft.Office.Tools.Ribbon.RibbonTab tabReadMessage;
 	}
 }

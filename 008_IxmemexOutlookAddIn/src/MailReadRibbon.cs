@@ -30,7 +30,7 @@ namespace IxmemexOutlookAddIn
 				return;
 			}
 
-			if (MailItems == null)
+			if (MailItems.Count == 0)
 				return;
 
 			new IxmemexOutlookAddIn.SaveEmailGui.SaveEmailWindow(MailItems).ShowAndSave();

@@ -12,7 +12,8 @@ namespace DialogTests
     /// <summary>
     /// Drives modal dialogs from timers: each step runs on a tick of its own timer, started before
     /// the previous step runs, so a step that opens a modal window does not hold back the next.
-    /// Disposing stops what is left and closes every window still open, so a test always ends.
+    /// A watchdog closes every window every 15 s, and disposing stops what is left and closes every
+    /// window still open, so a test always ends.
     /// </summary>
     internal sealed class Ui : IDisposable
     {
@@ -25,25 +26,47 @@ namespace DialogTests
         }
 
         public Ui(params Action[] steps)
+            : this(steps.Select(step => (Func<bool>)(() => { step(); return true; })).ToArray())
         {
-            var all = steps.Concat(new Action[] { CloseAll }).ToArray();
-            Schedule(all, 0);
         }
 
-        private void Schedule(Action[] steps, int index)
+        /// <summary>
+        /// A step that returns false is tried again on the next tick (it waits for a window).
+        /// </summary>
+        public Ui(params Func<bool>[] steps)
+        {
+            var watchdog = new Timer { Interval = 15000 };
+            watchdog.Tick += (sender, e) => CloseAll();
+            _timers.Add(watchdog);
+            watchdog.Start();
+            Schedule(steps, 0);
+        }
+
+        private Timer Schedule(Func<bool>[] steps, int index)
         {
             if (index >= steps.Length)
-                return;
-            var timer = new Timer { Interval = index == steps.Length - 1 ? 10000 : 300 };
+                return null;
+            var timer = new Timer { Interval = 300 };
             _timers.Add(timer);
             timer.Tick += (sender, e) =>
             {
                 timer.Stop();
-                Schedule(steps, index + 1);
-                try { steps[index](); }
-                catch (Exception ex) { _errors.Add(ex); CloseAll(); }
+                Timer next = Schedule(steps, index + 1);
+                try
+                {
+                    if (steps[index]())
+                        return;
+                    next?.Stop();
+                    timer.Start();
+                }
+                catch (Exception ex)
+                {
+                    _errors.Add(ex);
+                    CloseAll();
+                }
             };
             timer.Start();
+            return timer;
         }
 
         private static void CloseAll()

@@ -6,9 +6,9 @@ using System.Windows.Forms;
 using Norlania.BusinessLogic;
 using Norlania.DataAccess.AbstractClasses;
 using Norlania.GUI;
+using Norlania.Library;
 using Norlania.Library.DataTypes;
 using Microsoft.Office.Interop.Outlook;
-using NLog;
 using Ixmemex.GUI;
 using Ixmemex.GUI.Forms;
 using SolneTec;
@@ -90,7 +90,7 @@ namespace IxmemexOutlookAddIn.SaveEmailGui
                 var relatedCases = GetSelectedCases();
                 if (!relatedCases.Any())
                 {
-                    validation.AddMessage("U heeft nog geen dossier geselecteerd.");
+                    validation.AddMessage("U heeft nog geen dossier geselecteerd.", DataValidationEnumeration.DataMissing);
                 }
                 else
                 {
@@ -101,17 +101,17 @@ namespace IxmemexOutlookAddIn.SaveEmailGui
                         if (string.IsNullOrEmpty(relatedCase.DocumentsFolder))
                         {
                             validation.AddMessage("Er is geen dossiermap ingesteld voor dossier '" + relatedCase.NameAndNumber + "'.",
-                                                  DataValidationEnumeration.Warning);
+                                                  DataValidationEnumeration.DataWarning);
                         }
                         else if (!FolderManagement.FolderExists(relatedCase.DocumentsFolder))
                         {
-                            validation.AddMessage("De dossiermap '" + relatedCase.DocumentsFolder + "' bestaat niet.", DataValidationEnumeration.Warning);
+                            validation.AddMessage("De dossiermap '" + relatedCase.DocumentsFolder + "' bestaat niet.", DataValidationEnumeration.DataWarning);
                         }
                     }
                 }
                 if (!GetCheckedSaveAsControls().Any())
                 {
-                    validation.AddMessage("U heeft geen e-mail of bijlage aangevinkt om op te slaan.", DataValidationEnumeration.Warning);
+                    validation.AddMessage("U heeft geen e-mail of bijlage aangevinkt om op te slaan.", DataValidationEnumeration.DataWarning);
                 }
                 if (validation.MessageCount > 0)
                 {
@@ -125,12 +125,12 @@ namespace IxmemexOutlookAddIn.SaveEmailGui
                     {
                         if (!control.ValidateUserInput(out var outMessage))
                         {
-                            validation.AddMessage(outMessage, DataValidationEnumeration.Warning);
+                            validation.AddMessage(outMessage, DataValidationEnumeration.DataWarning);
                         }
                     }
                     catch (System.Exception e)
                     {
-                        validation.AddMessage(e.Message, DataValidationEnumeration.Warning);
+                        validation.AddMessage(e.Message, DataValidationEnumeration.DataWarning);
                     }
                 }
                 return validation;
@@ -151,9 +151,9 @@ namespace IxmemexOutlookAddIn.SaveEmailGui
             }
             if (_textCase != null)
             {
-                if (!GuidTools.IsNullOrEmpty(_searchCase?.GetId()))
+                if (!GuidTools.IsNullOrEmpty(_textCase.Tag))
                 {
-                    Guid caseId = _searchCase.GetId();
+                    Guid caseId = GuidTools.ObjectToGuid(_textCase.Tag);
                     cases.Add(new Case(caseId));
                 }
             }
@@ -377,9 +377,7 @@ namespace IxmemexOutlookAddIn.SaveEmailGui
             };
             int rowNo = _layoutPanel.RowCount;
             _layoutPanel.RowCount++;
-            // The assignment sets this panel's own Height as a side effect of computing the row
-            // height.
-            _layoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, Height = label.Height + label.Margin.Vertical));
+            _layoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, label.Height + label.Margin.Vertical));
             _layoutPanel.Controls.Add(label, 1, rowNo);
         }
 
@@ -396,7 +394,7 @@ namespace IxmemexOutlookAddIn.SaveEmailGui
             };
             int rowNo = _layoutPanel.RowCount;
             _layoutPanel.RowCount++;
-            _layoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, Height = label.Height + label.Margin.Vertical));
+            _layoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, label.Height + label.Margin.Vertical));
             _layoutPanel.Controls.Add(label, 0, rowNo);
             _layoutPanel.SetColumnSpan(label, _layoutPanel.ColumnCount);
         }
@@ -430,7 +428,7 @@ namespace IxmemexOutlookAddIn.SaveEmailGui
             flowLayoutPanel.Controls.Add(checkNoneLinkLabel);
             int rowNo = _layoutPanel.RowCount;
             _layoutPanel.RowCount++;
-            _layoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, Height = _lineHeight));
+            _layoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, _lineHeight));
             _layoutPanel.Controls.Add(flowLayoutPanel, 1, rowNo);
         }
 
@@ -467,7 +465,7 @@ namespace IxmemexOutlookAddIn.SaveEmailGui
         {
             int rowNo = _layoutPanel.RowCount;
             _layoutPanel.RowCount++;
-            _layoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, Height = _lineHeight));
+            _layoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, _lineHeight));
             _checkShowArchivedCases = GuiMethods.CreateCheckBox("zoek ook in gearchiveerde dossiers", 0, 0, _x300);
             _layoutPanel.Controls.Add(_checkShowArchivedCases, 1, rowNo);
             _checkShowArchivedCases.CheckedChanged += OnCheckShowArchivedCasesCheckedChanged;

@@ -8,7 +8,6 @@ using Microsoft.Office.Interop.Outlook;
 using Ixmemex.GUI;
 using Ixmemex.GUI.Forms;
 using SolneTec.BusinessLayer.Entities;
-using SolneTec.Modules.Logging;
 
 namespace IxmemexOutlookAddIn.SaveEmailGui
 {

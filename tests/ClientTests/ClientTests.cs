@@ -1,0 +1,113 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Security.Cryptography.Xml;
+using System.Windows.Forms;
+using System.Xml;
+using BusinessLayerTests;
+using DialogTests;
+using SolneTec.BusinessLayer;
+using SolneTec.BusinessLayer.Entities;
+using Xunit;
+
+namespace ClientTests
+{
+    /// <summary>
+    /// IxmemexClient's Main with a config file (LocalConfig's format) that points at a test
+    /// database on IXMEMEX_TEST_MYSQL.
+    /// </summary>
+    public class ClientTests : IClassFixture<SolneTecDatabase>
+    {
+        private readonly SolneTecDatabase _db;
+        private readonly string _config;
+
+        public ClientTests(SolneTecDatabase db)
+        {
+            _db = db;
+            db.Connect();
+            _config = Path.Combine(Path.GetTempPath(), db.Name + ".xml");
+            File.WriteAllText(_config, "<AppConfig><mysqlconnectionstring>" + Environment.GetEnvironmentVariable("IXMEMEX_TEST_MYSQL")
+                + ";Database=" + db.Name + "</mysqlconnectionstring></AppConfig>");
+        }
+
+        private Guid NewCaseWithDefaultEmployee()
+        {
+            var employee = new Employee { FullName = "Mr. A. Advocaat", ShortName = "AA" };
+            employee.Save();
+            Configuration.Instance.SetLocalSetting(Configuration.DEFAULT_EMPLOYEE, employee.Id.ToString());
+            var @case = new Case { Name = "Jansen / Bakker", Number = "2025" + employee.Id.ToString("N").Substring(0, 4) };
+            @case.Save();
+            return @case.Id;
+        }
+
+        private long Activities(Guid caseId) => Convert.ToInt64(_db.Raw("SELECT COUNT(*) FROM " + _db.Name + ".Activities WHERE ActivitiesCaseGUID=@p0", caseId.ToString()));
+
+        /// <summary>
+        /// Runs Main while a step closes the first message box; gives that box's text.
+        /// </summary>
+        private static string MainWithMessageBox(params string[] args)
+        {
+            string text = null;
+            using (new Ui(() =>
+                   {
+                       Form box = Application.OpenForms.Cast<Form>().Last(form => form.GetType().Name.Contains("MessageBox"));
+                       text = (string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box);
+                       box.Close();
+                   }))
+            {
+                IxmemexClient.Program.Main(args);
+            }
+            return text;
+        }
+
+        [Fact]
+        public void NewActivity_EndsAsARowOfTheCase()
+        {
+            Guid caseId = NewCaseWithDefaultEmployee();
+
+            IxmemexClient.Program.Main(new[] { "/config", _config, "/case", caseId.ToString(), "/description", "behandelen e-mail",
+                "/duration", "25", "/memo", "regel 1\\nregel 2", "/newActivity" });
+
+            var activity = new Activity((Guid)_db.Raw("SELECT ActivitiesGUID FROM " + _db.Name + ".Activities WHERE ActivitiesCaseGUID=@p0", caseId.ToString()));
+            Assert.Equal(25, activity.Duration);
+            Assert.Equal("behandelen e-mail", activity.Description);
+            Assert.Equal("regel 1" + Environment.NewLine + "regel 2", activity.Memo);
+            Assert.Equal(DateTime.Today, activity.Date);
+            Assert.NotEqual(Guid.Empty, activity.EmployeeId);
+        }
+
+        [Fact]
+        public void NewActivity_WithoutDurationIsRefusedWithTheEntitysMessage()
+        {
+            Guid caseId = NewCaseWithDefaultEmployee();
+
+            string message = MainWithMessageBox("/config", _config, "/case", caseId.ToString(), "/description", "zitting", "/newActivity");
+
+            Assert.Contains("U heeft een tijdsduur van 0 minuten of minder opgegeven.", message);
+            Assert.Equal(0, Activities(caseId));
+        }
+
+        [Fact]
+        public void LicenseFile_SignedWithAnotherKeyIsRefusedAndNotStored()
+        {
+            var doc = new XmlDocument();
+            doc.LoadXml("<License><Product><Name>Ixmemex</Name></Product><License><NumberOfFeeEarners>99</NumberOfFeeEarners>"
+                + "<ExpirationDate>2099-12-31</ExpirationDate></License><User><OfficeName>Vervalst</OfficeName></User></License>");
+            var signedXml = new SignedXml(doc) { SigningKey = new DSACryptoServiceProvider() };
+            var reference = new Reference { Uri = string.Empty };
+            reference.AddTransform(new XmlDsigEnvelopedSignatureTransform());
+            signedXml.AddReference(reference);
+            signedXml.ComputeSignature();
+            doc.DocumentElement.AppendChild(doc.ImportNode(signedXml.GetXml(), true));
+            string file = Path.Combine(Path.GetTempPath(), _db.Name + ".urioslicense");
+            doc.Save(file);
+
+            string message = MainWithMessageBox("/config", _config, file);
+
+            Assert.Equal("Verificatie van licentiebestand is mislukt.", message);
+            Assert.Equal(0L, Convert.ToInt64(_db.Raw("SELECT COUNT(*) FROM " + _db.Name + ".OfficeConfiguration WHERE OfficeConfigurationKey='LicenseFile'")));
+        }
+    }
+}
