@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using System.Xml;
 using BusinessLayerTests;
 using DialogTests;
+using Ixmemex.GUI.Forms;
 using SolneTec.BusinessLayer;
 using SolneTec.BusinessLayer.Entities;
 using Xunit;
@@ -63,12 +64,24 @@ namespace ClientTests
         }
 
         [Fact]
-        public void NewActivity_EndsAsARowOfTheCase()
+        public void NewActivity_EndsAsARowOfTheCaseAndShowsTheHourAlarm()
         {
             Guid caseId = NewCaseWithDefaultEmployee();
+            new HourAlarm { CaseId = caseId, Hours = 0.25m, Message = "kwartier" }.Save();
 
-            IxmemexClient.Program.Main(new[] { "/config", _config, "/case", caseId.ToString(), "/description", "behandelen e-mail",
-                "/duration", "25", "/memo", "regel 1\\nregel 2", "/newActivity" });
+            string alarm = null;
+            using (new Ui(() =>
+                   {
+                       HourAlarmForm form = Ui.Open<HourAlarmForm>();
+                       alarm = Ui.Find<Label>(form, "_labelMessage").Text;
+                       Ui.Find<Button>(form, "_buttonOK").PerformClick();
+                   }))
+            {
+                IxmemexClient.Program.Main(new[] { "/config", _config, "/case", caseId.ToString(), "/description", "behandelen e-mail",
+                    "/duration", "25", "/memo", "regel 1\\nregel 2", "/newActivity" });
+            }
+
+            Assert.EndsWith("kwartier", alarm);
 
             var activity = new Activity((Guid)_db.Raw("SELECT ActivitiesGUID FROM " + _db.Name + ".Activities WHERE ActivitiesCaseGUID=@p0", caseId.ToString()));
             Assert.Equal(25, activity.Duration);

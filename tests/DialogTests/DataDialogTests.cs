@@ -1,3 +1,4 @@
+using BusinessLayerTests;
 using System;
 using System.Linq;
 using System.Reflection;
@@ -18,7 +19,7 @@ namespace DialogTests
     [Collection("database")]
     public class DataDialogTests
     {
-        public DataDialogTests(DialogDatabase db)
+        public DataDialogTests(SolneTecDatabase db)
         {
             db.Connect();
         }

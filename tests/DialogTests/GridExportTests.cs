@@ -1,3 +1,4 @@
+using BusinessLayerTests;
 using System;
 using System.IO;
 using System.Linq;
@@ -14,7 +15,7 @@ namespace DialogTests
     [Collection("database")]
     public class GridExportTests
     {
-        public GridExportTests(DialogDatabase db)
+        public GridExportTests(SolneTecDatabase db)
         {
             db.Connect();
         }

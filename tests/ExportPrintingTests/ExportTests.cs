@@ -1,3 +1,4 @@
+using BusinessLayerTests;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -28,9 +29,9 @@ namespace ExportPrintingTests
     /// <summary>
     /// Exports on MariaDB (IXMEMEX_TEST_MYSQL).
     /// </summary>
-    public class DebtorExportTests : IClassFixture<ExportDatabase>
+    public class DebtorExportTests : IClassFixture<SolneTecDatabase>
     {
-        public DebtorExportTests(ExportDatabase db)
+        public DebtorExportTests(SolneTecDatabase db)
         {
             db.Connect();
         }

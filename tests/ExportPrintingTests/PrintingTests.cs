@@ -1,3 +1,4 @@
+using BusinessLayerTests;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,16 +12,19 @@ using SolneTec.DatabaseLayer.Enumerations;
 using SolneTec.Printing;
 using Xunit;
 
+// The product's caches (CountryLogic, Configuration) are filled by one thread at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace ExportPrintingTests
 {
     /// <summary>
     /// Printing bodies on MariaDB (IXMEMEX_TEST_MYSQL), through DocumentGenerator and a short template.
     /// </summary>
-    public class PrintingTests : IClassFixture<ExportDatabase>
+    public class PrintingTests : IClassFixture<SolneTecDatabase>
     {
         private static readonly string Template = Path.Combine(Path.GetDirectoryName(typeof(PrintingTests).Assembly.Location), "Data", "reminder.xml");
 
-        public PrintingTests(ExportDatabase db)
+        public PrintingTests(SolneTecDatabase db)
         {
             db.Connect();
         }

@@ -1,3 +1,4 @@
+using BusinessLayerTests;
 using System;
 using System.Linq;
 using Norlania.Library.DataTypes;
@@ -13,11 +14,11 @@ namespace SolneTecTests.DatabaseLayer
     /// <summary>
     /// The rules the filters, Crud classes and readers rest on, against MariaDB.
     /// </summary>
-    public class DatabaseLayerTests : IClassFixture<TestDatabase>
+    public class DatabaseLayerTests : IClassFixture<SolneTecDatabase>
     {
-        private readonly TestDatabase _db;
+        private readonly SolneTecDatabase _db;
 
-        public DatabaseLayerTests(TestDatabase db)
+        public DatabaseLayerTests(SolneTecDatabase db)
         {
             _db = db;
             _db.Connect();
@@ -70,7 +71,7 @@ namespace SolneTecTests.DatabaseLayer
 
             var ids = ActivityCrud.Instance.ReadList(new ActivityFilter { CaseId = caseId }).Select(a => a.RecordInformation.Id);
             Assert.Equal(new[] { kept.RecordInformation.Id }, ids);
-            Assert.Equal(1L, Convert.ToInt64(_db.Raw("SELECT ActivitiesIsDeleted FROM Activities WHERE ActivitiesGUID=@p0", deleted.RecordInformation.Id.ToString())));
+            Assert.Equal(1L, Convert.ToInt64(_db.Raw("SELECT ActivitiesIsDeleted FROM " + _db.Name + ".Activities WHERE ActivitiesGUID=@p0", deleted.RecordInformation.Id.ToString())));
         }
 
         [Fact]
