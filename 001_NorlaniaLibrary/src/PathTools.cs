@@ -122,10 +122,16 @@ namespace Norlania.Library
         }
 
         /// <summary>
-        /// Moves a file or a folder.
+        /// Moves a file or a folder; a missing parent folder of the target is made first (a case
+        /// folder moves into "archive\[JJJJ]\...").
         /// </summary>
         public static void MoveTo(string from, string to)
         {
+            string parent = Path.GetDirectoryName(to);
+            if (!string.IsNullOrEmpty(parent))
+            {
+                Directory.CreateDirectory(parent);
+            }
             if (Directory.Exists(from))
             {
                 Directory.Move(from, to);
@@ -195,11 +201,11 @@ namespace Norlania.Library
         }
 
         /// <summary>
-        /// A path on a drive letter, such as "C:\dossiers".
+        /// A path on a drive letter, such as "C:\dossiers", or a rooted path such as "/srv/dossiers".
         /// </summary>
         public static bool IsLocalPath(this string path)
         {
-            return path != null && path.Length >= 2 && char.IsLetter(path[0]) && path[1] == ':';
+            return path != null && ((path.Length >= 2 && char.IsLetter(path[0]) && path[1] == ':') || path.StartsWith("/"));
         }
 
         /// <summary>

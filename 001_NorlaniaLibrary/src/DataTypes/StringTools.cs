@@ -487,7 +487,8 @@ namespace Norlania.Library.DataTypes
         #region SQL
 
         /// <summary>
-        /// Letters a-z and A-Z, digits, spaces and the characters + , - . _ stay as they are; every
+        /// Letters a-z and A-Z, digits, spaces and the characters + , - . / _ # = stay as they are
+        /// (so an encrypted "#encrypted#03#&lt;base64&gt;" value is stored as is); every
         /// other character (accented letters, quotes, other symbols) becomes a decimal entity such
         /// as "&amp;#235;". The result is safe between SQL quotes, and
         /// DecodeSqlSafeAsciiString gives the original back.
@@ -498,7 +499,7 @@ namespace Norlania.Library.DataTypes
             var result = new StringBuilder(str.Length);
             foreach (char c in str)
             {
-                if (c.IsLatinLetter() || (c >= '0' && c <= '9') || c == ' ' || c == '_' || (c >= '+' && c <= '.'))
+                if (c.IsLatinLetter() || (c >= '0' && c <= '9') || c == ' ' || c == '_' || (c >= '+' && c <= '/') || c == '#' || c == '=')
                 {
                     result.Append(c);
                 }
