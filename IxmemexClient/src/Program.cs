@@ -34,7 +34,7 @@ namespace IxmemexClient
             LocalConfig.Instance.ConfigFile = arguments.PathConfigFile;
             if (!LocalConfig.Instance.ConfigFileExists())
             {
-                MessageBox.Show(I.T("Configuratiebestand '{0}' is niet gevonden.", LocalConfig.Instance.ConfigFile), I.T("Ixmemex"));
+                MessageBox.Show(I.T("Configuratiebestand '{0}' is niet gevonden.", LocalConfig.Instance.ConfigFile), I.T("Configuratiebestand niet gevonden"));
                 return;
             }
             LocalConfig.Instance.Init(DataCommandFactory.Instance);

@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using IxmemexOutlookAddIn;
 using IxmemexOutlookAddIn.SaveEmailGui;
 using Microsoft.Office.Interop.Outlook;
 using SolneTec.BusinessLayer;
@@ -127,6 +128,34 @@ namespace AddInTests
         };
 
         private static void ClickOk(Form window) => Ui.FindButton(window, "Opslaan").PerformClick();
+
+        [Fact]
+        public void SaveButton_FollowsTheSelectionAndRefusesWithoutTheDocumentModule()
+        {
+            _messages.Clear();
+            string config = Path.Combine(_dir, "config.xml");
+            File.WriteAllText(config, "<AppConfig><mysqlconnectionstring>" + Environment.GetEnvironmentVariable("IXMEMEX_TEST_MYSQL")
+                                      + ";Database=" + _db.Name + "</mysqlconnectionstring></AppConfig>");
+            SolneTec.LocalConfig.Instance.ConfigFile = config;
+            Configuration.Instance.SetOfficeSetting("ModuleDocumentManagement", true);
+            var outlook = new Microsoft.Office.Interop.Outlook.Application();
+            var ribbon = (ExplorerRibbon)new ThisAddIn(new Microsoft.Office.Tools.Outlook.Factory(), outlook).Start()
+                .Single(r => r.RibbonType == "Microsoft.Outlook.Explorer");
+            ribbon.Context = outlook.ActiveExplorer();
+            ribbon.PerformLoad();
+            var button = ribbon.buttonMainWindowSaveMessageInCaseFolder;
+            Assert.False(button.Enabled);
+
+            outlook.ActiveExplorer().AddToSelection(Mail("piet@bakker.nl"));
+            Assert.True(button.Enabled);
+            using (new Ui(Answer(DialogResult.OK)))
+            {
+                button.PerformClick();
+            }
+
+            // No licence holds the document-management module, whatever the setting says.
+            Assert.Equal("De module Documentenbeheer staat niet aan.", _messages.Single());
+        }
 
         [Fact]
         public void Save_WritesTheMailAndTheTickedAttachmentIntoTheCaseFolder()

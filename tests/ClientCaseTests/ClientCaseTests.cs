@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using System.Xml;
 using BusinessLayerTests;
 using Norlania.BusinessLogic;
@@ -78,13 +79,16 @@ namespace ClientCaseTests
             settings.SetOfficeSetting(Configuration.LETTER_CASE_FOLDER_TEMPLATE, "[JJJJ]" + Path.DirectorySeparatorChar + "[NUMMER] [NAAM]");
             settings.SetOfficeSetting(Configuration.LETTER_CREATE_NEW_CASE_FOLDER_ON_ENTERING_NEW_CASE, true);
             string year = DateTime.Now.ToString("yyyy");
+            // A move that fails asks what to do in a modal dialog; closing it (cancel) fails the test instead of hanging it.
+            var guard = new Timer { Interval = 10000 };
+            guard.Tick += (sender, e) => Application.OpenForms.Cast<Form>().ToList().ForEach(form => form.Close());
+            guard.Start();
             try
             {
                 var matter = new Case { Name = "Huur", Number = "2026/7" };
                 matter.Save(out var errors);
                 Assert.Empty(errors);
                 string folder = Path.Combine(baseFolder, year, "2026_7 Huur");
-                Console.WriteLine("DIRS " + string.Join(" | ", Directory.GetDirectories(root, "*", SearchOption.AllDirectories)));
                 Assert.True(Directory.Exists(folder));
                 Assert.Equal(folder, new Case(matter.Id).DocumentsFolder);
 
@@ -103,6 +107,7 @@ namespace ClientCaseTests
             }
             finally
             {
+                guard.Dispose();
                 settings.SetOfficeSetting(Configuration.LETTER_CREATE_NEW_CASE_FOLDER_ON_ENTERING_NEW_CASE, false);
                 Directory.Delete(root, true);
             }
@@ -189,13 +194,13 @@ namespace ClientCaseTests
         [Fact]
         public void ClientFilter_SearchTextIsTakenLiterally()
         {
-            new Client { Surname = "Müller", City = "Den Haag", Number = "K_100" }.Save();
-            new Client { Surname = "Muller", City = "Den Haag", Number = "Kx100" }.Save();
+            new Client { Surname = "Müller", City = "Düsseldorf", Number = "K_100" }.Save();
+            new Client { Surname = "Muller", City = "Düsseldorf", Number = "Kx100" }.Save();
 
             var clients = new ClientList();
             clients.ReadList(new ClientFilter { Number = "K_1" });
             Assert.Equal(new[] { "Müller" }, clients.Select(c => c.Surname));
-            clients.ReadList(new ClientFilter { City = "haag", Number = "100" });
+            clients.ReadList(new ClientFilter { City = "düssel", Number = "100" });
             Assert.Equal(2, clients.Count);
         }
     }

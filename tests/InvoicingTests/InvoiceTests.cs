@@ -7,15 +7,13 @@ using SolneTec.DatabaseLayer.Enumerations;
 using BusinessLayerTests;
 using Xunit;
 
-// The product's caches (Configuration, FeePolicyCache, NumberGenerator) are filled by one thread at a time.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace InvoicingTests
 {
     /// <summary>
     /// Billable work of a case becomes a numbered final invoice, on MariaDB (IXMEMEX_TEST_MYSQL).
     /// </summary>
-    public class InvoiceTests : IClassFixture<SolneTecDatabase>
+    [Collection(Billing.Database)]
+    public class InvoiceTests
     {
         public InvoiceTests(SolneTecDatabase db)
         {
@@ -28,40 +26,23 @@ namespace InvoicingTests
             Configuration.Instance.SetOfficeSetting("InvoiceNumberPattern", "[JJJJ]-[NNNN]");
             Configuration.Instance.SetOfficeSetting("InvoiceNumberPerPeriod", ((int)DateTools.PeriodEnumeration.Year).ToString());
 
-            var lawyer = new Employee { FullName = "Mr. A. Advocaat", ShortName = "AA" };
-            lawyer.Save();
-            var policy = new FeePolicy { Name = "Uurtarief", Type = FeePolicyType.OneHourFee, BillActivities = true };
-            policy.AddHourRate(Guid.Empty, new DateTime(2020, 1, 1), 200m);
-            policy.Save();
             var client = new Client { CompanyName = "Bakkerij Noord", Number = "3001", Language = Language.Dutch };
-            client.Save();
-            var @case = new Case { Name = "Noord / Zuid", Number = "2026-0001", FeePolicyId = policy.Id, EmployeeId = lawyer.Id };
-            @case.AddParty(client.Id, client, 1m, Trivalent.False, Role.RoleNumberClient);
-            @case.Save();
-            FeePolicyCache.Instance.RefreshCache();
-
-            new Activity { CaseId = @case.Id, EmployeeId = lawyer.Id, Date = new DateTime(2026, 3, 2), Duration = 90, Factor = 1, Description = "Zitting" }.Save();
+            Case @case = Billing.NewCase(client, 200m);
+            new Activity { CaseId = @case.Id, EmployeeId = @case.EmployeeId, Date = new DateTime(2026, 3, 2), Duration = 90, Factor = 1, Description = "Zitting" }.Save();
             new Disbursement { CaseId = @case.Id, Date = new DateTime(2026, 3, 3), Amount = 100m, VatPercentage = 0.21m, Description = "Kopieën" }.Save();
             new Disbursement { CaseId = @case.Id, Date = new DateTime(2026, 3, 4), Amount = 50m, VatPercentage = -1m, Description = "Griffierecht" }.Save();
 
             var concept = new DebetConceptInvoice { ClientId = client.Id, CaseId = @case.Id, Date = new DateTime(2026, 3, 31) };
             concept.AddActivities(InvoiceLogic.GetBillableActivities(client, @case, Guid.Empty, Guid.Empty, new DateTime(2026, 1, 1), new DateTime(2026, 12, 31), out _));
             concept.AddDisbursements(InvoiceLogic.GetBillableDisbursements(client, @case, Guid.Empty, Guid.Empty));
-            concept.Save();
+            FinalInvoice saved = Billing.Finalize(concept);
 
-            FinalInvoice invoice = Invoice.CreateFinalInvoice(concept);
-            string number = NumberGenerator.Instance.GenerateNewInvoiceNumber(invoice.Date, Guid.Empty, Guid.Empty);
-            Assert.True(NumberGenerator.Instance.ClaimInvoiceNumber(number, invoice.Id));
-            invoice.Number = number;
-            invoice.Save();
-
-            var saved = new FinalInvoice(invoice.Id);
             Assert.Equal("2026-0001", saved.Number);
             Assert.False(saved.IsConcept);
             // 1.5 h x 200 = 300 and 100 taxed at 21%, 50 untaxed: 300 + 100 + 84 VAT + 50.
             Assert.Equal(534m, saved.TotalAmount);
             Assert.Equal(new[] { 50m, 100m, 300m }, saved.GetAllLines().Select(line => line.Amount).OrderBy(amount => amount));
-            Assert.Equal("2026-0002", NumberGenerator.Instance.GenerateNewInvoiceNumber(invoice.Date, Guid.Empty, Guid.Empty));
+            Assert.Equal("2026-0002", NumberGenerator.Instance.GenerateNewInvoiceNumber(saved.Date, Guid.Empty, Guid.Empty));
             Assert.Empty(InvoiceLogic.GetBillableActivities(client, @case, Guid.Empty, Guid.Empty, new DateTime(2026, 1, 1), new DateTime(2026, 12, 31), out _));
         }
     }

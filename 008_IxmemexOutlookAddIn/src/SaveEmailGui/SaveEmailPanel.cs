@@ -151,9 +151,9 @@ namespace IxmemexOutlookAddIn.SaveEmailGui
             }
             if (_textCase != null)
             {
-                if (!GuidTools.IsNullOrEmpty(_searchCase?.GetId()))
+                if (!GuidTools.IsNullOrEmpty(_textCase.Tag))
                 {
-                    Guid caseId = _searchCase.GetId();
+                    Guid caseId = GuidTools.ObjectToGuid(_textCase.Tag);
                     cases.Add(new Case(caseId));
                 }
             }
@@ -588,9 +588,9 @@ namespace IxmemexOutlookAddIn.SaveEmailGui
                     WindowOwner = ParentForm
                 };
                 _searchCase.SelectionChanged += OnSearchCaseSelectionChanged;
-                if (!GuidTools.IsNullOrEmpty(_searchCase?.GetId()))
+                if (!GuidTools.IsNullOrEmpty(_textCase.Tag))
                 {
-                    Guid caseId = _searchCase.GetId();
+                    Guid caseId = GuidTools.ObjectToGuid(_textCase.Tag);
                     _searchCase.SetId(caseId);
                     RefreshSaveAsControls();
                 }

@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using PdfSharp.Pdf;
+using PdfSharp.Pdf.Advanced;
+using PdfSharp.Pdf.IO;
+
+namespace InvoicingTests
+{
+    /// <summary>
+    /// The text of a PDF page as PDFsharp writes it: hex glyph strings per font, mapped back through each
+    /// font's ToUnicode table.
+    /// </summary>
+    internal static class PdfText
+    {
+        public static int PageCount(string file) => PdfReader.Open(file, PdfDocumentOpenMode.Import).PageCount;
+
+        public static string Page(string file, int index)
+        {
+            PdfPage page = PdfReader.Open(file, PdfDocumentOpenMode.Import).Pages[index];
+            PdfDictionary fonts = page.Resources.Elements.GetDictionary("/Font");
+            var maps = new Dictionary<string, Dictionary<int, int>>();
+            foreach (string name in fonts.Elements.Keys)
+            {
+                var map = new Dictionary<int, int>();
+                string cmap = Encoding.ASCII.GetString(fonts.Elements.GetDictionary(name).Elements.GetDictionary("/ToUnicode").Stream.UnfilteredValue);
+                foreach (Match range in Regex.Matches(cmap, "<([0-9A-F]{4})><([0-9A-F]{4})><([0-9A-F]{4})>"))
+                {
+                    int from = Hex(range.Groups[1].Value), to = Hex(range.Groups[2].Value), unicode = Hex(range.Groups[3].Value);
+                    for (int glyph = from; glyph <= to; glyph++)
+                        map[glyph] = unicode + glyph - from;
+                }
+                maps[name] = map;
+            }
+            string content = string.Concat(page.Contents.Elements.Select(item => Encoding.ASCII.GetString(((PdfDictionary)((PdfReference)item).Value).Stream.UnfilteredValue)));
+            var text = new StringBuilder();
+            string font = null;
+            foreach (Match operation in Regex.Matches(content, @"(/\w+) [\d.]+ Tf|<([0-9A-F]*)> Tj"))
+            {
+                if (operation.Groups[1].Success)
+                {
+                    font = operation.Groups[1].Value;
+                    continue;
+                }
+                string glyphs = operation.Groups[2].Value;
+                for (int i = 0; i + 4 <= glyphs.Length; i += 4)
+                    text.Append((char)maps[font][Hex(glyphs.Substring(i, 4))]);
+                text.Append('\n');
+            }
+            return text.ToString();
+        }
+
+        private static int Hex(string value) => int.Parse(value, System.Globalization.NumberStyles.HexNumber);
+    }
+}
