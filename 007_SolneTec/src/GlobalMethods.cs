@@ -249,7 +249,7 @@ namespace SolneTec
             // Verschillende plaatsen overlopen waar de exe kan staan
             // eerst gewoon waar SolneTec staat
             // Daarna x86, dan 64 bit
-            IEnumerable<string> paths = new List<string> { Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), Path.Combine(ProgramFilesx86(), "IxmemexClient"), Path.Combine(ProgramFiles(), "IxmemexClient") }.Select(path => Path.Combine(path, exeName));
+            IEnumerable<string> paths = new List<string> { Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), Path.Combine(ProgramFilesx86() ?? String.Empty, "IxmemexClient"), Path.Combine(ProgramFiles() ?? String.Empty, "IxmemexClient") }.Select(path => Path.Combine(path, exeName));
 
             // Alleen de eerste die gevonden wordt lanceren
             string fullPath = paths.FirstOrDefault(path => File.Exists(path));

@@ -3,6 +3,8 @@
 // exe) and starts its add-in class, makes mail items from the .eml/.msg files named on the command
 // line, and shows the main window: the Explorer ribbon's buttons above the list of mails. Selecting
 // mails in the list sets the explorer's selection; a button click is the ribbon button's click.
+// Opening a mail (double click) shows it in a read window with the mail-read ribbon's buttons; as
+// Outlook's VSTO runtime does, each read window gets its own instance of that ribbon.
 // Usage: OutlookHost.exe mail1.eml mail2.msg ...
 using System;
 using System.Collections.Generic;
@@ -32,7 +34,8 @@ namespace OutlookHost
 			explorerRibbon.Context = explorer;
 			explorerRibbon.PerformLoad();
 
-			System.Windows.Forms.Application.Run(new ExplorerWindow(explorer, explorerRibbon, mails));
+			RibbonBase mailReadRibbon = ribbons.OfType<RibbonBase>().First(r => r.RibbonType == "Microsoft.Outlook.Mail.Read");
+			System.Windows.Forms.Application.Run(new ExplorerWindow(explorer, explorerRibbon, mailReadRibbon.GetType(), mails));
 			addIn.Stop();
 		}
 
@@ -49,23 +52,14 @@ namespace OutlookHost
 	}
 
 	/// <summary>
-	/// Outlook's main window: the ribbon's buttons, and the mails to select.
+	/// A window with a ribbon's buttons on top.
 	/// </summary>
-	class ExplorerWindow : Form
+	class RibbonWindow : Form
 	{
-		private readonly Explorer _explorer;
-		private readonly List<MailItem> _mails;
-		private readonly ListView _list;
 		private readonly List<Tuple<Button, RibbonButton>> _buttons = new List<Tuple<Button, RibbonButton>>();
 
-		public ExplorerWindow(Explorer explorer, RibbonBase ribbon, List<MailItem> mails)
+		protected void AddRibbon(RibbonBase ribbon)
 		{
-			_explorer = explorer;
-			_mails = mails;
-			Text = "Outlook (stand-in)";
-			Width = 800;
-			Height = 500;
-
 			var ribbonPanel = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 90 };
 			foreach (RibbonGroup group in ribbon.Tabs.SelectMany(tab => tab.Groups))
 			{
@@ -82,11 +76,43 @@ namespace OutlookHost
 						Height = 75
 					};
 					new ToolTip().SetToolTip(button, ribbonButton.SuperTip);
-					button.Click += (sender, e) => ribbonButton.PerformClick();
+					button.Click += (sender, e) => { ribbonButton.PerformClick(); RefreshButtons(); };
 					_buttons.Add(Tuple.Create(button, ribbonButton));
 					ribbonPanel.Controls.Add(button);
 				}
 			}
+			Controls.Add(ribbonPanel);
+			RefreshButtons();
+		}
+
+		/// <summary>
+		/// The add-in enables and disables its buttons; the window shows what they say.
+		/// </summary>
+		protected void RefreshButtons()
+		{
+			foreach (var pair in _buttons)
+			{
+				pair.Item1.Enabled = pair.Item2.Enabled;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Outlook's main window: the ribbon's buttons, and the mails to select and open.
+	/// </summary>
+	class ExplorerWindow : RibbonWindow
+	{
+		private readonly Explorer _explorer;
+		private readonly List<MailItem> _mails;
+		private readonly ListView _list;
+
+		public ExplorerWindow(Explorer explorer, RibbonBase ribbon, Type mailReadRibbonType, List<MailItem> mails)
+		{
+			_explorer = explorer;
+			_mails = mails;
+			Text = "Outlook (stand-in)";
+			Width = 800;
+			Height = 500;
 
 			_list = new ListView { Dock = DockStyle.Fill, View = View.Details, FullRowSelect = true, HideSelection = false };
 			_list.Columns.Add("Van", 200);
@@ -97,10 +123,10 @@ namespace OutlookHost
 				_list.Items.Add(new ListViewItem(new[] { mail.SenderName, mail.Subject, mail.ReceivedTime.ToString("g") }));
 			}
 			_list.SelectedIndexChanged += OnListSelectionChanged;
+			_list.ItemActivate += (sender, e) => new ReadWindow(_mails[_list.SelectedIndices[0]], mailReadRibbonType).Show(this);
 
 			Controls.Add(_list);
-			Controls.Add(ribbonPanel);
-			RefreshButtons();
+			AddRibbon(ribbon);
 		}
 
 		private void OnListSelectionChanged(object sender, EventArgs e)
@@ -112,16 +138,27 @@ namespace OutlookHost
 			}
 			RefreshButtons();
 		}
+	}
 
-		/// <summary>
-		/// The add-in enables and disables its buttons; the window shows what they say.
-		/// </summary>
-		private void RefreshButtons()
+	/// <summary>
+	/// The window that shows one mail (its Inspector), with a ribbon of its own.
+	/// </summary>
+	class ReadWindow : RibbonWindow
+	{
+		public ReadWindow(MailItem mail, Type mailReadRibbonType)
 		{
-			foreach (var pair in _buttons)
+			Text = mail.Subject;
+			Width = 700;
+			Height = 400;
+			var ribbon = (RibbonBase)Activator.CreateInstance(mailReadRibbonType);
+			ribbon.Context = mail.GetInspector;
+			ribbon.PerformLoad();
+			Controls.Add(new TextBox
 			{
-				pair.Item1.Enabled = pair.Item2.Enabled;
-			}
+				Dock = DockStyle.Fill, Multiline = true, ReadOnly = true,
+				Text = "Van: " + mail.SenderName + " <" + mail.SenderEmailAddress + ">\r\nAan: " + mail.To + "\r\nOnderwerp: " + mail.Subject
+			});
+			AddRibbon(ribbon);
 		}
 	}
 }

@@ -22,6 +22,7 @@ namespace AddInTests
     /// </summary>
     public class SaveEmailTests : IClassFixture<SolneTecDatabase>, IDisposable
     {
+        private static readonly List<string> _messages = new List<string>();
         private readonly SolneTecDatabase _db;
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "addintest" + Guid.NewGuid().ToString("N").Substring(0, 8));
 
@@ -29,6 +30,7 @@ namespace AddInTests
         {
             _db = db;
             db.Connect();
+            _messages.Clear();
             Directory.CreateDirectory(_dir);
             Configuration.Instance.SetOfficeSetting("SubfolderEmailFolder", "E-mail");
             Configuration.Instance.SetOfficeSetting("SubfolderAttachmentsFolder", "Bijlagen");
@@ -91,8 +93,8 @@ namespace AddInTests
         }
 
         /// <summary>
-        /// Opens the save window as the ribbon button does, runs the steps, and returns the texts
-        /// of the message boxes the steps answered.
+        /// Opens the save window as the ribbon button does behind its checks, runs the steps, and
+        /// returns the texts of the message boxes the steps answered.
         /// </summary>
         private static List<string> ShowAndSave(MailItem mail, params Func<bool>[] steps)
         {
@@ -102,8 +104,6 @@ namespace AddInTests
             }
             return _messages;
         }
-
-        private static readonly List<string> _messages = new List<string>();
 
         private static Func<bool> Answer(DialogResult answer) => () =>
         {
@@ -132,7 +132,6 @@ namespace AddInTests
         [Fact]
         public void SaveButton_FollowsTheSelectionAndRefusesWithoutTheDocumentModule()
         {
-            _messages.Clear();
             string config = Path.Combine(_dir, "config.xml");
             File.WriteAllText(config, "<AppConfig><mysqlconnectionstring>" + Environment.GetEnvironmentVariable("IXMEMEX_TEST_MYSQL")
                                       + ";Database=" + _db.Name + "</mysqlconnectionstring></AppConfig>");
@@ -160,7 +159,6 @@ namespace AddInTests
         [Fact]
         public void Save_WritesTheMailAndTheTickedAttachmentIntoTheCaseFolder()
         {
-            _messages.Clear();
             CaseOf("piet@bakker.nl", _dir);
             MailItem mail = Mail("piet@bakker.nl");
             string stamp = mail.ReceivedTime.ToString("yyyy-MM-dd HH\\umm");
@@ -182,7 +180,6 @@ namespace AddInTests
         [Fact]
         public void Ok_WithoutACase_AsksForOne_AlsoAfterTheBoxWasCleared()
         {
-            _messages.Clear();
             new Case { Name = "Aardappel", Number = "2024100", DocumentsFolder = _dir }.Save();
             MailItem mail = Mail("onbekend@elders.nl");
 
@@ -204,7 +201,6 @@ namespace AddInTests
         [Fact]
         public void Ok_WithNoRowTicked_WarnsAndStaysOpen()
         {
-            _messages.Clear();
             CaseOf("jan@klaassen.nl", _dir);
             MailItem mail = Mail("jan@klaassen.nl");
             bool stillOpen = false;
@@ -226,7 +222,6 @@ namespace AddInTests
         [Fact]
         public void Save_IntoACaseWithoutFolder_WarnsAndCountsEachFileAsNotSaved()
         {
-            _messages.Clear();
             CaseOf("els@zonder.nl", "");
             MailItem mail = Mail("els@zonder.nl");
 

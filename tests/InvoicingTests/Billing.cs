@@ -24,13 +24,25 @@ namespace InvoicingTests
     {
         public const string Database = "Database";
 
-        public static Case NewCase(Client client, decimal hourRate)
+        /// <summary>
+        /// Connects this test's thread and numbers invoices per year, as "2026-0001".
+        /// </summary>
+        public static void Connect(BusinessLayerTests.SolneTecDatabase db)
+        {
+            db.Connect();
+            Configuration.Instance.SetOfficeSetting("InvoiceNumberPattern", "[JJJJ]-[NNNN]");
+            Configuration.Instance.SetOfficeSetting("InvoiceNumberPerPeriod", ((int)DateTools.PeriodEnumeration.Year).ToString());
+        }
+
+        public static Case NewCase(Client client, decimal hourRate, decimal officeCosts = 0m)
         {
             var lawyer = new Employee { FullName = "Mr. A. Advocaat", ShortName = "AA" };
             lawyer.Save();
-            var policy = new FeePolicy { Name = "Uurtarief", Type = FeePolicyType.OneHourFee, BillActivities = true };
-            policy.AddHourRate(Guid.Empty, new DateTime(2020, 1, 1), hourRate);
+            var policy = new FeePolicy { Name = "Uurtarief", Type = FeePolicyType.OneHourFee, BillActivities = true, CalculateOfficeCosts = officeCosts > 0 };
+            policy.AddHourRate(Guid.Empty, new DateTime(2000, 1, 1), hourRate);
             policy.Save();
+            if (officeCosts > 0)
+                new OfficeCostsPercentage { FeePolicyId = policy.Id, StartDate = new DateTime(2000, 1, 1), Percentage = officeCosts }.Save();
             client.Save();
             var @case = new Case { Name = client.CompanyName + " / Zuid", Number = Guid.NewGuid().ToString("N").Substring(0, 8), FeePolicyId = policy.Id, EmployeeId = lawyer.Id };
             @case.AddParty(client.Id, client, 1m, Trivalent.False, Role.RoleNumberClient);

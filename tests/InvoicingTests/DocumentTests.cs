@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Norlania.Library.Converters;
 using Norlania.Library.DataTypes;
 using Norlania.Library.Printing;
@@ -26,28 +27,12 @@ namespace InvoicingTests
 
         public DocumentTests(SolneTecDatabase db)
         {
-            db.Connect();
-            Configuration.Instance.SetOfficeSetting("InvoiceNumberPattern", "[JJJJ]-[NNNN]");
-            Configuration.Instance.SetOfficeSetting("InvoiceNumberPerPeriod", ((int)DateTools.PeriodEnumeration.Year).ToString());
+            Billing.Connect(db);
         }
 
         private static PrintableDocument Generate(ITemplateBody body, string template)
         {
             return new DocumentGenerator { Template = new DocumentTemplate(template), TemplateBody = body }.GenerateDocument(null);
-        }
-
-        private static IEnumerable<string> Texts(IEnumerable<PrintableObject> objects)
-        {
-            foreach (PrintableObject printable in objects)
-            {
-                if (printable is PrintableText text)
-                    yield return text.Text;
-                else if (printable is PrintableTable table)
-                    for (int row = 0; row < table.RowCount; row++)
-                        foreach (PrintableTableCell cell in table.GetRow(row))
-                            if (cell != null)
-                                yield return cell.Text;
-            }
         }
 
         private static FinalInvoice NewInvoice(string clientName, decimal hourRate, int minutes, decimal disbursement, DateTime date)
@@ -107,25 +92,67 @@ namespace InvoicingTests
         public void InvoicePrintsItsOwnTotalInEachStyle(InvoiceLayoutEnumeration style, string total)
         {
             Configuration.Instance.SetOfficeSetting("InvoiceStyle", ((int)style).ToString());
-            var client = new Client { CompanyName = "Drukkerij " + style, Language = Language.Dutch };
-            Case @case = Billing.NewCase(client, 200.06m);
-            new Activity { CaseId = @case.Id, EmployeeId = @case.EmployeeId, Date = new DateTime(2025, 6, 2), Duration = 30, Factor = 1, Description = "Bespreking" }.Save();
-            new Disbursement { CaseId = @case.Id, Date = new DateTime(2025, 6, 3), Amount = 100.03m, VatPercentage = 0.21m, Description = "Deurwaarder" }.Save();
-            var concept = new DebetConceptInvoice { ClientId = client.Id, CaseId = @case.Id, Date = new DateTime(2025, 6, 30) };
-            concept.AddActivities(InvoiceLogic.GetBillableActivities(client, @case, Guid.Empty, Guid.Empty, new DateTime(2025, 1, 1), new DateTime(2025, 12, 31), out _));
-            concept.AddDisbursements(InvoiceLogic.GetBillableDisbursements(client, @case, Guid.Empty, Guid.Empty));
-            FinalInvoice invoice = Billing.Finalize(concept);
+            FinalInvoice invoice = NewInvoice("Drukkerij " + style, 200.06m, 30, 100.03m, new DateTime(2025, 6, 30));
 
             InvoiceBody body = InvoiceBody.GetBody();
             body.Invoice = invoice;
             PrintableDocument document = Generate(body, InvoiceTemplate);
 
             Assert.Equal(decimal.Parse(total, System.Globalization.CultureInfo.InvariantCulture), invoice.TotalAmount);
-            string pdf = Path.Combine(Path.GetTempPath(), "j14-" + style + ".pdf");
-            new DocumentPdfGenerator { Documents = new[] { document }, OutputFile = pdf }.GeneratePdfFile();
-            string text = PdfText.Page(pdf, 0);
-            File.Delete(pdf);
+            string text = PdfText.Pages(document).Single();
             Assert.Contains(invoice.Number, text);
+            Assert.Contains(NorlaniaToStringConverter.MoneyToPrintableString(invoice.TotalAmount, Language.Dutch), text);
+        }
+
+        /// <summary>
+        /// A specification longer than a page goes on over the next pages without losing or repeating a line.
+        /// </summary>
+        [Fact]
+        public void SpecificationRunsOverPagesWithEveryActivityOnce()
+        {
+            var client = new Client { CompanyName = "Timmerman Noord", Language = Language.Dutch };
+            Case @case = Billing.NewCase(client, 100m);
+            for (int day = 1; day <= 60; day++)
+                new Activity { CaseId = @case.Id, EmployeeId = @case.EmployeeId, Date = new DateTime(2020, 1, 1).AddDays(day), Duration = 6, Factor = 1, Description = "Regel" + day.ToString("00") }.Save();
+            var concept = new DebetConceptInvoice { ClientId = client.Id, CaseId = @case.Id, Date = new DateTime(2020, 3, 31) };
+            concept.AddActivities(InvoiceLogic.GetBillableActivities(client, @case, Guid.Empty, Guid.Empty, new DateTime(2020, 1, 1), new DateTime(2020, 12, 31), out _));
+            FinalInvoice invoice = Billing.Finalize(concept);
+            InvoiceBody specification = SpecificationBody.GetBody();
+            specification.Invoice = invoice;
+            PrintableDocument document = Generate(specification, InvoiceTemplate);
+
+            string[] pages = PdfText.Pages(document);
+            string text = string.Concat(pages);
+            Assert.True(pages.Length > 1);
+            Assert.Equal(Enumerable.Range(1, 60).Select(day => "Regel" + day.ToString("00")), Regex.Matches(text, @"Regel\d\d").Cast<Match>().Select(match => match.Value));
+        }
+
+        [Theory]
+        [InlineData(InvoiceLayoutEnumeration.TableLayout)]
+        [InlineData(InvoiceLayoutEnumeration.OneColumnLayout)]
+        [InlineData(InvoiceLayoutEnumeration.GroupLayout)]
+        public void InvoiceLinesRunOverPages(InvoiceLayoutEnumeration style)
+        {
+            Configuration.Instance.SetOfficeSetting("InvoiceStyle", ((int)style).ToString());
+            Configuration.Instance.SetOfficeSetting("InvoiceDisbursementSpecification", "True");
+            var client = new Client { CompanyName = "Schilder " + style, Language = Language.Dutch };
+            Case @case = Billing.NewCase(client, 100m);
+            new Activity { CaseId = @case.Id, EmployeeId = @case.EmployeeId, Date = new DateTime(2019, 1, 2), Duration = 60, Factor = 1, Description = "Werk" }.Save();
+            for (int day = 1; day <= 45; day++)
+                new Disbursement { CaseId = @case.Id, Date = new DateTime(2019, 1, 1).AddDays(day), Amount = day, VatPercentage = day % 2 == 0 ? 0.21m : 0m, Description = "Kosten" + day.ToString("00") }.Save();
+            var concept = new DebetConceptInvoice { ClientId = client.Id, CaseId = @case.Id, Date = new DateTime(2019, 3, 31) };
+            concept.AddActivities(InvoiceLogic.GetBillableActivities(client, @case, Guid.Empty, Guid.Empty, new DateTime(2019, 1, 1), new DateTime(2019, 12, 31), out _));
+            concept.AddDisbursements(InvoiceLogic.GetBillableDisbursements(client, @case, Guid.Empty, Guid.Empty));
+            FinalInvoice invoice = Billing.Finalize(concept);
+            Configuration.Instance.SetOfficeSetting("InvoiceDisbursementSpecification", "False");
+            InvoiceBody body = InvoiceBody.GetBody();
+            body.Invoice = invoice;
+            PrintableDocument document = Generate(body, InvoiceTemplate);
+
+            string[] pages = PdfText.Pages(document);
+            string text = string.Concat(pages);
+            Assert.True(pages.Length > 1);
+            Assert.Equal(Enumerable.Range(1, 45).Select(day => "Kosten" + day.ToString("00")).OrderBy(x => x), Regex.Matches(text, @"Kosten\d\d").Cast<Match>().Select(match => match.Value).OrderBy(x => x));
             Assert.Contains(NorlaniaToStringConverter.MoneyToPrintableString(invoice.TotalAmount, Language.Dutch), text);
         }
     }

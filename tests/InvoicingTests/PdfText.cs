@@ -1,7 +1,10 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
+using Norlania.Library.Printing;
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.Advanced;
 using PdfSharp.Pdf.IO;
@@ -15,6 +18,23 @@ namespace InvoicingTests
     internal static class PdfText
     {
         public static int PageCount(string file) => PdfReader.Open(file, PdfDocumentOpenMode.Import).PageCount;
+
+        /// <summary>
+        /// The text of each page of the document written by DocumentPdfGenerator.
+        /// </summary>
+        public static string[] Pages(PrintableDocument document)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "invoicingtests-" + Guid.NewGuid().ToString("N") + ".pdf");
+            new DocumentPdfGenerator { Documents = new[] { document }, OutputFile = file }.GeneratePdfFile();
+            try
+            {
+                return Enumerable.Range(0, PageCount(file)).Select(page => Page(file, page)).ToArray();
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
 
         public static string Page(string file, int index)
         {

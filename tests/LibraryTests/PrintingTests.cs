@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Xml;
 using Norlania.Library.Printing;
 using Xunit;
 
@@ -53,10 +54,12 @@ namespace LibraryTests
 
     public class PrintingTests
     {
+        private static readonly string _letterFile = Path.Combine(Path.GetDirectoryName(typeof(PrintingTests).Assembly.Location), "Data", "letter.xml");
+
         private static PrintableDocument GenerateLetter(string reference)
         {
             var values = new Dictionary<string, string> { { "t.client", "Jansen" }, { "t.reference", reference } };
-            var template = new DocumentTemplate(Path.Combine(Path.GetDirectoryName(typeof(PrintingTests).Assembly.Location), "Data", "letter.xml"));
+            var template = new DocumentTemplate(_letterFile);
             var generator = new DocumentGenerator { Template = template, TemplateBody = new LetterBody(values) };
             return generator.GenerateDocument(null);
         }
@@ -94,6 +97,16 @@ namespace LibraryTests
             {
                 File.Delete(pdf);
             }
+        }
+
+        [Fact]
+        public void ImageBesideTheTemplateReservesTheHeightItDraws()
+        {
+            var xml = new XmlDocument();
+            xml.LoadXml("<image source=\"logo.png\" scale=\"0.1\" top=\"1\" left=\"1\" />");
+            var image = new PrintableImage(xml.DocumentElement, _letterFile);
+            // logo.png is 20 pixels high; at scale 0.1 Print draws it 2 cm high.
+            Assert.Equal(2f, image.CmyCalculateHeight(null, new LetterBody(new Dictionary<string, string>())), 3);
         }
     }
 }

@@ -18,9 +18,8 @@ namespace Norlania.Library.Printing
         public PrintableImage(XmlNode textNode, string file) : this()
         {
             // The folder of the XML file, so "source" paths are resolved relative to the template.
-            // A file name with no backslash gives an empty folder.
-            var stringPos = file.LastIndexOf(@"\");
-            this._xmlPath = stringPos < 0 ? string.Empty : file.Substring(0, stringPos);
+            // A file name with no folder gives an empty folder.
+            this._xmlPath = Path.GetDirectoryName(file) ?? string.Empty;
             this.ImportFromXml(textNode);
         }
 

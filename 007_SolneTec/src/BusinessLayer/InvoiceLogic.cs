@@ -108,7 +108,7 @@ public static class InvoiceLogic
         if (selectedCase != null) caseIds.Add(selectedCase.Id);
 
         //When the fee policy of the case doesn't bill activities, then don't bill activities
-        if (!selectedCase?.FeePolicy?.BillActivities ?? true)
+        if (!selectedCase?.FeePolicy?.BillActivities ?? false)
             return activityIds;
 
         using (var selectCmd = DataCommandFactory.Instance.GetSelectDataCommand())
@@ -426,7 +426,8 @@ public static class InvoiceLogic
             selectCmd.Execute();
             while (selectCmd.Read())
             {
-                var caseId = selectCmd.GetGuid("CasesGUID");
+                // Keyed like the other lists: by case only when the case is billed separately.
+                var caseId = selectCmd.GetBoolean("CasesBillSeparately") ? selectCmd.GetGuid("CasesGUID") : Guid.Empty;
                 var clientId = selectCmd.GetGuid("ClientsGUID");
                 var feePolicyGuid = selectCmd.GetGuid("FeePoliciesGUID");
                 var officeCosts = selectCmd.GetBoolean("FeePoliciesOfficeCosts");

@@ -366,14 +366,14 @@ namespace SolneTec.Modules
         }
 
         /// <summary>
-        /// Deletes only visible synchronized payments, not ones entered by hand. It returns the
-        /// summed amount so the caller can re-add fresh figures; it logs only when that amount is
-        /// positive.
+        /// Deletes the synchronized payments (stored not visible on the invoice), not ones entered
+        /// by hand. It returns the summed amount so the caller can re-add fresh figures; it logs
+        /// only when that amount is positive.
         /// </summary>
         protected decimal RemoveAllPayments(FinalInvoice invoice)
         {
             PaymentList paymentList = new PaymentList();
-            paymentList.ReadList(new PaymentFilter { InvoiceId = invoice.Id, Type = PaymentType.SynchronizedPayment, IsVisibleOnInvoice = Trivalent.True });
+            paymentList.ReadList(new PaymentFilter { InvoiceId = invoice.Id, Type = PaymentType.SynchronizedPayment, IsVisibleOnInvoice = Trivalent.False });
 
             decimal amountDeleted = 0;
             foreach (Payment payment in paymentList)

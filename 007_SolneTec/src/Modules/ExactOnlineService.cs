@@ -35,7 +35,8 @@ namespace SolneTec.Modules
 
         #region Constants
 
-        private const string ExactOnlineUri = "https://start.exactonline.nl";
+        // The office setting ExactOnlineUrl may point at another Exact Online address.
+        private static string ExactOnlineUri => Configuration.Instance.GetSettingAsString("ExactOnlineUrl", "https://start.exactonline.nl").TrimEnd('/');
         private const string AuthenticationRequestUri = "/api/oauth2/auth";
         private const string TokenRequestUri = "/api/oauth2/token";
         private const string DivisionListUri = "/docs/XMLDivisions.aspx";

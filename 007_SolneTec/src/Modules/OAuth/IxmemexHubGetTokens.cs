@@ -1,4 +1,5 @@
 using Newtonsoft.Json.Linq;
+using SolneTec.BusinessLayer;
 using System;
 using System.Net;
 using System.Net.Http;
@@ -24,7 +25,8 @@ namespace SolneTec.Modules.OAuth
 		{
 			// The application id goes into the URL path and also into the JSON key for the state,
 			// so both must match what the token service expects.
-			_getTokensUrl = "https://hub.tokens.example/" + applicationId + "/get/tokens";
+			// The office setting IxmemexHubTokensUrl may point at another hub address.
+			_getTokensUrl = Configuration.Instance.GetSettingAsString("IxmemexHubTokensUrl", "https://hub.tokens.example").TrimEnd('/') + "/" + applicationId + "/get/tokens";
 			_oAuthState = state;
 			_stateKey = applicationId + "_state";
 		}

@@ -33,6 +33,11 @@ namespace SolneTec.Modules.Twinfield
 		private const string _redirectUrl = "https://oauth-hub.example/twinfield/";
 
 		/// <summary>
+		/// The office setting TwinfieldLoginUrl may point at another Twinfield login address.
+		/// </summary>
+		private static string ConnectUrl => Configuration.Instance.GetSettingAsString("TwinfieldLoginUrl", "https://login.twinfield.com").TrimEnd('/') + "/auth/authentication/connect/";
+
+		/// <summary>
 		/// For extra security we send a state parameter along in the Oauth Authorization Code Flow to Twinfield.
 		/// </summary>
 		private string _oAuthState;
@@ -134,7 +139,7 @@ namespace SolneTec.Modules.Twinfield
 		private string GetClusterUrl(string accessToken)
 		{
 			// Request cluster URL
-			var getRequest = new HttpRequestMessage(HttpMethod.Get, "https://login.twinfield.com/auth/authentication/connect/accesstokenvalidation?token=" + accessToken);
+			var getRequest = new HttpRequestMessage(HttpMethod.Get, ConnectUrl + "accesstokenvalidation?token=" + accessToken);
 			var httpClient = GlobalMethods.HttpClient;
 			var httpResponse = httpClient.SendAsync(getRequest).Result;
 			httpResponse.EnsureSuccessStatusCode();
@@ -187,7 +192,7 @@ namespace SolneTec.Modules.Twinfield
 		/// </summary>
 		private void OpenTwinfieldLoginPage()
 		{
-			var uriWithQuery = new UriBuilder("https://login.twinfield.com/auth/authentication/connect/authorize");
+			var uriWithQuery = new UriBuilder(ConnectUrl + "authorize");
 			uriWithQuery.Query = UriQueryForAuthorizationCodeFlow();
 			Process.Start(uriWithQuery.Uri.ToString());
 		}
@@ -701,7 +706,7 @@ namespace SolneTec.Modules.Twinfield
 
 		private HttpRequestMessage HttpPostRequestWithAuthorization(Dictionary<string, string> body)
 		{
-			var postRequest = new HttpRequestMessage(HttpMethod.Post, "https://login.twinfield.com/auth/authentication/connect/token");
+			var postRequest = new HttpRequestMessage(HttpMethod.Post, ConnectUrl + "token");
 			AddAuthorizationHeader(postRequest);
 			postRequest.Content = new FormUrlEncodedContent(body);
 			return postRequest;

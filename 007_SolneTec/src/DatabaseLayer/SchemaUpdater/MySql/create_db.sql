@@ -1258,6 +1258,18 @@ SELECT Activities.*, ActivityForClient.*, Clients.*, Cases.*, FeePolicies.*
    AND ActivityForClientIsDeleted = 0 AND ActivityForClientIsBilled = 0
    AND ClientsIsDeleted = 0 AND CasesIsDeleted = 0;
 
+-- Disbursements that are still to be billed to a client, as BillableActivities (InvoiceLogic:
+-- disbursements to bill).
+CREATE OR REPLACE VIEW BillableDisbursements AS
+SELECT Disbursements.*, DisbursementForClient.*, Clients.*, Cases.*
+  FROM Disbursements
+  JOIN DisbursementForClient ON DisbursementForClientDisbursementGUID = DisbursementsGUID
+  JOIN Clients ON ClientsGUID = DisbursementForClientClientGUID
+  JOIN Cases ON CasesGUID = DisbursementsCaseGUID
+ WHERE DisbursementsIsDeleted = 0 AND DisbursementsIsCanceled = 0
+   AND DisbursementForClientIsDeleted = 0 AND DisbursementForClientIsBilled = 0
+   AND ClientsIsDeleted = 0 AND CasesIsDeleted = 0;
+
 -- Payment state of each reminder, from the invoices on it (ReminderFilter.IsPaid). ReminderIsPaid
 -- holds the Trivalent codes that the filter searches: 1 (FirstValue) paid with a payment booked
 -- on the reminder itself, 0 (Undefined) paid otherwise, 2 (SecondValue) partly paid, NULL not

@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using AccountingServices;
+using SolneTec.BusinessLayer;
+using SolneTec.BusinessLayer.Entities;
+using SolneTec.BusinessLayer.Entities.Lists;
+using SolneTec.DatabaseLayer.DataFilters;
+using SolneTec.DatabaseLayer.Enumerations;
+using SolneTec.Modules;
+using Xunit;
+
+namespace AccountingLinkTests
+{
+    [Collection("links")]
+    public class YukiTests
+    {
+        private readonly StandInServer _services;
+
+        public YukiTests(Links links)
+        {
+            links.Database.Connect();
+            _services = links.Services;
+            _services.Yuki.AccessKeys["yuki-key"] = new List<(string, string)> { ("adm-1", "Kantoor") };
+            Configuration.Instance.SetLegalEntitySetting(Guid.Empty, "YukiApiAdminId", "adm-1");
+            Configuration.Instance.SetLegalEntitySetting(Guid.Empty, "YukiApiAccessKey", "yuki-key");
+            Invoices.UseLink(Configuration.AccountingIntegrationType.Yuki);
+        }
+
+        private static List<Payment> Payments(FinalInvoice invoice)
+        {
+            var payments = new PaymentList();
+            payments.ReadList(new PaymentFilter { InvoiceId = invoice.Id });
+            return payments.ToList();
+        }
+
+        [Fact]
+        public void InvoiceIsUploaded_AndAPaymentBookedThereBecomesAPayment()
+        {
+            FinalInvoice invoice = Invoices.New(new Client { CompanyName = "Bakkerij Yuki", Number = "5001", City = "Utrecht", Country = "NL" });
+            AbstractAccountingService link = AbstractAccountingService.GetAccountingService(invoice.SenderId);
+
+            using (var windows = new Windows())
+            {
+                link.UploadInvoice(invoice);
+                Assert.Empty(windows.Shown);
+            }
+
+            var sent = _services.Yuki.Invoices.Single(i => i.Reference == invoice.Number);
+            Assert.Equal("adm-1", sent.AdministrationId);
+            Assert.Equal(invoice.TotalAmount, sent.Amount);
+
+            _services.Yuki.Pay(invoice.Number, 100m);
+            link.DownloadPayments();
+
+            Payment payment = Payments(invoice).Single();
+            Assert.Equal(100m, payment.Amount);
+            Assert.Equal(PaymentType.SynchronizedPayment, payment.Type);
+        }
+
+        /// <summary>
+        /// A payment undone in Yuki (the invoice open in full again) takes the synchronized payment off; one entered
+        /// by hand stays.
+        /// </summary>
+        [Fact]
+        public void APaymentUndoneInYukiIsTakenOff_AHandEnteredOneStays()
+        {
+            FinalInvoice invoice = Invoices.New(new Client { CompanyName = "Bakkerij Terug", Number = "5002", City = "Utrecht", Country = "NL" });
+            AbstractAccountingService link = AbstractAccountingService.GetAccountingService(invoice.SenderId);
+            link.UploadInvoice(invoice);
+            _services.Yuki.Pay(invoice.Number, 100m);
+            link.DownloadPayments();
+            new Payment { InvoiceId = invoice.Id, Date = DateTime.Today, Amount = 20m, Type = PaymentType.PaymentExactDate, IsVisibleOnInvoice = true }.Save();
+
+            _services.Yuki.Pay(invoice.Number, -100m);
+            link.DownloadPayments();
+
+            Payment left = Payments(invoice).Single();
+            Assert.Equal(20m, left.Amount);
+            Assert.Equal(PaymentType.PaymentExactDate, left.Type);
+        }
+    }
+}

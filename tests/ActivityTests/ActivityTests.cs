@@ -1,0 +1,160 @@
+using System;
+using System.Linq;
+using Norlania.BusinessLogic;
+using Norlania.Library.DataTypes;
+using SolneTec.BusinessLayer;
+using SolneTec.BusinessLayer.Entities;
+using SolneTec.BusinessLayer.Entities.Lists;
+using SolneTec.DatabaseLayer.DataFilters;
+using SolneTec.DatabaseLayer.Enumerations;
+using BusinessLayerTests;
+using Xunit;
+
+namespace ActivityTests
+{
+    /// <summary>
+    /// All tests share one database: the data layer gives the pool threads of its caches the connection of
+    /// the first thread, so a second database would not be seen by them.
+    /// </summary>
+    [CollectionDefinition("Database")]
+    public class DatabaseCollection : ICollectionFixture<SolneTecDatabase>
+    {
+    }
+
+    /// <summary>
+    /// Time and expenses written on a case, with the rate and factor of its fee policy, on MariaDB
+    /// (IXMEMEX_TEST_MYSQL).
+    /// </summary>
+    [Collection("Database")]
+    public class ActivityTests
+    {
+        public ActivityTests(SolneTecDatabase db)
+        {
+            db.Connect();
+        }
+
+        private static Employee NewLawyer()
+        {
+            var lawyer = new Employee { FullName = "Mr. C. Jansen", ShortName = "CJ" };
+            lawyer.Save();
+            return lawyer;
+        }
+
+        private static Case NewCase(Client client, FeePolicy policy, Employee lawyer, CaseType type = CaseType.Default)
+        {
+            client.Save();
+            var @case = new Case { Name = client.CompanyName + " / Oost", Number = Guid.NewGuid().ToString("N").Substring(0, 8), FeePolicyId = policy.Id, EmployeeId = lawyer.Id, CaseType = type };
+            @case.AddParty(client.Id, client, 1m, Trivalent.False, Role.RoleNumberClient);
+            @case.Save();
+            return @case;
+        }
+
+        private static FeePolicy NewPolicy(decimal reductionRate, params (Guid employeeId, DateTime start, decimal fee)[] rates)
+        {
+            var policy = new FeePolicy { Name = "Uurtarief " + Guid.NewGuid().ToString("N").Substring(0, 6), Type = FeePolicyType.OneHourFee, ReductionRate = reductionRate };
+            foreach (var rate in rates)
+                policy.AddHourRate(rate.employeeId, rate.start, rate.fee);
+            policy.Save();
+            return policy;
+        }
+
+        [Fact]
+        public void ActivityAndDisbursementOnACaseGetTheRateFactorAndAmountsOfItsFeePolicy()
+        {
+            Employee lawyer = NewLawyer();
+            FeePolicy policy = NewPolicy(0.1m, (Guid.Empty, new DateTime(2025, 1, 1), 200m));
+            var client = new Client { CompanyName = "Drukkerij West", Language = Language.Dutch };
+            Case @case = NewCase(client, policy, lawyer);
+            new ActivityAbbreviation { Code = "zw", Name = "zitting kantonrechter", DefaultFactor = 1.5m }.Save();
+
+            var abbreviations = new ActivityAbbreviationList();
+            abbreviations.ReadAll();
+            ActivityAbbreviation hearing = abbreviations.Single(abbreviation => abbreviation.Code == "zw");
+            var activity = new Activity { CaseId = @case.Id, EmployeeId = lawyer.Id, Date = new DateTime(2025, 3, 3), Duration = 60, Description = hearing.Name, Factor = hearing.DefaultFactor };
+            activity.Save();
+            new Disbursement { CaseId = @case.Id, Date = new DateTime(2025, 3, 4), Amount = 100m, VatPercentage = 0.21m, Description = "griffierecht" }.Save();
+
+            var saved = new Activity(activity.Id);
+            Assert.Equal("zitting kantonrechter", saved.Description);
+            Assert.Equal(90, saved.BillableDuration);
+            Assert.Equal(client.Id, Assert.Single(saved.GetAllPartyRelationships()).Relationship.ClientId);
+            Assert.Equal(policy.Id, FeePolicyCache.Instance.GetFeePolicyByCaseId(saved.CaseId).Id);
+            // 1 h x 200 x 1.5, less 10% reduction.
+            Assert.Equal(270m, FeePolicyCache.Instance.CalculateBillableAmount(policy.Id, saved.EmployeeId, saved.Date, saved.Duration, saved.Factor));
+
+            Assert.Equal(60, ActivityLogic.GetTotalDuration(new ActivityFilter { CaseId = @case.Id, RateType = RateType.HourlyRate }));
+            Assert.Equal(100m, DisbursementLogic.GetTotalAmount(new DisbursementFilter { CaseId = @case.Id }));
+            var toBill = InvoiceLogic.CalculateAmountsToBill(new DateTime(2025, 1, 1), new DateTime(2025, 12, 31), Guid.Empty, Guid.Empty, true, RetainerSettlement.NoSettlement, client.Id);
+            // (270 + 100) with 21% VAT.
+            Assert.Equal(447.70m, decimal.Round(Assert.Single(toBill).Value, 2));
+        }
+
+        [Fact]
+        public void AmountsToBill_AFixedFeeIsBilledWithTheClientsOtherWorkWhenItsCaseIsNotBilledSeparately()
+        {
+            Employee lawyer = NewLawyer();
+            var client = new Client { CompanyName = "Transport Noord", Language = Language.Dutch };
+            Case hourly = NewCase(client, NewPolicy(0m, (Guid.Empty, new DateTime(2025, 1, 1), 200m)), lawyer);
+            var fixedPrice = new FeePolicy { Name = "Vaste prijs", Type = FeePolicyType.FixedPrice, FixedPrice = 500m };
+            fixedPrice.Save();
+            Case @fixed = NewCase(client, fixedPrice, lawyer);
+            @fixed.ShowForPeriodBilling = true;
+            @fixed.Save();
+            new Activity { CaseId = hourly.Id, EmployeeId = lawyer.Id, Date = new DateTime(2025, 5, 6), Duration = 60, Description = "bespreking" }.Save();
+
+            var toBill = InvoiceLogic.CalculateAmountsToBill(new DateTime(2025, 1, 1), new DateTime(2025, 12, 31), Guid.Empty, Guid.Empty, true, RetainerSettlement.NoSettlement, client.Id);
+
+            // (200 + 500) with 21% VAT, on one line for the client.
+            Assert.Equal(847m, decimal.Round(Assert.Single(toBill).Value, 2));
+        }
+
+        [Fact]
+        public void Validate_AsksAboutMoreThanTenHoursAndAFactorAboveTwo()
+        {
+            Employee lawyer = NewLawyer();
+            Case @case = NewCase(new Client { CompanyName = "Bouw Zuid", Language = Language.Dutch }, NewPolicy(0m), lawyer);
+            var activity = new Activity { CaseId = @case.Id, EmployeeId = lawyer.Id, Date = DateTime.Today, Duration = 600, Factor = 2m, Description = "zitting" };
+            Assert.Equal(DataValidationEnumeration.DataOK, activity.Validate().Validation);
+
+            activity.Duration = 601;
+            Assert.Equal(DataValidationEnumeration.DataWarning, activity.Validate().Validation);
+            activity.Duration = 600;
+            activity.Factor = 2.01m;
+            Assert.Equal(DataValidationEnumeration.DataWarning, activity.Validate().Validation);
+            activity.Factor = -1m;
+            Assert.Equal(DataValidationEnumeration.DataWarning, activity.Validate().Validation);
+        }
+
+        [Fact]
+        public void HourRate_TheLatestThatStartedOnTheDateApplies_TheLawyersOwnOrTheGeneralOne()
+        {
+            Employee lawyer = NewLawyer();
+            Employee other = NewLawyer();
+            FeePolicy policy = NewPolicy(0m,
+                (Guid.Empty, new DateTime(2020, 1, 1), 100m),
+                (lawyer.Id, new DateTime(2022, 1, 1), 150m),
+                (Guid.Empty, new DateTime(2024, 1, 1), 120m));
+
+            Assert.Equal(0m, FeePolicyCache.Instance.GetHourRate(policy.Id, lawyer.Id, new DateTime(2019, 12, 31)));
+            Assert.Equal(100m, FeePolicyCache.Instance.GetHourRate(policy.Id, lawyer.Id, new DateTime(2021, 12, 31)));
+            Assert.Equal(150m, FeePolicyCache.Instance.GetHourRate(policy.Id, lawyer.Id, new DateTime(2022, 1, 1)));
+            Assert.Equal(100m, FeePolicyCache.Instance.GetHourRate(policy.Id, other.Id, new DateTime(2022, 1, 1)));
+            Assert.Equal(120m, FeePolicyCache.Instance.GetHourRate(policy.Id, lawyer.Id, new DateTime(2024, 1, 1)));
+            Assert.Equal(150m, new FeePolicy(policy.Id).GetHourRate(lawyer.Id, new DateTime(2023, 6, 30)).HourFee);
+        }
+
+        [Fact]
+        public void Validate_WarnsAboutTimeOnAnInsolvencyCaseWithoutTimeWritingGroup()
+        {
+            Employee lawyer = NewLawyer();
+            Case @case = NewCase(new Client { CompanyName = "Failliet BV", Language = Language.Dutch }, NewPolicy(0m), lawyer, CaseType.Insolvency);
+            var group = new Tijdschrijfgroep { Number = 101, Name = "Inventarisatie" };
+            group.Save();
+            var activity = new Activity { CaseId = @case.Id, EmployeeId = lawyer.Id, Date = DateTime.Today, Duration = 30, Description = "inventarisatie" };
+            Assert.Equal(DataValidationEnumeration.DataWarning, activity.Validate().Validation);
+
+            activity.TijdschrijfgroepId = group.Id;
+            Assert.Equal(DataValidationEnumeration.DataOK, activity.Validate().Validation);
+        }
+    }
+}
