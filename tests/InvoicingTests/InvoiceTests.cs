@@ -149,5 +149,23 @@ namespace InvoicingTests
             Assert.Equal(240m, invoice.TotalAmount);
             Assert.Equal(new[] { 0.19m, 0.21m }, invoice.GetAllLines().Select(line => line.VatPercentage).OrderBy(vat => vat));
         }
+
+        /// <summary>
+        /// A relative year code ([YY-2000]: years since 2000) keeps its counter when the counters are rebuilt.
+        /// </summary>
+        [Fact]
+        public void RebuiltCountersKeepTheRelativeYearPattern()
+        {
+            Configuration.Instance.SetOfficeSetting("ArchiveNumberPattern", "A[YY-2000]-[NNN]");
+            Case @case = Billing.NewCase(new Client { CompanyName = "Archief Noord" }, 100m);
+            NumberGenerator generator = NumberGenerator.Instance;
+            var date = new DateTime(2021, 8, 2);
+
+            string first = generator.GenerateNewArchiveNumber(date, Guid.Empty, Guid.Empty);
+            Assert.Equal("A21-001", first);
+            Assert.True(generator.ClaimArchiveNumber(first, @case.Id));
+            generator.ResetRegisteredNumbers();
+            Assert.Equal("A21-002", generator.GenerateNewArchiveNumber(date, Guid.Empty, Guid.Empty));
+        }
     }
 }

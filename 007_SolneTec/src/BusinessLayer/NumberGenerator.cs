@@ -519,7 +519,7 @@ namespace SolneTec.BusinessLayer
 			// Each [VAR] becomes one '_' per character to form a LIKE pattern: "[JJJJ]-[NNNN]"
 			// becomes "____-____". An unknown variable measures -1, and new string then throws
 			// ArgumentOutOfRangeException.
-			SqlPattern = Regex.Replace(SqlPattern, @"\[\w+\]", match => new string('_', CalculateVariableLength(match.Value)));
+			SqlPattern = Regex.Replace(SqlPattern, @"\[[^\]]+\]", match => new string('_', CalculateVariableLength(match.Value)));
 
 			var registeredNumbers = new Dictionary<string, int>();
 

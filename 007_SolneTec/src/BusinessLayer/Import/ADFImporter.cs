@@ -40,7 +40,7 @@ namespace SolneTec.BusinessLayer.Import
                             catch (FormatException)
                             {
                                 // Second date format, tried when the compact form fails; a failure
-                                // here aborts the whole import.
+                                // here skips the line.
                                 item.PaymentDate = DateTime.ParseExact(date, "d-M-yyyy", CultureInfo.InvariantCulture);
                             }
 
