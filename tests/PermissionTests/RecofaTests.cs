@@ -192,22 +192,23 @@ namespace PermissionTests
             Assert.Contains(new DateTime(2023, 1, 1), lawyer.GetDatesChangeExperience(new DateTime(2022, 1, 1), new DateTime(2023, 12, 31)));
         }
 
+        /// <summary>
+        /// The end date that keeps a retainer request under a sum is sought up to yesterday, past the end date the
+        /// request had: its periods follow the dates asked (they stayed those of the first end date and threw).
+        /// </summary>
         [Fact]
-        public void ScratchEndDateBySum()
+        public void RetainerEndDateBySumLooksPastTheRequestsEndDate()
         {
-            Case @case = NewBankruptcy("Scratch");
-            Work(@case, _curator, new DateTime(2022, 2, 1), 60);
-            Work(@case, _curator, new DateTime(2022, 6, 1), 60);
-            Work(@case, _curator, new DateTime(2022, 9, 1), 60);
-            var request = new RecofaRetainerRequest { Date = new DateTime(2022, 7, 1), GerealiseerdActief = 5000m, FirstReportNumber = -1, LastReportNumber = -1, BeginDate = new DateTime(2022, 1, 1), EndDate = new DateTime(2022, 3, 31) };
+            Case @case = NewBankruptcy("Drukkerij Noord");
+            foreach (var date in new[] { new DateTime(2022, 2, 1), new DateTime(2022, 6, 1), new DateTime(2022, 9, 1) })
+                Work(@case, _curator, date, 60);
+            var request = new RecofaRetainerRequest { FirstReportNumber = -1, LastReportNumber = -1, BeginDate = new DateTime(2022, 1, 1), EndDate = new DateTime(2022, 3, 31) };
             request.CaseId = @case.Id;
             request.Boedelfactor = 1m;
-            request.Save();
-            request = new RecofaRetainerRequest(request.Id);
-            Console.WriteLine("total " + request.TotalSalary);
-            request.EndDate = new DateTime(2022, 12, 31);
-            Console.WriteLine("total after " + request.TotalSalary);
-            Console.WriteLine("by sum " + request.GetEndDateBySum(600m, false));
+
+            // 229.60 x 1.2 an hour plus 4%: two hours stay under 600, three do not.
+            Assert.Equal(new DateTime(2022, 8, 31), request.GetEndDateBySum(600m, false));
+            Assert.Equal(2 * 229.6m * 1.2m * 1.04m, request.TotalAmountExclVat);
         }
     }
 }

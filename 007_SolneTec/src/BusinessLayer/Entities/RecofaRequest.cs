@@ -99,8 +99,8 @@ namespace SolneTec.BusinessLayer.Entities
                 if (Data.CaseId.Value != value)
                 {
                     Data.CaseId.Value = value;
-                    // A new case invalidates the cached case and totals. Curator, employees and
-                    // periods are not reset, because FillCache only builds them when null.
+                    // A new case invalidates the cached case and totals; FillCache splits the
+                    // employees and periods again.
                     _case = null;
                     _groupTotals = null;
                     FillCache();
@@ -133,8 +133,8 @@ namespace SolneTec.BusinessLayer.Entities
         public virtual DateTime BeginDate
         {
             get { return Data.BeginDate.Value; }
-            // Only the totals are dropped; the cache is rebuilt on the next totals read. _periods
-            // is not rebuilt for the new dates.
+            // Only the totals are dropped; the cache, periods included, is rebuilt on the next
+            // totals read.
             set
             {
                 Data.BeginDate.Value = value;
@@ -473,14 +473,11 @@ namespace SolneTec.BusinessLayer.Entities
         }
 
         /// <summary>
-        /// Runs once. The case employee becomes the curator; everyone else is an insolvency
-        /// employee or a lawyer. Later case changes keep this split.
+        /// The case employee becomes the curator; everyone else is an insolvency employee or a
+        /// lawyer.
         /// </summary>
         private void InitializeEmployees()
         {
-            if (_curator != null)
-                return;
-
             Set<Guid> employeeIds = new Set<Guid>();
 
             Guid curCaseEmployeeId = Case.EmployeeId;
@@ -515,9 +512,6 @@ namespace SolneTec.BusinessLayer.Entities
         /// </summary>
         private void InitializePeriods()
         {
-            if (_periods != null)
-                return;
-            
             DateTime beginDate = BeginDate;
             DateTime endDate = EndDate;
             
