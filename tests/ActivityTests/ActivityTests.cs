@@ -109,6 +109,21 @@ namespace ActivityTests
         }
 
         [Fact]
+        public void AmountsToBill_AddTheTravelCostsOfAnActivityAtTheOfficesRatePerKilometre()
+        {
+            Configuration.Instance.SetOfficeSetting("OfficeTravelingCost", "0.25");
+            Employee lawyer = NewLawyer();
+            var client = new Client { CompanyName = "Veehouderij Oost", Language = Language.Dutch };
+            Case @case = NewCase(client, NewPolicy(0m, (Guid.Empty, new DateTime(2025, 1, 1), 100m)), lawyer);
+            new Activity { CaseId = @case.Id, EmployeeId = lawyer.Id, Date = new DateTime(2025, 7, 1), Duration = 30, Description = "zitting Arnhem", Destination = "Arnhem", Distance = 80 }.Save();
+
+            var toBill = InvoiceLogic.CalculateAmountsToBill(new DateTime(2025, 1, 1), new DateTime(2025, 12, 31), Guid.Empty, Guid.Empty, true, RetainerSettlement.NoSettlement, client.Id);
+
+            // 0.5 h x 100 and 80 km x 0.25, with 21% VAT.
+            Assert.Equal(84.70m, decimal.Round(Assert.Single(toBill).Value, 2));
+        }
+
+        [Fact]
         public void Validate_AsksAboutMoreThanTenHoursAndAFactorAboveTwo()
         {
             Employee lawyer = NewLawyer();

@@ -206,9 +206,9 @@ namespace PermissionTests
             request.CaseId = @case.Id;
             request.Boedelfactor = 1m;
 
-            // 229.60 x 1.2 an hour plus 4%: two hours stay under 600, three do not.
+            // 229.60 x 1.2 an hour plus 4% of 229.60: two hours stay under 600, three do not.
             Assert.Equal(new DateTime(2022, 8, 31), request.GetEndDateBySum(600m, false));
-            Assert.Equal(2 * 229.6m * 1.2m * 1.04m, request.TotalAmountExclVat);
+            Assert.Equal(2 * 229.6m * 1.24m, request.TotalAmountExclVat);
         }
     }
 }

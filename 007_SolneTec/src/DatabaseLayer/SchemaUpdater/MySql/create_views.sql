@@ -93,9 +93,13 @@ SELECT Cases.*, CaseForClient.*, Clients.*, FeePolicies.*, Lawyers.*
   LEFT JOIN Lawyers ON LawyersGUID = CasesDefaultLawyerGUID;
 
 -- Activities that are still to be billed to a client: not deleted or canceled, and the client's
--- share not yet billed (InvoiceLogic: travel costs to bill).
+-- share not yet billed (InvoiceLogic: amounts and travel costs to bill). Only the columns that are
+-- read: the travel costs query joins Activities and Cases again, whose "<Table>IsDeleted=0" join
+-- conditions would be ambiguous with those tables' own columns in the view.
 CREATE OR REPLACE VIEW BillableActivities AS
-SELECT Activities.*, ActivityForClient.*, Clients.*, Cases.*, FeePolicies.*
+SELECT ActivitiesGUID, ActivitiesDate, ActivitiesDuration, ActivitiesRateFactor, ActivitiesSubscriptionFactor,
+       ActivitiesLawyerGUID, ActivityForClientClientGUID, ActivityForClientPercentage, ClientsNoVat,
+       CasesGUID, CasesBillSeparately, CasesDefaultLawyerGUID, CasesCompanyGUID, FeePoliciesGUID, FeePoliciesOfficeCosts
   FROM Activities
   JOIN ActivityForClient ON ActivityForClientActivityGUID = ActivitiesGUID
   JOIN Clients ON ClientsGUID = ActivityForClientClientGUID
@@ -108,7 +112,9 @@ SELECT Activities.*, ActivityForClient.*, Clients.*, Cases.*, FeePolicies.*
 -- Disbursements that are still to be billed to a client, as BillableActivities (InvoiceLogic:
 -- disbursements to bill).
 CREATE OR REPLACE VIEW BillableDisbursements AS
-SELECT Disbursements.*, DisbursementForClient.*, Clients.*, Cases.*
+SELECT DisbursementsGUID, DisbursementsDate, DisbursementsAmount, DisbursementsVatPercentage,
+       DisbursementForClientClientGUID, DisbursementForClientPercentage, ClientsNoVat,
+       CasesGUID, CasesBillSeparately, CasesDefaultLawyerGUID, CasesCompanyGUID
   FROM Disbursements
   JOIN DisbursementForClient ON DisbursementForClientDisbursementGUID = DisbursementsGUID
   JOIN Clients ON ClientsGUID = DisbursementForClientClientGUID
