@@ -103,9 +103,9 @@ public class ExportInvoicesToExactGlobeCsv : ExportInvoicesToAccountingSystem
         int lineNumber = 0;
         foreach (var accountingLine in accountingLines)
         {
-            // Lines with a positive VAT base amount are skipped, so VAT is carried on the revenue
+            // VAT lines (the only ones with a VAT base amount) are skipped, so VAT is carried on the revenue
             // line through the VAT code and VAT amount columns instead.
-            if (accountingLine.VatBaseAmount > 0)
+            if (accountingLine.VatBaseAmount != 0)
             {
                 continue;
             }

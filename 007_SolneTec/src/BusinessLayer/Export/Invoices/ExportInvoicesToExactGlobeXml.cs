@@ -185,7 +185,7 @@ namespace SolneTec.BusinessLayer.Export.Invoices
                     {
                         client = client.Anonimize();
                     }
-                    accountElement.AppendChild(XmlTools.CreateXmlTextElement(doc, "Name", client.FullName));
+                    accountElement.AppendChild(XmlTools.CreateXmlTextElement(doc, "Name", client.IsCompany ? client.CompanyName : client.FormalName));
                 }
                 glTransactionLineElement.AppendChild(accountElement);
             }

@@ -132,9 +132,7 @@ namespace SolneTec.BusinessLayer.Export.Invoices
             // FormatAmount writes the absolute value, so the column carries the sign.
             lineValues.Add(line.Amount < decimal.Zero ? FormatAmount(line.Amount + line.VatAmount) : "");
             lineValues.Add(line.Amount >= decimal.Zero ? FormatAmount(line.Amount + line.VatAmount) : "");
-            // The VAT code is written only when VatAmount is zero or negative; lines with positive
-            // VAT leave it empty.
-            lineValues.Add(line.VatAmount > decimal.Zero ? "" : GetVatCode(invoice, line));
+            lineValues.Add(GetVatCode(invoice, line));
             lineValues.Add(line.IsDebet ? "" : FormatAmount(line.VatAmount));
 
             return lineValues;

@@ -126,7 +126,10 @@ public class ExportInvoicesToYuki : ExportInvoicesToAccountingSystem
 
    private void CreateBatchFile(string batchFileName, IEnumerable<FinalInvoice> batch)
    {
-      var doc = PrepareXmlDocument(batch);
+      // Read back from its text, as YukiService does: the elements take the namespace of the root's xmlns attribute,
+      // which an XmlWriter refuses on an element made without it.
+      var doc = new XmlDocument();
+      doc.LoadXml(PrepareXmlDocument(batch).OuterXml);
 
       XmlTools.SaveAsUtf8(doc, batchFileName);
 

@@ -52,7 +52,7 @@ namespace SolneTec.BusinessLayer.Export.Invoices
             foreach (FinalInvoice finalInvoice in GetInvoiceList())
             {
                 // Invoices without accounting lines add no rows at all.
-                List<AccountingLine> lines = finalInvoice.CreateAccountingLines(true, true, AnonimizeData);
+                List<AccountingLine> lines = finalInvoice.CreateAccountingLines(false, false, AnonimizeData);
 
                 if (lines.Count != 0)
                 {
@@ -74,9 +74,8 @@ namespace SolneTec.BusinessLayer.Export.Invoices
             recordValues.Add(_currency.Iso4217); //CurrencyCode
             recordValues.Add(StringTools.CutStringOnMaxLength(line.Description, 2000)); //Item Desc
             recordValues.Add("1"); //Quantity
-            // Each line is sent as quantity 1 with its total amount as the item price, so the
-            // price carries the whole line amount.
-            recordValues.Add(FormatAmount(line.TotalAmount)); //Item Price
+            // Each line is sent as quantity 1 with its amount excluding VAT as the item price; Zoho adds the tax.
+            recordValues.Add(FormatAmount(line.Amount)); //Item Price
             recordValues.Add("false"); //Is Inclusive Tax
             
             // Dutch VAT types: https://www.zoho.com/us/books/help/item-tax-types.html
