@@ -3,10 +3,10 @@
 set -eu -o pipefail
 cd "$(dirname "$0")/.."
 ROOT=$PWD
-TEST_PROJECTS="${TEST_PROJECTS:-LibraryTests DataAccessTests GuiTests SolneTecTests BusinessLayerTests ModulesTests ExportPrintingTests DialogTests ClientCaseTests AddInTests PaymentImportTests ClientTests PermissionTests ActivityTests}"
+TEST_PROJECTS="${TEST_PROJECTS:-LibraryTests DataAccessTests GuiTests SolneTecTests BusinessLayerTests ModulesTests ExportPrintingTests DialogTests ClientCaseTests AddInTests PaymentImportTests ClientTests PermissionTests ActivityTests MailTests}"
 
 need=""
-for p in mono-devel libgdiplus xvfb xauth mariadb-server fonts-dejavu-core; do
+for p in mono-devel libgdiplus xvfb xauth mariadb-server fonts-dejavu-core python3-aiosmtpd; do
   dpkg -s "$p" >/dev/null 2>&1 || need="$need $p"
 done
 if [ -n "$need" ]; then

@@ -102,9 +102,7 @@ namespace SolneTec
                 }
                 else
                 {
-                    // The supported-client list in this message omits Thunderbird, although
-                    // Thunderbird is handled above.
-                    return (false, $"Unknown / unsupported EmailClient '{emailSettings.Client.Name}'. Expected: '{EmailClient.MailKit.Name}', '{EmailClient.MicrosoftNet.Name}' or '{EmailClient.MicrosoftOutlook.Name}'.");
+                    return (false, $"Unknown / unsupported EmailClient '{emailSettings.Client?.Name}'. Expected: '{EmailClient.MailKit.Name}', '{EmailClient.MicrosoftNet.Name}', '{EmailClient.MicrosoftOutlook.Name}' or '{EmailClient.Thunderbird.Name}'.");
                 }
             }
             catch (Exception ex)
@@ -444,7 +442,7 @@ namespace SolneTec
                 // A quick text check avoids parsing the HTML when there are no images.
                 if (bodyText.Contains("<img"))
                 {
-                    var mailDocument = new HtmlDocument();
+                    var mailDocument = new HtmlDocument { OptionEmptyCollection = true };
                     mailDocument.LoadHtml(bodyText);
 
                     var images = mailDocument.DocumentNode.SelectNodes("//img[@src]").ToList();
@@ -508,7 +506,7 @@ namespace SolneTec
             if (!html.Contains(id))
                 return html;
 
-            var mailDocument = new HtmlDocument();
+            var mailDocument = new HtmlDocument { OptionEmptyCollection = true };
             mailDocument.LoadHtml(html);
 
             var buttonNodes = mailDocument.DocumentNode.SelectNodes($"//*[@id='{id}']").ToArray();
@@ -524,7 +522,7 @@ namespace SolneTec
         /// </summary>
         public static string RemovePayOnlineButton(string htmlBody)
         {
-            var mailDocument = new HtmlDocument();
+            var mailDocument = new HtmlDocument { OptionEmptyCollection = true };
             mailDocument.LoadHtml(htmlBody);
 
             foreach (var htmlElement in mailDocument.DocumentNode.SelectNodes("//*[@id='payment-button']").ToArray())

@@ -43,9 +43,9 @@ namespace AccountingExportTests
         /// <summary>
         /// A final invoice made from a concept as the invoicing does: a fee of 100 at 21% VAT and one of 50 at 0%.
         /// </summary>
-        public static FinalInvoice NewInvoice(Client client, string number, DateTime date)
+        public static FinalInvoice NewInvoice(Client client, string number, DateTime date, string introduction = "")
         {
-            var concept = new DebetConceptInvoice { ClientId = client.Id, Date = date };
+            var concept = new DebetConceptInvoice { ClientId = client.Id, Date = date, IntroducingSentence = introduction };
             concept.AddFixedAmount(Guid.Empty, TurnoverType.FixedFee, "Vast honorarium", 100m, 0.21m, 0m);
             concept.AddFixedAmount(Guid.Empty, TurnoverType.FixedFee, "Advies buitenland", 50m, 0m, 0m);
             return Finalize(concept, number);

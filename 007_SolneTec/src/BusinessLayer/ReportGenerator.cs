@@ -32,7 +32,7 @@ namespace SolneTec.BusinessLayer
         /// post text switches, in that order.
         /// </summary>
         private static readonly Regex _mergefieldRegex = new Regex(
-            @"^[\s]*MERGEFIELD[\s]+(?<name>[#\w\+\-]*){1}[\s]*(\\\*[\s]+(?<Format>[\w]*){1})?[\s]*(\\b[\s]+[""]?(?<PreText>[^\\]*){1})?[\s]*(\\f[\s]+[""]?(?<PostText>[^\\]*){1})?",
+            @"^[\s]*MERGEFIELD[\s]+(?<name>[#\w\+\-]*){1}[\s]*(\\\*[\s]+(?<Format>[\w]*){1})?[\s]*(\\b[\s]+[""]?(?<PreText>[^\\""]*){1}[""]?)?[\s]*(\\f[\s]+[""]?(?<PostText>[^\\""]*){1}[""]?)?",
             RegexOptions.IgnoreCase | RegexOptions.ExplicitCapture | RegexOptions.Compiled | RegexOptions.Singleline | RegexOptions.IgnorePatternWhitespace | RegexOptions.CultureInvariant);
 
         /// <summary>

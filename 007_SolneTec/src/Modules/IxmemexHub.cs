@@ -160,7 +160,8 @@ namespace SolneTec.Modules
         {
             var cb = new MySqlConnectionStringBuilder
             {
-                Server = "database.hub.example",
+                // The office setting IxmemexHubServer may point at another hub database server.
+                Server = Configuration.Instance.GetSettingAsString("IxmemexHubServer", "database.hub.example"),
                 Database = "solnetec",
                 UserID = "<hub-database-user-id>",
                 Password = password

@@ -32,7 +32,8 @@ namespace SolneTec.Modules
         {
             get
             {
-                return "https://www.split-online.nl";
+                // The office setting SplitOnlineUrl may point at another Split-Online address.
+                return Configuration.Instance.GetSettingAsString("SplitOnlineUrl", "https://www.split-online.nl").TrimEnd('/');
             }
         }
 

@@ -26,7 +26,8 @@ namespace SolneTec.Modules
 
         static int ExternalServiceId = 3;
 
-        private static string ServiceUrl => "https://tiqexternalapi2.azurewebsites.net";
+        // The office setting TiqTimeUrl may point at another TIQ Time address.
+        private static string ServiceUrl => Configuration.Instance.GetSettingAsString("TiqTimeUrl", "https://tiqexternalapi2.azurewebsites.net").TrimEnd('/');
         private static string ApiUrl => ServiceUrl + "/api";
         private static string AuthLoginUrl => ApiUrl + "/auth/login";
         private static string RefreshTokenUrl => ApiUrl + "/auth/refreshtoken";

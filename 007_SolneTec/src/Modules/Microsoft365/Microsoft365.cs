@@ -20,6 +20,8 @@ namespace SolneTec.Modules.Microsoft365
         private string _applicationId = "<APPLICATION_ID>";
         private string _applicationSecret = "<APPLICATION_SECRET>";
         private string _redirectUrl = "https://hub.example/microsoft";
+        // The office setting Microsoft365LoginUrl may point at another sign-in address.
+        private static string LoginUrl => Configuration.Instance.GetSettingAsString("Microsoft365LoginUrl", "https://login.microsoftonline.com").TrimEnd('/');
 
         public readonly List<string> GraphPermissions = new List<string>()
         {
@@ -104,7 +106,7 @@ namespace SolneTec.Modules.Microsoft365
 
         private void OpenMicrosoftLoginPage()
         {
-            string url = new UriBuilder("https://login.microsoftonline.com/common/oauth2/v2.0/authorize")
+            string url = new UriBuilder(LoginUrl + "/common/oauth2/v2.0/authorize")
             {
                 Query = UriQueryForLogin()
             }.Uri.ToString();
@@ -252,7 +254,7 @@ namespace SolneTec.Modules.Microsoft365
 
         private HttpRequestMessage HttpRequestForRefreshingTokens()
         {
-            return new HttpRequestMessage(HttpMethod.Post, "https://login.microsoftonline.com/common/oauth2/v2.0/token")
+            return new HttpRequestMessage(HttpMethod.Post, LoginUrl + "/common/oauth2/v2.0/token")
             {
                 Content = FormContentForRefreshingTokens
             };
