@@ -10,7 +10,7 @@ namespace WebServices
 {
 	public class MicrosoftLoginStandIn
 	{
-		public const string Prefix = "/microsoft";
+		public const string Prefix = "/microsoftonline";
 
 		private readonly TokenHubStandIn _hub;
 		private readonly Dictionary<string, DateTime> _accessTokens = new Dictionary<string, DateTime>();

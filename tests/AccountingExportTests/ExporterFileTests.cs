@@ -10,6 +10,8 @@ using SolneTec.BusinessLayer.Export;
 using SolneTec.BusinessLayer.Export.Debtors;
 using SolneTec.BusinessLayer.Export.Invoices;
 using SolneTec.Modules.Twinfield;
+using Norlania.Library.DataTypes;
+using SolneTec.DatabaseLayer.Enumerations;
 using Xunit;
 
 namespace AccountingExportTests
@@ -276,6 +278,18 @@ namespace AccountingExportTests
             string[] card = File.ReadAllLines(vcard.FileName);
             Assert.Equal(new[] { "BEGIN:VCARD", "VERSION:2.1" }, card.Take(2));
             Assert.Contains(card, line => line.StartsWith("ORG") && line.Contains("Café Noord"));
+
+            var person = new Client { Surname = "Vries", LastNamePrefix = "de", Initials = "J.", Gender = Gender.Male, BirthDate = new DateTime(1980, 4, 1),
+                                      StreetName = "Kerkstraat", HouseNumber = "7a", PostalCode = "1017 GB", City = "Amsterdam", Country = "NL" };
+            person.Save();
+            var @case = new Case { Name = "De Vries / toevoeging", Number = Guid.NewGuid().ToString("N").Substring(0, 8) };
+            @case.AddParty(person.Id, person, 1m, Trivalent.False, Role.RoleNumberClient);
+            var rvr = new ExportDebtorsToRvR(@case.GetAllPartyRelationships().Single(), LegalAidLawArea.Civilian) { FileName = Path.Combine(folder, "rvr.xml") };
+            rvr.CreateExportFile();
+            Assert.Null(rvr.ErrorMessage);
+            XElement request = XDocument.Load(rvr.FileName).Root.Element("AanvraagToevoegingCiviel");
+            Assert.Equal(new[] { "Man", "1980-04-01", "Vries", "J", "de" }, request.Element("client").Elements().Select(e => e.Value));
+            Assert.Equal(new[] { "NL", "1017GB", "7", "a" }, request.Element("postadres").Elements().Select(e => e.Value));
 
             XElement debtor = XDocument.Parse(new ExportDebtorsToTwinfield(new Session()).PrepareXmlDocument(new[] { _books.Client }).OuterXml).Root.Element("dimension");
             Assert.Equal("DEB", debtor.Element("type").Value);

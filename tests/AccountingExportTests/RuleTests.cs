@@ -10,6 +10,8 @@ using SolneTec.BusinessLayer.Entities;
 using SolneTec.BusinessLayer.Export;
 using SolneTec.BusinessLayer.Export.Debtors;
 using SolneTec.BusinessLayer.Export.Invoices;
+using SolneTec.BusinessLayer;
+using SolneTec.DatabaseLayer.Enumerations;
 using Xunit;
 
 namespace AccountingExportTests
@@ -118,6 +120,44 @@ namespace AccountingExportTests
             (List<string[]> debit, _) = Lines(new ExportInvoicesToZohoBooks(), ',');
 
             Assert.Equal(new[] { "100.00 false 21", "50.00 false 0" }, debit.Select(l => l[8] + " " + l[9] + " " + l[12]).OrderBy(l => l));
+        }
+
+        /// <summary>
+        /// With a company per lawyer, an export for one lawyer holds that lawyer's invoices, booked on the ledgers,
+        /// journal and VAT codes set for that lawyer; an invoice made before, without a lawyer, does not fit the structure.
+        /// </summary>
+        [Fact]
+        public void CompanyPerLawyer_LedgersAndCodesOfTheLawyer()
+        {
+            var lawyer = new Employee { FullName = "Mr. B. Jurist", ShortName = "BJ" };
+            lawyer.Save();
+            var client = new Client { CompanyName = "Notaris Oost", Number = "4004" };
+            client.Save();
+            DateTime june = new DateTime(2026, 6, 1);
+            Books.NewInvoice(client, "2026-0602", june.AddDays(2));
+            Configuration.Instance.SetOfficeSetting(Configuration.OFFICE_STRUCTURE, ((int)Configuration.CompanyStructure.CompanyPerLawyer).ToString());
+            try
+            {
+                foreach (var setting in new[] { (AccountingBook.SalaryVatHigh, "8100"), (AccountingBook.DefaultCashCode, "VK2"), (AccountingBook.VatCodeHigh, "H2") })
+                    Configuration.Instance.SetOfficeSetting(setting.Item1.ConfigurationKey + "_" + lawyer.Id, setting.Item2);
+                var concept = new DebetConceptInvoice { ClientId = client.Id, EmployeeId = lawyer.Id, Date = june.AddDays(1) };
+                concept.AddFixedAmount(Guid.Empty, TurnoverType.FixedFee, "Vast honorarium", 100m, 0.21m, 0m);
+                concept.Save();
+                FinalInvoice invoice = Invoice.CreateFinalInvoice(concept);
+                invoice.Number = "2026-0601";
+                invoice.Save();
+
+                Assert.False(new ExportInvoicesToAFASProfit { StartDate = june, EndDate = june.AddDays(29) }.CheckInvoicesAgainstCompanyStructure());
+                var export = Run(new ExportInvoicesToAFASProfit { EmployeeId = lawyer.Id }, june);
+
+                string[][] lines = File.ReadAllLines(export.FileName).Select(line => line.Split('\t')).ToArray();
+                Assert.All(lines, l => Assert.Equal(new[] { "VK2", "2026-0601" }, new[] { l[0], l[5] }));
+                Assert.Contains(lines, l => l[1] == "8100" && l[9] == "-100.00" && l[10] == "H2");
+            }
+            finally
+            {
+                Configuration.Instance.SetOfficeSetting(Configuration.OFFICE_STRUCTURE, ((int)Configuration.CompanyStructure.OneCompany).ToString());
+            }
         }
 
         private static readonly DateTime January2025 = new DateTime(2025, 1, 1);

@@ -61,6 +61,18 @@ namespace WebModuleTests
         }
 
         [Fact]
+        public void TiqTime_RefusedSignInIsLoggedAsTheDescriptionsThatCouldNotBeRead()
+        {
+            var connector = new TiqTime { UserName = "onbekend@tiq", Password = "fout" };
+
+            Assert.Empty(connector.GetActivityDescriptions());
+
+            string sql = $"SELECT COUNT(*) FROM {_services.Database.Name}.Logs WHERE LogsComponent = 'TiqTime' AND LogsDescription LIKE @p0";
+            Assert.Equal(1L, _services.Database.Raw(sql, "Kan lijst van TIQ Time tijdregelomschrijvingen niet ophalen.%"));
+            Assert.Equal(0L, _services.Database.Raw(sql, "Kan lijst van TIQ Time gebruikers%"));
+        }
+
+        [Fact]
         public void SplitOnline_CalculationIsSentAnonymisedAndListedForItsCase()
         {
             _services.Server.SplitOnline.ApiKeys.Add("split-sleutel");

@@ -1,13 +1,11 @@
 using System;
 using System.Linq;
 using InvoicingTests;
-using Norlania.DataAccess.AbstractClasses;
 using SolneTec.BusinessLayer;
 using SolneTec.BusinessLayer.DTOs.Readers;
 using SolneTec.BusinessLayer.Entities;
 using SolneTec.BusinessLayer.Workers;
 using SolneTec.DatabaseLayer;
-using SolneTec.DatabaseLayer.DataCrud;
 using SolneTec.DatabaseLayer.Enumerations;
 using SolneTec.Modules.Subscriptions;
 using Xunit;
@@ -60,11 +58,11 @@ namespace WebModuleTests
             var client = new Client { CompanyName = "Geheim Advies BV", City = "Zwolle" };
             client.Save();
 
-            new EncryptionWorker().StartEncypt(new ICrud[] { ClientCrud.Instance });
+            new EncryptionWorker().StartEncypt();
             Assert.StartsWith("#encrypted#", (string)Column("Clients", "CompanyName", client.Id));
             Assert.Equal("Geheim Advies BV", new Client(client.Id).CompanyName);
 
-            new EncryptionWorker().StartDecrypt(new ICrud[] { ClientCrud.Instance });
+            new EncryptionWorker().StartDecrypt();
             Assert.Equal(("Geheim Advies BV", "Zwolle"), ((string)Column("Clients", "CompanyName", client.Id), (string)Column("Clients", "City", client.Id)));
         }
 

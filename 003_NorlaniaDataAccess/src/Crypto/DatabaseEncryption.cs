@@ -35,13 +35,14 @@ namespace Norlania.DataAccess.Crypto
 		}
 
 		/// <summary>
-		/// Returns the string unchanged, strings are not encrypted in the database
+		/// Returns the string unchanged, strings are not encrypted in the database, unless encryption is forced
+		/// (the encryption worker).
 		/// </summary>
 		/// <param name="source"></param>
 		/// <returns></returns>
 		public string Encrypt(string source, bool forceEncryption = false)
 		{
-			return source;
+			return forceEncryption ? _stringEncryption.Encrypt(source) : source;
 		}
 
 		/// <summary>

@@ -839,9 +839,10 @@ namespace SolneTec.BusinessLayer
 
                     //Set its relation Id
                     headerReference.Id = headerPartId;
+                    headerReference.Type = HeaderFooterValues.Default;
 
-                    //Insert it
-                    sectionPr.Append(headerReference);
+                    //Insert it; references come first in the section properties
+                    sectionPr.PrependChild(headerReference);
 
                     //Add the content to the header part
                     headerPart.Header = new Header(header.OuterXml);
@@ -885,9 +886,10 @@ namespace SolneTec.BusinessLayer
 
                     //Set its relation Id
                     footerReference.Id = footerPartId;
+                    footerReference.Type = HeaderFooterValues.Default;
 
-                    //Insert it
-                    sectionPr.Append(footerReference);
+                    //Insert it; references come first in the section properties
+                    sectionPr.PrependChild(footerReference);
 
                     //Add the content to the footer part
                     footerPart.Footer = new Footer(footer.OuterXml);
