@@ -2,7 +2,6 @@ using BusinessLayerTests;
 using DialogTests;
 using InvoicingTests;
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -33,11 +32,11 @@ namespace LetterExportTests
             db.Connect();
         }
 
-        private static void Click(NorlaniaGrid grid, string button, bool selectedRowsOnly = false)
+        private static void Click(NorlaniaGrid grid, string button)
         {
             var clicked = (EventHandler<NorlaniaGrid.ExportEventArgs>)typeof(NorlaniaGrid)
                 .GetField(button, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(grid);
-            clicked(grid, new NorlaniaGrid.ExportEventArgs { SelectedRowsOnly = selectedRowsOnly });
+            clicked(grid, new NorlaniaGrid.ExportEventArgs());
         }
 
         [Fact]

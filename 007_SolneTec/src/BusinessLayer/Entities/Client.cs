@@ -1770,7 +1770,7 @@ namespace SolneTec.BusinessLayer.Entities
                     person.Surname = this.Surname;
                     person.FirstName = this.FirstName;
                     person.CallName = this.CallName;
-                    person.SurnamePrefix = this.LastNamePrefix;
+                    person.LastNamePrefix = this.LastNamePrefix;
                     person.Initials = this.Initials;
                     person.Gender = this.Gender;
                     person.ClientId = this.Id;
@@ -1785,7 +1785,7 @@ namespace SolneTec.BusinessLayer.Entities
                     {
                         this.Surname = p.Surname;
                         this.FirstName = p.FirstName;
-                        this.LastNamePrefix = p.SurnamePrefix;
+                        this.LastNamePrefix = p.LastNamePrefix;
                         this.Initials = p.Initials;
                         this.Gender = p.Gender;
                         p.Delete();

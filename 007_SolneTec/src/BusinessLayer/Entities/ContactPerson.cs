@@ -111,7 +111,7 @@ namespace SolneTec.BusinessLayer.Entities
             set { this._data.Initials.Value = value; }
         }
 
-        public string SurnamePrefix
+        public string LastNamePrefix
         {
             get { return this._data.SurnamePrefix.Value.Trim(); }
             set { this._data.SurnamePrefix.Value = value; }
@@ -129,11 +129,6 @@ namespace SolneTec.BusinessLayer.Entities
             set { this._data.BusinessUnit.Value = value; }
         }
 
-        public string LastNamePrefix
-        {
-            get { return this.SurnamePrefix; }
-        }
-
         public string FullName
         {
             get
@@ -142,10 +137,10 @@ namespace SolneTec.BusinessLayer.Entities
                     return this.LastName;
 
                 string name = this.FirstName.Length > 0 ? this.FirstName + " " : this.Initials + " ";
-                if (this.SurnamePrefix.Length > 0)
+                if (this.LastNamePrefix.Length > 0)
                 {
-                    name += this.SurnamePrefix;
-                    if (!this.SurnamePrefix.EndsWith("'"))
+                    name += this.LastNamePrefix;
+                    if (!this.LastNamePrefix.EndsWith("'"))
                         name += " ";
                 }
                 return name + this.Surname;
@@ -193,8 +188,8 @@ namespace SolneTec.BusinessLayer.Entities
                     name += ", " + this.CallName;
                 else if (this.Initials.Length > 0)
                     name += ", " + this.Initials;
-                if (this.SurnamePrefix.Length > 0)
-                    name += " " + this.SurnamePrefix;
+                if (this.LastNamePrefix.Length > 0)
+                    name += " " + this.LastNamePrefix;
                 if (!string.IsNullOrWhiteSpace(this.BusinessUnit))
                     name += " (" + this.BusinessUnit + ")";
                 return name;
