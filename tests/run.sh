@@ -3,7 +3,7 @@
 set -eu -o pipefail
 cd "$(dirname "$0")/.."
 ROOT=$PWD
-TEST_PROJECTS="${TEST_PROJECTS:-LibraryTests DataAccessTests GuiTests SolneTecTests BusinessLayerTests ModulesTests ExportPrintingTests DialogTests ClientCaseTests AddInTests PaymentImportTests ClientTests PermissionTests ActivityTests MailTests AccountingExportTests}"
+TEST_PROJECTS="${TEST_PROJECTS:-LibraryTests DataAccessTests GuiTests SolneTecTests BusinessLayerTests ModulesTests ExportPrintingTests DialogTests ClientCaseTests AddInTests PaymentImportTests ClientTests PermissionTests ActivityTests MailTests AccountingExportTests LetterExportTests}"
 
 need=""
 for p in mono-devel libgdiplus xvfb xauth mariadb-server fonts-dejavu-core python3-aiosmtpd; do
@@ -12,6 +12,9 @@ done
 if [ -n "$need" ]; then
   apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $need >/dev/null
 fi
+# The stand-in printer needs a CUPS scheduler alone, without its recommended drivers.
+dpkg -s cups-daemon cups-client >/dev/null 2>&1 \
+  || { apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq --no-install-recommends cups-daemon cups-client >/dev/null; }
 
 # A private MariaDB server on 127.0.0.1:3306 for the tests.
 D=${IXMEMEX_DB_DIR:-/tmp/ixmemex-mariadb}
@@ -24,6 +27,10 @@ fi
 mysql --socket="$D/sock" -uroot -e "CREATE USER IF NOT EXISTS 'ixmemex'@'127.0.0.1' IDENTIFIED BY 'ixmemex'; GRANT ALL ON *.* TO 'ixmemex'@'127.0.0.1' WITH GRANT OPTION;"
 export IXMEMEX_TEST_MYSQL="Server=127.0.0.1;Port=3306;Uid=ixmemex;Pwd=ixmemex"
 export MONO_IOMAP=all
+
+# The stand-in printer (a private CUPS queue) for the print jobs.
+bash stubs/StandInPrinter/start.sh
+export CUPS_SERVER=/tmp/ixmemex-cups/cups.sock
 
 dlls=""
 for t in $TEST_PROJECTS; do

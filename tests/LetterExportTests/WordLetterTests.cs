@@ -60,6 +60,15 @@ namespace LetterExportTests
         }
 
 
+        /// <summary>
+        /// The document is one the Open XML schema accepts (what Word needs to open it).
+        /// </summary>
+        private static void AssertValid(WordprocessingDocument doc)
+        {
+            string errors = string.Join("\n", new OpenXmlValidator().Validate(doc).Select(error => error.Description + " " + error.Path?.XPath));
+            Assert.True(errors.Length == 0, errors);
+        }
+
         [Fact]
         public void Letter_FillsBodyAndHeaderFromTheVariablesWithTheSignature()
         {
@@ -88,7 +97,10 @@ namespace LetterExportTests
                              body.Elements<Paragraph>().Select(p => p.InnerText));
                 Assert.Empty(body.Descendants<SimpleField>());
                 Assert.Empty(body.Descendants<FieldChar>());
+                // The complex field's value keeps the field's styling (bold).
+                Assert.NotNull(body.Elements<Paragraph>().ElementAt(3).Elements<Run>().Single().RunProperties.Bold);
                 Assert.Equal("Jansen / Huurgeschil", letter.MainDocumentPart.HeaderParts.Single().Header.InnerText);
+                AssertValid(letter);
 
                 var properties = letter.CustomFilePropertiesPart.Properties.Elements<CustomDocumentProperty>().ToDictionary(p => p.Name.Value, p => p.InnerText);
                 Assert.Equal("2026-0042", properties["MatterCode"]);
@@ -145,15 +157,17 @@ namespace LetterExportTests
         }
 
         /// <summary>
-        /// Two filled letters, each with its own header, joined into one document that the Open XML schema accepts.
+        /// Filled letters, each with its own header, joined into one document that the Open XML schema accepts;
+        /// the signatures of the later ones show in the joined one.
         /// </summary>
         [Fact]
         public void CombinedLetters_AreOneValidDocument()
         {
             var letters = new List<CombineTemplate>();
-            foreach (string name in new[] { "Jansen", "Visser" })
+            foreach (string name in new[] { "Jansen", "Visser", "Bakker" })
             {
-                MemoryStream template = Docx(Simple(" MERGEFIELD kop "), Simple(" MERGEFIELD naam "), Line("Met vriendelijke groet"));
+                // Only the later letters are signed: their pictures point at image parts of their own package.
+                MemoryStream template = Docx(Simple(" MERGEFIELD kop "), name != "Jansen", Simple(" MERGEFIELD naam "), Line("Met vriendelijke groet"));
                 var letter = new MemoryStream();
                 using (WordprocessingDocument filled = Fill("Brief.docx", template, Values("kop", "Kop " + name, "naam", name)))
                     filled.Clone(letter).Dispose();
@@ -165,11 +179,15 @@ namespace LetterExportTests
 
             using (var doc = WordprocessingDocument.Open(new MemoryStream(combined), false))
             {
-                Assert.Equal(new[] { "Jansen", "Met vriendelijke groet", "Visser", "Met vriendelijke groet" },
+                var blips = doc.MainDocumentPart.Document.Body.Descendants<DocumentFormat.OpenXml.Drawing.Blip>().ToList();
+                Assert.Equal(2, blips.Count);
+                foreach (var blip in blips)
+                    using (var signature = new System.Drawing.Bitmap(((ImagePart)doc.MainDocumentPart.GetPartById(blip.Embed)).GetStream()))
+                        Assert.Equal(400, signature.Width);
+                Assert.Equal(new[] { "Jansen", "Met vriendelijke groet", "Visser", "Met vriendelijke groet", "", "Bakker", "Met vriendelijke groet", "" },
                              doc.MainDocumentPart.Document.Body.Elements<Paragraph>().Select(p => p.InnerText));
                 Assert.Contains("Kop Visser", doc.MainDocumentPart.HeaderParts.Select(part => part.Header.InnerText));
-                string errors = string.Join("\n", new OpenXmlValidator().Validate(doc).Select(error => error.Description + " " + error.Path?.XPath));
-                Assert.True(errors.Length == 0, errors);
+                AssertValid(doc);
             }
         }
     }

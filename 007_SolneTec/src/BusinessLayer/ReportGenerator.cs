@@ -419,7 +419,7 @@ namespace SolneTec.BusinessLayer
             }
 
             // We cant replace while we iterate over the collection so store our replacements
-            Dictionary<Run, Run[]> toReplace = new Dictionary<Run, Run[]>();
+            Dictionary<SimpleField, Run[]> toReplace = new Dictionary<SimpleField, Run[]>();
 
             for (int i = 0; i < runs.Length; i++)
             {
@@ -486,29 +486,25 @@ namespace SolneTec.BusinessLayer
                 // We have the fieldcontents now so we can start replacing....
                 if (!string.IsNullOrEmpty(instructions) && instructions.Contains("MERGEFIELD"))
                 {
-                    // Create a new run with our merge field
-                    Run newRun = new Run();
-                    // We want to keep the styling....
-                    if (runProperties != null)
-                    {
-                        // clone it 
-                        newRun.AppendChild<OpenXmlElement>(runProperties.CloneNode(true));
-                    }
-
-                    // Create the simplefield
+                    // Create the simplefield; it takes the place of the field's runs in the paragraph
                     SimpleField simpleField = new SimpleField();
                     simpleField.Instruction = instructions;
 
-                    //Finally append to the run
-                    newRun.AppendChild<SimpleField>(simpleField);
+                    // We want to keep the styling: a run inside the field holds it, and the filled
+                    // text takes it from there
+                    if (runProperties != null)
+                    {
+                        // clone it 
+                        simpleField.AppendChild(new Run(runProperties.CloneNode(true)));
+                    }
 
                     // Store for replacement....
-                    toReplace.Add(newRun, runsForField.ToArray());
+                    toReplace.Add(simpleField, runsForField.ToArray());
                 }
             } // for run in runs
 
             // Do the replacements
-            foreach (KeyValuePair<Run, Run[]> kvp in toReplace)
+            foreach (KeyValuePair<SimpleField, Run[]> kvp in toReplace)
             {
                 // Get the parent first
                 kvp.Value[0].Parent.ReplaceChild<Run>(kvp.Key, kvp.Value[0]);
@@ -641,6 +637,15 @@ namespace SolneTec.BusinessLayer
                         // Read the stream and remove and store the headers and footers
                         WordprocessingDocument doc = RemoveHeadersAndFooters(WordprocessingDocument.Open(documents[i].Content, true), listHeaders, listFooters);
 
+                        // Pictures point at image parts of their own document: copy those into the base
+                        foreach (DocumentFormat.OpenXml.Drawing.Blip blip in doc.MainDocumentPart.Document.Body.Descendants<DocumentFormat.OpenXml.Drawing.Blip>().Where(blip => blip.Embed != null))
+                        {
+                            ImagePart image = (ImagePart)doc.MainDocumentPart.GetPartById(blip.Embed);
+                            ImagePart copy = docCombined.MainDocumentPart.AddImagePart(image.ContentType);
+                            copy.FeedData(image.GetStream());
+                            blip.Embed = docCombined.MainDocumentPart.GetIdOfPart(copy);
+                        }
+
                         //Get the Body of the document
                         XElement firstBody = XElement.Parse(doc.MainDocumentPart.Document.Body.OuterXml);
 
@@ -701,6 +706,12 @@ namespace SolneTec.BusinessLayer
 
                     //Update the body of the Base document
                     docCombined.MainDocumentPart.Document.Body = new Body(xBody.ToString());
+                    // Each document numbered its drawings from 1; the ids must be unique in the combined one
+                    uint drawingId = 1;
+                    foreach (DocumentFormat.OpenXml.Drawing.Wordprocessing.DocProperties drawing in docCombined.MainDocumentPart.Document.Body.Descendants<DocumentFormat.OpenXml.Drawing.Wordprocessing.DocProperties>())
+                    {
+                        drawing.Id = drawingId++;
+                    }
 
                     AddHeaders(docCombined, listHeaders);
                     AddFooters(docCombined, listFooters);

@@ -4,3 +4,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("SolneTecTests")]
 [assembly: InternalsVisibleTo("BusinessLayerTests")]
 [assembly: InternalsVisibleTo("ExportPrintingTests")]
+[assembly: InternalsVisibleTo("InvoicingTests")]
