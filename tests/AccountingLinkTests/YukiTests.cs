@@ -43,7 +43,7 @@ namespace AccountingLinkTests
             using (var windows = new Windows())
             {
                 link.UploadInvoice(invoice);
-                Assert.Empty(windows.Shown.Select(w => w + new FinalInvoice(invoice.Id).LastYukiErrorMessage));
+                if (windows.Shown.Any()) throw new Exception(new FinalInvoice(invoice.Id).LastYukiErrorMessage);
             }
 
             var sent = _services.Yuki.Invoices.Single(i => i.Reference == invoice.Number);

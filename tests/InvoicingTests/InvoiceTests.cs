@@ -4,6 +4,7 @@ using Norlania.Library.DataStructure;
 using Norlania.Library.DataTypes;
 using SolneTec.BusinessLayer;
 using SolneTec.BusinessLayer.Entities;
+using SolneTec.BusinessLayer.Export.Invoices;
 using SolneTec.DatabaseLayer.Enumerations;
 using BusinessLayerTests;
 using Xunit;
@@ -148,6 +149,12 @@ namespace InvoicingTests
 
             Assert.Equal(240m, invoice.TotalAmount);
             Assert.Equal(new[] { 0.19m, 0.21m }, invoice.GetAllLines().Select(line => line.VatPercentage).OrderBy(vat => vat));
+            var lines = invoice.CreateAccountingLines(false, true, false);
+            Assert.True(lines[0].IsDebet);
+            Assert.Equal(AccountingBook.Debtors.ConfigurationKey, lines[0].Book.ConfigurationKey);
+            Assert.Equal(invoice.TotalAmount, lines[0].Amount);
+            Assert.Equal(19m, lines.Single(line => line.Book.ConfigurationKey == AccountingBook.VatOldHighPayable.ConfigurationKey).Amount);
+            Assert.Equal(21m, lines.Single(line => line.Book.ConfigurationKey == AccountingBook.VatHighPayable.ConfigurationKey).Amount);
         }
 
         /// <summary>
