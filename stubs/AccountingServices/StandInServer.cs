@@ -18,6 +18,8 @@ namespace AccountingServices
 		public int Status = 200;
 		public string ContentType = "text/xml; charset=utf-8";
 		public string Body = "";
+		/// <summary>A binary answer, sent instead of Body when set.</summary>
+		public byte[] Bytes;
 		public string Location;
 	}
 
@@ -29,11 +31,13 @@ namespace AccountingServices
 		public NameValueCollection Query;
 		public NameValueCollection Headers;
 		public string Body;
+		/// <summary>The raw body (Body is its text).</summary>
+		public byte[] Bytes;
 
 		public NameValueCollection Form => HttpUtility.ParseQueryString(Body ?? "");
 	}
 
-	public sealed class StandInServer : IDisposable
+	public class StandInServer : IDisposable
 	{
 		private readonly HttpListener _listener = new HttpListener();
 
@@ -79,23 +83,24 @@ namespace AccountingServices
 			Reply reply;
 			try
 			{
+				var raw = new MemoryStream();
+				context.Request.InputStream.CopyTo(raw);
 				var request = new Request
 				{
+					Bytes = raw.ToArray(),
 					Method = context.Request.HttpMethod,
 					Path = context.Request.Url.AbsolutePath,
 					Query = context.Request.QueryString,
 					Headers = context.Request.Headers,
-					Body = new StreamReader(context.Request.InputStream, context.Request.ContentEncoding ?? Encoding.UTF8).ReadToEnd()
+					Body = (context.Request.ContentEncoding ?? Encoding.UTF8).GetString(raw.ToArray())
 				};
-				System.IO.File.AppendAllText("/tmp/j20-standin.log", request.Body + "\n");//DEBUG
 				reply = Route(request);
 			}
 			catch (Exception e)
 			{
 				reply = Soap.Fault(e.Message);
 			}
-			System.IO.File.AppendAllText("/tmp/j20-standin.log", context.Request.Url + "\n" + reply.Status + " " + reply.Body + "\n\n");//DEBUG
-			byte[] bytes = Encoding.UTF8.GetBytes(reply.Body ?? "");
+			byte[] bytes = reply.Bytes ?? Encoding.UTF8.GetBytes(reply.Body ?? "");
 			context.Response.StatusCode = reply.Status;
 			context.Response.ContentType = reply.ContentType;
 			if (reply.Location != null)
@@ -105,7 +110,7 @@ namespace AccountingServices
 			context.Response.Close();
 		}
 
-		private Reply Route(Request request)
+		protected virtual Reply Route(Request request)
 		{
 			string path = request.Path.ToLowerInvariant();
 			if (path.StartsWith("/webservices/processxml.asmx") || path.StartsWith("/auth/"))

@@ -124,7 +124,7 @@ namespace WebModuleTests
             {
                 connection.Open();
                 // The hub's database stand-in; its user's password is the one IxmemexHub derives from the key "AB-12".
-                var script = new MySqlCommand(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "IxmemexHub.sql")), connection);
+                var script = new MySqlCommand(File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(WebServices.WebServicesServer).Assembly.Location), "IxmemexHub.sql")), connection);
                 script.Parameters.AddWithValue("@password", "abx12");
                 script.ExecuteNonQuery();
                 new MySqlCommand("REPLACE INTO solnetec.Secrets VALUES ('Ixmemex', 'hub-geheim-1')", connection).ExecuteNonQuery();
