@@ -3,7 +3,7 @@
 set -eu -o pipefail
 cd "$(dirname "$0")/.."
 ROOT=$PWD
-TEST_PROJECTS="${TEST_PROJECTS:-LibraryTests DataAccessTests GuiTests SolneTecTests BusinessLayerTests ModulesTests ExportPrintingTests DialogTests ClientCaseTests AddInTests PaymentImportTests ClientTests PermissionTests ActivityTests MailTests AccountingExportTests LetterExportTests InvoicingTests WebModuleTests}"
+TEST_PROJECTS="${TEST_PROJECTS:-LibraryTests DataAccessTests GuiTests SolneTecTests BusinessLayerTests ModulesTests ExportPrintingTests DialogTests ClientCaseTests AddInTests PaymentImportTests ClientTests PermissionTests ActivityTests MailTests AccountingExportTests LetterExportTests InvoicingTests WebModuleTests AccountingLinkTests}"
 
 need=""
 for p in mono-devel libgdiplus xvfb xauth mariadb-server fonts-dejavu-core python3-aiosmtpd; do

@@ -8,7 +8,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
-using System.Web;
 
 namespace AccountingServices
 {
@@ -34,7 +33,20 @@ namespace AccountingServices
 		/// <summary>The raw body (Body is its text).</summary>
 		public byte[] Bytes;
 
-		public NameValueCollection Form => HttpUtility.ParseQueryString(Body ?? "");
+		/// <summary>The fields of a form post (application/x-www-form-urlencoded).</summary>
+		public NameValueCollection Form
+		{
+			get
+			{
+				var form = new NameValueCollection();
+				foreach (string pair in (Body ?? "").Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
+				{
+					string[] parts = pair.Split(new[] { '=' }, 2);
+					form.Add(Uri.UnescapeDataString(parts[0].Replace('+', ' ')), parts.Length > 1 ? Uri.UnescapeDataString(parts[1].Replace('+', ' ')) : "");
+				}
+				return form;
+			}
+		}
 	}
 
 	public class StandInServer : IDisposable

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using ConfigurationManager = System.Configuration.ConfigurationManager;
+using ConfigurationUserLevel = System.Configuration.ConfigurationUserLevel;
+using ExeConfigurationFileMap = System.Configuration.ExeConfigurationFileMap;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -46,10 +48,19 @@ namespace AccountingLinkTests
             foreach (XElement endpoint in config.Descendants("endpoint"))
                 endpoint.SetAttributeValue("address", url + new Uri((string)endpoint.Attribute("address")).AbsolutePath);
             config.Save(path);
+            ReadConfigFile();
+        }
+
+        /// <summary>
+        /// Has the clients read the config file as it is now. Mono's RefreshSection does nothing: its cached
+        /// configuration is replaced by the file.
+        /// </summary>
+        private static void ReadConfigFile()
+        {
             ConfigurationManager.RefreshSection("system.serviceModel/client");
-            // Mono's RefreshSection does nothing: dropping its cached configuration has it read the file again.
             object system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static)?.GetValue(null);
-            system?.GetType().GetField("cfg", BindingFlags.NonPublic | BindingFlags.Instance)?.SetValue(system, null);
+            system?.GetType().GetField("cfg", BindingFlags.NonPublic | BindingFlags.Instance)?.SetValue(system,
+                ConfigurationManager.OpenMappedExeConfiguration(new ExeConfigurationFileMap { ExeConfigFilename = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile }, ConfigurationUserLevel.None));
         }
 
         public void Dispose()

@@ -43,7 +43,7 @@ namespace AccountingLinkTests
             using (var windows = new Windows())
             {
                 link.UploadInvoice(invoice);
-                if (windows.Shown.Any()) throw new Exception(new FinalInvoice(invoice.Id).LastYukiErrorMessage);
+                Assert.Empty(windows.Shown);
             }
 
             var sent = _services.Yuki.Invoices.Single(i => i.Reference == invoice.Number);
@@ -67,7 +67,11 @@ namespace AccountingLinkTests
         {
             FinalInvoice invoice = Invoices.New(new Client { CompanyName = "Bakkerij Terug", Number = "5002", City = "Utrecht", Country = "NL" });
             AbstractAccountingService link = AbstractAccountingService.GetAccountingService(invoice.SenderId);
-            link.UploadInvoice(invoice);
+            using (var windows = new Windows())
+            {
+                link.UploadInvoice(invoice);
+                Assert.Empty(windows.Shown);
+            }
             _services.Yuki.Pay(invoice.Number, 100m);
             link.DownloadPayments();
             new Payment { InvoiceId = invoice.Id, Date = DateTime.Today, Amount = 20m, Type = PaymentType.PaymentExactDate, IsVisibleOnInvoice = true }.Save();
