@@ -22,6 +22,7 @@ namespace SolneTec.DatabaseLayer.SchemaUpdater
 				// The creation script has to run before UpdateSchema, because the updates are
 				// applied on top of the tables it creates.
 				DataCommandFactory.Instance.ExecuteStream(GetEmbeddedCreateDb());
+				DatabaseUpdater.RefreshAllViews();
 				DatabaseUpdater.UpdateSchema(form);
 				AddDefaultValues();
 			}

@@ -225,7 +225,7 @@ namespace SolneTec.DatabaseLayer.SchemaUpdater
             }
         }
 
-        private static void RefreshAllViews()
+        internal static void RefreshAllViews()
         {
             string fileName = string.Empty;
             if (DataCommandFactory.Instance.IsMicrosoftSQL)

@@ -1,5 +1,5 @@
--- Recreates the views after a schema update (DatabaseUpdater.RefreshAllViews); the same views are
--- in create_db.sql.
+-- The views: made after create_db.sql on a new database, and again after a schema update
+-- (DatabaseUpdater.RefreshAllViews).
 
 -- Views that the data layer reads as tables. Each one exposes the prefixed columns of the tables
 -- it joins unchanged, so the Crud classes of those tables can read a row of the view. The views
