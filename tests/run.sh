@@ -38,9 +38,23 @@ for t in $TEST_PROJECTS; do
   dlls="$dlls $ROOT/artifacts/bin/$t/debug/$t.dll"
 done
 
+# Each test assembly runs in its own Mono process, bounded in time. Mono at times aborts while it unloads a test's
+# app domain after the tests have run; such a run (killed by a signal, or timed out) is repeated once. MERP crash
+# reporting, which can hang after such an abort, is off.
+export MONO_DEBUG=no-gdb-backtrace MONO_CRASH_NOFILE=1
+: >"$ROOT/artifacts/test.log"
+rc=0
 set +e
-xvfb-run -a mono "$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" $dlls -noshadow | tee "$ROOT/artifacts/test.log"
-rc=${PIPESTATUS[0]}
+for dll in $dlls; do
+  for try in 1 2; do
+    timeout -k 10 600 xvfb-run -a mono "$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" "$dll" -noshadow >"$ROOT/artifacts/one.log" 2>&1
+    r=$?
+    cat "$ROOT/artifacts/one.log"
+    [ "$r" -lt 124 ] && break
+  done
+  cat "$ROOT/artifacts/one.log" >>"$ROOT/artifacts/test.log"
+  [ "$r" -ne 0 ] && rc=$r
+done
 set -e
 total=$( (grep -oE "Total: +[0-9]+" "$ROOT/artifacts/test.log" || true) | awk '{s+=$2} END {print s+0}')
 failed=$( (grep -oE "(Errors|Failed): +[0-9]+" "$ROOT/artifacts/test.log" || true) | awk '{s+=$2} END {print s+0}')
