@@ -47,7 +47,7 @@ rc=0
 set +e
 for dll in $dlls; do
   for try in 1 2; do
-    timeout -k 10 600 xvfb-run -a mono "$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" "$dll" -noshadow >"$ROOT/artifacts/one.log" 2>&1
+    timeout -k 10 300 xvfb-run -a mono "$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" "$dll" -noshadow >"$ROOT/artifacts/one.log" 2>&1
     r=$?
     cat "$ROOT/artifacts/one.log"
     [ "$r" -lt 124 ] && break
