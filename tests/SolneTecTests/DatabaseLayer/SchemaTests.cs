@@ -1,9 +1,9 @@
 using BusinessLayerTests;
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
-using Norlania.GUI;
 using MySql.Data.MySqlClient;
 using Norlania.DataAccess.AbstractClasses;
 using Norlania.DataAccess.DataCommands;
@@ -25,7 +25,7 @@ namespace SolneTecTests.DatabaseLayer
     }
 
     /// <summary>
-    /// Issue 10: the schema made and seeded on an empty MariaDB database by the client's own path.
+    /// Issue 10: the schema made and seeded on an empty MariaDB database by the client's own start.
     /// </summary>
     [Collection("Schema")]
     public class SchemaTests
@@ -42,39 +42,19 @@ namespace SolneTecTests.DatabaseLayer
             }
         }
 
-        /// <summary>
-        /// As IxmemexClient's Program.UpdateDatabase.
-        /// </summary>
-        private static void UpdateDatabase()
-        {
-            if (Tools.IsDatabaseEmpty())
-            {
-                CreateInitialEmptyDatabase.CreateObjectsInExistingDatabase();
-            }
-            var form = new OnTopProgressMessage();
-            try
-            {
-                form.Show();
-                DatabaseUpdater.UpdateSchema(form);
-                DatabaseUpdater.UpdateValues(form);
-            }
-            finally
-            {
-                form.Close();
-            }
-        }
-
         [Fact]
         public void Empty_database_gets_schema_and_seed_and_a_second_run_changes_nothing()
         {
             string name = "schematest" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string config = Path.Combine(Path.GetTempPath(), name + ".xml");
             Raw("CREATE DATABASE " + name);
             try
             {
                 DataCommandFactory.Instance.SetMySqlConnectionString(Server + ";Database=" + name);
                 Assert.True(Tools.IsDatabaseEmpty());
+                File.WriteAllText(config, "<AppConfig><mysqlconnectionstring>" + Server + ";Database=" + name + "</mysqlconnectionstring></AppConfig>");
 
-                UpdateDatabase();
+                IxmemexClient.Program.Main(new[] { "/config", config });
 
                 string seeded = "SELECT CONCAT_WS('|', (SELECT COUNT(*) FROM {0}.Version), (SELECT GROUP_CONCAT(RolesNumber, RolesName, RolesCode ORDER BY RolesNumber) FROM {0}.Roles),"
                     + " (SELECT GROUP_CONCAT(ActivityAbbreviationsAbbreviation ORDER BY 1) FROM {0}.ActivityAbbreviations), (SELECT COUNT(*) FROM {0}.DisbursementAbbreviations),"
@@ -88,7 +68,7 @@ namespace SolneTecTests.DatabaseLayer
 
                 // The next day's start runs UpdateValues again.
                 Configuration.Instance.SetOfficeSetting("LastUpdateTime", new DateTime(2000, 1, 1));
-                UpdateDatabase();
+                IxmemexClient.Program.Main(new[] { "/config", config });
 
                 Assert.NotEqual(new DateTime(2000, 1, 1), Configuration.Instance.GetSettingAsDateTime("LastUpdateTime", new DateTime(2000, 1, 1)));
                 Assert.Equal(before, Raw(string.Format(seeded, name)));
@@ -96,6 +76,7 @@ namespace SolneTecTests.DatabaseLayer
             finally
             {
                 Raw("DROP DATABASE " + name);
+                File.Delete(config);
             }
         }
     }
