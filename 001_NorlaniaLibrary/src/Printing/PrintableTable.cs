@@ -197,13 +197,10 @@ namespace Norlania.Library.Printing
                   float pxyTwo = graphics.PxyFromCmy(cmyTop + rowCmyWithSpace);
                   float pxxOne = graphics.PxxFromCmx(cmxLeft);
                   float pxxTwo = graphics.PxxFromCmx(cmxLeft + cmxCellWidth);
-                  if ((border & Border.Above) > 0)
+                  if ((border & (Border.Above | Border.Dubbletop)) > 0)
                      graphics.DrawLine(Pens.Black, pxxOne, pxyOne, pxxTwo, pxyOne);
                   if ((border & Border.Dubbletop) > 0)
-                  {
-                     graphics.DrawLine(Pens.Black, pxxOne, pxyOne, pxxTwo, pxyOne);
                      graphics.DrawLine(Pens.Black, pxxOne, pxyOne + graphics.PxyFromCmy(0.05f), pxxTwo, pxyOne + graphics.PxyFromCmy(0.05f));
-                  }
                   if ((border & Border.Below) > 0)
                      graphics.DrawLine(Pens.Black, pxxOne, pxyTwo, pxxTwo, pxyTwo);
                   if ((border & Border.Left) > 0)
