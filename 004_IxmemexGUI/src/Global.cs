@@ -8,13 +8,6 @@ namespace Ixmemex.GUI
 	public class Dpi
 	{
 		/// <summary>
-		/// Retrieves the specified display device context (DC) for a window. 
-		/// </summary>
-		/// <param name="hWnd">A handle to the window whose DC is to be retrieved. If this value is NULL, GetWindowDC retrieves the DC for the entire screen.</param>
-		[System.Runtime.InteropServices.DllImport("user32.dll")]
-		private static extern System.IntPtr GetWindowDC(System.IntPtr hWnd);
-
-		/// <summary>
 		/// Singleton instance of the Dpi class.
 		/// </summary>
 		public static readonly Dpi Instance = new Dpi();

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 namespace Norlania.GUI
@@ -33,9 +32,6 @@ namespace Norlania.GUI
         protected readonly int _y50;
         protected readonly int _y100;
         protected readonly int _y600;
-
-        [DllImport("user32.dll")]
-        protected static extern IntPtr GetWindowDC(IntPtr hWnd);
 
         protected bool _initialized = false;
 

@@ -58,12 +58,6 @@ namespace Norlania.GUI
       ResetLabelAndMenuCheck();
     }
 
-    [System.Runtime.InteropServices.DllImport("user32.dll")]
-    protected static extern IntPtr GetWindowDC(IntPtr hWnd);
-
-    [System.Runtime.InteropServices.DllImport("user32.dll")]
-    private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
-
     void OnLabelClick(object sender, EventArgs e)
     {
       OnClick(e);
