@@ -383,12 +383,8 @@ namespace SolneTec
 
         private static MailAddressCollection CopyOf(MailAddressCollection addresses)
         {
-            if (addresses == null)
-                return null;
-
             var copy = new MailAddressCollection();
-            foreach (var address in addresses)
-                copy.Add(address);
+            copy.AddCollection(addresses);
             return copy;
         }
 

@@ -929,11 +929,8 @@ namespace SolneTec.BusinessLayer
 			variableName = CanonicalVariableName(variableName);
 
 			if (variableName.Equals("JJJJ")) return 4;
-			if (variableName.Equals("YYYY")) return 4;
 			if (variableName.Equals("JJ")) return 2;
-			if (variableName.Equals("YY")) return 2;
 			if (variableName.Equals("K")) return 1;
-			if (variableName.Equals("Q")) return 1;
 			if (variableName.Equals("MM")) return 2;
 			if (variableName.Equals("WW")) return 2;
 			if (variableName.Equals("DD")) return 2;

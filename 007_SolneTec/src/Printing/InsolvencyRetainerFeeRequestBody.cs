@@ -129,7 +129,7 @@ namespace SolneTec.Printing {
             AddRow(table, I.T("totaal voorschot inclusief btw"), NorlaniaToStringConverter.MoneyToPrintableString(_currentPeriodSalary * (1 + Vat.GetDefaultRate(_currentPeriod.StartDate))));
             result.Add(table);
             if (_currentPeriod == GetLastPeriod()) {
-                if (_retainerRequest.Disbursements.Count > 0 && _pageType != PageEnumeration.DisbursementsPage) {
+                if (_retainerRequest.Disbursements.Count > 0) {
                     _pageType = PageEnumeration.DisbursementsPage;
                     return true;
                 }

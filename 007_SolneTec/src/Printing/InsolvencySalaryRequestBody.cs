@@ -195,7 +195,7 @@ namespace SolneTec.Printing
             if (_currentPeriod == GetLastPeriod())
             {
                 // Disbursements come before activities.
-                if (_salaryRequest.Disbursements.Count > 0 && _pageType != PageEnumeration.DisbursementsPage)
+                if (_salaryRequest.Disbursements.Count > 0)
                 {
                     _pageType = PageEnumeration.DisbursementsPage;
                     return true;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Norlania.Library.DataTypes;
 
 namespace SolneTec.DatabaseLayer.Enumerations
@@ -61,7 +62,7 @@ namespace SolneTec.DatabaseLayer.Enumerations
             return GetByDbValue(value, GetAll(), Undefined);
         }
 
-        public bool IsSubscription => this == MonthlySubscription || this == QuarterlySubscription || this == YearlySubscription;
+        public bool IsSubscription => Subscriptions.Contains(this);
 
         /// <summary>
         /// Activities are billed by the hour: an hour fee or a complete policy.
