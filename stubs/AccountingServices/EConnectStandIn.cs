@@ -31,19 +31,18 @@ namespace AccountingServices
 		internal Reply Handle(Request request)
 		{
 			XElement call = Soap.Body(request.Body);
-			XElement body = call;
 			lock (_lock)
 			{
 				switch (call.Name.LocalName)
 				{
 					case "Login":
-						if ((string)body.Element(E + "ConsumerKey") != ConsumerKey || (string)body.Element(E + "ConsumerSecret") != ConsumerSecret)
+						if ((string)call.Element(E + "ConsumerKey") != ConsumerKey || (string)call.Element(E + "ConsumerSecret") != ConsumerSecret)
 							return Soap.Fault("Onbekende consumer key of secret.");
 						string token = Guid.NewGuid().ToString("N");
 						_tokens.Add(token);
 						return Soap.Answer(new XElement(E + "LoginResponse", new XElement(E + "SecurityToken", token)));
 					case "GetAdvisedInvoiceRecipientId":
-						string advised = body.Element(E + "ReferenceIdSet")?.Elements().Select(e => e.Value).FirstOrDefault(Parties.Contains);
+						string advised = call.Element(E + "ReferenceIdSet")?.Elements().Select(e => e.Value).FirstOrDefault(Parties.Contains);
 						return Soap.Answer(new XElement(E + "GetAdvisedInvoiceRecipientIdResponse", new XElement(E + "ReferenceId", advised)));
 				}
 				XElement authentication = Soap.Header(request.Body, E + "Authentication");
@@ -55,12 +54,12 @@ namespace AccountingServices
 						var document = new Document
 						{
 							ExternalId = Guid.NewGuid().ToString("N"),
-							To = (string)body.Element(E + "To")?.Element(E + "ReferenceId"),
-							EmailAddress = (string)body.Element(E + "To")?.Element(E + "EmailAddress"),
-							Subject = (string)body.Element(E + "Subject"),
-							TemplateId = (string)body.Element(E + "TemplateId"),
-							Via = (string)body.Element(E + "Via")?.Element(E + "ReferenceId"),
-							Payload = body.Element(E + "Payload")?.Elements().FirstOrDefault()
+							To = (string)call.Element(E + "To")?.Element(E + "ReferenceId"),
+							EmailAddress = (string)call.Element(E + "To")?.Element(E + "EmailAddress"),
+							Subject = (string)call.Element(E + "Subject"),
+							TemplateId = (string)call.Element(E + "TemplateId"),
+							Via = (string)call.Element(E + "Via")?.Element(E + "ReferenceId"),
+							Payload = call.Element(E + "Payload")?.Elements().FirstOrDefault()
 						};
 						if (!AccountParties.Any(p => p.ReferenceId == document.Via))
 							return Soap.Fault("Onbekende afzender " + document.Via + ".");
@@ -68,7 +67,7 @@ namespace AccountingServices
 						Documents.Add(document);
 						return Soap.Answer(new XElement(E + "SendDocumentResponse", new XElement(E + "ExternalId", document.ExternalId)));
 					case "GetOutboxDocumentStatus":
-						Document sent = Documents.FirstOrDefault(d => d.ExternalId == (string)body.Element(E + "ExternalId"));
+						Document sent = Documents.FirstOrDefault(d => d.ExternalId == (string)call.Element(E + "ExternalId"));
 						if (sent == null)
 							return Soap.Fault("Document niet gevonden.");
 						return Soap.Answer(new XElement(E + "GetOutboxDocumentStatusResponse", new XElement(E + "Details", new XElement(E + "Name", sent.Status))));
@@ -76,7 +75,7 @@ namespace AccountingServices
 						return Soap.Answer(new XElement(E + "GetAccountPartiesReponse", new XElement(E + "Results",
 							AccountParties.Select(p => new XElement(E + "PartyAccountDetails", new XElement(E + "EConnectPartyId", p.ReferenceId), new XElement(E + "Name", p.Name))))));
 					case "GetParty":
-						if (!Parties.Contains((string)body.Element(E + "ReferenceId")))
+						if (!Parties.Contains((string)call.Element(E + "ReferenceId")))
 							return Soap.Fault("Partij niet gevonden.");
 						return Soap.Answer(new XElement(E + "GetPartyResponse", new XElement(E + "Details")));
 					default:

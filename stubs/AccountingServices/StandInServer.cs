@@ -97,14 +97,15 @@ namespace AccountingServices
 			{
 				var raw = new MemoryStream();
 				context.Request.InputStream.CopyTo(raw);
+				byte[] body = raw.ToArray();
 				var request = new Request
 				{
-					Bytes = raw.ToArray(),
+					Bytes = body,
 					Method = context.Request.HttpMethod,
 					Path = context.Request.Url.AbsolutePath,
 					Query = context.Request.QueryString,
 					Headers = context.Request.Headers,
-					Body = (context.Request.ContentEncoding ?? Encoding.UTF8).GetString(raw.ToArray())
+					Body = (context.Request.ContentEncoding ?? Encoding.UTF8).GetString(body)
 				};
 				reply = Route(request);
 			}

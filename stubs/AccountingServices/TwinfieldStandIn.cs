@@ -79,10 +79,10 @@ namespace AccountingServices
 			}
 			if (path.EndsWith("/connect/token"))
 			{
+				var form = request.Form;
 				lock (_lock)
 				{
-					string refreshToken = request.Form["refresh_token"];
-					if (request.Form["grant_type"] != "refresh_token" || !_refreshTokens.Remove(refreshToken ?? ""))
+					if (form["grant_type"] != "refresh_token" || !_refreshTokens.Remove(form["refresh_token"] ?? ""))
 						return new Reply { Status = 400, ContentType = "application/json", Body = "{\"error\":\"invalid_grant\"}" };
 				}
 				var tokens = SignIn();

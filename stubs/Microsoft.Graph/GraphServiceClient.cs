@@ -81,10 +81,16 @@ namespace Microsoft.Graph
 			return response;
 		}
 
-		internal async Task<T> SendJsonAsync<T>(HttpMethod method, string url, object body)
+		internal Task<T> SendJsonAsync<T>(HttpMethod method, string url, object body)
 		{
 			HttpContent content = body == null ? null
 				: new StringContent(JsonConvert.SerializeObject(body, JsonSettings), Encoding.UTF8, "application/json");
+			return SendForJsonAsync<T>(method, url, content);
+		}
+
+		/// <summary>Sends the content and reads the JSON answer.</summary>
+		internal async Task<T> SendForJsonAsync<T>(HttpMethod method, string url, HttpContent content)
+		{
 			using (HttpResponseMessage response = await SendAsync(method, url, content).ConfigureAwait(false))
 			{
 				string json = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
@@ -421,15 +427,11 @@ namespace Microsoft.Graph
 		}
 
 		/// <summary>PUT: writes the stream as the file's content, making the file if needed.</summary>
-		public async Task<T> PutAsync<T>(Stream content)
+		public Task<T> PutAsync<T>(Stream content)
 		{
 			StreamContent body = new StreamContent(content);
 			body.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/octet-stream");
-			using (HttpResponseMessage response = await _url.Client.SendAsync(HttpMethod.Put, _url.Url, body).ConfigureAwait(false))
-			{
-				string json = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-				return string.IsNullOrWhiteSpace(json) ? default(T) : JsonConvert.DeserializeObject<T>(json, GraphServiceClient.JsonSettings);
-			}
+			return _url.Client.SendForJsonAsync<T>(HttpMethod.Put, _url.Url, body);
 		}
 
 		/// <summary>The file's content (Graph's download redirect is followed).</summary>

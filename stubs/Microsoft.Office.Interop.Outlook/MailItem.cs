@@ -206,13 +206,19 @@ namespace Microsoft.Office.Interop.Outlook
 		{
 			foreach (MailboxAddress mailbox in addresses.Mailboxes)
 			{
-				Recipients.Items.Add(new Recipient
-				{
-					Name = string.IsNullOrEmpty(mailbox.Name) ? mailbox.Address : mailbox.Name,
-					Address = mailbox.Address,
-					Type = (int)type
-				});
+				AddRecipient(mailbox.Name, mailbox.Address, type);
 			}
+		}
+
+		/// <summary>A recipient read from a message; without a display name its address is its name.</summary>
+		private void AddRecipient(string name, string address, OlMailRecipientType type)
+		{
+			Recipients.Items.Add(new Recipient
+			{
+				Name = string.IsNullOrEmpty(name) ? address : name,
+				Address = address,
+				Type = (int)type
+			});
 		}
 
 		private void ReadMsg()
@@ -232,12 +238,7 @@ namespace Microsoft.Office.Interop.Outlook
 					OlMailRecipientType type = recipient.Type == MsgReader.Outlook.RecipientType.Cc ? OlMailRecipientType.olCC
 						: recipient.Type == MsgReader.Outlook.RecipientType.Bcc ? OlMailRecipientType.olBCC
 						: OlMailRecipientType.olTo;
-					Recipients.Items.Add(new Recipient
-					{
-						Name = string.IsNullOrEmpty(recipient.DisplayName) ? recipient.Email : recipient.DisplayName,
-						Address = recipient.Email,
-						Type = (int)type
-					});
+					AddRecipient(recipient.DisplayName, recipient.Email, type);
 				}
 				foreach (object attachment in message.Attachments)
 				{

@@ -104,7 +104,7 @@ namespace WebServices
 				action = rest == "root/children" ? "children" : "";
 			}
 			string full = Path.Combine(driveFolder, itemPath.Replace('/', Path.DirectorySeparatorChar));
-			bool exists = File.Exists(full) || Directory.Exists(full);
+			bool exists = Exists(driveFolder, itemPath);
 
 			if (request.Method == "PUT" && action == "content")
 			{

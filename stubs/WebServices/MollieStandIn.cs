@@ -29,7 +29,7 @@ namespace WebServices
 			{
 				if (path.StartsWith("/pay/"))
 				{
-					JObject link = PaymentLinks.FirstOrDefault(l => (string)l["id"] == path.Substring("/pay/".Length));
+					JObject link = PaymentLink(path.Substring("/pay/".Length));
 					return link == null
 						? new Reply { Status = 404, ContentType = "text/plain", Body = "Betaallink niet gevonden." }
 						: new Reply { ContentType = "text/html; charset=utf-8", Body = "<html><body>" + link["description"] + ": EUR " + link.SelectToken("amount.value") + " - niet betaald</body></html>" };
@@ -58,12 +58,14 @@ namespace WebServices
 				}
 				if (request.Method == "GET" && path.StartsWith("/v2/payment-links/"))
 				{
-					JObject link = PaymentLinks.FirstOrDefault(l => (string)l["id"] == path.Substring("/v2/payment-links/".Length));
+					JObject link = PaymentLink(path.Substring("/v2/payment-links/".Length));
 					return link == null ? Error(404, "Not Found", "No payment link exists with token " + path) : Json(200, link);
 				}
 				return Error(404, "Not Found", "The resource does not exist: " + path);
 			}
 		}
+
+		private JObject PaymentLink(string id) => PaymentLinks.FirstOrDefault(l => (string)l["id"] == id);
 
 		private static Reply Json(int status, JObject body) => new Reply { Status = status, ContentType = "application/hal+json", Body = body.ToString() };
 
