@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using IxmemexOutlookAddIn;
 using IxmemexOutlookAddIn.SaveEmailGui;
@@ -82,17 +81,6 @@ namespace AddInTests
             parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(AllControls(c)));
 
         /// <summary>
-        /// The text of the open message box (Mono keeps it in a field of its form); null when none is open.
-        /// </summary>
-        private static string MessageBoxText()
-        {
-            Form box = System.Windows.Forms.Application.OpenForms.Cast<Form>().LastOrDefault(f => f.GetType().Name.Contains("MessageBox"));
-            return box?.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)
-                      .Where(f => f.FieldType == typeof(string)).Select(f => (string)f.GetValue(box))
-                      .Where(s => !string.IsNullOrEmpty(s)).OrderByDescending(s => s.Length).First();
-        }
-
-        /// <summary>
         /// Opens the save window as the ribbon button does behind its checks, runs the steps, and
         /// returns the texts of the message boxes the steps answered.
         /// </summary>
@@ -107,13 +95,12 @@ namespace AddInTests
 
         private static Func<bool> Answer(DialogResult answer) => () =>
         {
-            string text = MessageBoxText();
-            if (text == null)
+            Form box = Ui.OpenMessageBox();
+            if (box == null)
                 return false;
-            _messages.Add(text);
-            Form box = System.Windows.Forms.Application.OpenForms.Cast<Form>().Last(f => f.GetType().Name.Contains("MessageBox"));
+            _messages.Add(Ui.MessageBoxText(box));
             // Mono's message box names its buttons after the answers, and sets no DialogResult on Yes.
-            Button button = AllControls(box).OfType<Button>().FirstOrDefault(b => b.Text == answer.ToString());
+            Button button = Ui.FindButton(box, answer.ToString());
             if (button != null)
                 button.PerformClick();
             else
@@ -133,8 +120,7 @@ namespace AddInTests
         public void SaveButton_FollowsTheSelectionAndRefusesWithoutTheDocumentModule()
         {
             string config = Path.Combine(_dir, "config.xml");
-            File.WriteAllText(config, "<AppConfig><mysqlconnectionstring>" + Environment.GetEnvironmentVariable("IXMEMEX_TEST_MYSQL")
-                                      + ";Database=" + _db.Name + "</mysqlconnectionstring></AppConfig>");
+            _db.WriteConfigFile(config);
             SolneTec.LocalConfig.Instance.ConfigFile = config;
             Configuration.Instance.SetOfficeSetting("ModuleDocumentManagement", true);
             var outlook = new Microsoft.Office.Interop.Outlook.Application();

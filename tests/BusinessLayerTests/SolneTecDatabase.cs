@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using MySql.Data.MySqlClient;
 using Norlania.DataAccess.DataCommands;
 using SolneTec.DatabaseLayer.SchemaUpdater;
@@ -26,7 +27,17 @@ namespace BusinessLayerTests
         /// </summary>
         public void Connect()
         {
-            DataCommandFactory.Instance.SetMySqlConnectionString(Server + ";Database=" + Name);
+            DataCommandFactory.Instance.SetMySqlConnectionString(ConnectionString);
+        }
+
+        public string ConnectionString => Server + ";Database=" + Name;
+
+        /// <summary>
+        /// A config file (LocalConfig's format) of the program that points at this database.
+        /// </summary>
+        public void WriteConfigFile(string file)
+        {
+            File.WriteAllText(file, "<AppConfig><mysqlconnectionstring>" + ConnectionString + "</mysqlconnectionstring></AppConfig>");
         }
 
         public object Raw(string sql, params object[] values)

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Security.Cryptography;
 using System.Security.Cryptography.Xml;
 using System.Windows.Forms;
@@ -29,8 +28,7 @@ namespace ClientTests
             _db = db;
             db.Connect();
             _config = Path.Combine(Path.GetTempPath(), db.Name + ".xml");
-            File.WriteAllText(_config, "<AppConfig><mysqlconnectionstring>" + Environment.GetEnvironmentVariable("IXMEMEX_TEST_MYSQL")
-                + ";Database=" + db.Name + "</mysqlconnectionstring></AppConfig>");
+            db.WriteConfigFile(_config);
         }
 
         private Guid NewCaseWithDefaultEmployee()
@@ -53,8 +51,8 @@ namespace ClientTests
             string text = null;
             using (new Ui(() =>
                    {
-                       Form box = Application.OpenForms.Cast<Form>().Last(form => form.GetType().Name.Contains("MessageBox"));
-                       text = (string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box);
+                       Form box = Ui.OpenMessageBox();
+                       text = Ui.MessageBoxText(box);
                        box.Close();
                    }))
             {

@@ -28,17 +28,7 @@ namespace DialogTests
 
             using (var form = new Form())
             using (var grid = new ActivityAbbreviationGrid { Dock = DockStyle.Fill })
-            using (new Ui(
-                       () =>
-                       {
-                           Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(open => open.Text == "Save As");
-                           if (dialog == null)
-                               return false;
-                           dialog.Controls.OfType<ComboBox>().Single(box => box.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
-                           Ui.FindButton(dialog, "Save").PerformClick();
-                           return true;
-                       },
-                       () => Ui.CloseMessageBox()))
+            using (new Ui(Ui.SaveAs(file), () => Ui.CloseMessageBox()))
             {
                 form.Controls.Add(grid);
                 form.Show();

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -84,14 +85,38 @@ namespace DialogTests
             ?? parent.Controls.Cast<Control>().Select(child => FindButton(child, text)).FirstOrDefault(button => button != null);
 
         /// <summary>
+        /// The open message box; null when none is open.
+        /// </summary>
+        public static Form OpenMessageBox() => Application.OpenForms.Cast<Form>().LastOrDefault(form => form.GetType().Name.Contains("MessageBox"));
+
+        /// <summary>
+        /// The text of a message box (Mono keeps it in a field of its form).
+        /// </summary>
+        public static string MessageBoxText(Form box) =>
+            (string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box);
+
+        /// <summary>
         /// Closes the open message box; false when none is open.
         /// </summary>
         public static bool CloseMessageBox()
         {
-            Form box = Application.OpenForms.Cast<Form>().LastOrDefault(form => form.GetType().Name.Contains("MessageBox"));
+            Form box = OpenMessageBox();
             box?.Close();
             return box != null;
         }
+
+        /// <summary>
+        /// Types the file name into the save dialog and saves; false while the dialog is not open.
+        /// </summary>
+        public static Func<bool> SaveAs(string file) => () =>
+        {
+            Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(open => open.Text == "Save As");
+            if (dialog == null)
+                return false;
+            dialog.Controls.OfType<ComboBox>().Single(box => box.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+            FindButton(dialog, "Save").PerformClick();
+            return true;
+        };
 
         /// <summary>
         /// Lets timers and queued paints run, and fails on an exception raised by one of them.

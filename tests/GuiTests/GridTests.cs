@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using DialogTests;
 using Norlania.GUI;
 using Norlania.Library.Comparers;
 using Xunit;
@@ -75,32 +76,6 @@ namespace GuiTests
             other.LoadColumnsVisibility(saved);
             Assert.True(other.Columns[0].Visible);
             Assert.False(other.Columns[1].Visible);
-        }
-    }
-
-    internal static class Ui
-    {
-        private static readonly List<Exception> _errors = new List<Exception>();
-
-        static Ui()
-        {
-            Application.ThreadException += (sender, e) => _errors.Add(e.Exception);
-        }
-
-        /// <summary>
-        /// Lets timers and queued paints run, and fails on an exception raised by one of them.
-        /// </summary>
-        public static void Pump(int milliseconds)
-        {
-            var end = DateTime.Now.AddMilliseconds(milliseconds);
-            while (DateTime.Now < end)
-            {
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(20);
-            }
-            var errors = _errors.ToList();
-            _errors.Clear();
-            Assert.Empty(errors);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using DialogTests;
 using Norlania.GUI;
 using Norlania.Library;
 using Xunit;

@@ -28,7 +28,7 @@ namespace InvoicingTests
             new DocumentPdfGenerator { Documents = new[] { document }, OutputFile = file }.GeneratePdfFile();
             try
             {
-                return Enumerable.Range(0, PageCount(file)).Select(page => Page(file, page)).ToArray();
+                return Pages(file);
             }
             finally
             {
@@ -36,9 +36,15 @@ namespace InvoicingTests
             }
         }
 
-        public static string Page(string file, int index)
+        /// <summary>
+        /// The text of each page of a PDF file.
+        /// </summary>
+        public static string[] Pages(string file) => PdfReader.Open(file, PdfDocumentOpenMode.Import).Pages.Cast<PdfPage>().Select(Text).ToArray();
+
+        public static string Page(string file, int index) => Text(PdfReader.Open(file, PdfDocumentOpenMode.Import).Pages[index]);
+
+        private static string Text(PdfPage page)
         {
-            PdfPage page = PdfReader.Open(file, PdfDocumentOpenMode.Import).Pages[index];
             PdfDictionary fonts = page.Resources.Elements.GetDictionary("/Font");
             var maps = new Dictionary<string, Dictionary<int, int>>();
             foreach (string name in fonts.Elements.Keys)

@@ -28,23 +28,10 @@ namespace LetterExportTests
             db.Connect();
         }
 
-        /// <summary>
-        /// Types the file name into the save dialog and saves.
-        /// </summary>
-        internal static Func<bool> SaveAs(string file) => () =>
-        {
-            Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(open => open.Text == "Save As");
-            if (dialog == null)
-                return false;
-            dialog.Controls.OfType<ComboBox>().Single(box => box.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
-            Ui.FindButton(dialog, "Save").PerformClick();
-            return true;
-        };
-
         private static void Export(Action<Control> export, string file)
         {
             using (var form = new Form())
-            using (new Ui(SaveAs(file), () => Ui.CloseMessageBox()))
+            using (new Ui(Ui.SaveAs(file), () => Ui.CloseMessageBox()))
             {
                 form.Show();
                 export(form);

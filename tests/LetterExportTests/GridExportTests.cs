@@ -49,14 +49,14 @@ namespace LetterExportTests
 
             using (var form = new Form())
             using (var grid = new ActivityAbbreviationGrid { Dock = DockStyle.Fill })
-            using (new Ui(ClientExportTests.SaveAs(file), () => Ui.CloseMessageBox()))
+            using (new Ui(Ui.SaveAs(file), () => Ui.CloseMessageBox()))
             {
                 form.Controls.Add(grid);
                 form.Show();
                 Click(grid, "ExportToPdfClicked");
             }
 
-            Assert.Contains("Pleitnota opstellen", string.Concat(Enumerable.Range(0, PdfText.PageCount(file)).Select(page => PdfText.Page(file, page))));
+            Assert.Contains("Pleitnota opstellen", string.Concat(PdfText.Pages(file)));
             File.Delete(file);
         }
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using BusinessLayerTests;
 using DialogTests;
@@ -73,10 +72,10 @@ namespace PaymentImportTests
             import.Filename = file;
             using (new Ui(() =>
                    {
-                       Form box = Application.OpenForms.Cast<Form>().LastOrDefault(form => form.GetType().Name.Contains("MessageBox"));
+                       Form box = Ui.OpenMessageBox();
                        if (box != null)
                        {
-                           texts.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box));
+                           texts.Add(Ui.MessageBoxText(box));
                            box.Close();
                        }
                        return false;

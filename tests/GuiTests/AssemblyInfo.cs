@@ -1,4 +1,0 @@
-using Xunit;
-
-// The controls share static icons and fonts, and WinForms wants one thread at a time.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
