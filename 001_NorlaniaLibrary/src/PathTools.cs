@@ -36,12 +36,14 @@ namespace Norlania.Library
         }
 
         /// <summary>
-        /// Characters that may not stand in a path become '_'; separators and a drive colon stay.
+        /// Characters that may not stand in a path become '_'; separators, a drive colon and the
+        /// colon of a file medium's prefix ("sharepoint:") stay.
         /// </summary>
         public static string ReplaceInvalidPathNameChars(string path)
         {
             char[] invalid = Path.GetInvalidPathChars().Concat(new[] { '*', '?', '"', '<', '>', '|' }).ToArray();
-            return new string(path.Select((c, i) => invalid.Contains(c) || char.IsControl(c) || (c == ':' && i != 1) ? '_' : c).ToArray());
+            int prefixColon = DataTypes.FileMedium.FromLocationString(path).Prefix.Length - 1;
+            return new string(path.Select((c, i) => invalid.Contains(c) || char.IsControl(c) || (c == ':' && i != 1 && i != prefixColon) ? '_' : c).ToArray());
         }
 
         /// <summary>

@@ -157,6 +157,20 @@ namespace LetterExportTests
         }
 
         /// <summary>
+        /// The template is let go after each letter, so a second letter from it can be made in the same run.
+        /// </summary>
+        [Fact]
+        public void TwoLettersFromOneTemplate_AreEachFilled()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".docx");
+            File.WriteAllBytes(path, Docx(null, Simple(" MERGEFIELD naam ")).ToArray());
+            foreach (string name in new[] { "Jansen", "Visser" })
+                using (var letter = WordprocessingDocument.Open(ReportGenerator.GetWordReport(path, Values("naam", name)), false))
+                    Assert.Equal(name, letter.MainDocumentPart.Document.Body.InnerText);
+            File.Delete(path);
+        }
+
+        /// <summary>
         /// Filled letters, each with its own header, joined into one document that the Open XML schema accepts;
         /// the signatures of the later ones show in the joined one.
         /// </summary>

@@ -196,5 +196,28 @@ namespace PaymentImportTests
             // The outgoing entry (a refund) suggests nothing.
             Assert.Empty(links[1].SuggestedInvoiceIds);
         }
+
+        /// <summary>
+        /// A final invoice keeps the numbers of the cases it bills; an entry that names only the case number finds it.
+        /// </summary>
+        [Fact]
+        public void BankImporter_SuggestsTheInvoiceOfTheCaseAnEntryNames()
+        {
+            var client = new Client { CompanyName = "Hoveniersbedrijf De Wit" };
+            client.Save();
+            var @case = new Case { Name = "De Wit / Huur", Number = "2026-0418" };
+            @case.AddParty(client.Id, client, 1m, Norlania.Library.DataTypes.Trivalent.False, Role.RoleNumberClient);
+            @case.Save();
+            var concept = new DebetConceptInvoice { ClientId = client.Id, CaseId = @case.Id, Date = new DateTime(2026, 4, 1) };
+            concept.AddFixedAmount(@case.Id, TurnoverType.FixedFee, "Vast honorarium", 300m, 0.21m, 0m);
+            concept.Save();
+            FinalInvoice invoice = Invoice.CreateFinalInvoice(concept);
+            invoice.Number = "BNK-003";
+            invoice.Save();
+
+            Assert.Equal("2026-0418", new FinalInvoice(invoice.Id).CaseNumbers);
+            TransactionInvoiceLink link = Assert.Single(BankImporter.ReadCamt053FileAndGetSuggestedInvoices(Data("camt053-case.xml")));
+            Assert.Equal(new[] { invoice.Id }, link.SuggestedInvoiceIds);
+        }
     }
 }

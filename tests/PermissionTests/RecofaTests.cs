@@ -120,6 +120,28 @@ namespace PermissionTests
             Assert.Equal(pages.Count, new DocumentPrinter { Documents = new[] { document } }.CreatePrintPreview(30).Count);
         }
 
+        /// <summary>
+        /// The salary of the extra hours is counted once, however often the request is saved.
+        /// </summary>
+        [Fact]
+        public void SalaryRequestKeepsItsSalaryAndTotalOverSaves()
+        {
+            Case @case = NewBankruptcy("Bakkerij Midden");
+            Work(@case, _curator, new DateTime(2020, 5, 4), 120);
+            var request = new RecofaSalaryRequest { BeginDate = new DateTime(2020, 1, 1), EndDate = new DateTime(2020, 12, 31), Date = new DateTime(2021, 1, 4), GerealiseerdActief = 20000m, Retainers = "[]", ExtraHours = 2m };
+            request.CaseId = @case.Id;
+            request.Boedelfactor = 1m;
+            (decimal salary, decimal total) = (request.TotalSalary, request.TotalAmount);
+            Assert.True(request.ExtraSalary > 0m);
+
+            foreach (int save in new[] { 1, 2 })
+            {
+                request.Save();
+                request = new RecofaSalaryRequest(request.Id);
+                Assert.Equal((salary, total), (request.TotalSalary, request.TotalAmount));
+            }
+        }
+
         [Fact]
         public void RetainerRequestOverAReportPrintsItsDisbursementsOnceAndAgain()
         {

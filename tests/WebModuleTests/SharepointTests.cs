@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using SolneTec.BusinessLayer;
+using SolneTec.BusinessLayer.Entities;
 using SolneTec.Modules.Documents;
 using SolneTec.Modules.Microsoft365;
 using SolneTec.Modules.OAuth;
@@ -22,8 +23,10 @@ namespace WebModuleTests
             _services = services;
         }
 
-        [Fact]
-        public void CaseDocumentsOnSharepoint_AreMadeListedReadMovedAndDeleted()
+        /// <summary>
+        /// The office's document library, with the case folders in it; gives its folder in the stand-in.
+        /// </summary>
+        private string Library()
         {
             string drive = Directory.CreateDirectory(Path.Combine(_services.SharepointFolder, "advocaten", "Gedeelde documenten")).FullName;
             _services.SignedInToMicrosoft(DateTime.UtcNow.AddHours(1));
@@ -32,6 +35,13 @@ namespace WebModuleTests
             Configuration.Instance.SetOfficeSetting("LetterCaseBaseFolder", "sharepoint:Dossiers");
             new Sharepoint(new Microsoft365()).StartUpCheck();
             Assert.Equal(GraphStandIn.DriveId("advocaten", "Gedeelde documenten"), Configuration.Instance.GetSettingAsString("Microsoft365DriveId"));
+            return drive;
+        }
+
+        [Fact]
+        public void CaseDocumentsOnSharepoint_AreMadeListedReadMovedAndDeleted()
+        {
+            string drive = Library();
 
             string folder = @"sharepoint:Dossiers\2026\Jansen 001";
             Assert.True(FolderManagement.CreateFolder(folder));
@@ -50,6 +60,26 @@ namespace WebModuleTests
             FolderManagement.DeleteFile("sharepoint:Archief/2026/Jansen 001/brief.txt");
             Assert.Empty(FolderManagement.GetDocuments("sharepoint:Archief/2026/Jansen 001"));
             Assert.Empty(Directory.GetFiles(drive, "*", SearchOption.AllDirectories));
+        }
+
+        [Fact]
+        public void NewCase_GetsItsFolderInTheLibrary()
+        {
+            string drive = Library();
+            Configuration.Instance.SetOfficeSetting(Configuration.LETTER_CASE_FOLDER_TEMPLATE, @"[JJJJ]\[NUMMER] [NAAM]");
+            Configuration.Instance.SetOfficeSetting(Configuration.LETTER_CREATE_NEW_CASE_FOLDER_ON_ENTERING_NEW_CASE, true);
+            try
+            {
+                var matter = new Case { Name = "Huur", Number = "2026-0501" };
+                matter.Save(out var errors);
+
+                Assert.Empty(errors);
+                Assert.True(Directory.Exists(Path.Combine(drive, "Dossiers", DateTime.Now.ToString("yyyy"), "2026-0501 Huur")));
+            }
+            finally
+            {
+                Configuration.Instance.SetOfficeSetting(Configuration.LETTER_CREATE_NEW_CASE_FOLDER_ON_ENTERING_NEW_CASE, false);
+            }
         }
 
         [Fact]

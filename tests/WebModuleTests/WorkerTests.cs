@@ -2,10 +2,13 @@ using System;
 using System.Linq;
 using InvoicingTests;
 using SolneTec.BusinessLayer;
+using SolneTec.BusinessLayer.DTOs;
 using SolneTec.BusinessLayer.DTOs.Readers;
 using SolneTec.BusinessLayer.Entities;
+using SolneTec.BusinessLayer.Entities.Lists;
 using SolneTec.BusinessLayer.Workers;
 using SolneTec.DatabaseLayer;
+using SolneTec.DatabaseLayer.DataFilters;
 using SolneTec.DatabaseLayer.Enumerations;
 using SolneTec.Modules.Subscriptions;
 using Xunit;
@@ -55,12 +58,16 @@ namespace WebModuleTests
         [Fact]
         public void EncryptionWorker_EncryptsAndDecryptsTheStringColumns()
         {
-            var client = new Client { CompanyName = "Geheim Advies BV", City = "Zwolle" };
+            var client = new Client { CompanyName = "Geheim Advies BV", City = "Zwolle", Number = "91001" };
             client.Save();
 
             new EncryptionWorker().StartEncypt();
             Assert.StartsWith("#encrypted#", (string)Column("Clients", "CompanyName", client.Id));
             Assert.Equal("Geheim Advies BV", new Client(client.Id).CompanyName);
+            // The number stays plain, as a save leaves it, so a search by number finds the client.
+            var clients = new ClientList();
+            clients.ReadList(new ClientFilter { Number = "91001" });
+            Assert.Equal(client.Id, Assert.Single(clients).Id);
 
             new EncryptionWorker().StartDecrypt();
             Assert.Equal(("Geheim Advies BV", "Zwolle"), ((string)Column("Clients", "CompanyName", client.Id), (string)Column("Clients", "City", client.Id)));
@@ -93,6 +100,17 @@ namespace WebModuleTests
             Assert.Equal(@case.Number, CasesDtoReader.Read(null).Single(c => c.Id == @case.Id).Number);
             Assert.Contains(ActivityDtoReader.Read(null), a => a.Id == activityId);
             Assert.Contains(ClientDtoReader.Read(), c => c.Id == client.Id);
+        }
+
+        [Fact]
+        public void AgendaDtoReader_ListsADeadlineWithoutAnEmployee()
+        {
+            Case @case = Billing.NewCase(new Client { CompanyName = "Agenda BV" }, 100m);
+            var deadline = new Deadline { CaseId = @case.Id, Date = DateTime.Today, Description = "Termijn conclusie van antwoord", Type = AgendaType.Deadline };
+            deadline.Save();
+
+            AgendaDTO listed = Assert.Single(AgendaDtoReader.Read(null), a => a.Id == deadline.Id);
+            Assert.Equal(@case.Number, listed.CaseNumber);
         }
     }
 }

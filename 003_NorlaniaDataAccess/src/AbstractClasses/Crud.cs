@@ -1021,7 +1021,7 @@ namespace Norlania.DataAccess.AbstractClasses
             // the table prefix. Fields excluded by AbstractColumnValuePair are never touched.
             var stringDatabaseFields = new TData()
                 .DataFields
-                .Where(field => field is DataStringField && !AbstractColumnValuePair.ExcludeFieldFromEncryption(field.DatabaseField))
+                .Where(field => field is DataStringField && !AbstractColumnValuePair.ExcludeFieldFromEncryption(TableName + field.DatabaseField))
                 .Select(field => TableName + field.DatabaseField);
 
             if (!stringDatabaseFields.Any())

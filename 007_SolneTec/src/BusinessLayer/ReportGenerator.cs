@@ -45,9 +45,11 @@ namespace SolneTec.BusinessLayer
             {
                 // Edits are made on an in-memory copy, so the template file itself is never
                 // written.
-                Stream s = FolderManagement.ReadFile(filename);
                 MemoryStream ms = new MemoryStream();
-                s.CopyTo(ms);
+                using (Stream s = FolderManagement.ReadFile(filename))
+                {
+                    s.CopyTo(ms);
+                }
                 ms.Seek(0, SeekOrigin.Begin);
 
                 using (WordprocessingDocument docx = WordprocessingDocument.Open(ms, true))

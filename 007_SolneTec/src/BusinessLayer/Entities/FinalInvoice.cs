@@ -1352,6 +1352,8 @@ namespace SolneTec.BusinessLayer.Entities {
             GenerateInvoiceLines();
             // calculate total
             CalculateTotalAmount();
+            // The numbers of the billed cases, split on spaces by the reminders and the bank matching.
+            CaseNumbers = string.Join(" ", GetAllCaseIds().Select(caseId => new Case(caseId).Number));
 
             Norlania.DataAccess.DataCommands.DataCommandFactory.Instance.CommitTransaction();
         }

@@ -47,7 +47,7 @@ namespace SolneTec.BusinessLayer.Entities
         {
             // Stores the computed totals so that later reads return the saved values and no longer
             // recalculate.
-            Data.TotalSalary.Value = TotalSalary + ExtraSalary;
+            Data.TotalSalary.Value = TotalSalary;
             Data.TotalAmount.Value = TotalAmount;
             
             _crud.Write(Data);

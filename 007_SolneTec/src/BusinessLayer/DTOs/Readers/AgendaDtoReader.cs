@@ -43,14 +43,12 @@ namespace SolneTec.BusinessLayer.DTOs.Readers
                 command.AddField(DeadlineTable + DummyDeadline.Type.DatabaseField);
                 command.AddField(DeadlineTable + DummyDeadline.IsFinished.DatabaseField);
                 command.Where.AddWhere("DeadlinesIsDeleted", false);
-                // This filter on the lawyer table drops deadlines whose left-joined lawyer row is
-                // missing, unless the data layer treats nulls otherwise.
-                command.Where.AddWhere("LawyersIsDeleted", false);
 
                 // Queries in the LEFT JOIN relations shouldn't have WHERE clauses with SQL KEYWORDS like 'AND', 'OR',
                 // 'SELECT', 'FROM' or 'JOIN'. Therefore the where clauses are statically provided here and use the
                 // concatination in the database instead:
                 command.Where.AddWhereOr("CasesIsDeleted=0", "CasesIsDeleted IS NULL");
+                command.Where.AddWhereOr("LawyersIsDeleted=0", "LawyersIsDeleted IS NULL");
                 // The filter is applied after the fixed where clauses and adds to them.
                 if (filter != null)
                 {
