@@ -1,7 +1,9 @@
 using System;
+using System.IO;
 using System.Windows.Forms;
 using System.Xml;
 using Internationalization;
+using Ixmemex.GUI;
 using Ixmemex.GUI.Forms;
 using Norlania.DataAccess.DataCommands;
 using Norlania.GUI;
@@ -80,10 +82,14 @@ namespace IxmemexClient
         private static void AddLicenseFile(string path)
         {
             var doc = new XmlDocument();
-            doc.Load(path);
             try
             {
+                doc.Load(path);
                 LicenseManager.Instance.AddLicenseFile(doc);
+            }
+            catch (Exception exception) when (exception is XmlException || exception is IOException)
+            {
+                MessageBox.Show(I.T("Licentiebestand '{0}' is niet gevonden of is geen geldig XML-bestand.", path), I.T("Licentie"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
             catch (IxmemexException exception)
             {
@@ -92,8 +98,10 @@ namespace IxmemexClient
         }
 
         /// <summary>
-        /// The lawyer is the default employee of the settings. The memo comes with its newlines as
-        /// the two characters \n (GlobalMethods.StartSaveActivity).
+        /// The options prefill the new-activity window, in which the user completes the activity;
+        /// its Save validates it and keeps the window open on a refusal. The lawyer is the default
+        /// employee of the settings. The memo comes with its newlines as the two characters \n
+        /// (GlobalMethods.StartSaveActivity).
         /// </summary>
         private static void SaveNewActivity(IxmemexClientCommandLineArguments arguments)
         {
@@ -114,7 +122,12 @@ namespace IxmemexClient
                 activity.TijdschrijfgroepId = arguments.TijdschrijfgroepId;
             }
 
-            if (!activity.Validate().ShowMessages())
+            var window = new OnePanelForm(new NewActivityPanel(activity))
+            {
+                Caption = I.T("Nieuwe tijdregel"),
+                CaptionColor = Global.ActivityDarkColor
+            };
+            if (window.ShowDialog() != DialogResult.OK)
             {
                 return;
             }

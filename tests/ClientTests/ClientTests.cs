@@ -8,6 +8,7 @@ using System.Xml;
 using BusinessLayerTests;
 using DialogTests;
 using Ixmemex.GUI.Forms;
+using Norlania.GUI;
 using SolneTec.BusinessLayer;
 using SolneTec.BusinessLayer.Entities;
 using Xunit;
@@ -41,7 +42,7 @@ namespace ClientTests
             return @case.Id;
         }
 
-        private long Activities(Guid caseId) => Convert.ToInt64(_db.Raw("SELECT COUNT(*) FROM " + _db.Name + ".Activities WHERE ActivitiesCaseGUID=@p0", caseId.ToString()));
+        private Activity ActivityOf(Guid caseId) => new Activity((Guid)_db.Raw("SELECT ActivitiesGUID FROM " + _db.Name + ".Activities WHERE ActivitiesCaseGUID=@p0", caseId.ToString()));
 
         /// <summary>
         /// Runs Main while a step closes the first message box; gives that box's text.
@@ -61,14 +62,35 @@ namespace ClientTests
             return text;
         }
 
+        private static FlatTextBox Box(Form window, string name) => Ui.Find<FlatTextBox>(window, name);
+
+        /// <summary>
+        /// Picks a case in the window's search box as the user does: types, then leaves the box.
+        /// </summary>
+        private static void ChooseCase(Form window, string typed)
+        {
+            window.ActiveControl = Box(window, "_textCase").TextBox;
+            Box(window, "_textCase").TextBox.Text = typed;
+            window.ActiveControl = Box(window, "_textDescription").TextBox;
+        }
+
+        private static void ClickSave(Form window) => Ui.FindButton(window, "Opslaan").PerformClick();
+
         [Fact]
-        public void NewActivity_EndsAsARowOfTheCaseAndShowsTheHourAlarm()
+        public void NewActivity_WindowTakesTheMissingMinutesAndSavesARowWithTheHourAlarm()
         {
             Guid caseId = NewCaseWithDefaultEmployee();
             new HourAlarm { CaseId = caseId, Hours = 0.25m, Message = "kwartier" }.Save();
 
-            string alarm = null;
+            string caseText = null, alarm = null;
             using (new Ui(() =>
+                   {
+                       OnePanelForm window = Ui.Open<OnePanelForm>();
+                       caseText = Box(window, "_textCase").Text;
+                       Box(window, "_textDuration").TextBox.Text = "25";
+                       ClickSave(window);
+                   },
+                   () =>
                    {
                        HourAlarmForm form = Ui.Open<HourAlarmForm>();
                        alarm = Ui.Find<Label>(form, "_labelMessage").Text;
@@ -76,28 +98,65 @@ namespace ClientTests
                    }))
             {
                 IxmemexClient.Program.Main(new[] { "/config", _config, "/case", caseId.ToString(), "/description", "behandelen e-mail",
-                    "/duration", "25", "/memo", "regel 1\\nregel 2", "/newActivity" });
+                    "/memo", "regel 1\\nregel 2", "/newActivity" });
             }
 
+            Assert.StartsWith("Jansen / Bakker", caseText);
             Assert.EndsWith("kwartier", alarm);
 
-            var activity = new Activity((Guid)_db.Raw("SELECT ActivitiesGUID FROM " + _db.Name + ".Activities WHERE ActivitiesCaseGUID=@p0", caseId.ToString()));
+            Activity activity = ActivityOf(caseId);
             Assert.Equal(25, activity.Duration);
             Assert.Equal("behandelen e-mail", activity.Description);
-            Assert.Equal("regel 1" + Environment.NewLine + "regel 2", activity.Memo);
+            Assert.Equal("regel 1\r\nregel 2", activity.Memo);
             Assert.Equal(DateTime.Today, activity.Date);
-            Assert.NotEqual(Guid.Empty, activity.EmployeeId);
         }
 
         [Fact]
-        public void NewActivity_WithoutDurationIsRefusedWithTheEntitysMessage()
+        public void NewActivity_StopwatchMinutesWithoutCaseOrDescription_WindowStaysOpenUntilTheUserGivesThem()
         {
             Guid caseId = NewCaseWithDefaultEmployee();
+            string number = new Case(caseId).Number;
+            string message = null;
+            bool stillOpen = false;
 
-            string message = MainWithMessageBox("/config", _config, "/case", caseId.ToString(), "/description", "zitting", "/newActivity");
+            using (new Ui(() => ClickSave(Ui.Open<OnePanelForm>()),
+                   () =>
+                   {
+                       Form box = Ui.OpenMessageBox();
+                       message = Ui.MessageBoxText(box);
+                       box.Close();
+                   },
+                   () =>
+                   {
+                       OnePanelForm window = Ui.Open<OnePanelForm>();
+                       stillOpen = window.Visible;
+                       ChooseCase(window, number);
+                       Box(window, "_textDescription").TextBox.Text = "telefoon cliënt";
+                       ClickSave(window);
+                   }))
+            {
+                IxmemexClient.Program.Main(new[] { "/config", _config, "/duration", "7", "/newActivity" });
+            }
 
-            Assert.Contains("U heeft een tijdsduur van 0 minuten of minder opgegeven.", message);
-            Assert.Equal(0, Activities(caseId));
+            Assert.Contains("U heeft geen omschrijving ingevoerd.", message);
+            Assert.Contains("U heeft geen dossier ingevoerd.", message);
+            Assert.True(stillOpen);
+            Activity activity = ActivityOf(caseId);
+            Assert.Equal("telefoon cliënt", activity.Description);
+            Assert.Equal(7, activity.Duration);
+            Assert.Equal(Configuration.Instance.GetSettingAsGUID(Configuration.DEFAULT_EMPLOYEE, Guid.Empty), activity.EmployeeId);
+        }
+
+        [Fact]
+        public void LicenseFile_NotXmlShowsTheLicenceMessageAndStoresNothing()
+        {
+            string file = Path.Combine(Path.GetTempPath(), _db.Name + ".urioslicense");
+            File.WriteAllText(file, "geen licentie");
+
+            string message = MainWithMessageBox("/config", _config, file);
+
+            Assert.Equal("Licentiebestand '" + file + "' is niet gevonden of is geen geldig XML-bestand.", message);
+            Assert.Equal(0L, Convert.ToInt64(_db.Raw("SELECT COUNT(*) FROM " + _db.Name + ".OfficeConfiguration WHERE OfficeConfigurationKey='LicenseFile'")));
         }
 
         [Fact]

@@ -1,5 +1,5 @@
-// Stand-in for the product's stopwatch program IxmemexStopwatch.exe (absent from the first
-// commit), written from its callers: GlobalMethods.StartStopwatch starts it with the options of
+// The product's stopwatch program IxmemexStopwatch.exe, written from its callers (the first
+// commit holds only its options class): GlobalMethods.StartStopwatch starts it with the options of
 // StopwatchCommandLineArguments (/config, /case, /description, /windowmode, /tijdschrijfgroep,
 // /start, /language, /pofile).
 using System;

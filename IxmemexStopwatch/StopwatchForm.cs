@@ -1,7 +1,7 @@
-// Stand-in for the window of the product's stopwatch program (absent from the first commit): a
-// small window with the running time, the description and one start/stop button. Stop hands the
-// counted minutes (rounded up, at least one) with the case, description and time-writing group of
-// the options to the client through GlobalMethods.StartSaveActivity, and closes the window.
+// The window of the product's stopwatch program, written from its callers: a small window with
+// the running time, the description and one start/stop button. Stop hands the counted minutes
+// (rounded up, at least one) with the case, description and time-writing group of the options to
+// the client through GlobalMethods.StartSaveActivity, and closes the window.
 using System;
 using System.Diagnostics;
 using System.Drawing;
