@@ -6,7 +6,7 @@ ROOT=$PWD
 TEST_PROJECTS="${TEST_PROJECTS:-LibraryTests DataAccessTests GuiTests SolneTecTests BusinessLayerTests ModulesTests ExportPrintingTests DialogTests ClientCaseTests AddInTests PaymentImportTests ClientTests PermissionTests ActivityTests MailTests AccountingExportTests LetterExportTests InvoicingTests WebModuleTests AccountingLinkTests}"
 
 need=""
-for p in mono-devel libgdiplus xvfb xauth mariadb-server fonts-dejavu-core python3-aiosmtpd; do
+for p in mono-devel libgdiplus xvfb xauth mariadb-server fonts-dejavu-core fonts-liberation ghostscript python3-aiosmtpd; do
   dpkg -s "$p" >/dev/null 2>&1 || need="$need $p"
 done
 if [ -n "$need" ]; then

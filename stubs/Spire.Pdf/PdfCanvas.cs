@@ -232,39 +232,53 @@ namespace Spire.Pdf.Graphics
 		}
 	}
 
-	/// <summary>A TrueType font made from a System.Drawing font (family, size in points, style),
-	/// with Unicode text, so accented letters and the euro sign come through.</summary>
+	/// <summary>A TrueType font made from a System.Drawing font (family, style, size), with Unicode text, so
+	/// accented letters and the euro sign come through. Norlania.Library lays its pages out with System.Drawing
+	/// on a 100 dpi bitmap (PrintableObject), taking what it measures as pixels of 1/100 inch; the font is
+	/// measured and sized here the same way, so text wraps and lines run in the PDF as in that layout and its
+	/// preview. (Under Mono, libgdiplus sizes a font at 96 dpi whatever the bitmap's resolution, so there a
+	/// 10 pt font is laid out, and drawn here, at 9.6 pt.)</summary>
 	public class PdfTrueTypeFont
 	{
-		private static XGraphics _measureContext;
+		private static readonly System.Drawing.Graphics _layout = CreateLayoutGraphics();
+		private readonly Font _font;
 
 		internal XFont Font { get; }
 
 		public PdfTrueTypeFont(Font font, bool embed)
 		{
 			SystemFontResolver.Register();
+			_font = font;
 			XFontStyleEx style = XFontStyleEx.Regular;
 			if (font.Bold) style |= XFontStyleEx.Bold;
 			if (font.Italic) style |= XFontStyleEx.Italic;
 			if (font.Underline) style |= XFontStyleEx.Underline;
 			if (font.Strikeout) style |= XFontStyleEx.Strikeout;
+			float emSize;
+			lock (_layout)
+			{
+				emSize = font.GetHeight(_layout) * font.FontFamily.GetEmHeight(font.Style) / font.FontFamily.GetLineSpacing(font.Style);
+			}
 			// PDFsharp always embeds (a subset of) a TrueType font, so embed needs no handling.
 			XPdfFontOptions options = new XPdfFontOptions(PdfFontEncoding.Unicode);
-			Font = new XFont(font.FontFamily.Name, font.SizeInPoints, style, options);
+			Font = new XFont(font.FontFamily.Name, emSize * 72f / _layout.DpiY, style, options);
 		}
 
 		/// <summary>Width and line height of the text on one line, in points.</summary>
 		public SizeF MeasureString(string text)
 		{
-			lock (typeof(PdfTrueTypeFont))
+			lock (_layout)
 			{
-				if (_measureContext == null)
-				{
-					_measureContext = XGraphics.CreateMeasureContext(new XSize(2000, 2000), XGraphicsUnit.Point, XPageDirection.Downwards);
-				}
-				XSize size = _measureContext.MeasureString(text ?? string.Empty, Font);
-				return new SizeF((float)size.Width, (float)size.Height);
+				SizeF size = _layout.MeasureString(text ?? string.Empty, _font);
+				return new SizeF(size.Width * 72f / _layout.DpiX, size.Height * 72f / _layout.DpiY);
 			}
+		}
+
+		private static System.Drawing.Graphics CreateLayoutGraphics()
+		{
+			Bitmap bitmap = new Bitmap(100, 100);
+			bitmap.SetResolution(100f, 100f);
+			return System.Drawing.Graphics.FromImage(bitmap);
 		}
 	}
 

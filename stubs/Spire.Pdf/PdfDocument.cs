@@ -4,7 +4,10 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.IO.Compression;
+using System.Linq;
 using PdfSharp.Drawing;
+using PdfSharp.Pdf;
 using PdfSharp.Pdf.IO;
 using Spire.Pdf.Graphics;
 
@@ -39,7 +42,37 @@ namespace Spire.Pdf
 			{
 				page.Canvas.Close();
 			}
-			_document.Save(filename);
+			// PDFsharp leaves the Adler-32 checksum off its Flate streams; they get it before the file is written.
+			MemoryStream written = new MemoryStream();
+			_document.Save(written);
+			PdfSharp.Pdf.PdfDocument complete = PdfReader.Open(written, PdfDocumentOpenMode.Modify);
+			foreach (PdfObject item in complete.Internals.GetAllObjects())
+			{
+				PdfDictionary dictionary = item as PdfDictionary;
+				if (dictionary != null && dictionary.Stream != null && dictionary.Elements.GetName("/Filter") == "/FlateDecode")
+				{
+					dictionary.Stream.Value = WithChecksum(dictionary.Stream.Value);
+				}
+			}
+			complete.Save(filename);
+		}
+
+		/// <summary>The zlib stream with the Adler-32 checksum of its inflated data at its end, where it is missing.</summary>
+		private static byte[] WithChecksum(byte[] zlib)
+		{
+			MemoryStream inflated = new MemoryStream();
+			using (DeflateStream inflater = new DeflateStream(new MemoryStream(zlib, 2, zlib.Length - 2), CompressionMode.Decompress))
+			{
+				inflater.CopyTo(inflated);
+			}
+			uint a = 1, b = 0;
+			foreach (byte x in inflated.ToArray())
+			{
+				a = (a + x) % 65521;
+				b = (b + a) % 65521;
+			}
+			byte[] checksum = { (byte)(b >> 8), (byte)b, (byte)(a >> 8), (byte)a };
+			return zlib.Skip(zlib.Length - 4).SequenceEqual(checksum) ? zlib : zlib.Concat(checksum).ToArray();
 		}
 	}
 

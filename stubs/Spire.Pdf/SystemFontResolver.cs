@@ -1,47 +1,19 @@
-// Part of the Spire.PDF stand-in: a font resolver for PDFsharp 6 over the TrueType files installed
-// on this machine (/usr/share/fonts and the like on Linux, the Fonts folder on Windows), reading
-// each file's family and style from its 'name' table. A family that isn't installed gets a
-// metric-compatible or similar one (Liberation, DejaVu); a missing bold or italic face is simulated.
+// Part of the Spire.PDF stand-in: a font resolver for PDFsharp 6 that asks fontconfig (libfontconfig, as
+// System.Drawing under Mono does) for a family and style, so the PDF gets the very face file that the layout
+// was measured with. A face that PDFsharp cannot embed (not TrueType, e.g. CFF OpenType) gives way to the
+// TrueType face fontconfig finds closest; a missing bold or italic face is simulated.
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
-using System.Text;
+using System.Runtime.InteropServices;
 using PdfSharp.Fonts;
 
 namespace Spire.Pdf
 {
 	internal class SystemFontResolver : IFontResolver
 	{
+		private const string FontConfig = "libfontconfig.so.1";
+		private const int WeightBold = 200;
 		private static readonly object Lock = new object();
-
-		private class Face
-		{
-			public string File;
-			public string Family;
-			public bool Bold;
-			public bool Italic;
-		}
-
-		private static readonly string[][] Substitutes =
-		{
-			new[] { "arial", "helvetica", "calibri", "verdana", "tahoma", "segoe ui", "microsoft sans serif", "sans-serif", "sans serif" },
-			new[] { "times new roman", "times", "georgia", "cambria", "garamond", "book antiqua", "serif" },
-			new[] { "courier new", "courier", "consolas", "lucida console", "monospace" },
-		};
-		private static readonly string[][] SubstituteTargets =
-		{
-			new[] { "liberation sans", "dejavu sans", "freesans" },
-			new[] { "liberation serif", "dejavu serif", "freeserif" },
-			new[] { "liberation mono", "dejavu sans mono", "freemono" },
-		};
-
-		private readonly Dictionary<string, List<Face>> _families;
-
-		private SystemFontResolver(Dictionary<string, List<Face>> families)
-		{
-			_families = families;
-		}
 
 		/// <summary>Sets this resolver for PDFsharp unless one was set already.</summary>
 		internal static void Register()
@@ -50,27 +22,23 @@ namespace Spire.Pdf
 			{
 				if (GlobalFontSettings.FontResolver == null)
 				{
-					GlobalFontSettings.FontResolver = new SystemFontResolver(ScanFonts());
+					GlobalFontSettings.FontResolver = new SystemFontResolver();
 				}
 			}
 		}
 
 		public FontResolverInfo ResolveTypeface(string familyName, bool isBold, bool isItalic)
 		{
-			List<Face> faces = FindFamily(familyName);
-			if (faces == null)
+			lock (Lock)
 			{
-				return null;
+				int weight, slant;
+				string file = Match(familyName, isBold, isItalic, false, out weight, out slant);
+				if (file != null && !IsTrueType(file))
+				{
+					file = Match(familyName, isBold, isItalic, true, out weight, out slant);
+				}
+				return file == null ? null : new FontResolverInfo(file, isBold && weight < WeightBold, isItalic && slant == 0);
 			}
-			Face exact = faces.FirstOrDefault(f => f.Bold == isBold && f.Italic == isItalic);
-			if (exact != null)
-			{
-				return new FontResolverInfo(exact.File);
-			}
-			Face regular = faces.FirstOrDefault(f => !f.Bold && !f.Italic)
-				?? faces.FirstOrDefault(f => f.Bold == isBold)
-				?? faces[0];
-			return new FontResolverInfo(regular.File, isBold && !regular.Bold, isItalic && !regular.Italic);
 		}
 
 		public byte[] GetFont(string faceName)
@@ -78,186 +46,64 @@ namespace Spire.Pdf
 			return File.ReadAllBytes(faceName);
 		}
 
-		private List<Face> FindFamily(string familyName)
+		/// <summary>The file of fontconfig's best match, with its weight and slant.</summary>
+		private static string Match(string family, bool bold, bool italic, bool trueType, out int weight, out int slant)
 		{
-			string name = (familyName ?? string.Empty).Trim().ToLowerInvariant();
-			List<Face> faces;
-			if (_families.TryGetValue(name, out faces))
-			{
-				return faces;
-			}
-			int group = Array.FindIndex(Substitutes, names => names.Contains(name));
-			IEnumerable<string> targets = group >= 0
-				? SubstituteTargets[group].Concat(SubstituteTargets[0])
-				: SubstituteTargets[0].Concat(SubstituteTargets[1]);
-			foreach (string target in targets)
-			{
-				if (_families.TryGetValue(target, out faces))
-				{
-					return faces;
-				}
-			}
-			return _families.Values.FirstOrDefault();
-		}
-
-		private static Dictionary<string, List<Face>> ScanFonts()
-		{
-			List<string> folders = new List<string>
-			{
-				Environment.GetFolderPath(Environment.SpecialFolder.Fonts),
-				"/usr/share/fonts",
-				"/usr/local/share/fonts",
-				Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".fonts"),
-				Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local/share/fonts"),
-			};
-			Dictionary<string, List<Face>> families = new Dictionary<string, List<Face>>();
-			foreach (string folder in folders.Where(f => !string.IsNullOrEmpty(f) && Directory.Exists(f)).Distinct())
-			{
-				foreach (string file in Directory.EnumerateFiles(folder, "*.*", SearchOption.AllDirectories)
-					.Where(f => f.EndsWith(".ttf", StringComparison.OrdinalIgnoreCase)).OrderBy(f => f, StringComparer.Ordinal))
-				{
-					Face face = ReadFace(file);
-					if (face == null)
-					{
-						continue;
-					}
-					List<Face> faces;
-					if (!families.TryGetValue(face.Family, out faces))
-					{
-						faces = new List<Face>();
-						families.Add(face.Family, faces);
-					}
-					if (!faces.Any(f => f.Bold == face.Bold && f.Italic == face.Italic))
-					{
-						faces.Add(face);
-					}
-				}
-			}
-			return families;
-		}
-
-		/// <summary>Family and style from the font's 'name' table (IDs 1 and 2), or null for a file
-		/// that isn't a plain TrueType font or whose style is no plain regular, bold or italic.</summary>
-		private static Face ReadFace(string file)
-		{
-			try
-			{
-				using (BinaryReader reader = new BinaryReader(File.OpenRead(file)))
-				{
-					uint version = ReadUInt32(reader);
-					if (version != 0x00010000 && version != 0x74727565) // 'true'
-					{
-						return null;
-					}
-					int numTables = ReadUInt16(reader);
-					reader.BaseStream.Position = 12;
-					long nameOffset = -1;
-					for (int i = 0; i < numTables; i++)
-					{
-						uint tag = ReadUInt32(reader);
-						ReadUInt32(reader);
-						uint offset = ReadUInt32(reader);
-						ReadUInt32(reader);
-						if (tag == 0x6E616D65) // 'name'
-						{
-							nameOffset = offset;
-						}
-					}
-					if (nameOffset < 0)
-					{
-						return null;
-					}
-					reader.BaseStream.Position = nameOffset;
-					ReadUInt16(reader);
-					int count = ReadUInt16(reader);
-					int stringOffset = ReadUInt16(reader);
-					string family = null, subfamily = null;
-					int familyRank = -1, subfamilyRank = -1;
-					for (int i = 0; i < count; i++)
-					{
-						reader.BaseStream.Position = nameOffset + 6 + i * 12;
-						int platform = ReadUInt16(reader);
-						int encoding = ReadUInt16(reader);
-						int language = ReadUInt16(reader);
-						int nameId = ReadUInt16(reader);
-						int length = ReadUInt16(reader);
-						int offset = ReadUInt16(reader);
-						if (nameId != 1 && nameId != 2)
-						{
-							continue;
-						}
-						int rank;
-						Encoding textEncoding;
-						if (platform == 3 && (encoding == 1 || encoding == 0))
-						{
-							rank = language == 0x409 ? 3 : 2;
-							textEncoding = Encoding.BigEndianUnicode;
-						}
-						else if (platform == 1 && encoding == 0)
-						{
-							rank = language == 0 ? 1 : 0;
-							textEncoding = Encoding.GetEncoding("ISO-8859-1");
-						}
-						else
-						{
-							continue;
-						}
-						reader.BaseStream.Position = nameOffset + stringOffset + offset;
-						string text = textEncoding.GetString(reader.ReadBytes(length));
-						if (nameId == 1 && rank > familyRank)
-						{
-							family = text;
-							familyRank = rank;
-						}
-						else if (nameId == 2 && rank > subfamilyRank)
-						{
-							subfamily = text;
-							subfamilyRank = rank;
-						}
-					}
-					if (string.IsNullOrEmpty(family))
-					{
-						return null;
-					}
-					string style = (subfamily ?? "Regular").ToLowerInvariant();
-					bool bold = style.Contains("bold");
-					bool italic = style.Contains("italic") || style.Contains("oblique");
-					string rest = style.Replace("bold", "").Replace("italic", "").Replace("oblique", "").Replace(" ", "");
-					if (rest != "" && rest != "regular" && rest != "book" && rest != "normal" && rest != "roman")
-					{
-						return null;
-					}
-					return new Face { File = file, Family = family.Trim().ToLowerInvariant(), Bold = bold, Italic = italic };
-				}
-			}
-			catch (IOException)
+			weight = slant = 0;
+			string name = (family ?? string.Empty).Replace("\\", "\\\\").Replace("-", "\\-").Replace(":", "\\:").Replace(",", "\\,")
+				+ (bold ? ":bold" : string.Empty) + (italic ? ":italic" : string.Empty) + (trueType ? ":fontformat=TrueType" : string.Empty);
+			IntPtr pattern = FcNameParse(name);
+			if (pattern == IntPtr.Zero)
 			{
 				return null;
 			}
-			catch (UnauthorizedAccessException)
+			FcConfigSubstitute(IntPtr.Zero, pattern, 0);
+			FcDefaultSubstitute(pattern);
+			int result;
+			IntPtr match = FcFontMatch(IntPtr.Zero, pattern, out result);
+			FcPatternDestroy(pattern);
+			if (match == IntPtr.Zero)
 			{
 				return null;
 			}
+			IntPtr file;
+			string path = FcPatternGetString(match, "file", 0, out file) == 0 ? Marshal.PtrToStringAnsi(file) : null;
+			FcPatternGetInteger(match, "weight", 0, out weight);
+			FcPatternGetInteger(match, "slant", 0, out slant);
+			FcPatternDestroy(match);
+			return path;
 		}
 
-		private static uint ReadUInt32(BinaryReader reader)
+		private static bool IsTrueType(string file)
 		{
-			byte[] b = reader.ReadBytes(4);
-			if (b.Length < 4)
+			byte[] tag = new byte[4];
+			using (FileStream stream = File.OpenRead(file))
 			{
-				throw new EndOfStreamException();
+				stream.Read(tag, 0, 4);
 			}
-			return (uint)(b[0] << 24 | b[1] << 16 | b[2] << 8 | b[3]);
+			uint version = (uint)(tag[0] << 24 | tag[1] << 16 | tag[2] << 8 | tag[3]);
+			return version == 0x00010000 || version == 0x74727565; // 'true'
 		}
 
-		private static int ReadUInt16(BinaryReader reader)
-		{
-			byte[] b = reader.ReadBytes(2);
-			if (b.Length < 2)
-			{
-				throw new EndOfStreamException();
-			}
-			return b[0] << 8 | b[1];
-		}
+		[DllImport(FontConfig)]
+		private static extern IntPtr FcNameParse(string name);
+
+		[DllImport(FontConfig)]
+		private static extern bool FcConfigSubstitute(IntPtr config, IntPtr pattern, int kind);
+
+		[DllImport(FontConfig)]
+		private static extern void FcDefaultSubstitute(IntPtr pattern);
+
+		[DllImport(FontConfig)]
+		private static extern IntPtr FcFontMatch(IntPtr config, IntPtr pattern, out int result);
+
+		[DllImport(FontConfig)]
+		private static extern int FcPatternGetString(IntPtr pattern, string property, int index, out IntPtr value);
+
+		[DllImport(FontConfig)]
+		private static extern int FcPatternGetInteger(IntPtr pattern, string property, int index, out int value);
+
+		[DllImport(FontConfig)]
+		private static extern void FcPatternDestroy(IntPtr pattern);
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -13,7 +14,8 @@ namespace InvoicingTests
 {
     /// <summary>
     /// The text of a PDF page as PDFsharp writes it: hex glyph strings per font, mapped back through each
-    /// font's ToUnicode table.
+    /// font's ToUnicode table, one line per string that starts on the page, in reading order (from the top of
+    /// the page down, then from left to right), so text drawn where it doesn't belong shows missing or out of order.
     /// </summary>
     internal static class PdfText
     {
@@ -22,10 +24,10 @@ namespace InvoicingTests
         /// <summary>
         /// The text of each page of the document written by DocumentPdfGenerator.
         /// </summary>
-        public static string[] Pages(PrintableDocument document)
+        public static string[] Pages(PrintableDocument document, bool landscape = false)
         {
             string file = Path.Combine(Path.GetTempPath(), "invoicingtests-" + Guid.NewGuid().ToString("N") + ".pdf");
-            new DocumentPdfGenerator { Documents = new[] { document }, OutputFile = file }.GeneratePdfFile();
+            new DocumentPdfGenerator { Documents = new[] { document }, OutputFile = file, Landscape = landscape }.GeneratePdfFile();
             try
             {
                 return Pages(file);
@@ -60,21 +62,35 @@ namespace InvoicingTests
                 maps[name] = map;
             }
             string content = string.Concat(page.Contents.Elements.Select(item => Encoding.ASCII.GetString(((PdfDictionary)((PdfReference)item).Value).Stream.UnfilteredValue)));
-            var text = new StringBuilder();
+            var lines = new List<(double Y, double X, string Text)>();
             string font = null;
-            foreach (Match operation in Regex.Matches(content, @"(/\w+) [\d.]+ Tf|<([0-9A-F]*)> Tj"))
+            double x = 0, y = 0;
+            foreach (Match operation in Regex.Matches(content, @"(/\w+) [\d.]+ Tf|(-?[\d.]+) (-?[\d.]+) Td|<([0-9A-F\s]*)> Tj|\bBT\b"))
             {
                 if (operation.Groups[1].Success)
                 {
                     font = operation.Groups[1].Value;
-                    continue;
                 }
-                string glyphs = operation.Groups[2].Value;
-                for (int i = 0; i + 4 <= glyphs.Length; i += 4)
-                    text.Append((char)maps[font][Hex(glyphs.Substring(i, 4))]);
-                text.Append('\n');
+                else if (operation.Groups[2].Success)
+                {
+                    x += double.Parse(operation.Groups[2].Value, CultureInfo.InvariantCulture);
+                    y += double.Parse(operation.Groups[3].Value, CultureInfo.InvariantCulture);
+                }
+                else if (operation.Groups[4].Success)
+                {
+                    string glyphs = Regex.Replace(operation.Groups[4].Value, @"\s", "");
+                    var text = new StringBuilder();
+                    for (int i = 0; i + 4 <= glyphs.Length; i += 4)
+                        text.Append((char)maps[font][Hex(glyphs.Substring(i, 4))]);
+                    lines.Add((y, x, text.ToString()));
+                }
+                else
+                {
+                    x = y = 0;
+                }
             }
-            return text.ToString();
+            return string.Concat(lines.Where(line => line.Y >= 0 && line.Y <= page.Height.Point && line.X >= 0 && line.X <= page.Width.Point)
+                .OrderByDescending(line => line.Y).ThenBy(line => line.X).Select(line => line.Text + "\n"));
         }
 
         private static int Hex(string value) => int.Parse(value, System.Globalization.NumberStyles.HexNumber);

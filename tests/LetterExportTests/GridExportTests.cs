@@ -61,7 +61,8 @@ namespace LetterExportTests
         }
 
         /// <summary>
-        /// Rows that don't fit on one page go on over the next pages of the print (preview), each row once.
+        /// Rows that don't fit on one page go on over the next pages of the print (preview), each row once, in the
+        /// PDF above each page's footer.
         /// </summary>
         [Fact]
         public void Print_SpreadsTheRowsOverPagesEachOnce()
@@ -77,11 +78,12 @@ namespace LetterExportTests
                 var document = (PrintableDocument)typeof(IxmemexGrid).GetMethod("GeneratePrintableDocument", BindingFlags.Instance | BindingFlags.NonPublic)
                     .Invoke(grid, new object[] { new NorlaniaGrid.ExportEventArgs() });
 
-                string[] pages = PdfText.Pages(document);
+                string[] pages = PdfText.Pages(document, true);
                 Assert.True(pages.Length > 1);
                 Assert.Equal(pages.Length, new DocumentPrinter { Documents = new[] { document }, Landscape = true }.CreatePrintPreview(30).Count);
                 Assert.Equal(Enumerable.Range(1, 70).Select(i => "Regel" + i.ToString("00")),
                              Regex.Matches(string.Concat(pages), @"Regel\d\d").Cast<Match>().Select(match => match.Value).OrderBy(text => text));
+                Assert.All(pages, page => Assert.Matches(@"\nPagina \d+ van \d+\n$", page));
             }
         }
 

@@ -335,6 +335,12 @@ namespace Norlania.Library.Printing
         {
             this._printingPageNum++;
 
+            // A hundredth of an inch as 0.72 pt: the default unit of a printer page, which Mono's PostScript output
+            // (libgdiplus) applies to lines but not to text. Mono reuses the page's Graphics, so it starts afresh.
+            e.Graphics.ResetTransform();
+            e.Graphics.PageUnit = GraphicsUnit.Point;
+            e.Graphics.ScaleTransform(0.72f, 0.72f);
+
             // Offset printer hard margins
             e.Graphics.TranslateTransform(-e.PageSettings.HardMarginX, -e.PageSettings.HardMarginY);
 
