@@ -11,9 +11,13 @@ namespace Internationalization
             return Translator.Translate(dutch);
         }
 
+        /// <summary>
+        /// Under "using static Internationalization.I" a call T("tekst") binds here, without arguments:
+        /// it is translated as "tekst".T() is, without formatting.
+        /// </summary>
         public static string T(string dutch, params object[] args)
         {
-            return Translator.Translate(dutch, args);
+            return args.Length == 0 ? Translator.Translate(dutch) : Translator.Translate(dutch, args);
         }
 
         public static string P(string single, string plural, object n)

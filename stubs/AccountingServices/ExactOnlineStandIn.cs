@@ -1,9 +1,13 @@
 // Stand-in for Exact Online (start.exactonline.nl): its OAuth sign-in (api/oauth2/auth, api/oauth2/token, JSON
-// tokens) and the XML API (docs/XMLDivisions.aspx, docs/XMLUpload.aspx?Topic=...&_Division_=...). It keeps the
-// documents uploaded per division and answers only calls that carry a token it gave out.
+// tokens), the XML API (docs/XMLDivisions.aspx, docs/XMLUpload.aspx?Topic=...&_Division_=...) and of the REST API
+// (api/v1/{division}/...) the outstanding items (read/financial/ReceivablesList) and the sales entries
+// (salesentry/SalesEntries). It keeps the entries uploaded per division with their open amounts (lowered by Pay)
+// and answers only calls that carry a token it gave out.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Xml.Linq;
 
 namespace AccountingServices
@@ -18,6 +22,24 @@ namespace AccountingServices
 		public List<(string Code, string Description)> Divisions { get; } = new List<(string, string)>();
 		/// <summary>(division, topic, document) in the order they came.</summary>
 		public List<(string Division, string Topic, XElement Document)> Uploads { get; } = new List<(string, string, XElement)>();
+		/// <summary>The entries (GLTransaction) kept from the uploads.</summary>
+		public List<Entry> Entries { get; } = new List<Entry>();
+
+		public class Entry
+		{
+			public string Division;
+			public int Number;
+			public DateTime Date;
+			/// <summary>The amount on the debtors account, and what of it is still open.</summary>
+			public decimal Amount, Open;
+		}
+
+		/// <summary>A payment received on an entry.</summary>
+		public void Pay(int entryNumber, decimal amount)
+		{
+			lock (_lock)
+				Entries.Single(e => e.Number == entryNumber).Open -= amount;
+		}
 
 		/// <summary>The code the sign-in page hands to the redirect address.</summary>
 		public string SignIn()
@@ -70,17 +92,56 @@ namespace AccountingServices
 				{
 					string division = request.Query["_Division_"];
 					if (!Divisions.Any(d => d.Code == division))
-						return Messages("0", "Administratie " + division + " bestaat niet.");
-					Uploads.Add((division, request.Query["Topic"], XElement.Parse(request.Body)));
-					return Messages("2", "Geïmporteerd.");
+						return Messages(Message("0", "Administratie " + division + " bestaat niet."));
+					XElement document = XElement.Parse(request.Body);
+					Uploads.Add((division, request.Query["Topic"], document));
+					return Messages(document.Descendants("GLTransaction").Select(transaction => Keep(division, transaction)).ToArray());
+				}
+				if (path.StartsWith("/api/v1/"))
+				{
+					string division = request.Path.Split('/')[3];
+					if (!Divisions.Any(d => d.Code == division))
+						return new Reply { Status = 403, ContentType = "application/json", Body = "{\"error\":{\"message\":{\"value\":\"Geen toegang tot administratie " + division + ".\"}}}" };
+					var entries = Entries.Where(e => e.Division == division);
+					if (path.EndsWith("/read/financial/receivableslist"))
+						return Results(entries.Where(e => e.Open != 0).Select(e => "{\"EntryNumber\":" + e.Number + ",\"Amount\":" + e.Open.ToString(CultureInfo.InvariantCulture) + "}"));
+					if (path.EndsWith("/salesentry/salesentries"))
+					{
+						Match from = Regex.Match(request.Query["$filter"] ?? "", "EntryDate ge datetime'([^']+)'");
+						return Results(entries.Where(e => !from.Success || e.Date >= DateTime.Parse(from.Groups[1].Value, CultureInfo.InvariantCulture))
+							.Select(e => "{\"EntryNumber\":" + e.Number + "}"));
+					}
 				}
 			}
 			return new Reply { Status = 404, ContentType = "text/plain", Body = "Not found" };
 		}
 
-		private static Reply Messages(string type, string description)
+		/// <summary>Keeps an entry of an upload, with the amount of its lines on the debtors account (type 20).</summary>
+		private XElement Keep(string division, XElement transaction)
 		{
-			return new Reply { Body = new XElement("eExact", new XElement("Messages", new XElement("Message", new XAttribute("type", type), new XElement("Description", description)))).ToString() };
+			int number = (int)transaction.Attribute("entry");
+			if (Entries.Any(e => e.Division == division && e.Number == number))
+				return Message("0", "Boeking " + number + " bestaat al.");
+			decimal amount = transaction.Elements("GLTransactionLine").Where(line => (string)line.Element("GLAccount")?.Attribute("type") == "20")
+				.Sum(line => decimal.Parse((string)line.Element("Amount").Element("Value"), CultureInfo.InvariantCulture));
+			Entries.Add(new Entry { Division = division, Number = number, Date = DateTime.Parse((string)transaction.Element("Date"), CultureInfo.InvariantCulture), Amount = amount, Open = amount });
+			return Message("2", "Boeking " + number + " aangemaakt.");
+		}
+
+		private static XElement Message(string type, string description)
+		{
+			return new XElement("Message", new XAttribute("type", type), new XElement("Description", description));
+		}
+
+		private static Reply Messages(params XElement[] messages)
+		{
+			return new Reply { Body = new XElement("eExact", new XElement("Messages", messages)).ToString() };
+		}
+
+		/// <summary>A list of the REST API (OData, JSON): its rows, with the fields the call selects, under d.results.</summary>
+		private static Reply Results(IEnumerable<string> rows)
+		{
+			return new Reply { ContentType = "application/json", Body = "{\"d\":{\"results\":[" + string.Join(",", rows) + "]}}" };
 		}
 	}
 }

@@ -132,7 +132,7 @@ namespace AccountingServices
 				return Yuki.Handle(request);
 			if (path.StartsWith("/econnect"))
 				return EConnect.Handle(request);
-			if (path.StartsWith("/api/oauth2/") || path.StartsWith("/docs/"))
+			if (path.StartsWith("/api/oauth2/") || path.StartsWith("/docs/") || path.StartsWith("/api/v1/"))
 				return ExactOnline.Handle(request);
 			if (path.EndsWith("/get/tokens"))
 				return TokenHub.Handle(request);

@@ -86,7 +86,7 @@ namespace AccountingServices
 				{
 					XElement product = line.Element(ns + "Product");
 					decimal price = decimal.Parse((string)product.Element(ns + "SalesPrice"), CultureInfo.InvariantCulture) * decimal.Parse((string)line.Element(ns + "ProductQuantity"), CultureInfo.InvariantCulture);
-					return Math.Round(price * (1 + decimal.Parse((string)product.Element(ns + "VATPercentage"), CultureInfo.InvariantCulture) / 100), 2);
+					return Math.Round(price * (1 + decimal.Parse((string)product.Element(ns + "VATPercentage"), CultureInfo.InvariantCulture) / 100), 2, MidpointRounding.AwayFromZero);
 				});
 				var invoice = new Invoice
 				{

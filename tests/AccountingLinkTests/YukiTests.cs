@@ -35,6 +35,16 @@ namespace AccountingLinkTests
         }
 
         [Fact]
+        public void AnAdministrationTheKeyDoesNotHoldIsNamedWithTheValidOnes()
+        {
+            _services.Yuki.AccessKeys["yuki-key"].Add(("adm-2", "Kantoor Zuid"));
+            Configuration.Instance.SetLegalEntitySetting(Guid.Empty, "YukiApiAdminId", "adm-9");
+
+            Assert.False(new YukiService(Guid.Empty).TestSettings(out string message));
+            Assert.Equal(string.Join(Environment.NewLine, "Kan administraties id adm-9 voor toegangssleutel yuki-key niet vinden.", "Geldige administratie ids zijn:", "adm-1", "adm-2"), message);
+        }
+
+        [Fact]
         public void InvoiceIsUploaded_AndAPaymentBookedThereBecomesAPayment()
         {
             FinalInvoice invoice = Invoices.New(new Client { CompanyName = "Bakkerij Yuki", Number = "5001", City = "Utrecht", Country = "NL" });

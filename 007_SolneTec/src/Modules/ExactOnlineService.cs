@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using System.Xml;
 using Norlania.Library.Crypto;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using SolneTec.BusinessLayer;
 using SolneTec.BusinessLayer.Export.Invoices;
 using SolneTec.BusinessLayer.Entities;
@@ -41,6 +42,7 @@ namespace SolneTec.Modules
         private const string TokenRequestUri = "/api/oauth2/token";
         private const string DivisionListUri = "/docs/XMLDivisions.aspx";
         private const string UploadUri = "/docs/XMLUpload.aspx";
+        private const string RestApiUri = "/api/v1/";
         private const string SuccessResultRequery = "2";
         private const string NameAttributeResultRequery = "type";
         private const string NameElementResultRequery = "Messages";
@@ -375,14 +377,16 @@ namespace SolneTec.Modules
                 var request = WebRequest.Create(ExactOnlineUri + DivisionListUri);
                 request.Headers.Add(HttpRequestHeader.Authorization, "Bearer " + _accessToken);
                 request.Method = "GET";
-                var response = (HttpWebResponse)request.GetResponse();
-                if (response.StatusCode == HttpStatusCode.OK)
+                using (var response = (HttpWebResponse)request.GetResponse())
                 {
-                    return true;
-                }
-                else
-                {
-                    return false;
+                    if (response.StatusCode == HttpStatusCode.OK)
+                    {
+                        return true;
+                    }
+                    else
+                    {
+                        return false;
+                    }
                 }
             }
             catch
@@ -547,6 +551,39 @@ namespace SolneTec.Modules
                 message = exception.Message;
                 return false;
             }
+        }
+
+        /// <summary>
+        /// Reads a list of the REST API of the chosen division, for example
+        /// "read/financial/ReceivablesList?$select=EntryNumber,Amount". Exact Online answers a page at a
+        /// time and names the next page in __next.
+        /// </summary>
+        public static List<JToken> ReadList(string resource)
+        {
+            ReadConfigurationSettings();
+            if (!TestConnection())
+            {
+                RefreshToken();
+            }
+
+            string division = Configuration.Instance.GetSettingAsString("ExactOnlineDivision");
+            string uri = ExactOnlineUri + RestApiUri + division.Substring(0, division.IndexOf(" ")) + "/" + resource;
+            var rows = new List<JToken>();
+            while (!string.IsNullOrEmpty(uri))
+            {
+                var request = (HttpWebRequest)WebRequest.Create(uri);
+                request.Headers.Add(HttpRequestHeader.Authorization, "Bearer " + _accessToken);
+                request.Accept = "application/json";
+
+                using (var response = request.GetResponse())
+                using (var reader = new StreamReader(response.GetResponseStream()))
+                {
+                    JToken data = JObject.Parse(reader.ReadToEnd())["d"];
+                    rows.AddRange(data["results"]);
+                    uri = (string)data["__next"];
+                }
+            }
+            return rows;
         }
 
         #endregion

@@ -9,6 +9,8 @@ namespace SolneTec.Modules.Twinfield.Services
 	/// </summary>
 	public class ClientFactory
 	{
+		private const string SessionServicePath = "/webservices/session.asmx";
+		private const string FinderServicePath = "/webservices/finder.asmx";
 		private const string ProcessXmlServicePath = "/webservices/processxml.asmx";
 
 		private string _baseUrl;
@@ -17,6 +19,30 @@ namespace SolneTec.Modules.Twinfield.Services
 		{
 			_baseUrl = baseUrl;
 		}
+
+#if TWINFIELD_SESSION_AND_FINDER_PROXIES
+		// The session and finder proxies are not in the sources; nothing calls these.
+		public TwinfieldLoginSessionService.SessionSoapClient CreateLoginSessionClient()
+		{
+			var url = _baseUrl + SessionServicePath;
+			return new TwinfieldLoginSessionService.SessionSoapClient(GetBinding(), new EndpointAddress(url));
+		}
+
+		/// <summary>
+		/// Uses the same session endpoint as the login client but the other generated proxy type.
+		/// </summary>
+		public TwinfieldSessionService.SessionSoapClient CreateSessionClient()
+		{
+			var url = _baseUrl + SessionServicePath;
+			return new TwinfieldSessionService.SessionSoapClient(GetBinding(), new EndpointAddress(url));
+		}
+
+		public TwinfieldFinderService.FinderSoapClient CreateFinderClient()
+		{
+			var url = _baseUrl + FinderServicePath;
+			return new TwinfieldFinderService.FinderSoapClient(GetBinding(), new EndpointAddress(url));
+		}
+#endif
 
 		public TwinfieldProcessXmlService.ProcessXmlSoapClient CreateProcessXmlClient()
 		{
