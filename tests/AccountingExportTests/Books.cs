@@ -51,7 +51,7 @@ namespace AccountingExportTests
             return Finalize(concept, number);
         }
 
-        private static FinalInvoice Finalize(ConceptInvoice concept, string number)
+        public static FinalInvoice Finalize(ConceptInvoice concept, string number)
         {
             concept.Save();
             FinalInvoice invoice = Invoice.CreateFinalInvoice(concept);

@@ -73,6 +73,23 @@ namespace AccountingExportTests
         }
 
         /// <summary>
+        /// A line of half a cent (10.005 at 21%) is exported as the invoice rounds it, half away from zero: 10.01, so
+        /// that Yuki totals it 12.11 as the invoice does.
+        /// </summary>
+        [Fact]
+        public void HalfACentIsExportedAsTheInvoiceRoundsIt()
+        {
+            DateTime july = new DateTime(2026, 7, 1);
+            var concept = new DebetConceptInvoice { ClientId = _books.Client.Id, Date = july.AddDays(2) };
+            concept.AddFixedAmount(Guid.Empty, TurnoverType.FixedFee, "Vast honorarium", 10.005m, 0.21m, 0m);
+            FinalInvoice invoice = Books.Finalize(concept, "2026-0701");
+
+            XElement line = XDocument.Load(Run(new ExportInvoicesToYuki(), july).FileName).Descendants().Single(e => e.Name.LocalName == "InvoiceLine");
+            Assert.Equal(12.11m, invoice.TotalAmount);
+            Assert.Equal("10.01", line.Descendants().Single(e => e.Name.LocalName == "SalesPrice").Value);
+        }
+
+        /// <summary>
         /// Exact Globe carries VAT in the columns of the revenue line and leaves out the VAT lines; the credit invoice
         /// gets the same lines as its debit invoice, negated.
         /// </summary>

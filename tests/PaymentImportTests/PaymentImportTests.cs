@@ -219,5 +219,18 @@ namespace PaymentImportTests
             TransactionInvoiceLink link = Assert.Single(BankImporter.ReadCamt053FileAndGetSuggestedInvoices(Data("camt053-case.xml")));
             Assert.Equal(new[] { invoice.Id }, link.SuggestedInvoiceIds);
         }
+
+        /// <summary>
+        /// The empty word between ", " names no invoice: not one that bills no case, nor one of a client without a number.
+        /// </summary>
+        [Fact]
+        public void BankImporter_SeparatorsSideBySideSuggestNoInvoice()
+        {
+            FinalInvoice invoice = NewInvoice("BNK-004", 20m);
+            Assert.True(string.IsNullOrEmpty(new FinalInvoice(invoice.Id).CaseNumbers));
+
+            TransactionInvoiceLink link = Assert.Single(BankImporter.ReadCamt053FileAndGetSuggestedInvoices(Data("camt053-gift.xml")));
+            Assert.Empty(link.SuggestedInvoiceIds);
+        }
     }
 }

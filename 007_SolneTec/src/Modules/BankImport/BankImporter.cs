@@ -60,7 +60,7 @@ public static class BankImporter
     private static List<string> GetWords(string text)
     {
         // Splits on spaces and commas only, so "INV123." keeps its dot and will not match
-        // "INV123"; consecutive separators produce empty words.
-        return text.Split(new [] { ' ', ',' }).ToList();
+        // "INV123"; consecutive separators produce no empty words.
+        return text.Split(new [] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
     }
 }
