@@ -72,10 +72,6 @@ namespace AccountingServices
 
 		public StandInServer(int port)
 		{
-			// HttpListener answers "Expect: 100-continue" with "100 Continue" by itself, and Mono's client at times never
-			// completes a call whose final answer follows it. The stand-ins run in the caller's process: its calls send
-			// their bodies at once, without asking to continue.
-			ServicePointManager.Expect100Continue = false;
 			Url = "http://127.0.0.1:" + port;
 			Twinfield = new TwinfieldStandIn(Url, TokenHub);
 			_listener.Prefixes.Add(Url + "/");
