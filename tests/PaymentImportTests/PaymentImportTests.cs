@@ -221,7 +221,7 @@ namespace PaymentImportTests
         }
 
         /// <summary>
-        /// The empty word between ", " names no invoice: not one that bills no case, nor one of a client without a number.
+        /// The separators side by side in "Gift, collecte" give no empty word, which would name an invoice that bills no case.
         /// </summary>
         [Fact]
         public void BankImporter_SeparatorsSideBySideSuggestNoInvoice()

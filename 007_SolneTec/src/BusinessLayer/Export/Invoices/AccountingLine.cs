@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Norlania.Library.Converters;
 
 namespace SolneTec.BusinessLayer.Export.Invoices;
 
@@ -50,7 +51,7 @@ internal class AccountingLine
    {
       get { return _amount; }
       // Amounts are stored rounded to two decimals, so every reader sees the rounded value.
-      set { _amount = Math.Round(value, 2, MidpointRounding.AwayFromZero); }
+      set { _amount = NorlaniaTypeConverter.ToMoney(value); }
    }
 
    public decimal VatPercentage
@@ -62,7 +63,7 @@ internal class AccountingLine
    public decimal VatBaseAmount
    {
       get { return _vatBaseAmount; }
-      set { _vatBaseAmount = Math.Round(value, 2, MidpointRounding.AwayFromZero); }
+      set { _vatBaseAmount = NorlaniaTypeConverter.ToMoney(value); }
    }
 
    public Guid Id
@@ -75,7 +76,7 @@ internal class AccountingLine
    {
       // VatAmount is rounded separately, so TotalAmount can differ by a cent from the unrounded
       // sum. For example, 10.05 at 0.21 gives 2.1105, which rounds to 2.11.
-      get { return Math.Round((Amount * VatPercentage), 2, MidpointRounding.AwayFromZero); }
+      get { return NorlaniaTypeConverter.ToMoney(Amount * VatPercentage); }
    }
 
    public decimal TotalAmount
