@@ -400,9 +400,9 @@ namespace Norlania.Library.Converters
         /// <returns>converted percentage value</returns>
         public static decimal ToPercentage(string str)
         {
-            // Percent signs are not stripped: ToDecimal returns zero for "56%", so only the bare
-            // number "56" yields 0.56.
-            return (ToDecimal(str) / 100);
+            // A trailing percent sign is stripped before ToDecimal, so "56%" and the bare
+            // number "56" both yield 0.56.
+            return (ToDecimal(str?.Trim().TrimEnd('%')) / 100);
         }
         #endregion
 
@@ -671,7 +671,10 @@ namespace Norlania.Library.Converters
 
                     // Get Year
                     // it can be in format YY or YYYY
-                    int.TryParse(str.Substring(end + 1), out iYear);
+                    if (!int.TryParse(str.Substring(end + 1), out iYear))
+                    {
+                        return DateUnknown;
+                    }
 
                     // If year week of 2-digits add the century
                     iYear = AddCentury(iYear);
