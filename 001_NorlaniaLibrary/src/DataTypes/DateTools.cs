@@ -238,10 +238,16 @@ namespace Norlania.Library.DataTypes
                     if (!Int32.TryParse(str.Substring(17, 2), out second)) { return false; }
                 }
 
-                // A part out of range, such as month 13 or hour 25, throws
-                // ArgumentOutOfRangeException here; only non-numeric parts make the method return
-                // false.
-                result = new DateTime(year, month, day, hour, minute, second);
+                // A part out of range, such as month 13 or hour 25, makes the method return false,
+                // as do non-numeric parts.
+                try
+                {
+                    result = new DateTime(year, month, day, hour, minute, second);
+                }
+                catch (ArgumentOutOfRangeException)
+                {
+                    return false;
+                }
                 return true;
             }
             return false;
