@@ -63,11 +63,16 @@ namespace Norlania.Library.Printing
         }
 
         /// <summary>
-        /// Lines skip CheckConditions here, so a line is always printed even when
-        /// CmyCalculateHeight reports 0 for it.
+        /// Lines check their conditions here, matching CmyCalculateHeight, so a line
+        /// whose conditions fail is not printed.
         /// </summary>
         public override bool SubstituteVariables(ITemplateBody templateBody, out PrintableObject printableObject)
         {
+            if (!this.CheckConditions(templateBody))
+            {
+                printableObject = null;
+                return false;
+            }
             printableObject = this;
             return true;
         }
