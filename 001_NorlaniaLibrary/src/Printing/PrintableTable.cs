@@ -427,9 +427,10 @@ namespace Norlania.Library.Printing
       /// </summary>
       public float CmyCalculateRowHeightWithoutInsert(StyleDefinitions styles, ITemplateBody templateBody, string[] row)
       {
-         AddRow(row, "", Border.None, 0, int.MaxValue, false);
+         int added = AddRow(row, "", Border.None, 0, int.MaxValue, false);
          float result = CmyCalculateRowHeight(styles, templateBody, RowCount - 1);
-         RemoveRow();
+         if (added >= 0)
+            RemoveRow();
          return result;
       }
 
