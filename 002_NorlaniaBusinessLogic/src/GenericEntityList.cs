@@ -93,7 +93,6 @@ namespace Norlania.BusinessLogic
 
             if (_dataList != null)
             {
-                _dataList.Clear();
                 _dataList = null;
             }
             _dataList = dataList;
