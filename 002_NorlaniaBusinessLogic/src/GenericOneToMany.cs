@@ -230,9 +230,16 @@ namespace Norlania.BusinessLogic
             _statusList.Keys.CopyTo(identifiers, 0);
             foreach (Guid i in identifiers)
             {
-                // Records added but not yet saved are marked Deleted too, so Save also sends
-                // deletes for them.
-                _statusList[i] = DataStatus.Deleted;
+                // Records added but not yet saved were never stored, so they are forgotten
+                // instead of being deleted in the database.
+                if (_statusList[i] == DataStatus.Added)
+                {
+                    _statusList.Remove(i);
+                }
+                else
+                {
+                    _statusList[i] = DataStatus.Deleted;
+                }
             }            
         }
 
@@ -392,8 +399,8 @@ namespace Norlania.BusinessLogic
         /// <param name="id">The object's identifier.</param>
         public bool Contains(Guid id)
         {
-            // Unlike most members this does not load the list first and throws if it was never
-            // loaded.
+            InitializeDataList();
+
             return _dataList.ContainsKey(id);
         }
 
@@ -405,7 +412,12 @@ namespace Norlania.BusinessLogic
         /// <returns>True if the current state holds changes on unsaved objects, false otherwise.</returns>
         public bool IsDirty()
         {
-            // Throws when nothing was loaded yet, because _statusList is still null.
+            // Nothing was loaded or added yet, so nothing can have changed.
+            if (_statusList == null)
+            {
+                return false;
+            }
+
             foreach (DataStatus versionInfo in _statusList.Values)
             {
                 if (versionInfo != DataStatus.None)
