@@ -46,7 +46,7 @@ namespace Norlania.DataAccess.AbstractClasses
                 if(_maxLengthOfStringFields != null)
                     return;
 
-                _maxLengthOfStringFields = new ConcurrentDictionary<string, int>();
+                var lengths = new ConcurrentDictionary<string, int>();
 
                 using (IDbSelectCommand dbGetColumnSizes = DataCommandFactory.Instance.GetSelectDataCommand())
                 {
@@ -74,9 +74,11 @@ namespace Norlania.DataAccess.AbstractClasses
                         // "CustomerName" for table "Customer" and field "Name", matching the
                         // TableName + DatabaseField lookups below. A duplicate column name
                         // overwrites the earlier length.
-                        _maxLengthOfStringFields[columnName] = characterMaximumLength;
+                        lengths[columnName] = characterMaximumLength;
                     }
                 }
+
+                _maxLengthOfStringFields = lengths;
             }
         }
 
@@ -869,13 +871,14 @@ namespace Norlania.DataAccess.AbstractClasses
 
             data.RecordInformation.Deleted = true;
 
-            IDbUpdateCommand saveDataCmd = DataCommandFactory.Instance.GetUpdateDataCommand();
+            using (IDbUpdateCommand saveDataCmd = DataCommandFactory.Instance.GetUpdateDataCommand())
+            {
+                saveDataCmd.Where.AddWhere(TableName + "GUID", id);
+                saveDataCmd.TableName = TableName;
+                saveDataCmd.AddValue(TableName + "IsDeleted", true);
 
-            saveDataCmd.Where.AddWhere(TableName + "GUID", id);
-            saveDataCmd.TableName = TableName;
-            saveDataCmd.AddValue(TableName + "IsDeleted", true);
-
-            saveDataCmd.Execute();
+                saveDataCmd.Execute();
+            }
 
             RaiseDataRemoved(id);
         }
@@ -886,13 +889,14 @@ namespace Norlania.DataAccess.AbstractClasses
         /// </summary>
         public void Delete(IDataFilter filter)
         {
-            IDbUpdateCommand saveDataCmd = DataCommandFactory.Instance.GetUpdateDataCommand();
+            using (IDbUpdateCommand saveDataCmd = DataCommandFactory.Instance.GetUpdateDataCommand())
+            {
+                filter.SetWhereClauses(saveDataCmd);
+                saveDataCmd.TableName = TableName;
+                saveDataCmd.AddValue(TableName + "IsDeleted", true);
 
-            filter.SetWhereClauses(saveDataCmd);
-            saveDataCmd.TableName = TableName;
-            saveDataCmd.AddValue(TableName + "IsDeleted", true);
-
-            saveDataCmd.Execute();
+                saveDataCmd.Execute();
+            }
         }
 
         /// <summary>
