@@ -30,6 +30,7 @@ namespace Norlania.DataAccess.AbstractClasses
 			_dirty = that._dirty;
 			_value = that._value;
 			_dbField = that._dbField;
+			_maxLength = that._maxLength;
 		}
 
 		/// <summary>
