@@ -29,7 +29,7 @@ namespace Norlania.DataAccess.DataCommands.WebDataCommands
 				if (usingTransaction)
 					cmd.Transaction = _transaction;
 				cmd.CommandText = sqlStatement;
-				return cmd.Execute(type, _transaction);
+				return cmd.Execute(type, usingTransaction ? _transaction : null);
 			}
 			finally
 			{
