@@ -237,6 +237,20 @@ namespace Norlania.DataAccess.DataCommands
                     _transaction.Commit();
                     _transaction.Dispose();
                 }
+                catch
+                {
+                    // A failed commit still disposes the transaction and releases the connection use.
+                    try
+                    {
+                        _transaction.Dispose();
+                    }
+                    finally
+                    {
+                        _transaction = null;
+                        CloseConnection();
+                    }
+                    throw;
+                }
                 finally
                 {
                     // Cleared even if Commit throws, so InTransaction is false afterwards.
