@@ -58,7 +58,8 @@ namespace Norlania.DataAccess.DataCommands
             else if (type == TypeOf.Boolean) return ("BIT");
             else if (type == TypeOf.String) return ("VARCHAR(5000)");
             else if (type == TypeOf.DateTime) return ("DATETIME");
-            else if ((type == TypeOf.Int || type == TypeOf.Long || type == TypeOf.Byte)) return ("INTEGER");
+            else if (type == TypeOf.Long) return ("BIGINT");
+            else if ((type == TypeOf.Int || type == TypeOf.Byte)) return ("INTEGER");
             else if ((type == TypeOf.Float || type == TypeOf.Decimal || type == TypeOf.Double)) return ("DECIMAL(12,5)");
 
             throw new ArgumentException("GetMySqlType: Type " + type.Name + " not supported in Norlania.DataAccess.DataCommands.MySqlCreateTemporaryTable.");
