@@ -211,7 +211,7 @@ namespace Norlania.DataAccess.DataCommands
 						sb.Append(DataCommandFactory.Instance.ConvertToSqlValue(enumerator.Current, false));
 					}
 					sb.Append(")");
-					if (isGuid && ((IEnumerable<Guid>)value).Any(id => id == Guid.Empty))
+					if (isGuid && ((System.Collections.IEnumerable)value).Cast<object>().Any(id => id is Guid && (Guid)id == Guid.Empty))
 					{
 						if (comp == DbFieldComparer.EqualTo)
 							sb.Append(" OR " + completeFieldName + " IS NULL");
