@@ -383,9 +383,15 @@ namespace Ixmemex.GUI.GridControls
 
 				Application.DoEvents();
 
-				pdfFactory.CreatePdfFile(messageForm);
-
-				messageForm.Close();
+				try
+				{
+					pdfFactory.CreatePdfFile(messageForm);
+				}
+				finally
+				{
+					messageForm.Close();
+					messageForm.Dispose();
+				}
 
 				// En het bestand tonen...
 				PathTools.OpenFileAfterAskingUser(outputFilename);
