@@ -141,11 +141,11 @@ namespace Norlania.GUI
         {
             get
             {
-                // Memo is not listed here, so for a Memo box Value reads null and the setter below
-                // changes nothing, while CheckValueChanged treats Memo like String.
+                // Memo is handled like String here, as in CheckValueChanged.
                 switch (_type)
                 {
                     case FlatTextBoxType.String:
+                    case FlatTextBoxType.Memo:
                         return Text;
                     case FlatTextBoxType.Integer:
                         return IntegerValue;
@@ -166,6 +166,7 @@ namespace Norlania.GUI
                 switch (_type)
                 {
                     case FlatTextBoxType.String:
+                    case FlatTextBoxType.Memo:
                         Text = (string)value;
                         break;
                     case FlatTextBoxType.Integer:
