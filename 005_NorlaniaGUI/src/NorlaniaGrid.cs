@@ -247,6 +247,7 @@ namespace Norlania.GUI
                     _refreshTimer.Interval = 500; // 0,5 seconde
                     // With AutoReset off the timer fires once per restart.
                     _refreshTimer.AutoReset = false;
+                    _refreshTimer.SynchronizingObject = this;
                     _refreshTimer.Elapsed += new System.Timers.ElapsedEventHandler(this.OnRefreshTimerElapsed);
                 }
                 _refreshTimer.Stop();
@@ -256,8 +257,8 @@ namespace Norlania.GUI
 
 
         /// <summary>
-        /// Runs on a thread-pool thread; the repaint goes through BeginInvoke, but Sort() and
-        /// SetColumnsVisibility() run on that thread while holding the lock.
+        /// Runs on the UI thread through the timer's SynchronizingObject; Sort() and
+        /// SetColumnsVisibility() run there while holding the lock.
         /// </summary>
         private void OnRefreshTimerElapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
@@ -909,7 +910,7 @@ namespace Norlania.GUI
                             if (_columns[col].AlignLeft)
                             {
                                 //WERKLIJST ONDERWERP REKENKRING
-                                if (colorFirstCharBrush != null)
+                                if (colorFirstCharBrush != null && !string.IsNullOrEmpty(cellValue))
                                 {
                                     g.DrawString(cellValue.Substring(0, 1), this.Font, colorFirstCharBrush, new RectangleF(new PointF(xPos, yPos),
                                         new SizeF((this.Font.SizeInPoints * 2), _rowHeight)));
@@ -925,7 +926,7 @@ namespace Norlania.GUI
                             else
                             {
                                 //WERKLIJST ONDERWERP REKENKRING
-                                if (colorFirstCharBrush != null)
+                                if (colorFirstCharBrush != null && !string.IsNullOrEmpty(cellValue))
                                 {
                                     g.DrawString(cellValue.Substring(0, 1), this.Font, colorFirstCharBrush, new RectangleF(new PointF(xPos, yPos),
                                         new SizeF((this.Font.SizeInPoints * 2), _rowHeight)), _alignRight);
@@ -1080,11 +1081,12 @@ namespace Norlania.GUI
                 {
                     if (_columns[column].PathShortening)
                     {
-                        // Path shortening keeps the first and last 40% and puts "..." between
-                        // them, then repeats until the text fits. With 20 characters that keeps 8
-                        // + "..." + 8; once 40% rounds down to 0, the line becomes just "...".
-                        int lengthToRemove = (int)Math.Floor(lines[i].Length * 0.4);
-                        if (lengthToRemove == 0)
+                        // Path shortening keeps the first and last 40% (at most (length - 4) / 2
+                        // each, so every pass is shorter) and puts "..." between them, then
+                        // repeats until the text fits. With 20 characters that keeps 8 + "..." +
+                        // 8; once that rounds down to 0, the line becomes just "...".
+                        int lengthToRemove = Math.Min((int)Math.Floor(lines[i].Length * 0.4), (lines[i].Length - 4) / 2);
+                        if (lengthToRemove <= 0)
                         {
                             lines[i] = "...";
                             break;
@@ -1361,7 +1363,7 @@ namespace Norlania.GUI
                     // for arrow keys, by a full page for Page Up and Page Down.
                     if ((newRow > (_topRow + numberOfRowsOnScreen)) && (_topRow < _showableRows.Count - 1))
                     {
-                        scrollTo = Math.Min(_topRow + (numberOfRowsOnScreen / 10), _showableRows.Count - 1);
+                        scrollTo = Math.Min(_topRow + Math.Max(1, numberOfRowsOnScreen / 10), _showableRows.Count - 1);
                         if (scrollTo < 0) scrollTo = 0;
                     }
                 }
@@ -1370,7 +1372,7 @@ namespace Norlania.GUI
                     newRow--;
                     if ((newRow < _topRow) && (_topRow > 0))
                     {
-                        scrollTo = Math.Max(_topRow - (numberOfRowsOnScreen / 10), 0);
+                        scrollTo = Math.Max(_topRow - Math.Max(1, numberOfRowsOnScreen / 10), 0);
                     }
                 }
                 else if (e.KeyCode == Keys.Next) // PAGE DOWN
