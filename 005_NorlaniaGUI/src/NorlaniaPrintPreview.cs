@@ -148,11 +148,13 @@ namespace Norlania.GUI
 		}
 
 		/// <summary>
-		/// Requires the pages to be loaded; _imageList is dereferenced without a null check.
+		/// Loads the pages first if a document list is set and they are not loaded yet.
 		/// </summary>
 		public bool GotoPage(int pageNumber)
         {
-			if (pageNumber > _imageList.Count)
+			if (_imageList == null && _documentList != null)
+				LoadImageList();
+			if (pageNumber > PageCount)
 				return false;
 			if (pageNumber < 1)
 				return false;
@@ -226,7 +228,7 @@ namespace Norlania.GUI
 			if (_resolution * ZOOM_FACTOR > MAX_RESOLUTION)
 				return false;
 			_resolution *= ZOOM_FACTOR;
-			_picture.Image = GetZoomedImage(_currentPage);
+			SetPageImage();
 			return true;
 		}
 
@@ -235,7 +237,7 @@ namespace Norlania.GUI
 			if (_resolution / ZOOM_FACTOR < MIN_RESOLUTION)
 				return false;
 			_resolution /= ZOOM_FACTOR;
-			_picture.Image = GetZoomedImage(_currentPage);
+			SetPageImage();
 			return true;
 		}
 
