@@ -148,6 +148,8 @@ namespace Norlania.GUI
         int ctrlBottom = ctrl.Bottom;
         _contentPanel.Controls.Remove(ctrl);
         _bottoms.Remove(ctrl);
+        ctrl.Move        -= OnControlMoveOrSizeChanged;
+        ctrl.SizeChanged -= OnControlMoveOrSizeChanged;
         // The height is recomputed only when the removed control was the one that set the current
         // content height.
         if(_contentPanel.Height == ctrlBottom+_bottomMargin)
