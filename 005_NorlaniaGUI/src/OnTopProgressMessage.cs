@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Windows.Forms;
 using Norlania.Library;
 
@@ -18,10 +19,15 @@ namespace Norlania.GUI
 
     private Label                 _labelMessage = new Label();
     private IWin32Window          _ownerWindow = null;
+    private SynchronizationContext _uiContext  = null;
+    private Thread                _uiThread    = null;
 
     // ==================================================================================================
     public OnTopProgressMessage() 
     { 
+      // The creating thread owns the form; showing and closing are marshalled back to it.
+      _uiContext          = SynchronizationContext.Current;
+      _uiThread           = Thread.CurrentThread;
       ShowIcon            = false;
       ShowInTaskbar       = false;
       FormBorderStyle     = FormBorderStyle.None;
@@ -92,6 +98,11 @@ namespace Norlania.GUI
     // ==================================================================================================
     void OnProgressMessageChanged(object sender, EventArgs e)
     {
+      if(_labelMessage.InvokeRequired)
+      {
+        _labelMessage.Invoke(new EventHandler(OnProgressMessageChanged), sender, e);
+        return;
+      }
       // Reads the text from the currently assigned messenger, not from the sender.
       _labelMessage.Text = _messenger.ProgressMessage;
       RefreshLabel();
@@ -100,6 +111,11 @@ namespace Norlania.GUI
     // ==================================================================================================
     void OnProcessStarted(object sender, EventArgs e)
     {
+      if(_uiContext != null && Thread.CurrentThread != _uiThread)
+      {
+        _uiContext.Send(delegate { OnProcessStarted(sender, e); }, null);
+        return;
+      }
       if(_ownerWindow == null)
       {
         // With no owner window the form appears centred on the screen. With an owner it is shown
@@ -115,6 +131,11 @@ namespace Norlania.GUI
     // ==================================================================================================
     void OnProcessFinished(object sender, EventArgs e)
     {
+      if(_uiContext != null && Thread.CurrentThread != _uiThread)
+      {
+        _uiContext.Send(delegate { OnProcessFinished(sender, e); }, null);
+        return;
+      }
       // Closing a form shown with Show disposes it, so a new instance is needed for each process.
       Close();
     }
