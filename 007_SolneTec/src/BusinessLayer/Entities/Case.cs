@@ -374,14 +374,16 @@ namespace SolneTec.BusinessLayer.Entities
             if (relationship == null)
                 return;
 
-            // The early return compares only these six values; a call that changes only the
-            // invoice addresses is ignored.
+            // The early return compares these eight values; a call that changes none of them
+            // is ignored.
             if (relationship.Relationship.IsProDeo == proDeo
                 && relationship.Relationship.ClientId == clientId
                 && relationship.Relationship.Percentage == percentage
                 && relationship.Relationship.RoleNumber == roleNumber
                 && relationship.Relationship.YourReference == yourReference
-                && relationship.Relationship.ContactPersonId == contactPersonId)
+                && relationship.Relationship.ContactPersonId == contactPersonId
+                && relationship.Relationship.SendInvoiceTo == sendInvoiceTo
+                && relationship.Relationship.SendInvoiceCc == sendInvoiceCc)
                 return;
 
             relationship.Relationship.IsProDeo = proDeo;
@@ -1532,9 +1534,10 @@ namespace SolneTec.BusinessLayer.Entities
             var enumerator = Activities.GetEnumerator();
             enumerator.MoveNext();
 
-            // The first item seeds both extremes; its employee is not added, because the loop only
+            // The first item seeds both extremes; its employee is added here, because the loop only
             // adds for later items.
             _firstActivity = enumerator.Current;
+            _employeeIds.Add(enumerator.Current.EmployeeId);
             _lastActivity = enumerator.Current;
 
             while (enumerator.MoveNext())
