@@ -1712,9 +1712,8 @@ namespace SolneTec.BusinessLayer.Entities
 
                 if (this._data.NoVat.Value == false)
                 {
-                    // VAT on disbursements is taken on the full disbursement amount, not on the
-                    // client's share computed above.
-                    vatSum += (dr.Disbursement.Amount * dr.Disbursement.VatPercentage);
+                    // VAT on disbursements is taken on the client's share computed above.
+                    vatSum += (dr.Disbursement.Amount * dr.Relationship.Percentage * dr.Disbursement.VatPercentage);
                 }
             }
 
