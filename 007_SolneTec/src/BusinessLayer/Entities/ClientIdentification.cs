@@ -206,7 +206,7 @@ namespace SolneTec.BusinessLayer.Entities
         /// </summary>
         public TFields GetFields<TFields>() where TFields : class, IIdentityFields, new()
         {
-            TFields fields = JsonConvert.DeserializeObject<TFields>(JsonFields);
+            TFields fields = JsonFields == null ? null : JsonConvert.DeserializeObject<TFields>(JsonFields);
             if (fields == null)
             {
                 fields = new TFields();
