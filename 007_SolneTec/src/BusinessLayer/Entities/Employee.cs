@@ -325,8 +325,9 @@ namespace SolneTec.BusinessLayer.Entities
             if (ReadFileContent(out byte[] content))
             {
                 using (MemoryStream stream = new MemoryStream(content))
+                using (Image image = Image.FromStream(stream))
                 {
-                    _signature = Image.FromStream(stream);
+                    _signature = new Bitmap(image);
                 }
             }
             else
@@ -357,6 +358,7 @@ namespace SolneTec.BusinessLayer.Entities
             if (_signature == _emptySignature) // clear signature in database
             {
                 DeleteSignatureFromFilesTable();
+                _originalSignature = _signature;
                 return;
             }
             // Original is the sentinel when no row was found, so the row must be inserted rather
@@ -364,9 +366,11 @@ namespace SolneTec.BusinessLayer.Entities
             if (_originalSignature == _emptySignature) // new signature, not yet present in database
             {
                 InsertSignatureIntoFilesTable();
+                _originalSignature = _signature;
                 return;
             }
             UpdateSignatureInFilesTable();
+            _originalSignature = _signature;
         }
 
         private bool ReadFileContent(out byte[] content)
