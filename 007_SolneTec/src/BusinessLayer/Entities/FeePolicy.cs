@@ -292,9 +292,10 @@ namespace SolneTec.BusinessLayer.Entities
         /// <param name="id">In the unique id of the object to open.</param>
         public void Open(Guid id)
         {
-            // Replaces only the policy data; hour rates already cached for the previous id are
-            // kept.
+            // Replaces the policy data and drops any cached hour rates, so they reload for the
+            // opened id.
             _data = FeePolicyCrud.Instance.Read(id);
+            _hourRates = null;
         }
 
         /// <summary>
