@@ -1331,6 +1331,7 @@ namespace SolneTec.BusinessLayer.Entities {
         /// </summary>
         internal void ReadFromConcept(ConceptInvoice conceptInvoice) {
             Norlania.DataAccess.DataCommands.DataCommandFactory.Instance.BeginTransaction();
+            try {
             SetData(conceptInvoice.Data);
             Turnovers = conceptInvoice.Turnovers;
             RecofaRetainerRequestId = conceptInvoice.RecofaRetainerRequestId;
@@ -1356,6 +1357,10 @@ namespace SolneTec.BusinessLayer.Entities {
             CaseNumbers = string.Join(" ", GetAllCaseIds().Select(caseId => new Case(caseId).Number));
 
             Norlania.DataAccess.DataCommands.DataCommandFactory.Instance.CommitTransaction();
+            } catch {
+                Norlania.DataAccess.DataCommands.DataCommandFactory.Instance.RollbackTransaction();
+                throw;
+            }
         }
 
         public void SetDefaultClosingSentenceIfApplicable() {
