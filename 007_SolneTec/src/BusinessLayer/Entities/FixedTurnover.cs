@@ -196,8 +196,8 @@ namespace SolneTec.BusinessLayer.Entities
 			using (var crud = DataCommandFactory.Instance.GetSelectDataCommand())
 			{
 				// Prefers the invoice's employee when it is set and not the empty Guid, otherwise
-				// the case's default lawyer, otherwise the empty Guid. The inner join means a
-				// turnover without a matching invoice returns no row.
+				// the case's default lawyer, otherwise the empty Guid. The left joins mean a
+				// turnover without a matching invoice still returns a row.
 				var sql = string.Format(@"SELECT  
 	                    CASE 
 		                    WHEN InvoicesEmployeeGUID IS NOT NULL AND InvoicesEmployeeGUID<>'00000000-0000-0000-0000-000000000000' THEN InvoicesEmployeeGUID
@@ -205,7 +205,7 @@ namespace SolneTec.BusinessLayer.Entities
 		                    ELSE CasesDefaultLawyerGUID
 	                    END AS FixedTurnoverLawyerGUID
                      FROM FixedTurnover
-	                    INNER JOIN Invoices ON InvoicesGUID = FixedTurnoverInvoiceGUID
+	                    LEFT JOIN Invoices ON InvoicesGUID = FixedTurnoverInvoiceGUID
 	                    LEFT JOIN Cases ON CasesGUID = FixedTurnoverCaseGUID
                      WHERE FixedTurnoverGUID = {0}",
 					DataCommandFactory.Instance.ConvertToSqlValue(Id, true));
@@ -217,7 +217,7 @@ namespace SolneTec.BusinessLayer.Entities
 				}
 				else
 				{
-					// No row means no linked invoice; the empty Guid is cached so the query is not
+					// No row means no stored turnover; the empty Guid is cached so the query is not
 					// repeated.
 					_employeeId = Guid.Empty;
 				}
