@@ -63,11 +63,13 @@ namespace SolneTec.BusinessLayer.Entities
         public void Open(Guid id)
         {
             _data = IncassoClaimCrud.Instance.Read(id);
+            _case = null;
         }
 
         public void SetData(IData data)
         {
             _data = (IncassoClaimData)data;
+            _case = null;
         }
 
         public DataValidation Validate()
@@ -114,7 +116,7 @@ namespace SolneTec.BusinessLayer.Entities
         public Guid CaseId
         {
             get { return _data.IncassoClaimsCaseId.Value; }
-            set { _data.IncassoClaimsCaseId.Value = value; }
+            set { _data.IncassoClaimsCaseId.Value = value; _case = null; }
         }
 
         public Guid ClientId
@@ -149,8 +151,8 @@ namespace SolneTec.BusinessLayer.Entities
 
 
         /// <summary>
-        /// Null when no case is linked. The case is loaded once and cached; changing CaseId later
-        /// does not reset the cache, so the old case stays.
+        /// Null when no case is linked. The case is loaded once and cached until CaseId changes
+        /// or another claim is loaded.
         /// </summary>
         public Case Case
         {
