@@ -21,13 +21,13 @@ namespace SolneTec.BusinessLayer.Entities.Lists
         }
 
         /// <summary>
-        /// The filter sets IsConcept to false, the same as FinalInvoiceList.ReadNotPaid.
+        /// The filter sets IsConcept to true, unlike FinalInvoiceList.ReadNotPaid.
         /// </summary>
         public void ReadNotPaid()
         {
             InvoiceFilter filter = new InvoiceFilter();
             filter.IsPaid = NoPartialYes.No;
-            filter.IsConcept = false;
+            filter.IsConcept = true;
             ReadList(filter);
         }
 
