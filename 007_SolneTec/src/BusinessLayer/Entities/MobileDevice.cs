@@ -162,8 +162,8 @@ namespace SolneTec.BusinessLayer.Entities
                 // With no owner set, a fresh unsaved Employee is returned each time and nothing is
                 // cached, so callers never get null here.
                 if(_data.LawyerId.Value.Equals(Guid.Empty)) { return new Employee(); }
-                // The owner is loaded once on first access and reused after that.
-                if(_employee == null) { _employee = new Employee(_data.LawyerId.Value); }
+                // The owner is loaded on first access and reused while the stored owner id matches it.
+                if(_employee == null || !_employee.Id.Equals(_data.LawyerId.Value)) { _employee = new Employee(_data.LawyerId.Value); }
                 return _employee;
             }
             set
