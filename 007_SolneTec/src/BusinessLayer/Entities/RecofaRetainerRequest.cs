@@ -100,7 +100,7 @@ namespace SolneTec.BusinessLayer.Entities
       get
       {
         // Check to see if reports are attached -> attached reports determine dates
-        if (FirstReportNumber < 0)
+        if (FirstReportNumber <= 0)
           return _data.BeginDate.Value;
 
         // Loaded lazily. The number setters clear this cache so that a changed report number loads
