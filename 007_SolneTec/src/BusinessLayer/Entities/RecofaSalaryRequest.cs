@@ -40,7 +40,7 @@ namespace SolneTec.BusinessLayer.Entities
 					// Deserializes the raw stored text as is, so entries with zero or negative
 					// amounts are kept here even though the Retainers getter filters them out when
 					// it serializes.
-					_listRetainers = JsonConvert.DeserializeObject<List<AlreadyBilled>>(_data.Retainers.Value);
+					_listRetainers = JsonConvert.DeserializeObject<List<AlreadyBilled>>(_data.Retainers.Value ?? string.Empty) ?? new List<AlreadyBilled>();
 				}
 				return _listRetainers;
 			}
@@ -80,13 +80,13 @@ namespace SolneTec.BusinessLayer.Entities
 		{
 			get
 			{
-				// Stored JSON wins over the in-memory list, so edits made through ListRetainers
-				// are not reflected here once any text has been stored.
-				if(!string.IsNullOrEmpty(_data.Retainers.Value))
+				// Stored JSON is returned as is until the list has been loaded or assigned, so
+				// edits made through ListRetainers are reflected here.
+				if(_listRetainers == null && !string.IsNullOrEmpty(_data.Retainers.Value))
 					return _data.Retainers.Value;
-				// Only reached when nothing is stored; keeps only positive amounts, e.g. amounts
-				// 100, 0 and 50 serialize two entries.
-				return JsonConvert.SerializeObject(_listRetainers.Where(retainer => retainer.Amount > 0m));
+				// Reached once the list exists or nothing is stored; keeps only positive amounts,
+				// e.g. amounts 100, 0 and 50 serialize two entries.
+				return JsonConvert.SerializeObject((_listRetainers ?? new List<AlreadyBilled>()).Where(retainer => retainer.Amount > 0m));
 			}
 			set
 			{
