@@ -72,11 +72,11 @@ namespace SolneTec.BusinessLayer.Entities
         /// </summary>
         public String GetClosingSentence()
         {
-            // When the default is used, the sentence follows the type and the client's language,
-            // not the reminder's own language setting.
+            // When the default is used, the sentence follows the type and the reminder's language,
+            // the same language as the head and concerning texts.
             if (IsDefaultClosingSentence)
             {
-                return Type.GetClosingSentence(Client.Language);
+                return Type.GetClosingSentence(Language);
             }
             return _data.ClosingSentence.Value;
         }
