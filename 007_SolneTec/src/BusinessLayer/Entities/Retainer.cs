@@ -273,10 +273,9 @@ namespace SolneTec.BusinessLayer.Entities
 		public void Save()
 		{
 			// Settled is recomputed on every save: a remainder of 0.02 or less counts as fully
-			// used, so rounding cents do not keep a retainer open. This reads the stored
-			// AmountLeft directly, so the Int32.MinValue "unset" case in AmountLeft does not apply
-			// here.
-			_data.IsSettled.Value = _data.AmountLeft.Value <= 0.02M;
+			// used, so rounding cents do not keep a retainer open. This reads the AmountLeft
+			// property, so the Int32.MinValue "unset" case counts the full Amount as available.
+			_data.IsSettled.Value = AmountLeft <= 0.02M;
 			RetainerCrud.Instance.Write(_data);
 		}
 
