@@ -226,9 +226,13 @@ namespace SolneTec.BusinessLayer.Export.Invoices
 			}
 
 			// The identifier is split at its last colon, so "NL:KVK:12345678" gives scheme
-			// "NL:KVK" and value "12345678". An input with no colon makes the index -1, and
-			// Substring(0, -1) throws.
+			// "NL:KVK" and value "12345678". An input with no colon has no scheme and yields no
+			// identifier.
 			var i = peppolId.LastIndexOf(':');
+			if (i < 0)
+			{
+				return null;
+			}
 			var schemeId = peppolId.Substring(0, i);
 			var id = peppolId.Substring(i+1);
 
