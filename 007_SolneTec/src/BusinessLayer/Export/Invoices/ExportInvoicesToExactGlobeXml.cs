@@ -135,8 +135,7 @@ namespace SolneTec.BusinessLayer.Export.Invoices
             transactionTypeElement.AppendChild(XmlTools.CreateXmlTextElement(doc, "Description", "Sales entry"));
 
             XmlElement journalElement = doc.CreateElement("Journal");
-            // The journal code is written as a fixed 70 here, not taken from DefaultJournalCode.
-            journalElement.Attributes.Append(XmlTools.CreateXmlAttribute(doc, "code", "70"));
+            journalElement.Attributes.Append(XmlTools.CreateXmlAttribute(doc, "code", GetJournalCode(invoice)));
             journalElement.AppendChild(XmlTools.CreateXmlTextElement(doc, "Description", "Verkoopboek"));
 
             glTransactionElement.AppendChild(transactionTypeElement);

@@ -89,9 +89,7 @@ namespace SolneTec.BusinessLayer.Export.Invoices
 
         private void CreateLine(int lineNumber, FinalInvoice invoice, AccountingLine line, ExcelWorkbook document)
         {
-            // The journal code is written as the literal "VRK" rather than through GetJournalCode,
-            // so it does not follow any per-invoice journal setting.
-            document.WriteCell(lineNumber, 0, "VRK");
+            document.WriteCell(lineNumber, 0, GetJournalCode(invoice));
             document.WriteCell(lineNumber, 1, _currency.Iso4217);
             document.WriteCell(lineNumber, 2, invoice.Date);
             document.WriteCell(lineNumber, 3, null);
