@@ -45,41 +45,43 @@ namespace SolneTec.BusinessLayer
 
         private void FillCacheHourRates()
         {
-            _cacheHourRates = new MatrixDictionary<Guid, Guid, List<HourRateData>>();
+            IMatrixDictionary<Guid, Guid, List<HourRateData>> cacheHourRates = new MatrixDictionary<Guid, Guid, List<HourRateData>>();
             foreach (HourRateData hrt in DatabaseLayer.DataCrud.HourRateCrud.Instance.ReadList())
             {
                 // PolicyId and EmployeeId are read with .Value, so a rate lacking either throws
                 // here.
                 Guid key = hrt.PolicyId.Value;
                 Guid valueKey = hrt.EmployeeId.Value;
-                List<HourRateData> lst = _cacheHourRates.Get(key, valueKey);
+                List<HourRateData> lst = cacheHourRates.Get(key, valueKey);
                 if (lst == null)
                 {
                     lst = new List<HourRateData>();
                     lst.Add(hrt);
-                    _cacheHourRates.Put(key, valueKey, lst);
+                    cacheHourRates.Put(key, valueKey, lst);
                 }
                 else
                 {
                     lst.Add(hrt);
                 }
             }
+            _cacheHourRates = cacheHourRates;
         }
 
         private void FillCacheFeePolicies()
         {
-            _cacheFeePolicies = new Dictionary<Guid, DatabaseLayer.DataTypes.FeePolicyData>();
+            IDictionary<Guid, DatabaseLayer.DataTypes.FeePolicyData> cacheFeePolicies = new Dictionary<Guid, DatabaseLayer.DataTypes.FeePolicyData>();
             // Deleted policies are kept so that older cases and entries still resolve their
             // policy.
             foreach (DatabaseLayer.DataTypes.FeePolicyData p in DatabaseLayer.DataCrud.FeePolicyCrud.Instance.ReadListIncludingDeletedRecords())
             {
-                _cacheFeePolicies.Add(p.RecordInformation.Id, p);
+                cacheFeePolicies.Add(p.RecordInformation.Id, p);
             }
+            _cacheFeePolicies = cacheFeePolicies;
         }
 
         private void FillCacheCaseIdPolicyId()
         {
-            _cacheKeyCaseIdValuePolicyId = new Dictionary<Guid, Guid>();
+            IDictionary<Guid, Guid> cacheKeyCaseIdValuePolicyId = new Dictionary<Guid, Guid>();
 
             using (Norlania.DataAccess.DataCommands.IDbSelectCommand cmd = Norlania.DataAccess.DataCommands.DataCommandFactory.Instance.GetSelectDataCommand())
             {
@@ -91,9 +93,10 @@ namespace SolneTec.BusinessLayer
                 while (cmd.Read())
                 {
                     // Add throws if the same case id comes back twice from the table.
-                    _cacheKeyCaseIdValuePolicyId.Add(cmd.GetGuid("CasesGUID"), cmd.GetGuid("CasesFeePolicyGUID"));
+                    cacheKeyCaseIdValuePolicyId.Add(cmd.GetGuid("CasesGUID"), cmd.GetGuid("CasesFeePolicyGUID"));
                 }
             }
+            _cacheKeyCaseIdValuePolicyId = cacheKeyCaseIdValuePolicyId;
         }
 
         #region INquery
@@ -191,14 +194,16 @@ namespace SolneTec.BusinessLayer
         public Entities.FeePolicy GetFeePolicyByCaseId(Guid caseId)
         {
             // The map is null after a case change, so it is refilled here before use.
-            if (_cacheKeyCaseIdValuePolicyId == null)
+            IDictionary<Guid, Guid> caseIdPolicyId = _cacheKeyCaseIdValuePolicyId;
+            if (caseIdPolicyId == null)
             {
                 FillCacheCaseIdPolicyId();
+                caseIdPolicyId = _cacheKeyCaseIdValuePolicyId;
             }
             Guid feePolicyId;
             DatabaseLayer.DataTypes.FeePolicyData feePolicyData;
             if (
-                _cacheKeyCaseIdValuePolicyId.TryGetValue(caseId, out feePolicyId) &&
+                caseIdPolicyId.TryGetValue(caseId, out feePolicyId) &&
                 _cacheFeePolicies.TryGetValue(feePolicyId, out feePolicyData))
             {
                 return new Entities.FeePolicy(feePolicyData);
