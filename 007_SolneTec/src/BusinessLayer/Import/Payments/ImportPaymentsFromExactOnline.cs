@@ -41,7 +41,7 @@ namespace SolneTec.BusinessLayer.Import.Payments
                 foreach (var invoice in openInvoices.Where(invoice => invoice.DebtorCode == row.PaymentDebtorCode))
                 {
                     // Invoices already fully covered by earlier rows are skipped.
-                    if (invoice.OpenAmount > 0 && row.MatchesInvoiceNumber(invoice.InvoiceNumber))
+                    if (remainingRowAmount > 0 && invoice.OpenAmount > 0 && row.MatchesInvoiceNumber(invoice.InvoiceNumber))
                     {
                         // Example: row 500 against open invoices of 300 and 400 gives payments of
                         // 300 and 200. The copy keeps the original row untouched for the warnings.
