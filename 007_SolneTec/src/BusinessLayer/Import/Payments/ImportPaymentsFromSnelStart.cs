@@ -27,7 +27,8 @@ namespace SolneTec.BusinessLayer.Import.Payments
         {
             CountSuccesfulImportedPayments = 0;
 
-            var reader = new StreamReader(Filename);
+            using (var reader = new StreamReader(Filename))
+            {
             // The raw header is read first for the format check; rewinding and discarding the
             // buffer lets CsvHelper read the file again from the start.
             var headerLine = reader.ReadLine();
@@ -71,6 +72,7 @@ namespace SolneTec.BusinessLayer.Import.Payments
             snelStartProcessor.ProcessRecords(snelStartProcessor.ReadRecords(csvReader));
 
             CountSuccesfulImportedPayments = snelStartProcessor.CountSuccesfulImportedPayments;
+            }
         }
 
         public class CsvRecord2014
