@@ -175,7 +175,7 @@ namespace SolneTec.BusinessLayer
                 return 0.0M;
             }
 
-            _listMutations.Sort();
+            _listMutations.Sort((a, b) => a.Date.CompareTo(b.Date));
             foreach (MutationLine mutation in _listMutations)
             {
 
@@ -472,8 +472,8 @@ namespace SolneTec.BusinessLayer
 
                 for (int i = p.StartDate.Year; i <= p.EndDate.Year; i++)
                 {
-                    // This throws when the reset day is 29 February and year i is not a leap year.
-                    DateTime segmentDateTime = new DateTime(i, monthPeriodReset, dayPeriodReset);
+                    // A 29 February reset day falls on 28 February in years that are not leap years.
+                    DateTime segmentDateTime = new DateTime(i, monthPeriodReset, Math.Min(dayPeriodReset, DateTime.DaysInMonth(i, monthPeriodReset)));
                     if ((segmentDateTime > p.StartDate) && (segmentDateTime <= p.EndDate))
                     {
                         segments.Add(segmentDateTime);
@@ -618,6 +618,7 @@ namespace SolneTec.BusinessLayer
 
             InterestPeriod p = new InterestPeriod(mutationPeriod.StartDate, rl.Current.Key.AddDays(-1));
             p.Mutation = mutationPeriod.Mutation;
+            p.ResetPrinciple = mutationPeriod.ResetPrinciple;
             p.Rate = previousRate.Value;
             if (!ratePeriods.ContainsKey(p.StartDate))
             {
