@@ -23,22 +23,23 @@ public class Office : ILetterSender
       // read the settings twice.
       if (_instance == null)
       {
-        _instance = new Office();
+        Office office = new Office();
         // All settings are read inside one data transaction, so the office details come from a
         // single consistent read.
         DataCommandFactory.Instance.BeginTransaction();
-        _instance._fullName = Configuration.Instance.GetSettingAsString("OfficeName");
-        _instance._bank1 = Configuration.Instance.GetSettingAsString("OfficeBank1");
-        _instance._bank2 = Configuration.Instance.GetSettingAsString("OfficeBank2");
-        _instance._bic1 = Configuration.Instance.GetSettingAsString("OfficeBic1");
-        _instance._bic2 = Configuration.Instance.GetSettingAsString("OfficeBic2");
-        _instance._iban1 = Configuration.Instance.GetSettingAsString("OfficeIban1");
-        _instance._iban2 = Configuration.Instance.GetSettingAsString("OfficeIban2");
-        _instance._vatNumber = Configuration.Instance.GetSettingAsString("OfficeVatNumber");
-        _instance._phoneNumber = Configuration.Instance.GetSettingAsString("OfficePhone");
-        _instance._email = Configuration.Instance.GetSettingAsString("OfficeEmail");
-        _instance._tradeRegisterNumber = Configuration.Instance.GetSettingAsString("OfficeTradeRegisterNumber");
+        office._fullName = Configuration.Instance.GetSettingAsString("OfficeName");
+        office._bank1 = Configuration.Instance.GetSettingAsString("OfficeBank1");
+        office._bank2 = Configuration.Instance.GetSettingAsString("OfficeBank2");
+        office._bic1 = Configuration.Instance.GetSettingAsString("OfficeBic1");
+        office._bic2 = Configuration.Instance.GetSettingAsString("OfficeBic2");
+        office._iban1 = Configuration.Instance.GetSettingAsString("OfficeIban1");
+        office._iban2 = Configuration.Instance.GetSettingAsString("OfficeIban2");
+        office._vatNumber = Configuration.Instance.GetSettingAsString("OfficeVatNumber");
+        office._phoneNumber = Configuration.Instance.GetSettingAsString("OfficePhone");
+        office._email = Configuration.Instance.GetSettingAsString("OfficeEmail");
+        office._tradeRegisterNumber = Configuration.Instance.GetSettingAsString("OfficeTradeRegisterNumber");
         DataCommandFactory.Instance.CommitTransaction();
+        _instance = office;
       }
       return _instance;
     }
