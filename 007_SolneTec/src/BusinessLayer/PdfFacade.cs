@@ -91,6 +91,11 @@ namespace SolneTec.BusinessLayer
                     PreparePdfPrinter();
                     printCommand();
                     FinishPdfPrinter();
+
+                    if (LocalOutputFile != OutputFile)
+                    {
+                        FolderManagement.CopyFile(LocalOutputFile, OutputFile);
+                    }
                 }
             }
 
