@@ -92,7 +92,7 @@ namespace SolneTec.CustomerSettings
         /// </summary>
         private void ReadFieldProperty(string key, string value)
         {
-            if (key.Equals("FieldName"))
+            if (key.Equals("FieldName") || key.Equals("Fieldname"))
             {
                 FieldName = value;
                 return;
