@@ -145,15 +145,18 @@ namespace SolneTec.DatabaseLayer.DataCrud
                     updateCommands.Add(updateCommand);
                 }
                 // When no reminder row matches, the requested invoice is set to no date and
-                // ReminderType.Undefined.
-                if (!invoicesWithReminder)
+                // ReminderType.Undefined. With Guid.Empty all invoices are set so first.
+                if (!invoicesWithReminder || invoiceId == Guid.Empty)
                 {
                     IDbUpdateCommand updateCommand = DataCommandFactory.Instance.GetUpdateDataCommand();
                     updateCommand.TableName = invoiceTableName;
                     updateCommand.AddValue($"{invoiceTableName}{invoiceData.LastReminderDate.DatabaseField}", DBNull.Value);
                     updateCommand.AddValue($"{invoiceTableName}{invoiceData.LastReminderType.DatabaseField}", ReminderType.Undefined);
-                    updateCommand.Where.AddWhere($"{invoiceTableName}GUID", invoiceId);
-                    updateCommands.Add(updateCommand);
+                    if (invoiceId != Guid.Empty)
+                    {
+                        updateCommand.Where.AddWhere($"{invoiceTableName}GUID", invoiceId);
+                    }
+                    updateCommands.Insert(0, updateCommand);
                 }
             }
 
