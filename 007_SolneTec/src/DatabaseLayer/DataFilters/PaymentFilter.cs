@@ -139,7 +139,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
     }
 
     /// <summary>
-    /// _invoiceIds is not cleared here, and SetWhereClauses never reads it either.
+    /// Clears every filter value back to its unset state.
     /// </summary>
     public override void Reset()
     {
@@ -147,6 +147,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
       this._to = NorlaniaTypeConverter.DateUnknown;
       this._invoiceId = Guid.Empty;
       this._ids = (IEnumerable<Guid>) null;
+      this._invoiceIds = (IEnumerable<Guid>) null;
       this._sortByDate = false;
       this._isIsVisibleOnInvoice = Trivalent.Unknown;
       this._type = PaymentType.Undefined;
@@ -190,6 +191,9 @@ namespace SolneTec.DatabaseLayer.DataFilters
       {
         selectCmd.Where.AddWhere(tableName + paymentData.InvoiceId.DatabaseField, (object) this._invoiceId);
       }
+
+      if (this._invoiceIds != null)
+        selectCmd.Where.AddWhere(tableName + paymentData.InvoiceId.DatabaseField, (object) this._invoiceIds);
 
       if (!this._isIsVisibleOnInvoice.Equals(Trivalent.Unknown))
       {
