@@ -103,11 +103,11 @@ namespace SolneTec.DatabaseLayer.DataFilters
       // accepted values.
       if (_isPaid != NoPartialYes.Undefined)
       {
-        // This cast assumes the command is a select command, and it yields null for any other
-        // IDbWhereClause.
+        // This cast yields null for any IDbWhereClause that is not a select command; such a
+        // target gets no join and is filtered through a subquery on PaidReminders instead.
         IDbSelectCommand cmd = selectCmd as IDbSelectCommand;
         // Checking the command text keeps a second call from joining PaidReminders twice.
-        if (!cmd.CommandText.Contains("JOIN PaidReminders"))
+        if (cmd != null && !cmd.CommandText.Contains("JOIN PaidReminders"))
           cmd.AddInnerJoin("PaidReminders", "PaidRemindersRemindersGUID", "RemindersGUID", true);
         List<Trivalent> valuesToSearch = new List<Trivalent>();
         // Each flag maps to a stored Trivalent code: YesInPeriod to Unknown (0), YesDirectly to
@@ -119,8 +119,18 @@ namespace SolneTec.DatabaseLayer.DataFilters
         if (_isPaid.HasFlag(NoPartialYes.Partial))
           valuesToSearch.Add(Trivalent.False);
         // When no mapped flag is set, the inner join is still added but no value condition is.
-        if (valuesToSearch.Any())
+        if (valuesToSearch.Any() && cmd != null)
           selectCmd.Where.AddWhere("ReminderIsPaid", (object) valuesToSearch);
+        else if (valuesToSearch.Any())
+        {
+          using (IDbSelectCommand paidSubquery = DataCommandFactory.Instance.GetSelectDataCommand())
+          {
+            paidSubquery.TableName = "PaidReminders";
+            paidSubquery.AddField("PaidRemindersRemindersGUID");
+            paidSubquery.Where.AddWhere("ReminderIsPaid", (object) valuesToSearch);
+            selectCmd.Where.AddWhereIn(tableName + "GUID", paidSubquery);
+          }
+        }
       }
 
       if (!TagId.Equals(Guid.Empty))
