@@ -59,6 +59,8 @@ namespace SolneTec.DatabaseLayer.DataQueryReaders
             Dictionary<Guid, Tag> tags = new Dictionary<Guid, Tag>();
 
             DataCommandFactory.Instance.BeginTransaction();
+            try
+            {
 
             using (IDbSelectCommand cmd_select_debtor_secundary = DataCommandFactory.Instance.GetSelectDataCommand())
             {
@@ -310,8 +312,12 @@ namespace SolneTec.DatabaseLayer.DataQueryReaders
 
             // Get Tags of all Cases
             SetTagProperties.SetTags("Case", cases);
-
+            }
+            finally
+            {
+            // Only reads happen here, so the transaction is ended the same way whether or not a read failed.
             DataCommandFactory.Instance.CommitTransaction();
+            }
 
             readClientWithCaseCommand.Dispose();
             return cases.Values;
