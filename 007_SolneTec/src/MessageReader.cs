@@ -60,14 +60,14 @@ namespace SolneTec
         }
         
         /// <summary>
-        /// Prefers the HTML body; if reading it throws, the plain text is wrapped in pre tags so
+        /// Prefers the HTML body; if reading it throws or gives none, the plain text is wrapped in pre tags so
         /// the result is still HTML. Returns null when both reads fail.
         /// </summary>
         static string? GetHtmlBodyFromMsgFile(string fileName)
         {
             using (Storage.Message Msg = new(fileName, FileAccess.Read))
             {
-                try { return Msg.BodyHtml;} catch {}
+                try { var bodyHtml = Msg.BodyHtml; if (bodyHtml != null) return bodyHtml;} catch {}
                 try
                 {
                     string bodyText = Msg.BodyText;
