@@ -99,8 +99,10 @@ namespace SolneTec.Modules.Documents
             }
             else // someof the files are not on the same medium: read and create
             {
-                var input = ReadFile(from);
-                CreateFile(to, input);
+                using (var input = ReadFile(from))
+                {
+                    CreateFile(to, input);
+                }
             }
         }
 
