@@ -178,7 +178,7 @@ namespace SolneTec.Modules.Documents
         {
             path = Environment.ExpandEnvironmentVariables(path);
             // The caller owns the returned stream and must dispose it.
-            return File.Open(path, FileMode.Open);
+            return File.Open(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
         }
     }
 }
