@@ -38,14 +38,14 @@ namespace SolneTec.Modules.Documents
                 // first compare the name of the parent: compare this parent to all parents, but the path to the parent must be "before" the path to current
                 // separate the current path to the part that belongs to this parent (before ".combine") and the part after ".combine"
                 var pathParts = doc.SubFolder.Split('\\', '/');
-                // For a ".combine" folder, the key is the base path, then the z run, then the
+                // For a ".combine" folder, the key is the base path, then the z run twice, then the
                 // folder's last segment, so all documents in one such folder share a key and
                 // compare equal.
                 var subfolderName = pathParts.Last(); // last part is different; put other document in this folder first
                 var basePath = pathParts.TakeWhile(part => !part.EndsWith(".combine")).JoinSkipEmpty(@"\");
                 // The z run sorts after normal names, so documents directly in the base path come
                 // before the ".combine" group.
-                return StringTools.JoinSkipEmpty(@"\", basePath, "zzzzzzzzzzzzzzzzzzzzzzzzz", subfolderName); // put last if other path is different
+                return StringTools.JoinSkipEmpty(@"\", basePath, "zzzzzzzzzzzzzzzzzzzzzzzzz", "zzzzzzzzzzzzzzzzzzzzzzzzz", subfolderName); // put last if other path is different
             }
             else
             {
