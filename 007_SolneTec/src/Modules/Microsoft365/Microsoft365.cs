@@ -51,9 +51,9 @@ namespace SolneTec.Modules.Microsoft365
             {
                 Login();
             }
-            // After Login returns false the session can still be null here, so this check throws a
-            // NullReferenceException in that case.
-            if (_session.SessionIsExpired)
+            // After Login returns false the session can still be null here; callers then see
+            // NotConnected through LoginSuccesfull.
+            if (_session != null && _session.SessionIsExpired)
             {
                 // RefreshAccessToken throws when no refresh token is stored, so a session without
                 // one cannot be renewed here.
