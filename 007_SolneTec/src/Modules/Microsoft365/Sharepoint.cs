@@ -150,7 +150,9 @@ namespace SolneTec.Modules.Microsoft365
 			// must already exist.
 			string newName = to.FromLastDirectorySeperator();
 			string parentFolderPath = to.RemoveEnd(newName).Trim('/');
-			DriveItem parentFolder = GetDriveItemIfExists(driveId, parentFolderPath);
+			DriveItem parentFolder = string.IsNullOrEmpty(parentFolderPath)
+				? NewGraphClient().Drives[driveId].Root.Request().GetAsync().Result
+				: GetDriveItemIfExists(driveId, parentFolderPath);
 			if (parentFolder == null)
 			{
 				throw new ArgumentException($"Sharepoint.MoveDriveItem: New parent folder '{parentFolderPath}' does not exist.");
