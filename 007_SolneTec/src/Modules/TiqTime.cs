@@ -135,10 +135,9 @@ namespace SolneTec.Modules
         {
             try
             {
-                var existingActivityDescriptions = GetActivityDescriptions();
+                var existingActivityDescriptions = FetchActivityDescriptions();
                 // Matching is by exact Name only, so a description that was renamed in Ixmemex is
-                // uploaded again as a new item. Because existingActivityDescriptions is lazy, it
-                // is re-enumerated for every abbreviation.
+                // uploaded again as a new item.
                 var newActivityDescriptions = activityAbbreviations.Where(abbr => !existingActivityDescriptions.Any(activity => activity.Name == abbr.Name));
 
                 // With nothing new, no request is sent, which is reported as success.
@@ -175,27 +174,31 @@ namespace SolneTec.Modules
         {
             try
             {
-                Login();
-
-                var response = Request(HttpMethod.Get, GetActivityDescriptionsUrl);
-
-                // The projection is deferred; tokens are mapped each time the caller enumerates,
-                // and mapping errors surface there, outside this try/catch.
-                return response
-                    .Value<JArray>("Result")
-                    .Select(token => new TiqTimeActivityDescription()
-                    {
-                        TiqTimeId = token.Value<long>("WbsItemGlobalId"),
-                        Name = token.Value<string>("Name"),
-                        IsClosed = token.Value<bool>("IsClosed"),
-                        ExternalId = token.Value<string>("ExternalId")
-                    });
+                return FetchActivityDescriptions();
             }
             catch (Exception e)
             {
                 LogLogic.LogError(LogLogic.Component.TiqTime, "Kan lijst van TIQ Time tijdregelomschrijvingen niet ophalen." + Environment.NewLine + e.AllMessages(Environment.NewLine));
                 return new List<TiqTimeActivityDescription>();
             }
+        }
+
+        private List<TiqTimeActivityDescription> FetchActivityDescriptions()
+        {
+            Login();
+
+            var response = Request(HttpMethod.Get, GetActivityDescriptionsUrl);
+
+            return response
+                .Value<JArray>("Result")
+                .Select(token => new TiqTimeActivityDescription()
+                {
+                    TiqTimeId = token.Value<long>("WbsItemGlobalId"),
+                    Name = token.Value<string>("Name"),
+                    IsClosed = token.Value<bool>("IsClosed"),
+                    ExternalId = token.Value<string>("ExternalId")
+                })
+                .ToList();
         }
 
         public List<TiqTimeCase> GetCases()
@@ -556,7 +559,14 @@ namespace SolneTec.Modules
                     // reach the success path.
                     if (errorMessage == null && ixmemex != null)
                     {
-                        ReportSuccesfulBookingImport(booking.BookingId, ixmemex.Id);
+                        try
+                        {
+                            ReportSuccesfulBookingImport(booking.BookingId, ixmemex.Id);
+                        }
+                        catch (Exception e)
+                        {
+                            LogLogic.LogError(LogLogic.Component.TiqTime, "Kan geïmporteerde tijdregel niet koppelen in TIQ Time." + Environment.NewLine + e.AllMessages(Environment.NewLine));
+                        }
                         updatedCount++;
                     }
                     else
