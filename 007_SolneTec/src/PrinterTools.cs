@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing.Printing;
+using System.Runtime.InteropServices;
 using SolneTec.BusinessLayer;
 
 namespace SolneTec
@@ -15,6 +16,9 @@ namespace SolneTec
         public static readonly string PRINTER = "Printer";
         public static readonly string TRAY = "Tray";
         public static readonly string DUPLEX = "Duplex";
+
+        [DllImport("kernel32.dll")]
+        private static extern IntPtr GlobalFree(IntPtr hMem);
         /// <summary>
         /// This is the sentinel for "no specific printer", both in the configuration and in the
         /// printer combo box. SetPrinterSettings leaves printerSettings null for it.
@@ -110,6 +114,20 @@ namespace SolneTec
                         if (paperSource.SourceName.Trim().Equals(trayName, StringComparison.InvariantCultureIgnoreCase))
                         {
                             pageSettings.PaperSource = paperSource;
+                            // Where DefaultPageSettings is a fresh copy (.NET), the tray is written
+                            // back through the DEVMODE; Mono returns its own kept object.
+                            if (!ReferenceEquals(pageSettings, printerSettings.DefaultPageSettings))
+                            {
+                                IntPtr hDevMode = printerSettings.GetHdevmode(pageSettings);
+                                try
+                                {
+                                    printerSettings.SetHdevmode(hDevMode);
+                                }
+                                finally
+                                {
+                                    GlobalFree(hDevMode);
+                                }
+                            }
                             break;
                         }
                     }
