@@ -183,7 +183,7 @@ namespace SolneTec.Printing
             }
         }
 
-        private OkAmountResult SetPayments(PrintableTable table, PaymentType paymentType, MethodOneByRefArgument<PrintableTable> createNewPageMethod)
+        private OkAmountResult SetPayments(ref PrintableTable table, PaymentType paymentType, MethodOneByRefArgument<PrintableTable> createNewPageMethod)
         {
             OkAmountResult result = new OkAmountResult();
 
@@ -275,8 +275,8 @@ namespace SolneTec.Printing
             
             table.AddEmptyRow();
 
-            paymentLines += SetPayments(table, PaymentType.PaymentIndicativeDate, createNewPageMethod);
-            paymentLines += SetPayments(table, PaymentType.ThirdPartyAccount, createNewPageMethod);
+            paymentLines += SetPayments(ref table, PaymentType.PaymentIndicativeDate, createNewPageMethod);
+            paymentLines += SetPayments(ref table, PaymentType.ThirdPartyAccount, createNewPageMethod);
 
             // The empty row added before the payments is removed again when no payment row
             // followed it, so no stray blank line is left above the total.
