@@ -320,9 +320,9 @@ namespace SolneTec.Printing
               {
                 table.RemoveRow();
 
-                // If the first employee does not fit, the table is removed from the page being
-                // closed.
-                if (firstEmployee)
+                // If the first row of the first employee does not fit, the table is removed from
+                // the page being closed.
+                if (firstEmployee && firstEmployeeSalaryLine)
                 {
                   pageBody.Remove(table);
                 }
