@@ -297,6 +297,10 @@ namespace SolneTec
             {
                 return false;
             }
+            catch (System.Security.Authentication.AuthenticationException)
+            {
+                return false;
+            }
             finally
             {
                 if (reader != null)
