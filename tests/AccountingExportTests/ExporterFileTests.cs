@@ -190,6 +190,7 @@ namespace AccountingExportTests
             {
                 XElement transaction = XDocument.Load(file).Root.Element("GLTransactions").Element("GLTransaction");
                 Assert.Equal("20260001", transaction.Attribute("entry").Value);
+                Assert.Equal("VER", transaction.Element("Journal").Attribute("code").Value);
                 XElement debtor = transaction.Element("GLTransactionLine");
                 Assert.Equal("1300", debtor.Element("GLAccount").Attribute("code").Value);
                 Assert.Equal("1001", debtor.Element("Account").Attribute("code").Value);
@@ -236,7 +237,11 @@ namespace AccountingExportTests
             {
                 Assert.Equal(new[] { "1300", "1", "02-03-2026", "1300", "171,00", "0", "2026-0001", "1001", "2026-0001" }, Record(file, Cp1252, ';', 1));
             },
-            [typeof(ExportInvoicesToTwinfieldXls)] = file => Assert.Contains("2026-0001", FirstRow(file).Cells().Select(c => c.GetString())),
+            [typeof(ExportInvoicesToTwinfieldXls)] = file =>
+            {
+                Assert.Equal("VER", FirstRow(file).Cell(1).GetString());
+                Assert.Contains("2026-0001", FirstRow(file).Cells().Select(c => c.GetString()));
+            },
             [typeof(ExportInvoicesToUnit4)] = file =>
             {
                 Assert.Equal(new[] { "VER", "2026", "3", "F", "1001", "20260001", "2026-0001", "20260302", "171,00", "1300" }, Record(file, Cp1252, ';', 1).Take(10));
@@ -306,6 +311,9 @@ namespace AccountingExportTests
             XNamespace cac = "urn:oasis:names:specification:ubl:schema:xsd:CommonAggregateComponents-2";
             Assert.Equal("2026-0001", ubl.Element(cbc + "ID").Value);
             Assert.Equal("171.00", ubl.Element(cac + "LegalMonetaryTotal").Element(cbc + "PayableAmount").Value);
+            var bareRecipient = new FinalInvoice(_books.Debit.Id);
+            bareRecipient.Client.EconnectRecipient = "12345678";
+            Assert.True(new ExportInvoicesToEConnect(bareRecipient, pdf).CreateAndSaveExportFile(Path.Combine(folder, "ubl-bare.xml")));
 
             var ledes = new ExportInvoicesToLedes(_books.Debit, "1.0", Path.Combine(folder, "ledes.xml"));
             ledes.CreateExportFile();

@@ -109,6 +109,22 @@ namespace ActivityTests
         }
 
         [Fact]
+        public void AmountToBill_TakesVatOnTheClientsShareOfADisbursement()
+        {
+            var client = new Client { CompanyName = "Aannemer Zuid", Language = Language.Dutch };
+            Case @case = NewCase(client, NewPolicy(0m), NewLawyer());
+            var other = new Client { CompanyName = "Bouwbedrijf Zuid", Language = Language.Dutch };
+            other.Save();
+            @case.UpdateClientRelationship(@case.GetClientRelationshipByClientId(client.Id).Relationship.Id, 0.5m);
+            @case.AddParty(other.Id, other, 0.5m, Trivalent.False, Role.RoleNumberClient);
+            @case.Save();
+            new Disbursement { CaseId = @case.Id, Date = new DateTime(2025, 8, 1), Amount = 100m, VatPercentage = 0.21m, Description = "deurwaarder" }.Save();
+
+            // Half of 100, with 21% VAT on that half.
+            Assert.Equal(60.50m, decimal.Round(client.CalculateAmountToBill(), 2));
+        }
+
+        [Fact]
         public void AmountsToBill_AddTheTravelCostsOfAnActivityAtTheOfficesRatePerKilometre()
         {
             Configuration.Instance.SetOfficeSetting("OfficeTravelingCost", "0.25");

@@ -172,6 +172,21 @@ namespace ClientCaseTests
         }
 
         [Fact]
+        public void CaseParty_ChangingOnlyTheInvoiceAddressesIsSaved()
+        {
+            var client = new Client { CompanyName = "Garage Noord", Type = ClientType.CompanyManyContacts };
+            client.Save();
+            var matter = new Case { Name = "Garage Noord / levering", Number = "2026-0077" };
+            Guid party = matter.AddParty(client.Id, client, 1m, Trivalent.False, Role.RoleNumberClient);
+            matter.Save();
+
+            matter = new Case(matter.Id);
+            matter.UpdateClientRelationship(party, client.Id, client, 1m, Trivalent.False, Role.RoleNumberClient, string.Empty, Guid.Empty, "facturen@garagenoord.nl", string.Empty);
+            matter.Save();
+            Assert.Equal("facturen@garagenoord.nl", CaseClient.GetByClientAndCaseId(client.Id, matter.Id).SendInvoiceTo);
+        }
+
+        [Fact]
         public void Client_WithoutSurnameOrCompanyNameIsInvalid()
         {
             var validation = new Client { FirstName = "Piet" }.Validate();
@@ -202,6 +217,25 @@ namespace ClientCaseTests
             Assert.Equal(new[] { "Müller" }, clients.Select(c => c.Surname));
             clients.ReadList(new ClientFilter { City = "düssel", Number = "100" });
             Assert.Equal(2, clients.Count);
+        }
+
+        /// <summary>
+        /// A document that a word processor holds open is still read (copied, sent) from the case folder.
+        /// </summary>
+        [Fact]
+        public void CaseDocument_IsReadWhileAnotherProgramHasItOpen()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "j12-" + Guid.NewGuid().ToString("N") + ".txt");
+            File.WriteAllText(file, "brief");
+            try
+            {
+                using (new FileStream(file, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite))
+                    Assert.Equal(Convert.ToBase64String(File.ReadAllBytes(file)), FolderManagement.FileToBase64String(file));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using MySql.Data.MySqlClient;
 using Norlania.BusinessLogic;
 using Norlania.DataAccess;
 using Norlania.DataAccess.DataCommands;
@@ -116,6 +117,44 @@ namespace DataAccessTests
         }
 
         [Fact]
+        public void FailedCommit_ReleasesTheLostConnection()
+        {
+            var factory = DataCommandFactory.Instance;
+            var transaction = factory.BeginTransaction();
+            _db.Raw("KILL " + ((MySqlConnection)transaction.Connection).ServerThread);
+            Assert.ThrowsAny<Exception>(() => factory.CommitTransaction());
+
+            PetData pet = NewPet("Daisy");
+            factory.BeginTransaction();
+            _crud.Write(pet);
+            factory.CommitTransaction();
+            Assert.Equal(1, CountRows(pet.RecordInformation.Id));
+        }
+
+        [Fact]
+        public void ReaderBesideAnOpenReaderInATransaction_ClosesItsConnection()
+        {
+            var factory = DataCommandFactory.Instance;
+            MySqlConnection.ClearAllPools();
+            object before = _db.Raw("SELECT COUNT(*) FROM information_schema.PROCESSLIST WHERE DB = @p0", _db.Name);
+
+            factory.BeginTransaction();
+            using (IDbSelectCommand outer = factory.GetSelectDataCommand())
+            using (IDbSelectCommand inner = factory.GetSelectDataCommand())
+            {
+                outer.TableName = inner.TableName = "Pets";
+                outer.AddField("PetsGUID");
+                inner.AddField("PetsGUID");
+                outer.Execute();
+                inner.Execute();
+            }
+            factory.CommitTransaction();
+
+            MySqlConnection.ClearAllPools();
+            Assert.Equal(before, _db.Raw("SELECT COUNT(*) FROM information_schema.PROCESSLIST WHERE DB = @p0", _db.Name));
+        }
+
+        [Fact]
         public void OneToManyAndEntityList_SaveAndReload()
         {
             Guid owner = Guid.NewGuid();
@@ -140,6 +179,20 @@ namespace DataAccessTests
                 list.ReadList(select);
             }
             Assert.Equal(new[] { "Jerry" }, list.Select(p => p.Name));
+        }
+
+        [Fact]
+        public void OneToMany_NewRecordAddedAgainAfterRemoveAll_IsStored()
+        {
+            Guid owner = Guid.NewGuid();
+            var pets = new PetsOfOwner(_crud, owner);
+            PetData pet = NewPet("Tom", owner);
+            pets.Add(pet);
+            pets.RemoveAll();
+            pets.Add(pet);
+            pets.Save();
+
+            Assert.Equal(1, CountRows(pet.RecordInformation.Id));
         }
 
         [Fact]
@@ -170,6 +223,14 @@ namespace DataAccessTests
             _crud.DecryptAllStrings();
 
             Assert.Equal("Felix", _db.Raw("SELECT PetsNickname FROM " + _db.Name + ".Pets WHERE PetsGUID = @p0", pet.RecordInformation.Id.ToString()));
+        }
+
+        [Fact]
+        public void Where_TakesGuidsInAnObjectArray()
+        {
+            var where = new WhereClause();
+            where.AddWhere("PetsOwnerGUID", new object[] { Guid.Empty });
+            Assert.Contains("PetsOwnerGUID IS NULL", where.ToString());
         }
 
         [Fact]

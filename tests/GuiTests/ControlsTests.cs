@@ -1,7 +1,9 @@
+using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using DialogTests;
 using Norlania.GUI;
+using Norlania.Library.Printing;
 using Xunit;
 
 namespace GuiTests
@@ -55,6 +57,36 @@ namespace GuiTests
             tabs.RemoveTab(0);
 
             Assert.Same(third, tabs[tabs.SelectedTab]);
+        }
+
+        [Fact]
+        public void RemovedControlMayStillMove()
+        {
+            var panel = new NorlaniaScrollablePanel();
+            var label = new Label();
+            panel.AddControl(label);
+            panel.RemoveControl(label);
+
+            label.Top = 40;
+
+            Assert.Equal(0, panel.ControlCount);
+        }
+
+        [Fact]
+        public void PreviewZoomsBeforeItsDocumentsAndTurnsToTheFirstPage()
+        {
+            using (var form = new Form())
+            {
+                var preview = new NorlaniaPrintPreview { Dock = DockStyle.Fill };
+                form.Controls.Add(preview);
+                form.Show();
+
+                Assert.True(preview.ZoomIn());
+                preview.DocumentList = new List<PrintableDocument>();
+                Assert.True(preview.GotoFirstPage());
+                Assert.Equal(1, preview.PageCount);
+                form.Close();
+            }
         }
     }
 }

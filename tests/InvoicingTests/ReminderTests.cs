@@ -38,6 +38,26 @@ namespace InvoicingTests
         }
 
         [Fact]
+        public void CapitalizedInterestFromALeapDayRunsIntoTheNextYear()
+        {
+            var calculator = new InterestCalculator { EndDate = new DateTime(2025, 3, 31), ConsumerOrTrading = ConsumerOrTrading.Trading, InterestMethod = InterestMethod.StatutoryCapitalizedCompound };
+            calculator.AddMutation(new DateTime(2024, 2, 29), 1000m, "F-1", Guid.NewGuid());
+            // 12.5% on 1000 up to 27 February 2025, then on 1000 plus that interest from 28 February.
+            Assert.Equal(137.04m, calculator.Calculate());
+        }
+
+        [Fact]
+        public void SvenSauerCapitalizesAtAPaymentBeforeARateChange()
+        {
+            var calculator = new InterestCalculator { EndDate = new DateTime(2023, 8, 31), ConsumerOrTrading = ConsumerOrTrading.Trading, InterestMethod = InterestMethod.StatutorySvenSauerAndKluwer };
+            Guid invoiceId = Guid.NewGuid();
+            calculator.AddMutation(new DateTime(2023, 3, 1), 1000m, "F-1", invoiceId);
+            calculator.AddMutation(new DateTime(2023, 6, 1), -200m, "Betaling", invoiceId);
+            // The interest up to the payment joins the 800 left, also after the rate change of 1 July.
+            Assert.Equal(50.44m, calculator.Calculate());
+        }
+
+        [Fact]
         public void UnpaidInvoiceGetsAFirstAndASecondReminderWithInterestAndCollectionCosts()
         {
             var client = new Client { CompanyName = "Kapsalon Noord", Language = Language.Dutch };

@@ -70,6 +70,23 @@ namespace LetterExportTests
         }
 
         [Fact]
+        public void Signature_ClearedAndSetAgainIsKept()
+        {
+            var employee = new Employee { FullName = "Mr. D. Dekker", ShortName = "DD" };
+            Assert.Equal(100, employee.Signature.Width);
+            employee.Signature = new System.Drawing.Bitmap(400, 100);
+            employee.Save();
+
+            employee = new Employee(employee.Id);
+            Assert.Equal(400, employee.Signature.Width);
+            employee.Signature = null;
+            employee.Save();
+            employee.Signature = new System.Drawing.Bitmap(300, 100);
+            employee.Save();
+            Assert.Equal(300, new Employee(employee.Id).Signature.Width);
+        }
+
+        [Fact]
         public void Letter_FillsBodyAndHeaderFromTheVariablesWithTheSignature()
         {
             var client = new Client { Surname = "Jansen", FirstName = "Piet", Initials = "P.", StreetName = "Oudegracht", HouseNumber = "12", PostalCode = "3511 AB", City = "Utrecht" };

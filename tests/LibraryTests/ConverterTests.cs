@@ -23,6 +23,7 @@ namespace LibraryTests
             Assert.Equal(new DateTime(2024, 1, 12), "12 jan 2024".ToDateTime());
             Assert.Equal(new DateTime(2024, 3, 15), "150324".ToDateTime());
             Assert.True("31-2-2024".ToDateTime().IsDateUnknown());
+            Assert.True("15-3-".ToDateTime().IsDateUnknown());
             Assert.Equal("2:05", 125.MinutesToDigitalClock());
             Assert.Equal("15-03-2024", new DateTime(2024, 3, 15).ToShortDate(Language.Dutch));
             Assert.Equal("15 maart 2024", new DateTime(2024, 3, 15).ToLongDutchDate());

@@ -108,5 +108,24 @@ namespace LibraryTests
             // logo.png is 20 pixels high; at scale 0.1 Print draws it 2 cm high.
             Assert.Equal(2f, image.CmyCalculateHeight(null, new LetterBody(new Dictionary<string, string>())), 3);
         }
+
+        [Fact]
+        public void LineWhoseConditionFailsIsLeftOut()
+        {
+            var xml = new XmlDocument();
+            xml.LoadXml("<line top=\"3\" left=\"2\" width=\"17\" if=\"[%t.reference%]\" />");
+            Assert.False(new PrintableLine(xml.DocumentElement).SubstituteVariables(new LetterBody(new Dictionary<string, string>()), out _));
+        }
+
+        [Fact]
+        public void MeasuringARowOnAFullTableKeepsItsRows()
+        {
+            var table = new PrintableTable();
+            table.AddColumn(5);
+            for (int i = 0; i < 200; i++)
+                table.AddRow(new[] { "Regel " + i });
+            table.CmyCalculateRowHeightWithoutInsert(null, null, new[] { "Nog een regel" });
+            Assert.Equal(200, table.RowCount);
+        }
     }
 }

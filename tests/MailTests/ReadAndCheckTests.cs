@@ -48,6 +48,16 @@ namespace MailTests
                 Configuration.Instance.SetOfficeSetting(Configuration.OFFICE_STRUCTURE, ((int)Configuration.CompanyStructure.OneCompany).ToString());
             }
         }
+
+        /// <summary>
+        /// SSL chosen for a server that speaks plain SMTP: the handshake fails and the server is not valid.
+        /// </summary>
+        [Fact]
+        public void IsValidSmtpServer_SslHandshakeThatFailsIsNotValid()
+        {
+            using (var server = new SmtpServer())
+                Assert.False(Tools.IsValidSmtpServer("127.0.0.1", "SSL", server.Port));
+        }
     }
 
     public class MessageReaderTests
@@ -69,6 +79,26 @@ namespace MailTests
                 Assert.Equal("jan@kantoor.example", info.From);
                 Assert.Contains("klant@example.com", info.To);
                 Assert.Equal("Dossier 2025-07", info.Subject);
+                Assert.Contains("Geachte klant", MessageReader.GetHtmlBody(file));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void MessageReader_ShowsThePlainTextOfAMsgWithoutHtml()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "j18-" + Guid.NewGuid().ToString("N") + ".msg");
+            using (var email = new MsgKit.Email(new Sender("jan@kantoor.example", "Jan"), "Dossier 2025-08"))
+            {
+                email.Recipients.AddTo("klant@example.com");
+                email.BodyText = "Geachte klant,";
+                email.Save(file);
+            }
+            try
+            {
                 Assert.Contains("Geachte klant", MessageReader.GetHtmlBody(file));
             }
             finally

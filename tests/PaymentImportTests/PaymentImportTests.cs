@@ -152,6 +152,26 @@ namespace PaymentImportTests
             Assert.Equal(new DateTime(2026, 3, 20), payment.Date);
         }
 
+        /// <summary>
+        /// A row that the first matching invoice uses up books nothing on the next one.
+        /// </summary>
+        [Fact]
+        public void ExactOnline_UsedUpRowPaysNoFurtherInvoice()
+        {
+            Configuration.Instance.SetOfficeSetting(AccountingBook.Debtors.ConfigurationKey, "1300");
+            Configuration.Instance.SetOfficeSetting(AccountingBook.DefaultCashCode.ConfigurationKey, "VER");
+            FinalInvoice first = NewInvoice("EXA-002", 500m, "E200");
+            FinalInvoice second = NewInvoice("EXA-003", 500m, "E200");
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, File.ReadAllText(Data("exact.xml")).Replace("E100", "E200").Replace("EXA-001", "EXA-002 EXA-003").Replace("700.00", "605.00"));
+            var import = new ImportPaymentsFromExactOnline();
+
+            Import(import, file);
+            Assert.Equal(1, import.CountSuccesfulImportedPayments);
+            Assert.Single(Payments(first).Concat(Payments(second)));
+            File.Delete(file);
+        }
+
         [Fact]
         public void SnelStart_PaysTheCreditLineWithDutchAmountsAndDates()
         {

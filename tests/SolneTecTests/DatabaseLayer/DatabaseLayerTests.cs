@@ -7,6 +7,7 @@ using SolneTec.DatabaseLayer.DataFilters;
 using SolneTec.DatabaseLayer.DataQueryReaders;
 using SolneTec.DatabaseLayer.DataTypes;
 using SolneTec.DatabaseLayer.Enumerations;
+using SolneTec.DatabaseLayer.ValueTypes;
 using Xunit;
 
 namespace SolneTecTests.DatabaseLayer
@@ -171,6 +172,20 @@ namespace SolneTecTests.DatabaseLayer
             Assert.Equal(new[] { econnect }, Read(BillingMethod.Econnect));
             Assert.Equal(new[] { post }, Read(BillingMethod.Post));
             Assert.Equal(ours.OrderBy(id => id).ToArray(), Read(BillingMethod.Undefined));
+        }
+
+        [Fact]
+        public void ResetPaymentsAndReminders_of_all_invoices_clears_the_reminder_of_an_invoice_whose_reminders_are_gone()
+        {
+            InvoiceData invoice = InvoiceCrud.Instance.Create();
+            invoice.IsConcept.Value = false;
+            invoice.LastReminderDate.Value = new DateTime(2024, 6, 20);
+            invoice.LastReminderType.Value = ReminderType.FirstReminder;
+            InvoiceCrud.Instance.Write(invoice);
+
+            InvoiceCrud.Instance.ResetPaymentsAndReminders();
+
+            Assert.Equal(ReminderType.Undefined, InvoiceCrud.Instance.Read(invoice.RecordInformation.Id).LastReminderType.Value);
         }
 
         private static Guid NewClient(bool sendPdf, bool econnect)
