@@ -124,7 +124,7 @@ namespace Norlania.BusinessLogic
 
             string fieldName = validateResult.Field.DatabaseField;
             string fieldValue = validateResult.Field.Value;
-            int between = validateResult.Field.MaxLength;
+            int maxLength = validateResult.Field.MaxLength;
             // The length is measured after encryption and SQL-safe encoding, because that is what
             // the stored column holds, so it can far exceed the character count.
             int length = DatabaseEncryption.Instance.Encrypt(fieldValue, false).EncodeAsSqlSafeAsciiString().Length;
@@ -136,7 +136,7 @@ namespace Norlania.BusinessLogic
                 fieldValue = fieldValue.Substring(0, 10) + " ... " + fieldValue.GetEnd(10);
 
             this.AddMessage(
-                string.Format("U heeft in tekstveld {0} een te lange tekst ingevoerd. Er is {1} bytes beschikbaar voor opslag. ", fieldName, between) +
+                string.Format("U heeft in tekstveld {0} een te lange tekst ingevoerd. Er is {1} bytes beschikbaar voor opslag. ", fieldName, maxLength) +
                 string.Format("De door u ingevulde tekst '{0}' heeft {1} bytes nodig.", fieldValue, length) +
                 Environment.NewLine + "Letters (a-z), cijfers (0-9) en spaties hebben één byte per stuk nodig voor opslag. Letters met accenten (zoals ë, ü, ç, etc.) en speciale symbolen hebben zes bytes nodig.",
                 DataValidationEnumeration.DataInvalid);
