@@ -71,11 +71,11 @@ namespace Norlania.Library.Printing
 				PxxFromCmx(cmp.X),
 				PxyFromCmy(cmp.Y));
 		}
-		public SizeF PxsFromCms(SizeF cmp)
+		public SizeF PxsFromCms(SizeF cms)
 		{
 			return new SizeF(
-				PxxFromCmx(cmp.Width),
-				PxyFromCmy(cmp.Height));
+				PxxFromCmx(cms.Width),
+				PxyFromCmy(cms.Height));
 		}
 		public RectangleF PxrFromCmr(RectangleF cmr)
 		{

@@ -25,7 +25,7 @@ namespace Norlania.Library.Printing
 		SizeF MeasureString(string text, Font font);
 
 		PointF PxpFromCmp(PointF cmp);
-		SizeF PxsFromCms(SizeF cmp);
+		SizeF PxsFromCms(SizeF cms);
 		RectangleF PxrFromCmr(RectangleF cmr);
 		float PxxFromCmx(float cmx);
 		float PxyFromCmy(float cmy);
