@@ -71,7 +71,7 @@ namespace Norlania.DataAccess.DataCommands
         {
             if (disposing)
             {
-                DisposeObject((IDisposable)_where);
+                DisposeObject(_where);
             }
         }
         #endregion
