@@ -129,13 +129,13 @@ namespace Norlania.Library.DataTypes
         /// </summary>
         public static DateTime GetFirstDayOfWeek(DateTime date)
         {
-            DayOfWeek dayOfWeek = CultureInfo.CurrentCulture.DateTimeFormat.FirstDayOfWeek;
-            DayOfWeek today = date.DayOfWeek;
+            DayOfWeek firstDayOfWeek = CultureInfo.CurrentCulture.DateTimeFormat.FirstDayOfWeek;
+            DayOfWeek weekday = date.DayOfWeek;
             Int32 subtract = 0;
             // DayOfWeek numbers Sunday as 0, so Sunday minus Monday would be -1; using 6 moves a
             // Sunday back to the Monday before it.
-            if (dayOfWeek == DayOfWeek.Monday) { subtract = today == DayOfWeek.Sunday ? 6 : (Int32)today - (Int32)dayOfWeek; }
-            else { subtract = (Int32)today - (Int32)dayOfWeek; }
+            if (firstDayOfWeek == DayOfWeek.Monday) { subtract = weekday == DayOfWeek.Sunday ? 6 : (Int32)weekday - (Int32)firstDayOfWeek; }
+            else { subtract = (Int32)weekday - (Int32)firstDayOfWeek; }
             return date.AddDays(-subtract);
         }
 
