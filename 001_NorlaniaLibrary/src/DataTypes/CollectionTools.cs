@@ -67,9 +67,7 @@ namespace Norlania.Library.DataTypes
             int maxCount = grouping.Max(group => group.Count());
             // On a tie the group met first in the source wins, since GroupBy keeps
             // first-occurrence order. E.g. {2, 1, 1, 2} returns 2.
-            var resultItem = grouping.Where(group => group.Count() == maxCount).First().Key;
-
-            return resultItem;
+            return grouping.Where(group => group.Count() == maxCount).First().Key;
         }
 
         public static List<T> GetUniqueValuesOnly(IEnumerable<T> source)
