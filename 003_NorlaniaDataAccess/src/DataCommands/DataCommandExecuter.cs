@@ -91,10 +91,7 @@ namespace Norlania.DataAccess.DataCommands
 
                     // The transaction argument only decides whether a reader closes its connection
                     // when it is closed.
-                    var result = command.Execute(type, useTransaction ? _transaction : null);
-
-
-                    return result;
+                    return command.Execute(type, useTransaction ? _transaction : null);
 
             }               
             
