@@ -148,7 +148,7 @@ namespace Norlania.GUI
                 (float)(radius * (1 - Math.Cos(anglePerCharacter * i + rotationAngle / 180.0 * Math.PI))),
                 (float)(radius * (1 - Math.Sin(anglePerCharacter * i + rotationAngle / 180.0 * Math.PI))));
               // 180 / π converts the character's radian step to degrees for RotateTransform.
-              g.RotateTransform((float)-90f + (float)rotationAngle + 180.0f * anglePerCharacter * i / (float)Math.PI);
+              g.RotateTransform(-90f + (float)rotationAngle + 180.0f * anglePerCharacter * i / (float)Math.PI);
 
               g.DrawString(text[i].ToString(), Font, brush,0.0f,0.0f);
 
@@ -164,7 +164,7 @@ namespace Norlania.GUI
               g.TranslateTransform(
                 (float)(radius * (1 - Math.Cos(anglePerCharacter * i + rotationAngle / 180.0 * Math.PI))),
                 (float)(radius * (1 + Math.Sin(anglePerCharacter * i + rotationAngle / 180.0 * Math.PI))));
-              g.RotateTransform((float)-90f - (float)rotationAngle - 180.0f * anglePerCharacter * i / (float)Math.PI);
+              g.RotateTransform(-90f - (float)rotationAngle - 180.0f * anglePerCharacter * i / (float)Math.PI);
 
               g.DrawString(text[i].ToString(), Font, brush, 0.0f, 0.0f);
 
@@ -184,7 +184,7 @@ namespace Norlania.GUI
                 (float)(radius * (1 - Math.Cos(2 * Math.PI / (double)text.Length * i + rotationAngle / 180.0 * Math.PI))),
                 (float)(radius * (1 - Math.Sin(2 * Math.PI / (double)text.Length * i + rotationAngle / 180.0 * Math.PI))));
               // 360 / text.Length is integer division, so 7 characters step by 51 degrees each.
-              g.RotateTransform((float)-90f + (float)rotationAngle + (360 / text.Length) * i);
+              g.RotateTransform(-90f + (float)rotationAngle + (360 / text.Length) * i);
 
               g.DrawString(text[i].ToString(), Font, brush,0.0f,0.0f);
 
@@ -198,7 +198,7 @@ namespace Norlania.GUI
               g.TranslateTransform(
                 (float)(radius * (1 - Math.Cos(2 * Math.PI / (double)text.Length * i + rotationAngle / 180.0 * Math.PI))),
                 (float)(radius * (1 + Math.Sin(2 * Math.PI / (double)text.Length * i + rotationAngle / 180.0 * Math.PI))));
-              g.RotateTransform((float)-90f - (float)rotationAngle - (360 / text.Length) * i);
+              g.RotateTransform(-90f - (float)rotationAngle - (360 / text.Length) * i);
 
               g.DrawString(text[i].ToString(), Font, brush, 0.0f, 0.0f);
 
@@ -216,7 +216,7 @@ namespace Norlania.GUI
             (float)(this.ClientRectangle.Height - stringHeight * Math.Cos(angle) - stringWidth * Math.Sin(angle)) / 2);
           g.RotateTransform((float)rotationAngle);
 
-          g.DrawString(text, Font, brush, (float)0f,(float)0f);
+          g.DrawString(text, Font, brush, 0f,0f);
 
           g.ResetTransform();
           break;
