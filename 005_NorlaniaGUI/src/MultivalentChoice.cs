@@ -179,7 +179,7 @@ namespace Norlania.GUI
 
     public object MenuTag
     {
-      get { return (_menu == null) ? (object)null : (object)_menu.Tag; }
+      get { return (_menu == null) ? null : _menu.Tag; }
       set
       {
         if(_menu == null)
