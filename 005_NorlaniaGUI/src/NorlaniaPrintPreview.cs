@@ -275,8 +275,7 @@ namespace Norlania.GUI
 			Image image = _imageList[_currentPage - 1].GetBitmap();
 			float factor = _resolution / MAX_RESOLUTION;
 			Size newSize = new Size((int)(factor * image.Width), (int)(factor * image.Height));
-			Bitmap b = new Bitmap(image, newSize);
-			return b;
+			return new Bitmap(image, newSize);
 		}
 
         public EventHandler PageChanged;
