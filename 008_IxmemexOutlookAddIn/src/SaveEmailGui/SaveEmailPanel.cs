@@ -272,8 +272,7 @@ namespace IxmemexOutlookAddIn.SaveEmailGui
             // Only open cases are listed at first; archived ones are appended by the link below.
             foreach (Case aCase in _relatedCases.Where(c => !c.IsArchived).OrderBy(c => c.NameAndNumber))
             {
-                string nameAndNumber = aCase.NameAndNumber;
-                _relatedCasesCheckBoxes.Add(nameAndNumber, aCase);
+                _relatedCasesCheckBoxes.Add(aCase.NameAndNumber, aCase);
             }
             _relatedCasesCheckBoxes.ItemCheckedChanged += OnRelatedCasesCheckBoxesCheckedChanged;
         }
@@ -311,8 +310,7 @@ namespace IxmemexOutlookAddIn.SaveEmailGui
             var casesToShow = _relatedCases.Where(c => c.IsArchived).OrderBy(c => c.NameAndNumber);
             foreach (var aCase in casesToShow)
             {
-                string nameAndNumber = aCase.NameAndNumber;
-                _relatedCasesCheckBoxes.Add(nameAndNumber, aCase);
+                _relatedCasesCheckBoxes.Add(aCase.NameAndNumber, aCase);
             }
             LayoutTools.SetHeightBasedOnChildren(_layoutPanel);
             // Hidden after one use so the archived cases cannot be appended twice.
