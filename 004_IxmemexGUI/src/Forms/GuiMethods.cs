@@ -583,12 +583,12 @@ namespace Ixmemex.GUI.Forms
 
             using var g = Graphics.FromImage(result);
 
-            using var wrapMode = new ImageAttributes();
+            using var imageAttributes = new ImageAttributes();
 
-            wrapMode.SetRemapTable(new[] { colorMap });
+            imageAttributes.SetRemapTable(new[] { colorMap });
             var rct = new Rectangle(Point.Empty, image.Size);
 
-            g.DrawImage(image, rct, 0, 0, image.Width, image.Height, GraphicsUnit.Pixel, wrapMode);
+            g.DrawImage(image, rct, 0, 0, image.Width, image.Height, GraphicsUnit.Pixel, imageAttributes);
 
             return result;
         }
