@@ -12,7 +12,7 @@ namespace Ixmemex.GUI
 		/// </summary>
 		public WaitCursor()
 		{
-			this._previousCursor = System.Windows.Forms.Cursor.Current as System.Windows.Forms.Cursor;
+			this._previousCursor = System.Windows.Forms.Cursor.Current;
 			System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
 		}
 
@@ -21,7 +21,7 @@ namespace Ixmemex.GUI
 		/// </summary>
 		public void Dispose()
 		{
-			System.Windows.Forms.Cursor.Current = this._previousCursor as System.Windows.Forms.Cursor;
+			System.Windows.Forms.Cursor.Current = this._previousCursor;
 		}
 	}
 }
