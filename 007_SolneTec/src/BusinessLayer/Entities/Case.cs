@@ -450,7 +450,7 @@ namespace SolneTec.BusinessLayer.Entities
             int clientCount = 0;
             foreach (ClientRelationship relationship in _relationships)
             {
-                if (relationship.Relationship.RoleNumber == 0)
+                if (relationship.Relationship.RoleNumber == Role.RoleNumberClient)
                 {
                     clientCount++;
                 }
@@ -461,7 +461,7 @@ namespace SolneTec.BusinessLayer.Entities
             decimal percentage = decimal.Divide(decimal.One, (decimal)clientCount);
             foreach (ClientRelationship relationship in _relationships)
             {
-                if (relationship.Relationship.RoleNumber == 0)
+                if (relationship.Relationship.RoleNumber == Role.RoleNumberClient)
                 {
                     relationship.Relationship.Percentage = percentage;
                     if (relationship.Status != Norlania.BusinessLogic.DataStatus.Added) relationship.Status = Norlania.BusinessLogic.DataStatus.Updated;
@@ -1261,7 +1261,7 @@ namespace SolneTec.BusinessLayer.Entities
         {
             return _relationships
                 .Where(relation => relation.Status != Norlania.BusinessLogic.DataStatus.Deleted)
-                .Where(relation => relation.Relationship.Role.Number == 1)
+                .Where(relation => relation.Relationship.Role.Number == Role.RoleNumberCounterParty)
                 .Select(relation => relation.Client);
         }
 
