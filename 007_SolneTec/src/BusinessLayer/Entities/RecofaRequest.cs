@@ -577,10 +577,10 @@ namespace SolneTec.BusinessLayer.Entities
                 if (Configuration.Instance.GetDisbursementsCompensationMethod == Configuration.DisbursementsCompensationMethod.OnBasicSalary)
                 {
                     hourRate = RecofaTools.GetBasicHourRate(Period.EndDate.Year);
-                    return hourRate * decimal.Divide(Time, 60) * 0.04m;
+                    return hourRate * decimal.Divide(Time, 60) * RecofaTools.DisbursementPercentage;
                 }
 
-                return Salary * 0.04m;
+                return Salary * RecofaTools.DisbursementPercentage;
             }    
         }
 
@@ -625,7 +625,7 @@ namespace SolneTec.BusinessLayer.Entities
                 hourRate = ExtraSalary;
             }
 
-            return 0.04m * hourRate;
+            return RecofaTools.DisbursementPercentage * hourRate;
         }
     }
 }

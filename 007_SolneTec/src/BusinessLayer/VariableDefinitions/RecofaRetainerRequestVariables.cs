@@ -99,7 +99,7 @@ namespace SolneTec.BusinessLayer.VariableDefinitions
 				case "recofa.verschottenpercentage":
 					// The unspecified disbursement percentage is a fixed 4%, independent of the
 					// request.
-					return NorlaniaToStringConverter.PercentageToPrintableString(0.04m);
+					return NorlaniaToStringConverter.PercentageToPrintableString(RecofaTools.DisbursementPercentage);
 				case "recofa.voorschot":
 					return NorlaniaToStringConverter.MoneyToPrintableString(_retainerRequest.TotalSalary);
 				case "recofa.verschotten":

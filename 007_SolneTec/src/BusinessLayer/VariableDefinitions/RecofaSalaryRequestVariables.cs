@@ -64,7 +64,7 @@ namespace SolneTec.BusinessLayer.VariableDefinitions
 					return NorlaniaToStringConverter.MoneyToPrintableString(_salaryRequest.AverageHourRate);        
 				case "recofa.verschottenpercentage":
 					// The disbursement percentage is a fixed 4% here, not read from the request.
-					return NorlaniaToStringConverter.PercentageToPrintableString (0.04m);        
+					return NorlaniaToStringConverter.PercentageToPrintableString (RecofaTools.DisbursementPercentage);        
 				case "recofa.voorschot":
 					return NorlaniaToStringConverter.MoneyToPrintableString(_salaryRequest.TotalSalary);        
 				case "recofa.verschotten":
