@@ -214,7 +214,7 @@ namespace SolneTec.BusinessLayer.Entities
             get => ((decimal)BundleMinutes / 60.0m); 
             // The minutes are cast to int, which truncates: 1.5 hours gives 90 minutes, while
             // 1.999 hours gives 119 minutes rather than 120.
-            set => BundleMinutes = (int)((decimal)60.0m * value);
+            set => BundleMinutes = (int)(60.0m * value);
         }
         #endregion Data Properties
 

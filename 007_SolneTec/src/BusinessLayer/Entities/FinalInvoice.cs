@@ -940,7 +940,7 @@ namespace SolneTec.BusinessLayer.Entities {
                             if (clientFactor == decimal.One) {
                                 lineDescription = string.Format("{0} {1} {2} {3}", lineDescription, numberOfKilometers.ToString(), "[%t.kmat%]", GlobalMethods.MoneyToPrintableStringWithCurrencySymbol(costPerKm, Language));
                             }
-                            AddLine(lineDescription, DisbursementLogic.CalculateTravelExpenses((int)numberOfKilometers, costPerKm, clientFactor), SolneTec.DatabaseLayer.Enumerations.LineType.DisbursementsTaxable, vatPercentage);
+                            AddLine(lineDescription, DisbursementLogic.CalculateTravelExpenses(numberOfKilometers, costPerKm, clientFactor), SolneTec.DatabaseLayer.Enumerations.LineType.DisbursementsTaxable, vatPercentage);
                         }
                     }
                 }
