@@ -210,8 +210,7 @@ namespace SolneTec.BusinessLayer
                     printToFile = true;
                 }
 
-                var printerSettings = new PrinterSettings(){ PrinterName = PrinterName, PrintToFile = printToFile, PrintFileName = LocalOutputFile};
-                return printerSettings;
+                return new PrinterSettings(){ PrinterName = PrinterName, PrintToFile = printToFile, PrintFileName = LocalOutputFile};
             }
 
 

@@ -212,8 +212,7 @@ namespace SolneTec.BusinessLayer
             List<string> knownEponaContentTypes = new List<string> { "Brief", "Fax", "Memo", "Pleitnota" };
             // The first entry in list order that the file name contains wins. null is returned if
             // none matches.
-            string contentType = knownEponaContentTypes.FirstOrDefault(knownType => StringTools.ContainsIgnoreCaseAndDiacritics(filename, knownType));
-            return contentType;
+            return knownEponaContentTypes.FirstOrDefault(knownType => StringTools.ContainsIgnoreCaseAndDiacritics(filename, knownType));
         }
 
 		/// <summary>

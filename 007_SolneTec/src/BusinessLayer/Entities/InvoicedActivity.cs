@@ -129,8 +129,7 @@ namespace SolneTec.BusinessLayer.Entities
             get
             {
                 // The billable duration includes the factor.
-                Int32 intDuration = (int)Math.Round((Decimal)Duration * Factor);
-                return intDuration;
+                return (int)Math.Round((Decimal)Duration * Factor);
             }
         }
 

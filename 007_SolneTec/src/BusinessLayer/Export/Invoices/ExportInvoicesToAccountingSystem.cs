@@ -207,8 +207,7 @@ public abstract class ExportInvoicesToAccountingSystem : ExportToAccountingSyste
    {
       var key = GetPartOfAccountingBookKey(invoice);
 
-      var journalCode = Configuration.Instance.GetSettingAsString(AccountingBook.DefaultCashCode.ConfigurationKey + key, DefaultJournalCode);
-      return journalCode;
+      return Configuration.Instance.GetSettingAsString(AccountingBook.DefaultCashCode.ConfigurationKey + key, DefaultJournalCode);
    }
 
 
