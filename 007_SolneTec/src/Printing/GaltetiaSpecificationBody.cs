@@ -19,7 +19,6 @@ namespace SolneTec.Printing
         /// <summary class="public">Initializes a new instance of the <see cref="GaltetiaSpecificationBody"/> class.</summary>
         public GaltetiaSpecificationBody() : base() { }
 
-        //#46102
         /// <summary class="public">Tests if the conditions to use this printing object are matched in the current company.</summary>
         public static bool ConditionsOk()
         {
