@@ -22,7 +22,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
       {
         // Undefined and SecondValue both read as false, so this getter cannot tell "unset" apart
         // from "inactive".
-        return this._isActive.Equals((object)Trivalent.True);
+        return this._isActive.Equals(Trivalent.True);
       }
       set
       {
@@ -48,28 +48,28 @@ namespace SolneTec.DatabaseLayer.DataFilters
       this.SortByName = true;
       this._isActive = Trivalent.Unknown;
       this.WebAppUser = string.Empty;
-      this.EmployeeIds = (IEnumerable<Guid>) null;
-      this.CaseIds = (IEnumerable<Guid>) null;
+      this.EmployeeIds = null;
+      this.CaseIds = null;
     }
 
     public override void SetWhereClauses(IDbWhereClause selectCmd)
     {
       EmployeeData employeeData = new EmployeeData();
-      if (!this._isActive.Equals((object)Trivalent.Unknown))
-        selectCmd.Where.AddWhere(EmployeeCrud.Instance.TableName + employeeData.IsActive.DatabaseField, (object)this._isActive.Equals((object)Trivalent.True));
+      if (!this._isActive.Equals(Trivalent.Unknown))
+        selectCmd.Where.AddWhere(EmployeeCrud.Instance.TableName + employeeData.IsActive.DatabaseField, this._isActive.Equals(Trivalent.True));
       if (this.EmployeeIds != null)
-        selectCmd.Where.AddWhere(EmployeeCrud.Instance.TableName + "GUID", (object)this.EmployeeIds);
+        selectCmd.Where.AddWhere(EmployeeCrud.Instance.TableName + "GUID", this.EmployeeIds);
       // Ordering is added in the middle of the where conditions, which is allowed because it goes
       // to the order-by list and not into the where clause.
       if (this.SortByName && selectCmd is IDbSelectCommand)
         ((IDbSelectCommand)selectCmd).AddOrderByField(EmployeeCrud.Instance.TableName + employeeData.Name.DatabaseField);
       if (!string.IsNullOrEmpty(this.WebAppUser))
-        selectCmd.Where.AddWhere(EmployeeCrud.Instance.TableName + employeeData.WebAppUser.DatabaseField, (object)this.WebAppUser);
+        selectCmd.Where.AddWhere(EmployeeCrud.Instance.TableName + employeeData.WebAppUser.DatabaseField, this.WebAppUser);
       // Case ids select each case's default lawyer, and lawyers linked to those cases in any other
       // way are not matched.
       if (this.CaseIds == null)
         return;
-      selectCmd.Where.AddWhereIn(EmployeeCrud.Instance.TableName + "GUID", "Cases", "CasesDefaultLawyerGUID", new WhereClause.Condition[] { new WhereClause.Condition { FieldName = "CasesGUID", Value = (object)this.CaseIds } });
+      selectCmd.Where.AddWhereIn(EmployeeCrud.Instance.TableName + "GUID", "Cases", "CasesDefaultLawyerGUID", new WhereClause.Condition[] { new WhereClause.Condition { FieldName = "CasesGUID", Value = this.CaseIds } });
     }
   }
 }
