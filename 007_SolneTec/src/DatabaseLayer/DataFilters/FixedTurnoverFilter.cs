@@ -58,11 +58,11 @@ namespace SolneTec.DatabaseLayer.DataFilters
     public override void Reset()
     {
       this.InvoiceId = Guid.Empty;
-      this.InvoiceIds = (IEnumerable<Guid>) null;
+      this.InvoiceIds = null;
       this._invoicedFromDate = NorlaniaTypeConverter.DateUnknown;
       this._invoicedToDate = NorlaniaTypeConverter.DateUnknown;
       this.InvoiceIsFinal = new bool?();
-      this.TurnoverType = (IEnumerable<TurnoverType>) null;
+      this.TurnoverType = null;
     }
 
     public override void SetWhereClauses(IDbWhereClause selectCmd)
@@ -73,12 +73,12 @@ namespace SolneTec.DatabaseLayer.DataFilters
       // is empty.
       if (this.InvoiceId != Guid.Empty)
       {
-        selectCmd.Where.AddWhere(tableName + fixedTurnoverData.InvoiceId.DatabaseField, (object) this.InvoiceId);
+        selectCmd.Where.AddWhere(tableName + fixedTurnoverData.InvoiceId.DatabaseField, this.InvoiceId);
       }
       else if (this.InvoiceIds != null)
-        selectCmd.Where.AddWhere(tableName + fixedTurnoverData.InvoiceId.DatabaseField, (object) this.InvoiceIds);
+        selectCmd.Where.AddWhere(tableName + fixedTurnoverData.InvoiceId.DatabaseField, this.InvoiceIds);
       if (this.TurnoverType != null)
-        selectCmd.Where.AddWhere(tableName + fixedTurnoverData.Type.DatabaseField, (object) this.TurnoverType);
+        selectCmd.Where.AddWhere(tableName + fixedTurnoverData.Type.DatabaseField, this.TurnoverType);
       // One subquery collects every invoice condition, so the invoice must meet all of them
       // together.
       if (!NorlaniaTypeConverter.IsDateUnknown(this._invoicedFromDate) || !NorlaniaTypeConverter.IsDateUnknown(this._invoicedToDate) || this.InvoiceIsFinal.HasValue)
@@ -89,12 +89,12 @@ namespace SolneTec.DatabaseLayer.DataFilters
           dbSelectCommand.AddField("InvoicesGUID");
           // Both bounds are strict, so invoices dated exactly on either end date are left out.
           if (!NorlaniaTypeConverter.IsDateUnknown(this._invoicedFromDate))
-            dbSelectCommand.Where.AddWhere("InvoicesDate", (object) this._invoicedFromDate, DbFieldComparer.GreaterThan);
+            dbSelectCommand.Where.AddWhere("InvoicesDate", this._invoicedFromDate, DbFieldComparer.GreaterThan);
           if (!NorlaniaTypeConverter.IsDateUnknown(this._invoicedToDate))
-            dbSelectCommand.Where.AddWhere("InvoicesDate", (object) this._invoicedToDate, DbFieldComparer.SmallerThan);
+            dbSelectCommand.Where.AddWhere("InvoicesDate", this._invoicedToDate, DbFieldComparer.SmallerThan);
           // A final invoice is one that is not a concept, so the requested value is negated.
           if (this.InvoiceIsFinal.HasValue)
-            dbSelectCommand.Where.AddWhere("InvoicesIsConcept", (object) !this.InvoiceIsFinal.Value);
+            dbSelectCommand.Where.AddWhere("InvoicesIsConcept", !this.InvoiceIsFinal.Value);
           selectCmd.Where.AddWhereIn(tableName + fixedTurnoverData.InvoiceId.DatabaseField, dbSelectCommand);
         }
       }
