@@ -146,8 +146,8 @@ namespace SolneTec.DatabaseLayer.DataFilters
       this._from = NorlaniaTypeConverter.DateUnknown;
       this._to = NorlaniaTypeConverter.DateUnknown;
       this._invoiceId = Guid.Empty;
-      this._ids = (IEnumerable<Guid>) null;
-      this._invoiceIds = (IEnumerable<Guid>) null;
+      this._ids = null;
+      this._invoiceIds = null;
       this._sortByDate = false;
       this._isIsVisibleOnInvoice = Trivalent.Unknown;
       this._type = PaymentType.Undefined;
@@ -161,7 +161,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
       PaymentData paymentData = new PaymentData();
       string tableName = PaymentCrud.Instance.TableName;
       if (this._ids != null)
-        selectCmd.Where.AddWhere(tableName + "GUID", (object) this._ids);
+        selectCmd.Where.AddWhere(tableName + "GUID", this._ids);
 
       if (this._sortByDate && selectCmd is IDbSelectCommand)
       {
@@ -172,44 +172,44 @@ namespace SolneTec.DatabaseLayer.DataFilters
       // match and otherwise strict GT/LT bounds that exclude the end dates.
       if (this._from.Equals(this._to) && !NorlaniaTypeConverter.IsDateUnknown(this._from))
       {
-        selectCmd.Where.AddWhere(tableName + paymentData.Date.DatabaseField, (object) this._from);
+        selectCmd.Where.AddWhere(tableName + paymentData.Date.DatabaseField, this._from);
       }
       else
       {
         if (!NorlaniaTypeConverter.IsDateUnknown(this._from))
         {
-          selectCmd.Where.AddWhere(tableName + paymentData.Date.DatabaseField, (object) this._from, DbFieldComparer.GreaterThan);
+          selectCmd.Where.AddWhere(tableName + paymentData.Date.DatabaseField, this._from, DbFieldComparer.GreaterThan);
         }
 
         if (!NorlaniaTypeConverter.IsDateUnknown(this._to))
         {
-          selectCmd.Where.AddWhere(tableName + paymentData.Date.DatabaseField, (object) this._to, DbFieldComparer.SmallerThan);
+          selectCmd.Where.AddWhere(tableName + paymentData.Date.DatabaseField, this._to, DbFieldComparer.SmallerThan);
         }
       }
 
       if (!this._invoiceId.Equals(Guid.Empty))
       {
-        selectCmd.Where.AddWhere(tableName + paymentData.InvoiceId.DatabaseField, (object) this._invoiceId);
+        selectCmd.Where.AddWhere(tableName + paymentData.InvoiceId.DatabaseField, this._invoiceId);
       }
 
       if (this._invoiceIds != null)
-        selectCmd.Where.AddWhere(tableName + paymentData.InvoiceId.DatabaseField, (object) this._invoiceIds);
+        selectCmd.Where.AddWhere(tableName + paymentData.InvoiceId.DatabaseField, this._invoiceIds);
 
       if (!this._isIsVisibleOnInvoice.Equals(Trivalent.Unknown))
       {
-        selectCmd.Where.AddWhere(tableName + paymentData.IsVisibleOnInvoice.DatabaseField, (object)TrivalentLogic.ToBool(this._isIsVisibleOnInvoice));
+        selectCmd.Where.AddWhere(tableName + paymentData.IsVisibleOnInvoice.DatabaseField, TrivalentLogic.ToBool(this._isIsVisibleOnInvoice));
       }
 
       if (this._type != PaymentType.Undefined)
       {
         // The type is passed as its integer value, while ReminderFilter passes its enum value
         // without casting.
-        selectCmd.Where.AddWhere(tableName + paymentData.Type.DatabaseField, (object) (int) this._type);
+        selectCmd.Where.AddWhere(tableName + paymentData.Type.DatabaseField, (int) this._type);
       }
 
       if (this._amount != Decimal.MinValue)
       {
-        selectCmd.Where.AddWhere(tableName + paymentData.Amount.DatabaseField, (object) this._amount);
+        selectCmd.Where.AddWhere(tableName + paymentData.Amount.DatabaseField, this._amount);
       }
     }
   }
