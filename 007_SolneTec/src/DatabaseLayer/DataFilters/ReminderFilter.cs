@@ -42,12 +42,12 @@ namespace SolneTec.DatabaseLayer.DataFilters
     {
       this._clientId = Guid.Empty;
       this._isConcept = Trivalent.Unknown;
-      this._ids = (IEnumerable<Guid>) null;
+      this._ids = null;
       this._from = NorlaniaTypeConverter.DateUnknown;
       this._to = NorlaniaTypeConverter.DateUnknown;
       this._sortByDate = false;
       this._invoiceId = Guid.Empty;
-      this._invoiceIds = (IEnumerable<Guid>) null;
+      this._invoiceIds = null;
       this._type = ReminderType.Undefined;
       this._isPaid = NoPartialYes.Undefined;
       this._tagId = Guid.Empty;
@@ -66,37 +66,37 @@ namespace SolneTec.DatabaseLayer.DataFilters
       // filter".
       if (this._clientId != Guid.Empty)
       {
-        selectCmd.Where.AddWhere(tableName + reminderData.ClientId.DatabaseField, (object) this._clientId);
+        selectCmd.Where.AddWhere(tableName + reminderData.ClientId.DatabaseField, this._clientId);
       }
       // Invoices link to reminders through the relationship table, so this selects reminders whose
       // id appears there alongside the given invoice.
       if (this._invoiceId != Guid.Empty)
       {
-        selectCmd.Where.AddWhereIn(tableName + "GUID", tableName2, tableName2 + invoiceRelationshipData.ReminderId.DatabaseField, new WhereClause.Condition[] { new WhereClause.Condition { FieldName = tableName2 + invoiceRelationshipData.InvoiceId.DatabaseField, Value = (object) this._invoiceId } });
+        selectCmd.Where.AddWhereIn(tableName + "GUID", tableName2, tableName2 + invoiceRelationshipData.ReminderId.DatabaseField, new WhereClause.Condition[] { new WhereClause.Condition { FieldName = tableName2 + invoiceRelationshipData.InvoiceId.DatabaseField, Value = this._invoiceId } });
       }
       // InvoiceId and InvoiceIds are applied independently, so setting both narrows to reminders
       // linked to the single invoice and also to one in the list.
       if (this._invoiceIds != null)
       {
-        selectCmd.Where.AddWhereIn(tableName + "GUID", tableName2, tableName2 + invoiceRelationshipData.ReminderId.DatabaseField, new WhereClause.Condition[] { new WhereClause.Condition { FieldName = tableName2 + invoiceRelationshipData.InvoiceId.DatabaseField, Value = (object) this._invoiceIds } });
+        selectCmd.Where.AddWhereIn(tableName + "GUID", tableName2, tableName2 + invoiceRelationshipData.ReminderId.DatabaseField, new WhereClause.Condition[] { new WhereClause.Condition { FieldName = tableName2 + invoiceRelationshipData.InvoiceId.DatabaseField, Value = this._invoiceIds } });
       }
       // Only Undefined skips this filter, so an explicit false still adds a condition on the
       // concept column.
       if (this._isConcept != Trivalent.Unknown)
       {
-        selectCmd.Where.AddWhere(tableName + reminderData.IsConcept.DatabaseField, (object) TrivalentLogic.ToBool(this._isConcept));
+        selectCmd.Where.AddWhere(tableName + reminderData.IsConcept.DatabaseField, TrivalentLogic.ToBool(this._isConcept));
       }
       // An empty, non-null list still adds the condition, unlike null, which skips it.
       if (this._ids != null)
       {
-        selectCmd.Where.AddWhere(tableName + "GUID", (object)this._ids);
+        selectCmd.Where.AddWhere(tableName + "GUID", this._ids);
       }
       // Single-day or range matching on the reminder date follows the rules in SetDateWhereClause.
       this.SetDateWhereClause(selectCmd, tableName + reminderData.Date.DatabaseField);
 
       if (this._type != ReminderType.Undefined)
       {
-        selectCmd.Where.AddWhere(tableName + reminderData.Type.DatabaseField, (object) this._type);
+        selectCmd.Where.AddWhere(tableName + reminderData.Type.DatabaseField, this._type);
       }
 
       // IsPaid is treated as flags, so several paid states can be combined into one list of
@@ -120,14 +120,14 @@ namespace SolneTec.DatabaseLayer.DataFilters
           valuesToSearch.Add(Trivalent.False);
         // When no mapped flag is set, the inner join is still added but no value condition is.
         if (valuesToSearch.Any() && cmd != null)
-          selectCmd.Where.AddWhere("ReminderIsPaid", (object) valuesToSearch);
+          selectCmd.Where.AddWhere("ReminderIsPaid", valuesToSearch);
         else if (valuesToSearch.Any())
         {
           using (IDbSelectCommand paidSubquery = DataCommandFactory.Instance.GetSelectDataCommand())
           {
             paidSubquery.TableName = "PaidReminders";
             paidSubquery.AddField("PaidRemindersRemindersGUID");
-            paidSubquery.Where.AddWhere("ReminderIsPaid", (object) valuesToSearch);
+            paidSubquery.Where.AddWhere("ReminderIsPaid", valuesToSearch);
             selectCmd.Where.AddWhereIn(tableName + "GUID", paidSubquery);
           }
         }
@@ -137,7 +137,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
       {
         string reminderTagTableName = ReminderTagCrud.Instance.TableName;
         ReminderTagData reminderTagData = new ReminderTagData();
-        selectCmd.Where.AddWhereIn(tableName + "GUID", reminderTagTableName, reminderTagTableName + reminderTagData.ReminderId.DatabaseField, new WhereClause.Condition[] { new WhereClause.Condition { FieldName = reminderTagTableName + reminderTagData.TagId.DatabaseField, Value = (object) TagId } });
+        selectCmd.Where.AddWhereIn(tableName + "GUID", reminderTagTableName, reminderTagTableName + reminderTagData.ReminderId.DatabaseField, new WhereClause.Condition[] { new WhereClause.Condition { FieldName = reminderTagTableName + reminderTagData.TagId.DatabaseField, Value = TagId } });
       }
 
       // Employee and company belong to the invoice, so both are tested inside one subquery over
@@ -155,9 +155,9 @@ namespace SolneTec.DatabaseLayer.DataFilters
           invoiceSubquery.AddField(tableName2 + invoiceRelationshipData.ReminderId.DatabaseField);
 
           if (_employeeId != Guid.Empty)
-            invoiceSubquery.Where.AddWhere(invoiceTableName + invoiceData.EmployeeId.DatabaseField, (object) _employeeId);
+            invoiceSubquery.Where.AddWhere(invoiceTableName + invoiceData.EmployeeId.DatabaseField, _employeeId);
           if (_companyId != Guid.Empty)
-            invoiceSubquery.Where.AddWhere(invoiceTableName + invoiceData.CompanyId.DatabaseField, (object) _companyId);
+            invoiceSubquery.Where.AddWhere(invoiceTableName + invoiceData.CompanyId.DatabaseField, _companyId);
 
           selectCmd.Where.AddWhereIn(tableName + "GUID", invoiceSubquery);
         }
@@ -181,18 +181,18 @@ namespace SolneTec.DatabaseLayer.DataFilters
       // both hold for the same date.
       if (this._from.Equals(_to) && !NorlaniaTypeConverter.IsDateUnknown(this._from))
       {
-        selectCmd.Where.AddWhere(dateColumn, (object) this._from);
+        selectCmd.Where.AddWhere(dateColumn, this._from);
         return;
       }
 
       if (!NorlaniaTypeConverter.IsDateUnknown(this._from))
       {
-        selectCmd.Where.AddWhere(dateColumn, (object) this._from, DbFieldComparer.GreaterThan);
+        selectCmd.Where.AddWhere(dateColumn, this._from, DbFieldComparer.GreaterThan);
       }
 
       if (!NorlaniaTypeConverter.IsDateUnknown(this._to))
       {
-        selectCmd.Where.AddWhere(dateColumn, (object) this._to, DbFieldComparer.SmallerThan);
+        selectCmd.Where.AddWhere(dateColumn, this._to, DbFieldComparer.SmallerThan);
       }
     }
 
@@ -275,7 +275,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
       // Replaces any list set through ReminderIds with a one-element list.
       set
       {
-        this._ids = (IEnumerable<Guid>) new List<Guid>(1)
+        this._ids = new List<Guid>(1)
         {
           value
         };
