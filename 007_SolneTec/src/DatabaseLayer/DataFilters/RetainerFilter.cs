@@ -167,9 +167,9 @@ namespace SolneTec.DatabaseLayer.DataFilters
     {
       this._clientId = Guid.Empty;
       this._companyId = Guid.Empty;
-      this._companyIds = (IEnumerable<Guid>) null;
+      this._companyIds = null;
       this._employeeId = Guid.Empty;
-      this._employeeIds = (IEnumerable<Guid>) null;
+      this._employeeIds = null;
       this._caseId = Guid.Empty;
       this._isSettled = Trivalent.Unknown;
       this._noCompany = false;
@@ -184,19 +184,19 @@ namespace SolneTec.DatabaseLayer.DataFilters
       string tableName = RetainerCrud.Instance.TableName;
       if (this._clientId != Guid.Empty)
       {
-        selectCmd.Where.AddWhere(tableName + retainerData.ClientId.DatabaseField, (object) this._clientId);
+        selectCmd.Where.AddWhere(tableName + retainerData.ClientId.DatabaseField, this._clientId);
       }
 
       // A non-empty CompanyId causes CompanyIds to be ignored entirely.
       if (this._companyId != Guid.Empty)
       {
-        selectCmd.Where.AddWhere(tableName + retainerData.CompanyId.DatabaseField, (object) this._companyId);
+        selectCmd.Where.AddWhere(tableName + retainerData.CompanyId.DatabaseField, this._companyId);
       }
       else
       {
         if (this._companyIds != null)
         {
-          selectCmd.Where.AddWhere(tableName + retainerData.CompanyId.DatabaseField, (object) this._companyIds);
+          selectCmd.Where.AddWhere(tableName + retainerData.CompanyId.DatabaseField, this._companyIds);
         }
       }
 
@@ -204,31 +204,31 @@ namespace SolneTec.DatabaseLayer.DataFilters
       // returns no rows.
       if (this._noCompany)
       {
-        selectCmd.Where.AddWhere(tableName + retainerData.CompanyId.DatabaseField, (object) Guid.Empty);
+        selectCmd.Where.AddWhere(tableName + retainerData.CompanyId.DatabaseField, Guid.Empty);
       }
 
       if (this._employeeId != Guid.Empty)
       {
-        selectCmd.Where.AddWhere(tableName + retainerData.EmployeeId.DatabaseField, (object) this._employeeId);
+        selectCmd.Where.AddWhere(tableName + retainerData.EmployeeId.DatabaseField, this._employeeId);
       }
       else
       {
         if (this._employeeIds != null)
         {
-          selectCmd.Where.AddWhere(tableName + retainerData.EmployeeId.DatabaseField, (object) this._employeeIds);
+          selectCmd.Where.AddWhere(tableName + retainerData.EmployeeId.DatabaseField, this._employeeIds);
         }
       }
 
       if (this._caseId != Guid.Empty)
       {
-        selectCmd.Where.AddWhere(tableName + retainerData.CaseId.DatabaseField, (object) this._caseId);
+        selectCmd.Where.AddWhere(tableName + retainerData.CaseId.DatabaseField, this._caseId);
       }
 
       // NoCase together with a CaseId likewise returns nothing, since the case column cannot equal
       // both values.
       if (this._noCase)
       {
-        selectCmd.Where.AddWhere(tableName + retainerData.CaseId.DatabaseField, (object) Guid.Empty);
+        selectCmd.Where.AddWhere(tableName + retainerData.CaseId.DatabaseField, Guid.Empty);
       }
 
       // This excludes retainers whose case is billed separately. Retainers with no case stay in,
@@ -243,7 +243,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
           subquery.TableName = casesTableName;
           subquery.AddField(casesTableName + "GUID");
 
-          subquery.Where.AddWhere(casesTableName + caseData.BillSeparately.DatabaseField, (object) true);
+          subquery.Where.AddWhere(casesTableName + caseData.BillSeparately.DatabaseField, true);
 
           // The subquery text has to be taken into the where clause before the using block
           // disposes it.
@@ -253,7 +253,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
 
       if (this._isSettled != Trivalent.Unknown)
       {
-        selectCmd.Where.AddWhere(tableName + retainerData.IsSettled.DatabaseField, (object)(this._isSettled == Trivalent.True));
+        selectCmd.Where.AddWhere(tableName + retainerData.IsSettled.DatabaseField, (this._isSettled == Trivalent.True));
       }
       
       //Ordenamos por facdate
