@@ -72,7 +72,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
                     "                         FROM Disbursements\r\n"+
                     "                        WHERE DisbursementsIsDeleted=0\r\n" +
                     "                          AND DisbursementsCaseGUID="+
-                  ((DataCommandFactoryBase)DataCommandFactory.Instance).ConvertToSqlValue(_caseId, true)+")");
+                  DataCommandFactory.Instance.ConvertToSqlValue(_caseId, true)+")");
             }
             // Goes two levels down: the disbursement's case must belong to the company.
             if(_companyId != Guid.Empty)
@@ -83,7 +83,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
                     "                          AND DisbursementsCaseGUID\r\n" +
                     "                              IN (SELECT CasesGUID FROM Cases\r\n" +
                     "                                   WHERE CasesCompanyGUID="+
-                  ((DataCommandFactoryBase)DataCommandFactory.Instance).ConvertToSqlValue(_companyId, true) + @"))");
+                  DataCommandFactory.Instance.ConvertToSqlValue(_companyId, true) + @"))");
             }
             // The employee here is the case's default lawyer, not whoever entered the
             // disbursement.
@@ -95,7 +95,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
                     "                          AND DisbursementsCaseGUID\r\n" +
                     "                              IN (SELECT CasesGUID FROM Cases\r\n" +
                     "                                   WHERE CasesDefaultLawyerGUID=" +
-                  ((DataCommandFactoryBase)DataCommandFactory.Instance).ConvertToSqlValue(_employeeId, true) + @"))");
+                  DataCommandFactory.Instance.ConvertToSqlValue(_employeeId, true) + @"))");
             }
         }
 
