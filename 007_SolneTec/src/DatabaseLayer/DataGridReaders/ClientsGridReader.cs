@@ -27,7 +27,7 @@ namespace SolneTec.DatabaseLayer.DataGridReaders
 		{
             // The timestamp is pasted as SQL text into every modified-since select below, so it
             // has to be converted once, in the database's literal format.
-            var faltValueAsSqlString = DataCommandFactory.Instance.ConvertToSqlValue(lastQueryTime, true);
+            var lastQueryTimeAsSqlString = DataCommandFactory.Instance.ConvertToSqlValue(lastQueryTime, true);
 			var clients = new Dictionary<Guid, ClientRowData>();
 
 			IDbSelectCommand clientIdsThatIsModifiedCommand = null;
@@ -59,17 +59,17 @@ namespace SolneTec.DatabaseLayer.DataGridReaders
 					// exactly one client id column.
 					temporaryTable.Fields.Add(new CreateTemporaryTable.FieldAndType { FieldName = "ClientId", DataType = TypeOf.Guid });
 					// get all clients that have been added or modified since lastQueryTime
-					temporaryTable.SelectStatements.Add("SELECT ClientsGUID FROM Clients WHERE ClientsLastModifiedTime>=" + faltValueAsSqlString);
+					temporaryTable.SelectStatements.Add("SELECT ClientsGUID FROM Clients WHERE ClientsLastModifiedTime>=" + lastQueryTimeAsSqlString);
 
 					// get all clients with data that have been added or modified since lastQueryTime
-                    temporaryTable.SelectStatements.Add("SELECT ContactInformationClientGUID FROM ContactInformation WHERE ContactInformationLastModifiedTime>=" + faltValueAsSqlString);
-					temporaryTable.SelectStatements.Add("SELECT ContactPersonsClientGUID FROM ContactPersons WHERE ContactPersonsLastModifiedTime>=" + faltValueAsSqlString);
-					temporaryTable.SelectStatements.Add("SELECT ExtraAddressesClientGUID FROM ExtraAddresses WHERE ExtraAddressesLastModifiedTime>=" + faltValueAsSqlString);
+                    temporaryTable.SelectStatements.Add("SELECT ContactInformationClientGUID FROM ContactInformation WHERE ContactInformationLastModifiedTime>=" + lastQueryTimeAsSqlString);
+					temporaryTable.SelectStatements.Add("SELECT ContactPersonsClientGUID FROM ContactPersons WHERE ContactPersonsLastModifiedTime>=" + lastQueryTimeAsSqlString);
+					temporaryTable.SelectStatements.Add("SELECT ExtraAddressesClientGUID FROM ExtraAddresses WHERE ExtraAddressesLastModifiedTime>=" + lastQueryTimeAsSqlString);
 					// Extra field values point to an entity id rather than a client id; values of
 					// other entity types may land here, but they match no client in the later
 					// filters.
-					temporaryTable.SelectStatements.Add("SELECT ExtraFieldValuesEntityGUID FROM ExtraFieldValues WHERE ExtraFieldValuesLastModifiedTime>=" + faltValueAsSqlString);
-					temporaryTable.SelectStatements.Add("SELECT ClientTagsClientGUID FROM ClientTags WHERE ClientTagsLastModifiedTime>=" + faltValueAsSqlString);
+					temporaryTable.SelectStatements.Add("SELECT ExtraFieldValuesEntityGUID FROM ExtraFieldValues WHERE ExtraFieldValuesLastModifiedTime>=" + lastQueryTimeAsSqlString);
+					temporaryTable.SelectStatements.Add("SELECT ClientTagsClientGUID FROM ClientTags WHERE ClientTagsLastModifiedTime>=" + lastQueryTimeAsSqlString);
 
 					// The table must be filled before any command below uses the subselect on it.
 					temporaryTable.Execute();
