@@ -73,8 +73,7 @@ namespace SolneTec
             try
             {
                 Assembly assembly = Assembly.GetExecutingAssembly();
-                Stream result = assembly.GetManifestResourceStream(resourceName);
-                return result;
+                return assembly.GetManifestResourceStream(resourceName);
             }
             catch (FileNotFoundException)
             {
@@ -94,8 +93,7 @@ namespace SolneTec
         {
             Stream stream = StreamFromEmbeddedResource(resourceName);
             StreamReader streamReader = new StreamReader(stream, System.Text.Encoding.UTF8);
-            string result = streamReader.ReadToEnd();
-            return result;
+            return streamReader.ReadToEnd();
         }
 
         /// <summary>
