@@ -95,8 +95,7 @@ namespace SolneTec.DatabaseLayer.DataQueryReaders
                 // Without a group-by the sum comes back as one row. No row gives 0.
                 if (selectCmd.Read())
                 {
-                    int retValue = selectCmd.GetInteger(outputParameter);
-                    return retValue;
+                    return selectCmd.GetInteger(outputParameter);
                 }
                 else
                 {
