@@ -85,17 +85,17 @@ namespace SolneTec.DatabaseLayer.SchemaUpdater
 
         private static void UpdateSchemaToVersion(int version)
         {
-            string text = "SolneTec.DatabaseLayer.SchemaUpdater.";
-            string text2 = "update_db" + version.ToString("000") + ".sql";
+            string resourcePrefix = "SolneTec.DatabaseLayer.SchemaUpdater.";
+            string scriptFileName = "update_db" + version.ToString("000") + ".sql";
             if (DataCommandFactory.Instance.IsMySQL)
             {
-                text += "MySql.";
+                resourcePrefix += "MySql.";
             }
 
-            Stream stream = Tools.StreamFromEmbeddedResource(text + text2);
+            Stream stream = Tools.StreamFromEmbeddedResource(resourcePrefix + scriptFileName);
             if (stream == null)
             {
-                throw new IxmemexException("Stream is null. Probably forgotten to embed resource '" + text + text2 + "'.", Internationalization.I.T("Probleem bij updaten van de database. Ixmemex probeert database update {0} uit te voeren maar heeft het updatescript '{1}' niet gevonden.", version, text + text2));
+                throw new IxmemexException("Stream is null. Probably forgotten to embed resource '" + resourcePrefix + scriptFileName + "'.", Internationalization.I.T("Probleem bij updaten van de database. Ixmemex probeert database update {0} uit te voeren maar heeft het updatescript '{1}' niet gevonden.", version, resourcePrefix + scriptFileName));
             }
 
             try
@@ -107,7 +107,7 @@ namespace SolneTec.DatabaseLayer.SchemaUpdater
             }
             catch (Exception ex)
             {
-                throw new InvalidOperationException(Internationalization.I.T("Probleem bij updaten van de database. Ixmemex probeert database updatescript '{0}' uit te voeren maar constateert de volgende foutmelding:", text + text2) + Environment.NewLine + ex.AllMessages(Environment.NewLine));
+                throw new InvalidOperationException(Internationalization.I.T("Probleem bij updaten van de database. Ixmemex probeert database updatescript '{0}' uit te voeren maar constateert de volgende foutmelding:", resourcePrefix + scriptFileName) + Environment.NewLine + ex.AllMessages(Environment.NewLine));
             }
             finally
             {
@@ -201,8 +201,8 @@ namespace SolneTec.DatabaseLayer.SchemaUpdater
                 return;
             }
 
-            string text;
-            string text2;
+            string characterSetName;
+            string collationName;
             using (IDbSelectCommand dbSelectCommand = DataCommandFactory.Instance.GetSelectDataCommand())
             {
                 dbSelectCommand.TableName = "information_schema.SCHEMATA";
@@ -215,11 +215,11 @@ namespace SolneTec.DatabaseLayer.SchemaUpdater
                     return;
                 }
 
-                text = dbSelectCommand.GetString("DEFAULT_CHARACTER_SET_NAME");
-                text2 = dbSelectCommand.GetString("DEFAULT_COLLATION_NAME");
+                characterSetName = dbSelectCommand.GetString("DEFAULT_CHARACTER_SET_NAME");
+                collationName = dbSelectCommand.GetString("DEFAULT_COLLATION_NAME");
             }
 
-            if (!"latin1".Equals(text) || !"latin1_general_ci".Equals(text2))
+            if (!"latin1".Equals(characterSetName) || !"latin1_general_ci".Equals(collationName))
             {
                 DataCommandFactory.Instance.ExecuteCommand("ALTER DATABASE " + DataCommandFactory.Instance.Database + " CHARACTER SET latin1 COLLATE latin1_general_ci");
             }
@@ -509,17 +509,17 @@ namespace SolneTec.DatabaseLayer.SchemaUpdater
 
         public static void UpdateIndexes()
         {
-            string text = "SolneTec.DatabaseLayer.SchemaUpdater.";
-            string text2 = "indexes.sql";
+            string resourcePrefix = "SolneTec.DatabaseLayer.SchemaUpdater.";
+            string scriptFileName = "indexes.sql";
             if (DataCommandFactory.Instance.IsMySQL)
             {
-                text += "MySql.";
+                resourcePrefix += "MySql.";
             }
 
-            Stream stream = Tools.StreamFromEmbeddedResource(text + text2);
+            Stream stream = Tools.StreamFromEmbeddedResource(resourcePrefix + scriptFileName);
             if (stream == null)
             {
-                throw new IxmemexException("Stream is null. Probably forgotten to embed resource '" + text + text2 + "'.", Internationalization.I.T("Probleem bij updaten van de database."));
+                throw new IxmemexException("Stream is null. Probably forgotten to embed resource '" + resourcePrefix + scriptFileName + "'.", Internationalization.I.T("Probleem bij updaten van de database."));
             }
 
             try
@@ -530,7 +530,7 @@ namespace SolneTec.DatabaseLayer.SchemaUpdater
             }
             catch (Exception ex)
             {
-                throw new InvalidOperationException(Internationalization.I.T("Probleem bij updaten van de indexen. Ixmemex probeert database updatescript '{0}' uit te voeren maar constateert de volgende foutmelding:", text + text2) + Environment.NewLine + ex.AllMessages(Environment.NewLine));
+                throw new InvalidOperationException(Internationalization.I.T("Probleem bij updaten van de indexen. Ixmemex probeert database updatescript '{0}' uit te voeren maar constateert de volgende foutmelding:", resourcePrefix + scriptFileName) + Environment.NewLine + ex.AllMessages(Environment.NewLine));
             }
         }
 
