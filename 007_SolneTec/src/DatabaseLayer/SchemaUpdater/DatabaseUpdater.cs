@@ -565,24 +565,24 @@ namespace SolneTec.DatabaseLayer.SchemaUpdater
         {
             using IDbUpdateCommand dbUpdateCommand = DataCommandFactory.Instance.GetUpdateDataCommand();
             dbUpdateCommand.TableName = tableName;
-            string text;
-            string text2;
-            string text3;
+            string dateOnlyExpression;
+            string hourExpression;
+            string minuteExpression;
             if (DataCommandFactory.Instance.IsMicrosoftSQL)
             {
-                text = "DATEADD(dd, 0, DATEDIFF(dd, 0, " + columnName + "))";
-                text2 = "DATEPART(hour, " + columnName + ")";
-                text3 = "DATEPART(minute, " + columnName + ")";
+                dateOnlyExpression = "DATEADD(dd, 0, DATEDIFF(dd, 0, " + columnName + "))";
+                hourExpression = "DATEPART(hour, " + columnName + ")";
+                minuteExpression = "DATEPART(minute, " + columnName + ")";
             }
             else
             {
-                text = "DATE(" + columnName + ")";
-                text2 = "HOUR(" + columnName + ")";
-                text3 = "MINUTE(" + columnName + ")";
+                dateOnlyExpression = "DATE(" + columnName + ")";
+                hourExpression = "HOUR(" + columnName + ")";
+                minuteExpression = "MINUTE(" + columnName + ")";
             }
 
-            dbUpdateCommand.AddValue(columnName + " = " + text);
-            dbUpdateCommand.Where.AddWhereOr(text2 + " > 0", text3 + " > 0");
+            dbUpdateCommand.AddValue(columnName + " = " + dateOnlyExpression);
+            dbUpdateCommand.Where.AddWhereOr(hourExpression + " > 0", minuteExpression + " > 0");
             dbUpdateCommand.Execute();
         }
 
@@ -836,8 +836,8 @@ namespace SolneTec.DatabaseLayer.SchemaUpdater
             dbSelectCommand.TableName = tableName;
             dbSelectCommand.AddCount("LogsGUID");
             dbSelectCommand.Where.AddWhere("LogsComponent", LogLogic.GetComponentName(LogLogic.Component.ApacheSolr));
-            int num = Convert.ToInt32(dbSelectCommand.ExecuteScalar());
-            if (num < 10000)
+            int numberOfLogs = Convert.ToInt32(dbSelectCommand.ExecuteScalar());
+            if (numberOfLogs < 10000)
             {
                 return;
             }
@@ -858,8 +858,8 @@ namespace SolneTec.DatabaseLayer.SchemaUpdater
             }
             else if (DataCommandFactory.Instance.IsMySQL)
             {
-                int num2 = num - 10000;
-                string command = $"DELETE FROM {tableName} WHERE LogsComponent='{componentName}' ORDER BY LogsTimestamp LIMIT {num2};";
+                int numberOfLogsToDelete = numberOfLogs - 10000;
+                string command = $"DELETE FROM {tableName} WHERE LogsComponent='{componentName}' ORDER BY LogsTimestamp LIMIT {numberOfLogsToDelete};";
                 DataCommandFactory.Instance.ExecuteCommand(command);
             }
         }
