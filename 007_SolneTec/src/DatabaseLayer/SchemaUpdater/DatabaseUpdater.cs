@@ -33,30 +33,30 @@ namespace SolneTec.DatabaseLayer.SchemaUpdater
                 return;
             }
 
-            int[] array = GetVersions();
-            Configuration configuration = ((array.Length > 0 && array.Max() > 38) ? Configuration.Instance : null);
-            bool @bool = configuration?.GetSettingAsBoolean("UpdateSchemaIsRunning", false) ?? false;
-            DateTime result;
-            DateTools.TryParseIso8601String(configuration?.GetSettingAsString("LastUpdateSchemaTime", string.Empty), out result);
-            TimeSpan timeSpan = Tools.GetServerTime() - result;
-            if (@bool && timeSpan.TotalMinutes < 30.0)
+            int[] installedVersions = GetVersions();
+            Configuration configuration = ((installedVersions.Length > 0 && installedVersions.Max() > 38) ? Configuration.Instance : null);
+            bool updateSchemaIsRunning = configuration?.GetSettingAsBoolean("UpdateSchemaIsRunning", false) ?? false;
+            DateTime lastUpdateSchemaTime;
+            DateTools.TryParseIso8601String(configuration?.GetSettingAsString("LastUpdateSchemaTime", string.Empty), out lastUpdateSchemaTime);
+            TimeSpan timeSpan = Tools.GetServerTime() - lastUpdateSchemaTime;
+            if (updateSchemaIsRunning && timeSpan.TotalMinutes < 30.0)
             {
                 return;
             }
 
             configuration?.SetOfficeSetting("UpdateSchemaIsRunning", value: true);
-            bool flag = false;
+            bool anyScriptRun = false;
             for (int i = 1; i <= LATEST_VERSION; i++)
             {
-                if (!array.Contains(i) && (i >= 200 || !array.Contains(200)))
+                if (!installedVersions.Contains(i) && (i >= 200 || !installedVersions.Contains(200)))
                 {
                     progressMessage.Text = Internationalization.I.T("Bezig met uitvoeren van update script {0} ...", i);
                     UpdateSchemaToVersion(i);
-                    flag = true;
+                    anyScriptRun = true;
                 }
             }
 
-            if (flag)
+            if (anyScriptRun)
             {
                 progressMessage.Text = Internationalization.I.T("Bezig met verversen van database views ...");
                 RefreshAllViews();
