@@ -341,7 +341,6 @@ namespace SolneTec.DatabaseLayer.SchemaUpdater
                 dictionary.Add(3, new Tuple<string, string>("debiteur", "deb"));
                 dictionary.Add(4, new Tuple<string, string>("rechtbank", "rb"));
                 dictionary.Add(5, new Tuple<string, string>("debiteur van cliënt", "debvancl"));
-                Dictionary<int, Tuple<string, string>> dictionary2 = dictionary;
                 bool flag = false;
                 RoleFilter roleFilter = new RoleFilter();
                 roleFilter.IsCustomizedRole = Trivalent.False;
@@ -350,7 +349,7 @@ namespace SolneTec.DatabaseLayer.SchemaUpdater
                                                     select roleData).GetEnumerator();
                 for (int i = 0; i <= 5; i++)
                 {
-                    if (!enumerator.MoveNext() || enumerator.Current.Number.Value != i || enumerator.Current.Name.Value != dictionary2[i].Item1 || enumerator.Current.Code.Value != dictionary2[i].Item2)
+                    if (!enumerator.MoveNext() || enumerator.Current.Number.Value != i || enumerator.Current.Name.Value != dictionary[i].Item1 || enumerator.Current.Code.Value != dictionary[i].Item2)
                     {
                         flag = true;
                         break;
@@ -363,7 +362,7 @@ namespace SolneTec.DatabaseLayer.SchemaUpdater
                 }
 
                 RoleCrud.Instance.Delete(roleFilter);
-                foreach (KeyValuePair<int, Tuple<string, string>> item in dictionary2)
+                foreach (KeyValuePair<int, Tuple<string, string>> item in dictionary)
                 {
                     RoleData roleData2 = RoleCrud.Instance.Create();
                     roleData2.Number.Value = item.Key;
