@@ -341,7 +341,7 @@ namespace SolneTec.DatabaseLayer.SchemaUpdater
                 dictionary.Add(3, new Tuple<string, string>("debiteur", "deb"));
                 dictionary.Add(4, new Tuple<string, string>("rechtbank", "rb"));
                 dictionary.Add(5, new Tuple<string, string>("debiteur van cliënt", "debvancl"));
-                bool flag = false;
+                bool defaultRolesDiffer = false;
                 RoleFilter roleFilter = new RoleFilter();
                 roleFilter.IsCustomizedRole = Trivalent.False;
                 IEnumerator<RoleData> enumerator = (from roleData in RoleCrud.Instance.ReadList(roleFilter)
@@ -351,12 +351,12 @@ namespace SolneTec.DatabaseLayer.SchemaUpdater
                 {
                     if (!enumerator.MoveNext() || enumerator.Current.Number.Value != i || enumerator.Current.Name.Value != dictionary[i].Item1 || enumerator.Current.Code.Value != dictionary[i].Item2)
                     {
-                        flag = true;
+                        defaultRolesDiffer = true;
                         break;
                     }
                 }
 
-                if (!flag)
+                if (!defaultRolesDiffer)
                 {
                     return;
                 }
