@@ -162,7 +162,7 @@ namespace SolneTec.BusinessLayer.VariableDefinitions
 
 				case "invoice.toreceive":
 					// The sign is flipped so a credit balance prints as a positive amount. For
-					// example, a total of -120.00 with 20.00 paid gives 100.00.
+					// example, a total of -120.00 with 20.00 paid back (a payment of -20.00) gives 100.00.
 					decimal amountToReceive = -1 * (_invoice.TotalAmount - _invoice.TotalAmountPaid);
 					return NorlaniaToStringConverter.MoneyToPrintableString(amountToReceive, _invoice.Language);
 
