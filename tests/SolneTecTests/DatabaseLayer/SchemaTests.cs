@@ -25,7 +25,7 @@ namespace SolneTecTests.DatabaseLayer
     }
 
     /// <summary>
-    /// Issue 10: the schema made and seeded on an empty MariaDB database by the client's own start.
+    /// The schema made and seeded on an empty MariaDB database by the client's own start.
     /// </summary>
     [Collection("Schema")]
     public class SchemaTests
