@@ -1,4 +1,4 @@
-// The client and the data types of Yuki's AccountingInfo SOAP service that AccountingInfo.2.cs names and
+// The client and the data types of Yuki's AccountingInfo SOAP service that AccountingInfoSoap.cs names and
 // Modules/YukiService.cs calls; written for this project from those callers (only the members they use).
 namespace SolneTec.YukiAccountingInfo {
 
