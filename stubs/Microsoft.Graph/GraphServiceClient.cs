@@ -1,5 +1,5 @@
 // Stand-in for Microsoft.Graph 4.x (its Core 2.x isn't served): the client, its authentication
-// provider and the request builders that 007's SharePoint code calls (sites, their drives, drive
+// provider and the request builders that SolneTec's SharePoint code calls (sites, their drives, drive
 // items by id or by path, children, content), written from those callers. Each request is sent with
 // HttpClient to the base address given to the client (Graph's own address by default), after the
 // authentication provider has set its header; an error answer becomes a ServiceException.

@@ -1,4 +1,4 @@
-// Stand-in for Microsoft.Graph 4.x (its Core 2.x isn't served): the resources that 007's
+// Stand-in for Microsoft.Graph 4.x (its Core 2.x isn't served): the resources that SolneTec's
 // SharePoint code reads and writes (site, drive, drive item), as Graph's JSON (camelCase names;
 // AdditionalData holds the other properties, such as "@microsoft.graph.conflictBehavior").
 using System;

@@ -1,6 +1,6 @@
 // Stand-in for Outlook's Application, NameSpace, Explorer, Selection, Inspector and Account (the
 // Outlook interop assembly; Outlook is a host that can't run here), written from the callers in
-// 007 (MailTools, GlobalConstants) and 008 (the ribbons, the save-e-mail window). It keeps no mail
+// SolneTec (MailTools, GlobalConstants) and IxmemexOutlookAddIn (the ribbons, the save-e-mail window). It keeps no mail
 // store: items come from .eml or .msg files (NameSpace.OpenSharedItem) or are new (CreateItem). The
 // explorer's selection is set as Outlook's user would, with AddToSelection and ClearSelection.
 using System;

@@ -1,6 +1,6 @@
 // Stand-in for Outlook's MailItem, Recipients/Recipient and Attachments/Attachment (the Outlook
-// interop assembly; Outlook is a host that can't run here), written from the callers in 007
-// (MailTools) and 008 (the save-e-mail window). An item is read from a .eml file (MimeKit) or a
+// interop assembly; Outlook is a host that can't run here), written from the callers in SolneTec
+// (MailTools) and IxmemexOutlookAddIn (the save-e-mail window). An item is read from a .eml file (MimeKit) or a
 // .msg file (MsgReader), or made new by Application.CreateItem.
 // SaveAs writes the bytes of the file the item was read from, unchanged, whatever the extension or
 // type asked for: a .msg saved from a .eml holds MIME text, not Outlook's binary format. A new item

@@ -1,5 +1,5 @@
 // Stand-in for the VSTO runtime's Outlook add-in base (namespace Microsoft.Office.Tools.Outlook),
-// for 008's loader (ThisAddIn, Globals). Outlook is a host that can't run here: the host makes the
+// for IxmemexOutlookAddIn's loader (ThisAddIn, Globals). Outlook is a host that can't run here: the host makes the
 // add-in with a Factory and its Outlook Application, calls Start (Startup, then the ribbons from
 // CreateRibbonObjects) and Stop (Shutdown).
 using System;

@@ -1,5 +1,5 @@
 // Stand-in for the VSTO ribbon types (namespace Microsoft.Office.Tools.Ribbon; in the VSTO runtime
-// they live in Microsoft.Office.Tools.Common) and office.dll's RibbonControlSize, written from 008's
+// they live in Microsoft.Office.Tools.Common) and office.dll's RibbonControlSize, written from IxmemexOutlookAddIn's
 // ExplorerRibbon/MailReadRibbon and their Designer files. Outlook is a host that can't run here: these
 // hold the ribbon's tabs, groups and buttons as plain objects, for a host window to show. The host
 // sets a ribbon's Context (the Explorer or Inspector it belongs to), raises Load with PerformLoad

@@ -1,5 +1,5 @@
 // Stand-in for Ookii.Dialogs.WinForms' TaskDialog (package not served), written from its caller
-// (007 CaseFolders): a WinForms window with the title, the content text and one button per
+// (SolneTec CaseFolders): a WinForms window with the title, the content text and one button per
 // TaskDialogButton; ShowDialog returns the button that was clicked. Closing the window (Esc, the
 // close box) counts as the Cancel button, if the dialog has one.
 using System.Collections.ObjectModel;

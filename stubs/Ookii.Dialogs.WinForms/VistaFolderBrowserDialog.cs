@@ -1,5 +1,5 @@
 // Stand-in for Ookii.Dialogs.WinForms' VistaFolderBrowserDialog (package not served), written
-// from its caller (004 GuiMethods.SelectFolder): hands on to WinForms' FolderBrowserDialog.
+// from its caller (IxmemexGUI GuiMethods.SelectFolder): hands on to WinForms' FolderBrowserDialog.
 using System.ComponentModel;
 using System.Windows.Forms;
 

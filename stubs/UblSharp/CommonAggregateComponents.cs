@@ -1,4 +1,4 @@
-// Stand-in for UblSharp (not served): the UBL 2.1 common aggregate components (cac) that 007
+// Stand-in for UblSharp (not served): the UBL 2.1 common aggregate components (cac) that SolneTec
 // ExportInvoicesToEConnect fills, written from that caller. Elements come in the order of the UBL
 // 2.1 schema; null elements and lists are left out.
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 // Stand-in for UblSharp (not served): the core component type that UBL's unqualified AmountType
-// is based on (a decimal with its currency), written from 007 ExportInvoicesToEConnect.
+// is based on (a decimal with its currency), written from SolneTec ExportInvoicesToEConnect.
 using System.Xml.Serialization;
 
 namespace UblSharp.CoreComponentTypes

@@ -1,5 +1,5 @@
 // Stand-in for UblSharp (not served): the UBL 2.1 Invoice document as XmlSerializer classes, with
-// only the elements that 007 ExportInvoicesToEConnect sets, written from that caller. Elements come
+// only the elements that SolneTec ExportInvoicesToEConnect sets, written from that caller. Elements come
 // in the order of the UBL 2.1 Invoice schema; null elements and lists are left out.
 using System.Collections.Generic;
 using System.Xml.Serialization;

@@ -1,5 +1,5 @@
 // Stand-in for UblSharp (not served): the UBL 2.1 unqualified data types (the cbc element values:
-// text content plus attributes) that 007 ExportInvoicesToEConnect fills, written from that caller.
+// text content plus attributes) that SolneTec ExportInvoicesToEConnect fills, written from that caller.
 // Plain strings, dates and numbers convert to them, a null string to no element.
 using System;
 using System.Xml.Serialization;

@@ -1,4 +1,4 @@
-// Stand-in for Microsoft Graph's SharePoint document libraries (sites, drives and drive items), as 007 reaches them
+// Stand-in for Microsoft Graph's SharePoint document libraries (sites, drives and drive items), as SolneTec reaches them
 // through stubs/Microsoft.Graph. A folder on this machine holds them: each subfolder is a site, each folder in a site
 // is a library (drive), and below that the drive items are plain folders and files. Ids are made from the paths.
 // Only bearer tokens that the sign-in stand-in issued are let in.

@@ -1,4 +1,4 @@
-// Stand-in web server for 007's online modules: the HttpListener of stubs/AccountingServices (StandInServer, with the
+// Stand-in web server for SolneTec's online modules: the HttpListener of stubs/AccountingServices (StandInServer, with the
 // accounting links and the token hub) on 127.0.0.1 at a free port, that also hands the requests under /graph,
 // /microsoft, /tiq, /split and /mollie to the stand-ins of SharePoint (Graph), Microsoft's sign-in, TIQ Time,
 // Split-Online and Mollie. The program's settings point at the addresses below.

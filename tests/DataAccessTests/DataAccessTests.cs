@@ -95,7 +95,7 @@ namespace DataAccessTests
             _crud.Delete(id);
             Assert.True(_crud.Read(id).RecordInformation.Deleted);
             Assert.DoesNotContain(_crud.ReadList(), p => p.RecordInformation.Id == id);
-            // The one DataNotFoundException that 007 catches.
+            // The one DataNotFoundException that SolneTec catches.
             Assert.Throws<DataNotFoundException>(() => _crud.Read(Guid.NewGuid()));
         }
 

@@ -10,7 +10,7 @@ namespace DataAccessTests
 {
     /// <summary>
     /// A database of its own on the server that IXMEMEX_TEST_MYSQL names, with one table "Pets" in
-    /// the column naming 003 expects; dropped afterwards.
+    /// the column naming NorlaniaDataAccess expects; dropped afterwards.
     /// </summary>
     public class TestDatabase : IDisposable
     {
@@ -34,7 +34,7 @@ namespace DataAccessTests
         }
 
         /// <summary>
-        /// Runs SQL past 003, straight on MySql.Data, with values as @p0, @p1...; returns the first
+        /// Runs SQL past NorlaniaDataAccess, straight on MySql.Data, with values as @p0, @p1...; returns the first
         /// column of the first row.
         /// </summary>
         public object Raw(string sql, params object[] values)
@@ -149,7 +149,7 @@ namespace DataAccessTests
     }
 
     /// <summary>
-    /// The pets of one owner, as 007's OneToMany classes are made.
+    /// The pets of one owner, as SolneTec's OneToMany classes are made.
     /// </summary>
     internal class PetsOfOwner : GenericOneToMany<PetData>
     {

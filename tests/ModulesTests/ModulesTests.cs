@@ -17,7 +17,7 @@ using Xunit;
 namespace ModulesTests
 {
     /// <summary>
-    /// Rules of 007's modules and root files that need no database.
+    /// Rules of SolneTec's modules and root files that need no database.
     /// </summary>
     public class ModulesTests
     {
