@@ -1011,37 +1011,37 @@ namespace SolneTec.DatabaseLayer.SchemaUpdater
             try
             {
                 StringEncryption stringEncryption = new StringEncryption();
-                string[] array = new string[2] { "OfficeConfiguration", "LocalConfiguration" };
-                foreach (string text in array)
+                string[] tableNames = new string[2] { "OfficeConfiguration", "LocalConfiguration" };
+                foreach (string tableName in tableNames)
                 {
-                    string text2 = text + "GUID";
-                    string keyColumn = text + "Key";
-                    string text3 = text + "Value";
+                    string guidColumn = tableName + "GUID";
+                    string keyColumn = tableName + "Key";
+                    string valueColumn = tableName + "Value";
                     Dictionary<Guid, string> dictionary = new Dictionary<Guid, string>();
                     using (IDbSelectCommand dbSelectCommand = DataCommandFactory.Instance.GetSelectDataCommand())
                     {
-                        dbSelectCommand.TableName = text;
-                        dbSelectCommand.AddField(text2);
+                        dbSelectCommand.TableName = tableName;
+                        dbSelectCommand.AddField(guidColumn);
                         dbSelectCommand.AddField(keyColumn);
-                        dbSelectCommand.AddField(text3);
-                        string[] value = (from key in SolneTec.BusinessLayer.Configuration.KeysNeedingEncryption
+                        dbSelectCommand.AddField(valueColumn);
+                        string[] keyConditions = (from key in SolneTec.BusinessLayer.Configuration.KeysNeedingEncryption
                                           select keyColumn + " LIKE '" + key.Replace("_", "[_]") + "%'").ToArray();
-                        dbSelectCommand.Where.AddWhereOr(value);
-                        dbSelectCommand.Where.AddWhere(text3 + " NOT LIKE '#encrypted#%'");
-                        dbSelectCommand.Where.AddWhereIsNotNullOrStringEmpty(text3);
+                        dbSelectCommand.Where.AddWhereOr(keyConditions);
+                        dbSelectCommand.Where.AddWhere(valueColumn + " NOT LIKE '#encrypted#%'");
+                        dbSelectCommand.Where.AddWhereIsNotNullOrStringEmpty(valueColumn);
                         dbSelectCommand.Execute();
                         while (dbSelectCommand.Read())
                         {
-                            dictionary.Add(dbSelectCommand.GetGuid(text2), stringEncryption.Encrypt(dbSelectCommand.GetString(text3)));
+                            dictionary.Add(dbSelectCommand.GetGuid(guidColumn), stringEncryption.Encrypt(dbSelectCommand.GetString(valueColumn)));
                         }
                     }
 
                     foreach (KeyValuePair<Guid, string> item in dictionary)
                     {
                         using IDbUpdateCommand dbUpdateCommand = DataCommandFactory.Instance.GetUpdateDataCommand();
-                        dbUpdateCommand.TableName = text;
-                        dbUpdateCommand.AddValue(text3, item.Value);
-                        dbUpdateCommand.Where.AddWhere(text2, item.Key);
+                        dbUpdateCommand.TableName = tableName;
+                        dbUpdateCommand.AddValue(valueColumn, item.Value);
+                        dbUpdateCommand.Where.AddWhere(guidColumn, item.Key);
                         dbUpdateCommand.Execute();
                     }
                 }
@@ -1054,7 +1054,7 @@ namespace SolneTec.DatabaseLayer.SchemaUpdater
 
         private static void RemoveDuplicatedRetainers()
         {
-            List<Guid> list = new List<Guid>();
+            List<Guid> invoiceIds = new List<Guid>();
             using (IDbSelectCommand dbSelectCommand = DataCommandFactory.Instance.GetSelectDataCommand())
             {
                 dbSelectCommand.TableName = "Retainers";
@@ -1065,42 +1065,42 @@ namespace SolneTec.DatabaseLayer.SchemaUpdater
                 dbSelectCommand.Execute();
                 while (dbSelectCommand.Read())
                 {
-                    list.Add(dbSelectCommand.GetGuid("RetainersInvoiceGUID"));
+                    invoiceIds.Add(dbSelectCommand.GetGuid("RetainersInvoiceGUID"));
                 }
             }
 
-            if (!list.Any())
+            if (!invoiceIds.Any())
             {
                 return;
             }
 
-            List<Guid> list2 = new List<Guid>();
+            List<Guid> duplicateRetainerIds = new List<Guid>();
             using (IDbSelectCommand dbSelectCommand2 = DataCommandFactory.Instance.GetSelectDataCommand())
             {
                 dbSelectCommand2.TableName = "Retainers";
                 dbSelectCommand2.AddField("RetainersGUID");
                 dbSelectCommand2.AddField("RetainersInvoiceGUID");
                 dbSelectCommand2.Where.AddWhere("RetainersIsDeleted", false);
-                dbSelectCommand2.Where.AddWhere("RetainersInvoiceGUID", list);
+                dbSelectCommand2.Where.AddWhere("RetainersInvoiceGUID", invoiceIds);
                 dbSelectCommand2.AddOrderByField("RetainersInvoiceGUID");
                 dbSelectCommand2.AddOrderByField("RetainersAmountLeft", ascending: false);
                 dbSelectCommand2.Execute();
-                Guid value = Guid.Empty;
+                Guid previousInvoiceId = Guid.Empty;
                 while (dbSelectCommand2.Read())
                 {
                     Guid guid = dbSelectCommand2.GetGuid("RetainersInvoiceGUID");
-                    if (value == guid)
+                    if (previousInvoiceId == guid)
                     {
-                        list2.Add(dbSelectCommand2.GetGuid("RetainersGUID"));
+                        duplicateRetainerIds.Add(dbSelectCommand2.GetGuid("RetainersGUID"));
                     }
 
-                    value = guid;
+                    previousInvoiceId = guid;
                 }
             }
 
             using IDbUpdateCommand dbUpdateCommand = DataCommandFactory.Instance.GetUpdateDataCommand();
             dbUpdateCommand.TableName = "Retainers";
-            dbUpdateCommand.Where.AddWhere("RetainersGUID", list2);
+            dbUpdateCommand.Where.AddWhere("RetainersGUID", duplicateRetainerIds);
             dbUpdateCommand.AddValue("RetainersIsDeleted", value: true);
             dbUpdateCommand.Execute();
         }
