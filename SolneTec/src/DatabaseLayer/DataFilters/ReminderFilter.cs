@@ -119,16 +119,19 @@ namespace SolneTec.DatabaseLayer.DataFilters
         if (_isPaid.HasFlag(NoPartialYes.Partial))
           valuesToSearch.Add(Trivalent.False);
         // When no mapped flag is set, the inner join is still added but no value condition is.
-        if (valuesToSearch.Any() && cmd != null)
-          selectCmd.Where.AddWhere("ReminderIsPaid", valuesToSearch);
-        else if (valuesToSearch.Any())
+        if (valuesToSearch.Any())
         {
-          using (IDbSelectCommand paidSubquery = DataCommandFactory.Instance.GetSelectDataCommand())
+          if (cmd != null)
+            selectCmd.Where.AddWhere("ReminderIsPaid", valuesToSearch);
+          else
           {
-            paidSubquery.TableName = "PaidReminders";
-            paidSubquery.AddField("PaidRemindersRemindersGUID");
-            paidSubquery.Where.AddWhere("ReminderIsPaid", valuesToSearch);
-            selectCmd.Where.AddWhereIn(tableName + "GUID", paidSubquery);
+            using (IDbSelectCommand paidSubquery = DataCommandFactory.Instance.GetSelectDataCommand())
+            {
+              paidSubquery.TableName = "PaidReminders";
+              paidSubquery.AddField("PaidRemindersRemindersGUID");
+              paidSubquery.Where.AddWhere("ReminderIsPaid", valuesToSearch);
+              selectCmd.Where.AddWhereIn(tableName + "GUID", paidSubquery);
+            }
           }
         }
       }
