@@ -69,7 +69,7 @@ namespace ClientCaseTests
         [Fact]
         public void NewCase_GetsItsFolderFromTheTemplate_IsRenamedAndMovedToTheArchive()
         {
-            string root = Path.Combine(Path.GetTempPath(), "j12-" + Guid.NewGuid().ToString("N"));
+            string root = Path.Combine(Path.GetTempPath(), "ixmemex-" + Guid.NewGuid().ToString("N"));
             string baseFolder = Path.Combine(root, "Dossiers"), archive = Path.Combine(root, "Archief");
             Directory.CreateDirectory(baseFolder);
             Directory.CreateDirectory(archive);
@@ -136,7 +136,7 @@ namespace ClientCaseTests
         [Fact]
         public void ConfigFile_ReadBackAsWrittenAtTheNextStart()
         {
-            string file = Path.Combine(Path.GetTempPath(), "j12-config-" + Guid.NewGuid().ToString("N") + ".xml");
+            string file = Path.Combine(Path.GetTempPath(), "ixmemex-config-" + Guid.NewGuid().ToString("N") + ".xml");
             try
             {
                 LocalConfig written = NewLocalConfig(file);
@@ -225,7 +225,7 @@ namespace ClientCaseTests
         [Fact]
         public void CaseDocument_IsReadWhileAnotherProgramHasItOpen()
         {
-            string file = Path.Combine(Path.GetTempPath(), "j12-" + Guid.NewGuid().ToString("N") + ".txt");
+            string file = Path.Combine(Path.GetTempPath(), "ixmemex-" + Guid.NewGuid().ToString("N") + ".txt");
             File.WriteAllText(file, "brief");
             try
             {

@@ -62,7 +62,7 @@ namespace InvoicingTests
             specification.Invoice = invoice;
             var documents = new List<PrintableDocument> { Generate(body, InvoiceTemplate), Generate(specification, InvoiceTemplate) };
 
-            string folder = Path.Combine(Path.GetTempPath(), "j14-" + Guid.NewGuid().ToString("N"));
+            string folder = Path.Combine(Path.GetTempPath(), "ixmemex-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             try
             {
@@ -96,7 +96,7 @@ namespace InvoicingTests
             InvoiceBody body = InvoiceBody.GetBody();
             body.Invoice = invoice;
 
-            string folder = Path.Combine(Path.GetTempPath(), "j25-" + Guid.NewGuid().ToString("N"));
+            string folder = Path.Combine(Path.GetTempPath(), "ixmemex-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             try
             {

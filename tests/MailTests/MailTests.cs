@@ -51,7 +51,7 @@ namespace MailTests
 
         private static string Attachment()
         {
-            string file = Path.Combine(Path.GetTempPath(), "j18-" + Guid.NewGuid().ToString("N"), "offerte.pdf");
+            string file = Path.Combine(Path.GetTempPath(), "ixmemex-" + Guid.NewGuid().ToString("N"), "offerte.pdf");
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             File.WriteAllBytes(file, new byte[] { 0x25, 0x50, 0x44, 0x46, 1, 2, 3 });
             return file;
@@ -92,7 +92,7 @@ namespace MailTests
         [Fact]
         public void SendEmail_Outlook_SentThroughOutlook()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "j18-outlook-" + Guid.NewGuid().ToString("N"));
+            string folder = Path.Combine(Path.GetTempPath(), "ixmemex-outlook-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("OUTLOOK_STANDIN_DIR", folder);
 
             var (succeeded, error) = MailTools.SendEmail(MailTools.CreateMailAddressCollection("klant@example.com"), new MailAddressCollection(), new MailAddressCollection(),
@@ -112,7 +112,7 @@ namespace MailTests
         [Fact]
         public void SendEmail_Thunderbird_ComposesEachMailWithTheSettingsCcOnce()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "j18-thunderbird-" + Guid.NewGuid().ToString("N"));
+            string folder = Path.Combine(Path.GetTempPath(), "ixmemex-thunderbird-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("THUNDERBIRD_STANDIN_DIR", folder);
             const string appPath = @"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\thunderbird.exe";
             using (var key = Registry.LocalMachine.CreateSubKey(appPath))

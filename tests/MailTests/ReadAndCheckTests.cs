@@ -65,7 +65,7 @@ namespace MailTests
         [Fact]
         public void MessageReader_ReadsSavedMsg()
         {
-            string file = Path.Combine(Path.GetTempPath(), "j18-" + Guid.NewGuid().ToString("N") + ".msg");
+            string file = Path.Combine(Path.GetTempPath(), "ixmemex-" + Guid.NewGuid().ToString("N") + ".msg");
             using (var email = new MsgKit.Email(new Sender("jan@kantoor.example", "Jan"), "Dossier 2025-07"))
             {
                 email.Recipients.AddTo("klant@example.com");
@@ -90,7 +90,7 @@ namespace MailTests
         [Fact]
         public void MessageReader_ShowsThePlainTextOfAMsgWithoutHtml()
         {
-            string file = Path.Combine(Path.GetTempPath(), "j18-" + Guid.NewGuid().ToString("N") + ".msg");
+            string file = Path.Combine(Path.GetTempPath(), "ixmemex-" + Guid.NewGuid().ToString("N") + ".msg");
             using (var email = new MsgKit.Email(new Sender("jan@kantoor.example", "Jan"), "Dossier 2025-08"))
             {
                 email.Recipients.AddTo("klant@example.com");

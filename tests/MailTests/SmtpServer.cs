@@ -17,7 +17,7 @@ namespace MailTests
     public class SmtpServer : IDisposable
     {
         public readonly int Port;
-        private readonly string _maildir = Path.Combine(Path.GetTempPath(), "j18-maildir-" + Guid.NewGuid().ToString("N"));
+        private readonly string _maildir = Path.Combine(Path.GetTempPath(), "ixmemex-maildir-" + Guid.NewGuid().ToString("N"));
         private readonly Process _process;
 
         public SmtpServer()

@@ -33,7 +33,7 @@ namespace PermissionTests
             var @case = new Case { Name = "Jansen / huur", Number = Guid.NewGuid().ToString("N").Substring(0, 8), EmployeeId = lawyer.Id };
             @case.AddParty(client.Id, client, 1m, Trivalent.False, Role.RoleNumberClient);
             @case.Save();
-            string file = Path.Combine(Path.GetTempPath(), "j19-rvr-" + Guid.NewGuid().ToString("N") + ".xml");
+            string file = Path.Combine(Path.GetTempPath(), "ixmemex-rvr-" + Guid.NewGuid().ToString("N") + ".xml");
 
             var export = new ExportDebtorsToRvR(new Case(@case.Id).GetAllPartyRelationships().Single(), LegalAidLawArea.Civilian) { FileName = file };
             export.CreateExportFile();

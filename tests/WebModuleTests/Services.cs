@@ -19,7 +19,7 @@ namespace WebModuleTests
     {
         public readonly SolneTecDatabase Database = new SolneTecDatabase();
         public readonly WebServicesServer Server;
-        public readonly string SharepointFolder = Path.Combine(Path.GetTempPath(), "j21-sharepoint-" + Guid.NewGuid().ToString("N"));
+        public readonly string SharepointFolder = Path.Combine(Path.GetTempPath(), "ixmemex-sharepoint-" + Guid.NewGuid().ToString("N"));
 
         public Services()
         {
