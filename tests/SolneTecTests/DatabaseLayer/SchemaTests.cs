@@ -10,6 +10,7 @@ using Norlania.DataAccess.DataCommands;
 using SolneTec;
 using SolneTec.BusinessLayer;
 using SolneTec.DatabaseLayer.DataCrud;
+using SolneTec.DatabaseLayer.DataTypes;
 using SolneTec.DatabaseLayer.SchemaUpdater;
 using Xunit;
 
@@ -127,6 +128,12 @@ namespace SolneTecTests.DatabaseLayer
 
             Assert.Equal(data.DataFields.Select(f => new KeyValuePair<string, object>(f.DatabaseField, f.Value)),
                 read.DataFields.Select(f => new KeyValuePair<string, object>(f.DatabaseField, f.Value)));
+        }
+
+        [Fact]
+        public void A_new_record_names_the_table_of_its_own_crud()
+        {
+            Assert.Equal(ClientIdentificationCrud.Instance.TableName, new ClientIdentificationData().RecordInformation.TableName);
         }
     }
 }

@@ -17,11 +17,11 @@ namespace SolneTec.DatabaseLayer.DataTypes
 		private DataStringField _jsonFields;
 
 		/// <summary>
-		/// The table name is taken from the case category CRUD, not a client identification one.
+		/// The table name comes from the client identification CRUD singleton.
 		/// </summary>
 		public ClientIdentificationData()
 		{
-			RecordInformation.TableName = CaseCategoryCrud.Instance.TableName;
+			RecordInformation.TableName = ClientIdentificationCrud.Instance.TableName;
 		}
 
 		/// <summary>
