@@ -134,6 +134,7 @@ namespace SolneTecTests.DatabaseLayer
         public void A_new_record_names_the_table_of_its_own_crud()
         {
             Assert.Equal(ClientIdentificationCrud.Instance.TableName, new ClientIdentificationData().RecordInformation.TableName);
+            Assert.Equal(DeadlineTagCrud.Instance.TableName, new DeadlineTagData().RecordInformation.TableName);
         }
     }
 }

@@ -15,11 +15,11 @@ namespace SolneTec.DatabaseLayer.DataTypes
 			_deadlineId = new DataField<Guid>("DeadlineGUID");
 
 		/// <summary>
-		/// The table name is taken from the activity tag CRUD, not a deadline one.
+		/// The table name comes from the deadline tag CRUD singleton.
 		/// </summary>
 		public DeadlineTagData()
 		{
-			RecordInformation.TableName = ActivityTagCrud.Instance.TableName;
+			RecordInformation.TableName = DeadlineTagCrud.Instance.TableName;
 		}
 
 		protected override void InitializeFields()
