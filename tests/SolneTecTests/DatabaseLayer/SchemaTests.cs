@@ -135,6 +135,7 @@ namespace SolneTecTests.DatabaseLayer
         {
             Assert.Equal(ClientIdentificationCrud.Instance.TableName, new ClientIdentificationData().RecordInformation.TableName);
             Assert.Equal(DeadlineTagCrud.Instance.TableName, new DeadlineTagData().RecordInformation.TableName);
+            Assert.Equal(RemindInvoicesOnInvoiceCrud.Instance.TableName, new RemindInvoicesOnInvoiceData().RecordInformation.TableName);
         }
     }
 }

@@ -20,9 +20,8 @@ namespace SolneTec.DatabaseLayer.DataTypes
 
         public RemindInvoicesOnInvoiceData()
         {
-            // The table name is taken from CaseTagCrud, not from a CRUD class named after this
-            // record.
-            RecordInformation.TableName = CaseTagCrud.Instance.TableName;;
+            // The table name comes from the CRUD class named after this record.
+            RecordInformation.TableName = RemindInvoicesOnInvoiceCrud.Instance.TableName;;
         }
         
         protected override void InitializeFields()
