@@ -136,6 +136,7 @@ namespace SolneTecTests.DatabaseLayer
             Assert.Equal(ClientIdentificationCrud.Instance.TableName, new ClientIdentificationData().RecordInformation.TableName);
             Assert.Equal(DeadlineTagCrud.Instance.TableName, new DeadlineTagData().RecordInformation.TableName);
             Assert.Equal(RemindInvoicesOnInvoiceCrud.Instance.TableName, new RemindInvoicesOnInvoiceData().RecordInformation.TableName);
+            Assert.Equal(RecofaEmployeeFactorsCrud.Instance.TableName, new RecofaEmployeeFactorsData().RecordInformation.TableName);
         }
     }
 }

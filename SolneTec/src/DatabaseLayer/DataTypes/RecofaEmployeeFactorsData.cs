@@ -7,7 +7,7 @@ namespace SolneTec.DatabaseLayer.DataTypes
 {
     /// <summary>
     /// Holds an office-cost factor for one employee, starting from a given date; its table name
-    /// comes from OfficeCostsCrud.
+    /// comes from RecofaEmployeeFactorsCrud.
     /// </summary>
     internal class RecofaEmployeeFactorsData : RecordAbstract
     {
@@ -21,7 +21,7 @@ namespace SolneTec.DatabaseLayer.DataTypes
 
         public RecofaEmployeeFactorsData()
         {
-            base.RecordInformation.TableName = OfficeCostsCrud.Instance.TableName;
+            base.RecordInformation.TableName = RecofaEmployeeFactorsCrud.Instance.TableName;
         }
 
         /// <summary>
