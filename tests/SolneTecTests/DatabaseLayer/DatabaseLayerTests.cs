@@ -136,6 +136,9 @@ namespace SolneTecTests.DatabaseLayer
 
             Assert.Equal(3, RecofaReportCrud.Instance.ReportNumberOfDayAndCase(new DateTime(2024, 3, 1), caseId));
             Assert.Equal(-1, RecofaReportCrud.Instance.ReportNumberOfDayAndCase(new DateTime(2024, 4, 1), caseId));
+
+            RecofaReportCrud.Instance.Delete(report.RecordInformation.Id);
+            Assert.Equal(-1, RecofaReportCrud.Instance.ReportNumberOfDayAndCase(new DateTime(2024, 3, 1), caseId));
         }
 
         [Fact]

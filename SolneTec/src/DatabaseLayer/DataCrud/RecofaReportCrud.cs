@@ -120,8 +120,8 @@ namespace SolneTec.DatabaseLayer.DataCrud
         }
 
         /// <summary>
-        /// Returns the number of the case's report whose period covers the date, or -1 when none
-        /// does. Both ends are inclusive: a report from 1 March to 31 March covers 1 and 31 March.
+        /// Returns the number of the case's non-deleted report whose period covers the date, or -1
+        /// when none does. Both ends are inclusive: a report from 1 March to 31 March covers 1 and 31 March.
         /// </summary>
         public int ReportNumberOfDayAndCase(DateTime date, Guid caseId)
         {
@@ -136,6 +136,7 @@ namespace SolneTec.DatabaseLayer.DataCrud
                 command.AddField(tableName + reportData.ReportNumber.DatabaseField);
 
                 command.Where.AddWhere(tableName + reportData.CaseId.DatabaseField, caseId);
+                command.Where.AddWhere(tableName + "IsDeleted", false);
                 command.Where.AddWhere(
                     tableName + reportData.BeginDate.DatabaseField, date, DbFieldComparer.NotGreaterThan);
                 command.Where.AddWhere(
