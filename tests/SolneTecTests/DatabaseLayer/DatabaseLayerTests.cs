@@ -178,6 +178,25 @@ namespace SolneTecTests.DatabaseLayer
         }
 
         [Fact]
+        public void CaseFilter_Reset_clears_the_client_list()
+        {
+            CaseData caseData = NewCase(CaseType.Default);
+            CaseClientRelationship party = CaseClientRelationshipCrud.Instance.Create();
+            party.CaseId.Value = caseData.RecordInformation.Id;
+            party.ClientId.Value = NewClient(sendPdf: false, econnect: false);
+            party.Percentage.Value = 1m;
+            CaseClientRelationshipCrud.Instance.Write(party);
+            CaseData other = NewCase(CaseType.Default);
+
+            var filter = new CaseFilter { ClientIds = new[] { party.ClientId.Value } };
+            Assert.Equal(new[] { caseData.RecordInformation.Id }, CaseCrud.Instance.ReadList(filter).Select(c => c.RecordInformation.Id));
+
+            filter.Reset();
+            filter.Number = other.Number.Value;
+            Assert.Equal(new[] { other.RecordInformation.Id }, CaseCrud.Instance.ReadList(filter).Select(c => c.RecordInformation.Id));
+        }
+
+        [Fact]
         public void ResetPaymentsAndReminders_of_all_invoices_clears_the_reminder_of_an_invoice_whose_reminders_are_gone()
         {
             InvoiceData invoice = InvoiceCrud.Instance.Create();

@@ -28,6 +28,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
             _notClosed = false;
             _caseType = CaseType.Undefined;
             ClientId = Guid.Empty;
+            ClientIds = null;
             EmployeeId = Guid.Empty;
             CompanyId = Guid.Empty;
             FeePolicyId = Guid.Empty;
