@@ -142,6 +142,25 @@ namespace SolneTecTests.DatabaseLayer
         }
 
         [Fact]
+        public void RecofaReportFilter_ActivityDate_finds_the_report_whose_period_holds_the_date()
+        {
+            Guid caseId = NewCase(CaseType.Insolvency).RecordInformation.Id;
+            RecofaReportData report = RecofaReportCrud.Instance.Create();
+            report.CaseId.Value = caseId;
+            report.ReportNumber.Value = 1;
+            report.BeginDate.Value = new DateTime(2024, 3, 1);
+            report.EndDate.Value = new DateTime(2024, 3, 31);
+            RecofaReportCrud.Instance.Write(report);
+
+            int Count(DateTime date) => RecofaReportCrud.Instance.ReadList(new RecofaReportFilter { CaseId = caseId, ActivityDate = date }).Count;
+
+            Assert.Equal(1, Count(new DateTime(2024, 3, 1)));
+            Assert.Equal(1, Count(new DateTime(2024, 3, 15)));
+            Assert.Equal(1, Count(new DateTime(2024, 3, 31)));
+            Assert.Equal(0, Count(new DateTime(2024, 4, 1)));
+        }
+
+        [Fact]
         public void ResetInsolvencyStatus_sets_the_status_of_activities_in_a_report()
         {
             Guid caseId = NewCase(CaseType.Insolvency).RecordInformation.Id;

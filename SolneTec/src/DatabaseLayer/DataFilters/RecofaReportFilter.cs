@@ -122,10 +122,10 @@ namespace SolneTec.DatabaseLayer.DataFilters
 
 			if (!NorlaniaTypeConverter.IsDateUnknown(_activityDate))
 			{
-				// Strict comparisons mean a report that begins or ends exactly on the activity
-				// date is not matched.
-				selectCmd.Where.AddWhere(_tableName + this._dummyData.BeginDate.DatabaseField, _activityDate, DbFieldComparer.GreaterThan);
-				selectCmd.Where.AddWhere(_tableName + this._dummyData.EndDate.DatabaseField,_activityDate, DbFieldComparer.SmallerThan);
+				// Both ends are inclusive: a report that begins or ends exactly on the activity
+				// date is matched.
+				selectCmd.Where.AddWhere(_tableName + this._dummyData.BeginDate.DatabaseField, _activityDate, DbFieldComparer.NotGreaterThan);
+				selectCmd.Where.AddWhere(_tableName + this._dummyData.EndDate.DatabaseField,_activityDate, DbFieldComparer.NotSmallerThan);
 			}
 		}
 
