@@ -137,6 +137,25 @@ namespace DialogTests
         }
 
         [Fact]
+        public void AbbreviationGrids_StopFollowingChangesOnceDisposed()
+        {
+            var activities = new ActivityAbbreviationGrid();
+            var disbursements = new DisbursementAbbreviationGrid();
+            var deadlines = new DeadlineAbbreviationGrid();
+            activities.Dispose();
+            disbursements.Dispose();
+            deadlines.Dispose();
+
+            SaveActivityAbbreviation("ovl", "Overleg");
+            new DisbursementAbbreviation { Code = "kop", Name = "Kopieën" }.Save();
+            new DeadlineAbbreviation { Code = "ter", Name = "Termijn", DefaultType = AgendaType.Appointment }.Save();
+
+            Assert.Null(activities.GetAbbreviationObjectByAbbreviation("ovl"));
+            Assert.Null(disbursements.GetAbbreviationObjectByAbbreviation("kop"));
+            Assert.Null(deadlines.GetAbbreviationObjectByAbbreviation("ter"));
+        }
+
+        [Fact]
         public void HourAlarmForm_ShowsEachAlarmAndMarksOnlyTheTickedOne()
         {
             var @case = new Case { Name = "Urenzaak", Number = "2024003" };

@@ -13,6 +13,8 @@ namespace Ixmemex.GUI.GridControls
         private readonly int _columnDefaultFactor;
 
         private System.Collections.Generic.Dictionary<string, SolneTec.BusinessLayer.Entities.ActivityAbbreviation> _dictionary;
+        // Kept so Dispose can take the same handler off the shared listener again.
+        private readonly Norlania.DataAccess.AbstractClasses.DataChangedEventHandler _abbreviationChanged;
 
         /// <summary>
         /// Initializes a new instance of the ActivityAbbreviationGrid class.
@@ -33,10 +35,11 @@ namespace Ixmemex.GUI.GridControls
             _columnDefaultFactor = AddColumn(tempColumn);
 
 
-            SolneTec.BusinessLayer.DataChangedEventListener.Instance.ActivityAbbreviationChanged += delegate
+            _abbreviationChanged = delegate
             {
                 this.Requery();
             };
+            SolneTec.BusinessLayer.DataChangedEventListener.Instance.ActivityAbbreviationChanged += _abbreviationChanged;
 
             this.Requery();
 
@@ -134,6 +137,19 @@ namespace Ixmemex.GUI.GridControls
         {
             // no total row
             return null;
+        }
+
+        /// <summary>
+        /// Takes the handler off the listener, which outlives the grid and would otherwise keep it
+        /// alive and requerying.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                SolneTec.BusinessLayer.DataChangedEventListener.Instance.ActivityAbbreviationChanged -= _abbreviationChanged;
+            }
+            base.Dispose(disposing);
         }
     }
 }

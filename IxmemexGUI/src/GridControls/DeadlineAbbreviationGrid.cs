@@ -14,6 +14,8 @@ namespace Ixmemex.GUI.GridControls
 
         // to find DA objects based on its Code or Name property.
         private System.Collections.Generic.Dictionary<string, SolneTec.BusinessLayer.Entities.DeadlineAbbreviation> _dictionary;
+        // Kept so Dispose can take the same handler off the shared listener again.
+        private readonly Norlania.DataAccess.AbstractClasses.DataChangedEventHandler _abbreviationChanged;
 
         /// <summary>
         /// Initializes a new instance of the DeadlineAbbreviationsGrid class.
@@ -30,10 +32,11 @@ namespace Ixmemex.GUI.GridControls
             var tempColumn = new Norlania.GUI.NorlaniaGridColumn(Internationalization.I.T("Soort"), DpiAwareX(70));
             _columnDefaultType  = AddColumn(tempColumn);
 
-            SolneTec.BusinessLayer.DataChangedEventListener.Instance.DeadlineAbbreviationChanged += delegate
+            _abbreviationChanged = delegate
             {
                 this.Requery();
             };
+            SolneTec.BusinessLayer.DataChangedEventListener.Instance.DeadlineAbbreviationChanged += _abbreviationChanged;
 
             this.Requery();
 
@@ -129,6 +132,19 @@ namespace Ixmemex.GUI.GridControls
         protected override Norlania.GUI.NorlaniaGridRow GenerateTotalRow(Norlania.GUI.NorlaniaGrid.ExportEventArgs e)
         {
             return null;
+        }
+
+        /// <summary>
+        /// Takes the handler off the listener, which outlives the grid and would otherwise keep it
+        /// alive and requerying.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                SolneTec.BusinessLayer.DataChangedEventListener.Instance.DeadlineAbbreviationChanged -= _abbreviationChanged;
+            }
+            base.Dispose(disposing);
         }
     }
 }

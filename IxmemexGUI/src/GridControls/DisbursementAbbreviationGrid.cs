@@ -12,6 +12,8 @@ namespace Ixmemex.GUI.GridControls
         private readonly int _columnDescription;
 
         private System.Collections.Generic.Dictionary<string, SolneTec.BusinessLayer.Entities.DisbursementAbbreviation> _dictionary;
+        // Kept so Dispose can take the same handler off the shared listener again.
+        private readonly Norlania.DataAccess.AbstractClasses.DataChangedEventHandler _abbreviationChanged;
 
         /// <summary>
         /// Initializes a new instance of the DisbursementAbbreviationGrid
@@ -26,10 +28,11 @@ namespace Ixmemex.GUI.GridControls
             _columnDescription  = AddColumn(Internationalization.I.T(""), DpiAwareX(150));
             _columns[_columnDescription].WidthType = Norlania.GUI.NorlaniaGridColumn.ColumnWidthType.FillWidth;
 
-            SolneTec.BusinessLayer.DataChangedEventListener.Instance.DisbursementAbbreviationChanged += (c, e) =>
+            _abbreviationChanged = (c, e) =>
             {
                 this.Requery();
             };
+            SolneTec.BusinessLayer.DataChangedEventListener.Instance.DisbursementAbbreviationChanged += _abbreviationChanged;
 
             this.Requery();
         }
@@ -124,6 +127,19 @@ namespace Ixmemex.GUI.GridControls
         {
             // no total row
             return null;
+        }
+
+        /// <summary>
+        /// Takes the handler off the listener, which outlives the grid and would otherwise keep it
+        /// alive and requerying.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                SolneTec.BusinessLayer.DataChangedEventListener.Instance.DisbursementAbbreviationChanged -= _abbreviationChanged;
+            }
+            base.Dispose(disposing);
         }
     }
 }
