@@ -28,8 +28,11 @@ namespace ActivityTests
     [Collection("Database")]
     public class ActivityTests
     {
+        private readonly SolneTecDatabase _db;
+
         public ActivityTests(SolneTecDatabase db)
         {
+            _db = db;
             db.Connect();
         }
 
@@ -137,6 +140,25 @@ namespace ActivityTests
 
             // 0.5 h x 100 and 80 km x 0.25, with 21% VAT.
             Assert.Equal(84.70m, decimal.Round(Assert.Single(toBill).Value, 2));
+        }
+
+        [Fact]
+        public void Save_ThatFailsOnALaterClientLinkKeepsTheEarlierLinksUnsaved()
+        {
+            var client = new Client { CompanyName = "Garage Oost", Language = Language.Dutch };
+            Case @case = NewCase(client, NewPolicy(0m), NewLawyer());
+            var other = new Client { CompanyName = "Garage West", Language = Language.Dutch };
+            other.Save();
+            var activity = new Activity { CaseId = @case.Id, Date = DateTime.Today, Duration = 30, Description = "bespreking" };
+            activity.SetClientRelationship(client.Id, 0.5m);
+            activity.SetClientRelationship(other.Id, 0.5m);
+            // A row already stored under the second link's id makes its insert, and so the save, fail.
+            Guid blocked = activity.GetAllPartyRelationships().Single(link => link.Relationship.ClientId == other.Id).Relationship.RelationshipId;
+            _db.Raw("INSERT INTO " + _db.Name + ".ActivityForClient (ActivityForClientGUID) VALUES (@p0)", blocked.ToString());
+
+            Assert.ThrowsAny<Exception>(() => activity.Save());
+
+            Assert.All(activity.GetAllPartyRelationships(), link => Assert.Equal(DataStatus.Added, link.Status));
         }
 
         [Fact]

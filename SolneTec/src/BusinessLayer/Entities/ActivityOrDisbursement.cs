@@ -74,19 +74,21 @@ namespace SolneTec.BusinessLayer.Entities
                 // all relationships
 
                 List<Guid> deleteClients = new List<Guid>();
+                List<ClientRelationship> savedRelationships = new List<ClientRelationship>();
 
                 if (_relationships != null)
                 {
-                    // New and edited links are written and reset to ReadFromDataBase, so a second
-                    // Save does not write them again. Deleted links are removed from the
-                    // dictionary only after the loop, because changing a Dictionary while
-                    // enumerating it throws.
+                    // New and edited links are written and reset to None once the commit has
+                    // kept them, so a second Save does not write them again, while a Save that
+                    // rolls back leaves them marked as not saved.
+                    // Deleted links are removed from the dictionary only after the loop, because
+                    // changing a Dictionary while enumerating it throws.
                     foreach (ClientRelationship relationship in _relationships.Values)
                     {
                         if (relationship.Status == DataStatus.Added || relationship.Status == DataStatus.Updated)
                         {
                             relationship.Relationship.Save();
-                            relationship.Status = DataStatus.None;
+                            savedRelationships.Add(relationship);
                         }
                         else if (relationship.Status == DataStatus.Deleted)
                         {
@@ -102,6 +104,11 @@ namespace SolneTec.BusinessLayer.Entities
                 }
 
                 DataCommandFactory.Instance.CommitTransaction();
+
+                foreach (ClientRelationship saved in savedRelationships)
+                {
+                    saved.Status = DataStatus.None;
+                }
             }
             catch
             {
