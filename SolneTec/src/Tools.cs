@@ -224,8 +224,9 @@ namespace SolneTec
         /// <param name="hostName">The host name of the server.</param>
         /// <param name="encryptionType">The encryption type.</param>
         /// <param name="port">The port to connect to.</param>
+        /// <param name="timeoutSec">The seconds to wait for each answer of the server; by default as long as MailTools.SendEmail gives the sending of a mail.</param>
         /// <returns>True if the server is valid; false otherwise.</returns>
-        public static bool IsValidSmtpServer(string hostName, string encryptionType, int port)
+        public static bool IsValidSmtpServer(string hostName, string encryptionType, int port, int timeoutSec = 180)
         {
             if (string.IsNullOrEmpty(hostName))
             {
@@ -237,7 +238,9 @@ namespace SolneTec
                 return false;
             }
 
-            TcpClient client = new TcpClient();
+            // A host that takes the connection but never answers fails the SSL handshake or the
+            // greeting read once the time has passed.
+            TcpClient client = new TcpClient { ReceiveTimeout = timeoutSec * 1000 };
             StreamReader reader = null;
 
             try

@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using Task = System.Threading.Tasks.Task;
 using BusinessLayerTests;
 using Ixmemex.GUI;
 using MsgKit;
@@ -57,6 +60,31 @@ namespace MailTests
         {
             using (var server = new SmtpServer())
                 Assert.False(Tools.IsValidSmtpServer("127.0.0.1", "SSL", server.Port));
+        }
+
+        /// <summary>
+        /// Another service on the port takes the connection but never greets: without and with SSL the server is not
+        /// valid once the time to wait has passed.
+        /// </summary>
+        [Fact]
+        public void IsValidSmtpServer_HostThatNeverGreetsIsNotValid()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+                foreach (string encryption in new[] { "Geen", "SSL" })
+                {
+                    var check = Task.Run(() => Tools.IsValidSmtpServer("127.0.0.1", encryption, port, 1));
+                    Assert.True(check.Wait(TimeSpan.FromSeconds(30)), encryption);
+                    Assert.False(check.Result);
+                }
+            }
+            finally
+            {
+                listener.Stop();
+            }
         }
     }
 
