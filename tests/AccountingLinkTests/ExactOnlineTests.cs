@@ -80,6 +80,23 @@ namespace AccountingLinkTests
             Assert.All(_services.ExactOnline.Uploads, upload => Assert.Equal("GLTransactions", upload.Topic));
         }
 
+        /// <summary>
+        /// Exact refuses a refresh once: the tokens are dropped and the code is kept, and the next upload gets new tokens
+        /// with that code and goes through.
+        /// </summary>
+        [Fact]
+        public void AfterARefusedRefreshTheStoredCodeGetsNewTokens()
+        {
+            SignedIn();
+            Configuration.Instance.SetLocalSetting("ExactOnlineRefreshToken", new StringEncryption().Encrypt("ex-r-verlopen"));
+            ExactOnlineService.RefreshToken();
+            FinalInvoice invoice = Invoices.New(new Client { CompanyName = "Bakkerij Ververst", Number = "6004", City = "Utrecht", Country = "NL" });
+
+            Upload(invoice);
+
+            Assert.Contains(_services.ExactOnline.Entries, e => e.Number == int.Parse(invoice.Number.Replace("-", "")));
+        }
+
         [Fact]
         public void APaymentBookedInExactOnlineBecomesAPayment()
         {

@@ -77,13 +77,16 @@ namespace SolneTec.Modules
         #region Public Functions
 
         /// <summary>
-        /// RefreshToken runs first, so an existing code only gets new tokens. The login dialog and
-        /// code exchange run only when no code is stored, for example after ClearFields(true).
+        /// RefreshToken runs first, so an existing code only gets new tokens. A refused refresh
+        /// leaves the code without tokens, and TokenRequest then exchanges that code. The login
+        /// dialog and code exchange run only when no code is stored, for example after
+        /// ClearFields(true) because Exact refused the code as well.
         /// </summary>
         public static void InitExactOnline()
         {
             ReadConfigurationSettings();
             RefreshToken();
+            TokenRequest();
 
             if (string.IsNullOrEmpty(_code))
             {
