@@ -104,6 +104,21 @@ namespace AccountingExportTests
                          credit.Select(l => (l[8], amount(l[12]), l[20], amount(l[21]))).OrderBy(l => l.Item1));
         }
 
+        /// <summary>
+        /// Fmuta writes the due date, the invoice date plus its payment term, on the header line of the invoice.
+        /// </summary>
+        [Fact]
+        public void Fmuta_HeaderLineHasTheDueDate()
+        {
+            DateTime august = new DateTime(2026, 8, 1);
+            var concept = new DebetConceptInvoice { ClientId = _books.Client.Id, Date = august.AddDays(2), PayWithinDays = 14 };
+            concept.AddFixedAmount(Guid.Empty, TurnoverType.FixedFee, "Vast honorarium", 100m, 0.21m, 0m);
+            Books.Finalize(concept, "2026-0801");
+
+            string[] header = File.ReadAllLines(Run(new ExportInvoicesToFmuta(), august).FileName).First().Split(',');
+            Assert.Equal("\"17082026\"", header[18]);
+        }
+
         [Fact]
         public void VismaEAccounting_CreditLinesHaveTheVatCodesOfTheDebitLines()
         {

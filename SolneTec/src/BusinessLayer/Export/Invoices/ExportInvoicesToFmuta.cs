@@ -136,7 +136,7 @@ namespace SolneTec.BusinessLayer.Export.Invoices
                     null,
                     null,
                     null,
-                    null,
+                    IsKopregel ? FormatDate(VervaldatumFactuur) : null,
                     null,
                     BtwCode,
                     FormatAmount(BtwBedrag),
