@@ -30,6 +30,16 @@ namespace LibraryTests
         }
 
         [Fact]
+        public void NegativePercentageBelowOnePercentKeepsItsMinus()
+        {
+            Assert.Equal("-1,5%", NorlaniaToStringConverter.PercentageToPrintableString(-0.015m));
+            Assert.Equal("-0,5%", NorlaniaToStringConverter.PercentageToPrintableString(-0.005m));
+            Assert.Equal("-0.25%", NorlaniaToStringConverter.PercentageToPrintableString(-0.0025m, Language.English));
+            Assert.Equal("0,5%", NorlaniaToStringConverter.PercentageToPrintableString(0.005m));
+            Assert.Equal("0%", NorlaniaToStringConverter.PercentageToPrintableString(-0.0000001m));
+        }
+
+        [Fact]
         public void SingleDayAndItalianNumberWords()
         {
             DateTime today = DateTime.Today;

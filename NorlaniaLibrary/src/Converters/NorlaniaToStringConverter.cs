@@ -156,7 +156,7 @@ namespace Norlania.Library.Converters
 			int preDot = (int)(Math.Floor(percentage));
 			decimal postDot = Math.Round(percentage - preDot, 3, MidpointRounding.AwayFromZero);
 
-			var str = (preDot * sign).ToString();
+			var str = (sign < 0 && preDot + postDot > 0 ? "-" : "") + preDot.ToString();
 			if (postDot > 0) {
 				str += decimalSeparator.ToString();
 				str += postDot.ToString("0.0##").Substring(2);
