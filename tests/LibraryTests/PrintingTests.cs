@@ -100,6 +100,15 @@ namespace LibraryTests
         }
 
         [Fact]
+        public void DocumentWithoutPagesIsSkippedAndTheDocumentsAfterItArePreviewed()
+        {
+            var documents = new[] { GenerateLetter("2024-001"), new PrintableDocument(), GenerateLetter("2024-002") };
+            IList<BitmapInMemory> preview = new DocumentPrinter { Documents = documents }.CreatePrintPreview(20);
+            Assert.Equal(4, preview.Count);
+            Assert.Equal(documents[2].SourceId, preview[3].Id);
+        }
+
+        [Fact]
         public void ImageBesideTheTemplateReservesTheHeightItDraws()
         {
             var xml = new XmlDocument();

@@ -394,16 +394,17 @@ namespace Norlania.Library.Printing
                 return true;
             }
 
-            // Current document has no more pages, need to move to the next document
-            result = this._documentsEnumerator.MoveNext();
-            if (result)
+            // Current document has no more pages, need to move to the next document that has pages
+            while (this._documentsEnumerator.MoveNext())
             {
                 this._pagesEnumerator.Dispose();
                 this._pagesEnumerator = this._documentsEnumerator.Current.Pages.GetEnumerator();
                 this._pagesEnumerator.Reset();
-                // A following document with no pages ends the whole stream here, even if documents
-                // after it have pages.
-                return this._pagesEnumerator.MoveNext(); // Returns false if the collection is empty! Also acts as the first MoveNext here, as we just Reset()-ed.
+                // A following document with no pages is skipped.
+                if (this._pagesEnumerator.MoveNext()) // Returns false if the collection is empty! Also acts as the first MoveNext here, as we just Reset()-ed.
+                {
+                    return true;
+                }
             }
             return false;
         }
@@ -423,13 +424,16 @@ namespace Norlania.Library.Printing
                 return true;
             }
 
-            // Current document has no more pages, need to move to the next document
-            if (this._documentsEnumerator.MoveNext())
+            // Current document has no more pages, need to move to the next document that has pages
+            while (this._documentsEnumerator.MoveNext())
             {
                 this._pagesEnumerator.Dispose();
                 this._pagesEnumerator = this._documentsEnumerator.Current.Pages.GetEnumerator();
                 this._pagesEnumerator.Reset();
-                return this._pagesEnumerator.MoveNext();
+                if (this._pagesEnumerator.MoveNext())
+                {
+                    return true;
+                }
             }
             return false;
         }
