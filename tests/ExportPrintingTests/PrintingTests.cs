@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Norlania.Library.Converters;
 using Norlania.Library.DataTypes;
 using Norlania.Library.Printing;
 using SolneTec.BusinessLayer;
@@ -78,6 +79,35 @@ namespace ExportPrintingTests
                 Assert.Equal(1, totals);
             }
             Assert.Equal(2, pages);
+        }
+
+        private class InvoiceWithLines : FinalInvoice
+        {
+            public readonly List<InvoiceLine> Lines = new List<InvoiceLine>();
+            public override IEnumerable<InvoiceLine> GetAllLines() => Lines;
+        }
+
+        [Fact]
+        public void InvoiceAsTable_VatIsCountedOnceInTheTotalWhenItsRowGoesToTheNextPage()
+        {
+            var client = new Client { CompanyName = "Glaszetterij Zuid", Number = "2004", Language = Language.Dutch };
+            client.Save();
+            var invoice = new InvoiceWithLines { ClientId = client.Id, Date = new DateTime(2026, 2, 1), Number = "20260201" };
+            invoice.Save();
+
+            // One line more each round, up to the first one whose 21% row opens the second page.
+            bool vatRowMoved = false;
+            for (int n = 1; !vatRowMoved && n < 40; n++)
+            {
+                invoice.Lines.Add(new FinalInvoice.InvoiceLine { Description = "Regel " + n, Amount = 100m, VatPercentage = 0.21m });
+                List<PrintableTable> tables = CreatePageBodies(new InvoiceBodyAsTable { Invoice = invoice }).SelectMany(page => page).OfType<PrintableTable>().ToList();
+
+                vatRowMoved = tables.Count > 1 && tables[1].RowCount > 1 && tables[1].GetRow(1)[0].Text.StartsWith("21%");
+                PrintableTableCell[] total = tables.SelectMany(table => Enumerable.Range(0, table.RowCount).Select(row => table.GetRow(row)))
+                    .Single(row => row[0]?.Text == "[%t.+total%]");
+                Assert.Equal(NorlaniaToStringConverter.MoneyToPrintableString(121m * n, Language.Dutch), total[2].Text);
+            }
+            Assert.True(vatRowMoved);
         }
 
         [Fact]

@@ -265,10 +265,11 @@ namespace SolneTec.Printing
 			}
 		}
 
-		protected static void RemoveVatGroupNonZero(PrintableTable table, KeyValuePair<decimal, decimal> vatGroup)
+		protected void RemoveVatGroupNonZero(PrintableTable table, KeyValuePair<decimal, decimal> vatGroup)
 		{
 			if (vatGroup.Key != 0)
 			{
+				_total -= Math.Round(vatGroup.Key * vatGroup.Value, 2, MidpointRounding.AwayFromZero);
 				table.RemoveRow();
 			}
 		}
