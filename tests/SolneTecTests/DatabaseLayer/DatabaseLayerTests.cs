@@ -124,7 +124,7 @@ namespace SolneTecTests.DatabaseLayer
         }
 
         [Fact]
-        public void ReportNumberOfDayAndCase_finds_the_report_that_starts_that_day()
+        public void ReportNumberOfDayAndCase_and_the_ActivityDate_filter_find_the_report_whose_period_holds_the_date()
         {
             Guid caseId = NewCase(CaseType.Insolvency).RecordInformation.Id;
             RecofaReportData report = RecofaReportCrud.Instance.Create();
@@ -137,27 +137,14 @@ namespace SolneTecTests.DatabaseLayer
             Assert.Equal(3, RecofaReportCrud.Instance.ReportNumberOfDayAndCase(new DateTime(2024, 3, 1), caseId));
             Assert.Equal(-1, RecofaReportCrud.Instance.ReportNumberOfDayAndCase(new DateTime(2024, 4, 1), caseId));
 
-            RecofaReportCrud.Instance.Delete(report.RecordInformation.Id);
-            Assert.Equal(-1, RecofaReportCrud.Instance.ReportNumberOfDayAndCase(new DateTime(2024, 3, 1), caseId));
-        }
-
-        [Fact]
-        public void RecofaReportFilter_ActivityDate_finds_the_report_whose_period_holds_the_date()
-        {
-            Guid caseId = NewCase(CaseType.Insolvency).RecordInformation.Id;
-            RecofaReportData report = RecofaReportCrud.Instance.Create();
-            report.CaseId.Value = caseId;
-            report.ReportNumber.Value = 1;
-            report.BeginDate.Value = new DateTime(2024, 3, 1);
-            report.EndDate.Value = new DateTime(2024, 3, 31);
-            RecofaReportCrud.Instance.Write(report);
-
             int Count(DateTime date) => RecofaReportCrud.Instance.ReadList(new RecofaReportFilter { CaseId = caseId, ActivityDate = date }).Count;
-
             Assert.Equal(1, Count(new DateTime(2024, 3, 1)));
             Assert.Equal(1, Count(new DateTime(2024, 3, 15)));
             Assert.Equal(1, Count(new DateTime(2024, 3, 31)));
             Assert.Equal(0, Count(new DateTime(2024, 4, 1)));
+
+            RecofaReportCrud.Instance.Delete(report.RecordInformation.Id);
+            Assert.Equal(-1, RecofaReportCrud.Instance.ReportNumberOfDayAndCase(new DateTime(2024, 3, 1), caseId));
         }
 
         [Fact]
