@@ -40,6 +40,14 @@ namespace LibraryTests
         }
 
         [Fact]
+        public void NegativeMinutesPrintAsSignThenHoursAndMinutes()
+        {
+            Assert.Equal("-1:30", (-90).MinutesToDigitalClock());
+            Assert.Equal("-0:30", (-30).MinutesToDigitalClock());
+            Assert.Equal("-2:00", (-120L).MinutesToDigitalClock());
+        }
+
+        [Fact]
         public void SingleDayAndItalianNumberWords()
         {
             DateTime today = DateTime.Today;

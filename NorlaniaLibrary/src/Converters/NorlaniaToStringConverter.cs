@@ -15,7 +15,7 @@ namespace Norlania.Library.Converters
 			var minutes = 0;
 
 			hours = Math.DivRem(total, 60, out minutes);
-			return hours + ":" + minutes.ToString("00");
+			return (total < 0 ? "-" : "") + Math.Abs(hours) + ":" + Math.Abs(minutes).ToString("00");
 		}
 
 		public static string MinutesToDigitalClock(this long total)
@@ -24,7 +24,7 @@ namespace Norlania.Library.Converters
 			var minutes = 0L;
 
 			hours = Math.DivRem(total, 60, out minutes);
-			return hours + ":" + minutes.ToString("00");
+			return (total < 0 ? "-" : "") + Math.Abs(hours) + ":" + Math.Abs(minutes).ToString("00");
 		}
 
 		public static string MinutesToDecimalClock(int total)
