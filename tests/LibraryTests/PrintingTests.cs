@@ -109,6 +109,13 @@ namespace LibraryTests
         }
 
         [Fact]
+        public void DocumentsFromAnIteratorBlockArePreviewed()
+        {
+            IEnumerable<PrintableDocument> Letters() { yield return GenerateLetter("2024-001"); }
+            Assert.Equal(2, new DocumentPrinter { Documents = Letters() }.CreatePrintPreview(20).Count);
+        }
+
+        [Fact]
         public void ImageBesideTheTemplateReservesTheHeightItDraws()
         {
             var xml = new XmlDocument();

@@ -311,10 +311,9 @@ namespace Norlania.Library.Printing
                 this._nothingToPrint = true;
                 return;
             }
+            // A fresh enumerator already stands before the first document; it is not Reset, as
+            // iterator blocks and query results throw NotSupportedException from Reset.
             this._documentsEnumerator = this._documents.GetEnumerator();
-            // Reset is called on a fresh enumerator. Some enumerators, such as iterator blocks,
-            // throw NotSupportedException from Reset.
-            this._documentsEnumerator.Reset();
             // No more documents to print
             if (!this._documentsEnumerator.MoveNext())
             {
