@@ -250,6 +250,20 @@ namespace DataAccessTests
         }
 
         [Fact]
+        public void SelectStatement_FunctionWithSeveralArgumentsKeepsTheColumnsAfterIt()
+        {
+            var id = Guid.NewGuid();
+            _db.Raw("INSERT INTO " + _db.Name + ".Pets (PetsGUID, PetsNickname, PetsLegs) VALUES (@p0, 'Rex', 4)", id.ToString());
+            using (IDbSelectCommand select = DataCommandFactory.Instance.GetSelectDataCommand())
+            {
+                select.Execute("SELECT IFNULL(PetsOwnerGUID, PetsGUID) AS Owner, PetsLegs FROM Pets WHERE PetsGUID = '" + id + "'");
+                Assert.True(select.Read());
+                Assert.Equal(id, select.GetGuid("Owner"));
+                Assert.Equal(4, select.GetInteger("PetsLegs"));
+            }
+        }
+
+        [Fact]
         public void Factory_DatabaseFollowsANewConnectionString()
         {
             var factory = DataCommandFactory.Instance;

@@ -212,10 +212,22 @@ namespace Norlania.DataAccess.DataCommands
                 return;
             }
             // The select list is the text between the 6 letters of "SELECT" and the first FROM
-            // outside parentheses, split on every comma. Each piece gets the next ordinal. A name
-            // after AS replaces the expression, and brackets and backticks are trimmed. Example:
-            // "SELECT Id, Name AS [Label] FROM T" registers Id=0 and Label=1.
-            string[] kolommen = sqlStatement.Substring(6, fromPosition - 6).Split(new char[] {','});
+            // outside parentheses, split on every comma outside parentheses, so the commas of a
+            // function call such as IFNULL(a, b) stay in its piece. Each piece gets the next
+            // ordinal. A name after AS replaces the expression, and brackets and backticks are
+            // trimmed. Example: "SELECT Id, Name AS [Label] FROM T" registers Id=0 and Label=1.
+            var kolommen = new List<string>();
+            int depth = 0, start = 6;
+            for (int i = 6; i <= fromPosition; i++)
+            {
+                if (i == fromPosition || (sqlStatement[i] == ',' && depth == 0))
+                {
+                    kolommen.Add(sqlStatement.Substring(start, i - start));
+                    start = i + 1;
+                }
+                else if (sqlStatement[i] == '(') depth++;
+                else if (sqlStatement[i] == ')') depth--;
+            }
             int index = 0;
 
             foreach (var kolom in kolommen)
