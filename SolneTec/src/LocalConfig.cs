@@ -320,11 +320,13 @@ namespace SolneTec
       xDoc.Load(_configFile);
 
       var rootNode = xDoc.DocumentElement;
-      // The key is used as an element name and must match exactly; only the first match is
-      // removed.
-      var node = rootNode?.SelectSingleNode(key);
-      if (node != null) {
-        rootNode.RemoveChild(node);
+      // Like Init and WriteValue, the key matches element names whatever their case; every
+      // match is removed.
+      var nodes = rootNode?.SelectNodesCaseInsensitive(key);
+      if (nodes != null && nodes.Count > 0) {
+        foreach (XmlNode node in nodes) {
+          rootNode.RemoveChild(node);
+        }
         xDoc.Save(_configFile);
       }
 

@@ -104,6 +104,11 @@ namespace ModulesTests
                 string stored = new XmlDocument { InnerXml = File.ReadAllText(file) }.DocumentElement["mysqlconnectionstring"].InnerText;
                 Assert.NotEqual(connection, stored);
                 Assert.True(new Norlania.Library.Crypto.StringEncryption().IsEncrypted(stored));
+
+                // A SQL Server key written with capitals goes when the user switches to MySQL.
+                File.WriteAllText(file, "<AppConfig><MsSqlConnectionString>Server=s</MsSqlConnectionString></AppConfig>");
+                LocalConfig.Instance.SetMySqlConnectionString("127.0.0.1", "x", 3306, "u", "p");
+                Assert.Null(new XmlDocument { InnerXml = File.ReadAllText(file) }.DocumentElement["MsSqlConnectionString"]);
             }
             finally
             {
