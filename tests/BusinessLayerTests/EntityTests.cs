@@ -14,8 +14,11 @@ namespace BusinessLayerTests
     /// </summary>
     public class EntityTests : IClassFixture<SolneTecDatabase>
     {
+        private readonly SolneTecDatabase _db;
+
         public EntityTests(SolneTecDatabase db)
         {
+            _db = db;
             db.Connect();
         }
 
@@ -94,6 +97,22 @@ namespace BusinessLayerTests
             Assert.True(generator.ClaimCaseNumber(first, Guid.NewGuid()));
             Assert.Equal("2026-002", generator.GenerateNewCaseNumber(date, Guid.Empty, Guid.Empty, Guid.Empty));
             Assert.Equal("2027-001", generator.GenerateNewCaseNumber(date.AddYears(1), Guid.Empty, Guid.Empty, Guid.Empty));
+        }
+
+        [Fact]
+        public void Office_UnreadableSettingsLeaveNoTransactionOpen()
+        {
+            SolneTec.BusinessLayer.Office.CleanCache();
+            _db.Raw("RENAME TABLE " + _db.Name + ".OfficeConfiguration TO " + _db.Name + ".OfficeConfigurationAway");
+            try
+            {
+                Assert.ThrowsAny<Exception>(() => SolneTec.BusinessLayer.Office.Instance);
+            }
+            finally
+            {
+                _db.Raw("RENAME TABLE " + _db.Name + ".OfficeConfigurationAway TO " + _db.Name + ".OfficeConfiguration");
+            }
+            Assert.False(Norlania.DataAccess.DataCommands.DataCommandFactory.Instance.InTransaction);
         }
 
         [Fact]

@@ -25,20 +25,29 @@ public class Office : ILetterSender
       {
         Office office = new Office();
         // All settings are read inside one data transaction, so the office details come from a
-        // single consistent read.
+        // single consistent read. A failed read rolls the transaction back and passes the
+        // exception on, leaving no instance.
         DataCommandFactory.Instance.BeginTransaction();
-        office._fullName = Configuration.Instance.GetSettingAsString("OfficeName");
-        office._bank1 = Configuration.Instance.GetSettingAsString("OfficeBank1");
-        office._bank2 = Configuration.Instance.GetSettingAsString("OfficeBank2");
-        office._bic1 = Configuration.Instance.GetSettingAsString("OfficeBic1");
-        office._bic2 = Configuration.Instance.GetSettingAsString("OfficeBic2");
-        office._iban1 = Configuration.Instance.GetSettingAsString("OfficeIban1");
-        office._iban2 = Configuration.Instance.GetSettingAsString("OfficeIban2");
-        office._vatNumber = Configuration.Instance.GetSettingAsString("OfficeVatNumber");
-        office._phoneNumber = Configuration.Instance.GetSettingAsString("OfficePhone");
-        office._email = Configuration.Instance.GetSettingAsString("OfficeEmail");
-        office._tradeRegisterNumber = Configuration.Instance.GetSettingAsString("OfficeTradeRegisterNumber");
-        DataCommandFactory.Instance.CommitTransaction();
+        try
+        {
+          office._fullName = Configuration.Instance.GetSettingAsString("OfficeName");
+          office._bank1 = Configuration.Instance.GetSettingAsString("OfficeBank1");
+          office._bank2 = Configuration.Instance.GetSettingAsString("OfficeBank2");
+          office._bic1 = Configuration.Instance.GetSettingAsString("OfficeBic1");
+          office._bic2 = Configuration.Instance.GetSettingAsString("OfficeBic2");
+          office._iban1 = Configuration.Instance.GetSettingAsString("OfficeIban1");
+          office._iban2 = Configuration.Instance.GetSettingAsString("OfficeIban2");
+          office._vatNumber = Configuration.Instance.GetSettingAsString("OfficeVatNumber");
+          office._phoneNumber = Configuration.Instance.GetSettingAsString("OfficePhone");
+          office._email = Configuration.Instance.GetSettingAsString("OfficeEmail");
+          office._tradeRegisterNumber = Configuration.Instance.GetSettingAsString("OfficeTradeRegisterNumber");
+          DataCommandFactory.Instance.CommitTransaction();
+        }
+        catch
+        {
+          DataCommandFactory.Instance.RollbackTransaction();
+          throw;
+        }
         _instance = office;
       }
       return _instance;
