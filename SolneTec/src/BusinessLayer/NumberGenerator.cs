@@ -38,6 +38,7 @@ namespace SolneTec.BusinessLayer
 
 		#region members
 		private static NumberGenerator _instance = null;
+		private static readonly object _mutex = new object();
 
 		private byte _lengthLawyerCode;
 		private byte _lengthCompanyCode;
@@ -194,7 +195,9 @@ namespace SolneTec.BusinessLayer
 		}
 
 		/// <summary>
-		/// The instance is created on first access and reused afterwards.
+		/// The instance is created on first access and reused afterwards. The double-checked lock
+		/// keeps two threads that both saw null from each building one, which would prefix the
+		/// static column names twice.
 		/// </summary>
 		public static NumberGenerator Instance
 		{
@@ -202,7 +205,13 @@ namespace SolneTec.BusinessLayer
 			{
 				if (_instance == null)
 				{
-					_instance = new NumberGenerator();
+					lock (_mutex)
+					{
+						if (_instance == null)
+						{
+							_instance = new NumberGenerator();
+						}
+					}
 				}
 				return _instance;
 			}
