@@ -415,8 +415,8 @@ namespace SolneTec.BusinessLayer
                 else
                 {
                     // Reads the record again to find its owner. This needs the record to still be
-                    // readable for the given id, and needs ClientId to have a value, or .Value
-                    // throws. The record is read a second time below for the contact person.
+                    // readable for the given id; an owner id never set reads as Guid.Empty. The
+                    // record is read a second time below for the contact person.
                     var args = new DataChangedEventArgs
                                    {
                                        Action = DataChangedEventArgs.DataAction.DataChanged,
