@@ -162,6 +162,31 @@ namespace ActivityTests
         }
 
         [Fact]
+        public void CaseId_ABilledClientShareBlocksACaseChangeAndKeepsTheCaseAndAllItsClientShares()
+        {
+            var client = new Client { CompanyName = "Smederij Oost", Language = Language.Dutch };
+            Case @case = NewCase(client, NewPolicy(0m), NewLawyer());
+            var partner = new Client { CompanyName = "Smederij Zuid", Language = Language.Dutch };
+            partner.Save();
+            @case.UpdateClientRelationship(@case.GetClientRelationshipByClientId(client.Id).Relationship.Id, 0.5m);
+            @case.AddParty(partner.Id, partner, 0.5m, Trivalent.False, Role.RoleNumberClient);
+            @case.Save();
+            Case otherCase = NewCase(new Client { CompanyName = "Smederij West", Language = Language.Dutch }, NewPolicy(0m), NewLawyer());
+            var activity = new Activity { CaseId = @case.Id, Date = DateTime.Today, Duration = 30, Description = "bespreking" };
+            activity.Save();
+            // The share read last is billed, so the shares before it are reached first.
+            Guid billedClientId = new Activity(activity.Id).GetAllPartyRelationships().Last().Relationship.ClientId;
+            _db.Raw("UPDATE " + _db.Name + ".ActivityForClient SET ActivityForClientIsBilled = 1 WHERE ActivityForClientActivityGUID = @p0 AND ActivityForClientClientGUID = @p1", activity.Id.ToString(), billedClientId.ToString());
+
+            var billed = new Activity(activity.Id);
+            Assert.ThrowsAny<Exception>(() => billed.CaseId = otherCase.Id);
+
+            Assert.Equal(@case.Id, billed.CaseId);
+            Assert.Equal(@case.Id, billed.Case.Id);
+            Assert.Equal(2, billed.GetAllPartyRelationships().Count);
+        }
+
+        [Fact]
         public void Validate_AsksAboutMoreThanTenHoursAndAFactorAboveTwo()
         {
             Employee lawyer = NewLawyer();

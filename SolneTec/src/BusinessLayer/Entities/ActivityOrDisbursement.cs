@@ -192,6 +192,13 @@ namespace SolneTec.BusinessLayer.Entities
                     return;
                 }
 
+                // DeleteAllClientRelationships throws if a client share is already billed; it runs
+                // before the case id is set, so a refused change leaves the item as it was.
+                if (value != Guid.Empty)
+                {
+                    DeleteAllClientRelationships();
+                }
+
                 Data.CaseId.Value = value;
 
                 // Clearing the case keeps the current client links and the cached case object;
@@ -204,11 +211,8 @@ namespace SolneTec.BusinessLayer.Entities
                 _case = new Case(Data.CaseId.Value);
 
                 // Changing case replaces the client split with the new case's clients and their
-                // percentages. DeleteAllClientRelationships throws if a client share is already
-                // billed, and by then the new case id is already set on the record.
+                // percentages.
                 var clients = _case.GetAllPartyRelationships();
-
-                DeleteAllClientRelationships();
 
                 foreach (IClientRelationship relation in clients)
                 {
@@ -346,6 +350,10 @@ namespace SolneTec.BusinessLayer.Entities
                     throw new IxmemexException("Activity/Disbursement is already billed for this client.",
                         T("De tijdregel/het verschot is reeds gedeclareerd, crediteer deze eerst alvorens u wijzigingen aanbrengt."));
                 }
+            }
+            // Marked only once no link is billed, so a refusal leaves every link as it was.
+            foreach (ClientRelationship clientRelationship in _relationships.Values)
+            {
                 clientRelationship.Status = DataStatus.Deleted;
             }
         }
