@@ -74,6 +74,8 @@ namespace InvoicingTests
             first.Save();
             // 1210 at 10.5% a year for the 20 days from 1 June.
             Assert.Equal(6.64m, first.InterestCosts);
+            // The case reaches the invoice only through its fixed-fee line.
+            Assert.Contains(@case.EmployeeId, first.GetCaseOwners().Select(owner => owner.Id));
 
             var secondDate = new DateTime(2023, 7, 20);
             Assert.Empty(new ReminderLogic(null, secondDate).GetInvoicesForFirstReminder().Where(i => i.Id == invoice.Id));

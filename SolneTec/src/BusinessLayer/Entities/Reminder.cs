@@ -1390,9 +1390,9 @@ namespace SolneTec.BusinessLayer.Entities
                             invoiceDisbursementData.AddField("InvoicedDisbursementsCaseGUID");
                             invoiceDisbursementData.TableName = "InvoicedDisbursements"; 
                             invoiceDisbursementData.Where.AddWhere("InvoicedDisbursementsInvoiceGUID", InvoiceIds);
-                            invoiceDetailData.AddField("InvoicedActivitiesCaseGUID");
-                            invoiceDetailData.TableName = "InvoicedActivities"; 
-                            invoiceDetailData.Where.AddWhere("InvoicedActivitiesInvoiceGUID", InvoiceIds);
+                            invoiceDetailData.AddField("FixedTurnoverCaseGUID");
+                            invoiceDetailData.TableName = "FixedTurnover"; 
+                            invoiceDetailData.Where.AddWhere("FixedTurnoverInvoiceGUID", InvoiceIds);
                             // The three selects are joined with UNION, which also removes
                             // duplicate case ids before they reach the set.
                             dataCommand.Execute(invoiceActivityData.CommandText + " UNION " + invoiceDisbursementData.CommandText + " UNION " + invoiceDetailData.CommandText);
