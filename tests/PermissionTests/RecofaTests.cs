@@ -174,6 +174,28 @@ namespace PermissionTests
         }
 
         [Fact]
+        public void RetainerRequestMovedToAnotherCaseTakesTheDatesOfThatCasesReports()
+        {
+            Case @case = NewBankruptcy("Garage Zuid");
+            new RecofaReport { CaseId = @case.Id, Number = 1, BeginDate = new DateTime(2020, 1, 1), EndDate = new DateTime(2020, 6, 30) }.Save();
+            Case other = NewBankruptcy("Garage Noord");
+            new RecofaReport { CaseId = other.Id, Number = 1, BeginDate = new DateTime(2021, 1, 1), EndDate = new DateTime(2021, 6, 30) }.Save();
+            Work(other, _curator, new DateTime(2021, 3, 1), 60);
+            var request = new RecofaRetainerRequest { Date = new DateTime(2021, 7, 1), GerealiseerdActief = 5000m };
+            request.CaseId = @case.Id;
+            request.FirstReportNumber = 1;
+            request.LastReportNumber = 1;
+            request.Boedelfactor = 1m;
+            request.Save();
+
+            request = new RecofaRetainerRequest(request.Id);
+            request.CaseId = other.Id;
+
+            Assert.Equal((new DateTime(2021, 1, 1), new DateTime(2021, 6, 30)), (request.BeginDate, request.EndDate));
+            Assert.Equal(60, request.TotalTime);
+        }
+
+        [Fact]
         public void ReportTotalsEachTimeGroupBeforeAndInItsPeriod()
         {
             Case @case = NewBankruptcy("Kwekerij West");

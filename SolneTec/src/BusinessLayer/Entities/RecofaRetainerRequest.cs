@@ -104,8 +104,8 @@ namespace SolneTec.BusinessLayer.Entities
           return _data.BeginDate.Value;
 
         // Loaded lazily. The number setters clear this cache so that a changed report number loads
-        // its own report.
-        if (_firstReport == null)
+        // its own report; a report of another case than the request's is loaded again as well.
+        if (_firstReport == null || _firstReport.CaseId != CaseId)
           _firstReport = new RecofaReport(CaseId, FirstReportNumber);
 
         return _firstReport.BeginDate;
@@ -128,7 +128,7 @@ namespace SolneTec.BusinessLayer.Entities
 
         // A LastReportNumber of zero or below means no report is attached, so the stored end date
         // is used.
-        if (_lastReport == null)
+        if (_lastReport == null || _lastReport.CaseId != CaseId)
           _lastReport = new RecofaReport(CaseId, LastReportNumber);
 
         return _lastReport.EndDate;
