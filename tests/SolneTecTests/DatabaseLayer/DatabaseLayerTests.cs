@@ -62,6 +62,32 @@ namespace SolneTecTests.DatabaseLayer
         }
 
         [Fact]
+        public void FixedTurnoverFilter_and_InvoicedActivityFilter_invoice_date_range_holds_both_end_days()
+        {
+            var invoices = new[] { new DateTime(2024, 4, 30), new DateTime(2024, 5, 1), new DateTime(2024, 5, 31), new DateTime(2024, 6, 1) }.Select(date =>
+            {
+                InvoiceData invoice = InvoiceCrud.Instance.Create();
+                invoice.Date.Value = date;
+                InvoiceCrud.Instance.Write(invoice);
+                FixedTurnoverData fee = FixedTurnoverCrud.Instance.Create();
+                fee.InvoiceId.Value = invoice.RecordInformation.Id;
+                FixedTurnoverCrud.Instance.Write(fee);
+                InvoicedActivityData hour = InvoicedActivityCrud.Instance.Create();
+                hour.InvoiceId.Value = invoice.RecordInformation.Id;
+                InvoicedActivityCrud.Instance.Write(hour);
+                return (invoice: invoice.RecordInformation.Id, hour: hour.RecordInformation.Id);
+            }).ToList();
+            DateTime from = new DateTime(2024, 5, 1), to = new DateTime(2024, 5, 31);
+
+            var feeFilter = new FixedTurnoverFilter { InvoiceIds = invoices.Select(i => i.invoice), InvoicedFromDate = from, InvoicedToDate = to };
+            var hourFilter = new InvoicedActivityFilter { Ids = invoices.Select(i => i.hour), InvoicedFromDate = from, InvoicedToDate = to };
+
+            var expected = new[] { invoices[1].invoice, invoices[2].invoice }.OrderBy(id => id);
+            Assert.Equal(expected, FixedTurnoverCrud.Instance.ReadList(feeFilter).Select(f => f.InvoiceId.Value).OrderBy(id => id));
+            Assert.Equal(expected, InvoicedActivityCrud.Instance.ReadList(hourFilter).Select(h => h.InvoiceId.Value).OrderBy(id => id));
+        }
+
+        [Fact]
         public void Delete_keeps_the_row_marked_deleted_and_lists_leave_it_out()
         {
             Guid caseId = NewCase(CaseType.Default).RecordInformation.Id;

@@ -87,11 +87,11 @@ namespace SolneTec.DatabaseLayer.DataFilters
         {
           dbSelectCommand.TableName = "Invoices";
           dbSelectCommand.AddField("InvoicesGUID");
-          // Both bounds are strict, so invoices dated exactly on either end date are left out.
+          // Both bounds are inclusive, so invoices dated exactly on either end date are included.
           if (!NorlaniaTypeConverter.IsDateUnknown(this._invoicedFromDate))
-            dbSelectCommand.Where.AddWhere("InvoicesDate", this._invoicedFromDate, DbFieldComparer.GreaterThan);
+            dbSelectCommand.Where.AddWhere("InvoicesDate", this._invoicedFromDate, DbFieldComparer.NotSmallerThan);
           if (!NorlaniaTypeConverter.IsDateUnknown(this._invoicedToDate))
-            dbSelectCommand.Where.AddWhere("InvoicesDate", this._invoicedToDate, DbFieldComparer.SmallerThan);
+            dbSelectCommand.Where.AddWhere("InvoicesDate", this._invoicedToDate, DbFieldComparer.NotGreaterThan);
           // A final invoice is one that is not a concept, so the requested value is negated.
           if (this.InvoiceIsFinal.HasValue)
             dbSelectCommand.Where.AddWhere("InvoicesIsConcept", !this.InvoiceIsFinal.Value);

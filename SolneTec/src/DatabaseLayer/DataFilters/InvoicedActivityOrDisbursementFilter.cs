@@ -129,10 +129,10 @@ namespace SolneTec.DatabaseLayer.DataFilters
                     invoicesSelectCmd.AddField("InvoicesGUID");
 
                     if (!NorlaniaTypeConverter.IsDateUnknown(InvoicedFromDate))
-                        invoicesSelectCmd.Where.AddWhere("InvoicesDate", InvoicedFromDate, DbFieldComparer.GreaterThan);
+                        invoicesSelectCmd.Where.AddWhere("InvoicesDate", InvoicedFromDate, DbFieldComparer.NotSmallerThan);
 
                     if (!NorlaniaTypeConverter.IsDateUnknown(InvoicedToDate))
-                        invoicesSelectCmd.Where.AddWhere("InvoicesDate", InvoicedToDate, DbFieldComparer.SmallerThan);
+                        invoicesSelectCmd.Where.AddWhere("InvoicesDate", InvoicedToDate, DbFieldComparer.NotGreaterThan);
 
                     // This is added inside the using block, so the subquery must be used before
                     // the command is disposed.
