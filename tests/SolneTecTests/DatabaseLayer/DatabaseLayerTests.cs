@@ -88,6 +88,24 @@ namespace SolneTecTests.DatabaseLayer
         }
 
         [Fact]
+        public void ReminderFilter_date_range_holds_both_end_days()
+        {
+            Guid clientId = NewClient(sendPdf: false, econnect: false);
+            foreach (DateTime date in new[] { new DateTime(2024, 4, 30), new DateTime(2024, 5, 1), new DateTime(2024, 5, 31), new DateTime(2024, 6, 1) })
+            {
+                ReminderData reminder = ReminderCrud.Instance.Create();
+                reminder.ClientId.Value = clientId;
+                reminder.Date.Value = date;
+                ReminderCrud.Instance.Write(reminder);
+            }
+
+            var filter = new ReminderFilter { ClientId = clientId, FromDate = new DateTime(2024, 5, 1), ToDate = new DateTime(2024, 5, 31) };
+            var dates = ReminderCrud.Instance.ReadList(filter).Select(r => r.Date.Value).OrderBy(d => d).ToList();
+
+            Assert.Equal(new[] { new DateTime(2024, 5, 1), new DateTime(2024, 5, 31) }, dates);
+        }
+
+        [Fact]
         public void Delete_keeps_the_row_marked_deleted_and_lists_leave_it_out()
         {
             Guid caseId = NewCase(CaseType.Default).RecordInformation.Id;

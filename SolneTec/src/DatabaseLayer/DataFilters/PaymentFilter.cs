@@ -168,8 +168,8 @@ namespace SolneTec.DatabaseLayer.DataFilters
         ((IDbSelectCommand) selectCmd).AddOrderByField(tableName + paymentData.Date.DatabaseField);
       }
 
-      // This works like ReminderFilter.SetDateWhereClause, with equal known dates giving an exact
-      // match and otherwise strict GT/LT bounds that exclude the end dates.
+      // Equal known dates give an exact match, as in ReminderFilter.SetDateWhereClause; otherwise
+      // strict GT/LT bounds exclude the end dates.
       if (this._from.Equals(this._to) && !NorlaniaTypeConverter.IsDateUnknown(this._from))
       {
         selectCmd.Where.AddWhere(tableName + paymentData.Date.DatabaseField, this._from);

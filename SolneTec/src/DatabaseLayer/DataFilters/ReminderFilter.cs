@@ -175,13 +175,12 @@ namespace SolneTec.DatabaseLayer.DataFilters
     }
 
     /// <summary>
-    /// When from equals to, this matches that exact date. Otherwise both ends are strict: setting
-    /// from = 1 May and to = 31 May leaves out rows dated exactly on either day.
+    /// When from equals to, this matches that exact date. Otherwise both ends are inclusive: setting
+    /// from = 1 May and to = 31 May includes rows dated exactly on either day.
     /// </summary>
     protected void SetDateWhereClause(IDbWhereClause selectCmd, string dateColumn)
     {
-      // Equal known bounds give one equality test instead of GT and LT, which together could never
-      // both hold for the same date.
+      // Equal known bounds give one equality test instead of the two range conditions.
       if (this._from.Equals(_to) && !NorlaniaTypeConverter.IsDateUnknown(this._from))
       {
         selectCmd.Where.AddWhere(dateColumn, this._from);
@@ -190,12 +189,12 @@ namespace SolneTec.DatabaseLayer.DataFilters
 
       if (!NorlaniaTypeConverter.IsDateUnknown(this._from))
       {
-        selectCmd.Where.AddWhere(dateColumn, this._from, DbFieldComparer.GreaterThan);
+        selectCmd.Where.AddWhere(dateColumn, this._from, DbFieldComparer.NotSmallerThan);
       }
 
       if (!NorlaniaTypeConverter.IsDateUnknown(this._to))
       {
-        selectCmd.Where.AddWhere(dateColumn, this._to, DbFieldComparer.SmallerThan);
+        selectCmd.Where.AddWhere(dateColumn, this._to, DbFieldComparer.NotGreaterThan);
       }
     }
 
