@@ -247,6 +247,20 @@ namespace SolneTecTests.DatabaseLayer
         }
 
         [Fact]
+        public void InvoiceFilter_Reset_clears_NeedsNewClosingSentence()
+        {
+            InvoiceData invoice = InvoiceCrud.Instance.Create();
+            invoice.ClosingSentence.Value = "Met vriendelijke groet";
+            InvoiceCrud.Instance.Write(invoice);
+
+            var filter = new InvoiceFilter { NeedsNewClosingSentence = true };
+            filter.Reset();
+            filter.InvoiceIds = new[] { invoice.RecordInformation.Id };
+
+            Assert.Equal(new[] { invoice.RecordInformation.Id }, InvoiceCrud.Instance.ReadList(filter).Select(i => i.RecordInformation.Id));
+        }
+
+        [Fact]
         public void ResetPaymentsAndReminders_of_all_invoices_clears_the_reminder_of_an_invoice_whose_reminders_are_gone()
         {
             InvoiceData invoice = InvoiceCrud.Instance.Create();

@@ -84,6 +84,7 @@ namespace SolneTec.DatabaseLayer.DataFilters
 			_tagId = Guid.Empty;
 
 			_doNotRemind = Trivalent.Unknown;
+			_needsNewClosingSentence = Trivalent.Unknown;
 			HasYourReference = Trivalent.Unknown;
 			HasYukiError = Trivalent.Unknown;
 			_isSentToEConnect = false;
