@@ -192,6 +192,41 @@ namespace AccountingExportTests
             }
         }
 
+        /// <summary>
+        /// With a company per lawyer, a debtor export of chosen invoices gives each lawyer's pass the clients of
+        /// that lawyer's invoices only, so a client is exported once, on its lawyer's debtors ledger.
+        /// </summary>
+        [Fact]
+        public void CompanyPerLawyer_DebtorsOfChosenInvoicesOnceOnTheLedgerOfTheLawyer()
+        {
+            var lawyers = new[] { new Employee { FullName = "Mr. C. Advocaat", ShortName = "CA" }, new Employee { FullName = "Mr. D. Raad", ShortName = "DR" } };
+            var client = new Client { CompanyName = "Drukkerij Noord", Number = "5005" };
+            client.Save();
+            DateTime september = new DateTime(2026, 9, 1);
+            Configuration.Instance.SetOfficeSetting(Configuration.OFFICE_STRUCTURE, ((int)Configuration.CompanyStructure.CompanyPerLawyer).ToString());
+            try
+            {
+                foreach (var lawyer in lawyers)
+                {
+                    lawyer.Save();
+                    Configuration.Instance.SetOfficeSetting(AccountingBook.Debtors.ConfigurationKey + "_" + lawyer.Id, lawyer.ShortName == "CA" ? "1310" : "1320");
+                }
+                var concept = new DebetConceptInvoice { ClientId = client.Id, EmployeeId = lawyers[0].Id, Date = september.AddDays(1) };
+                concept.AddFixedAmount(Guid.Empty, TurnoverType.FixedFee, "Vast honorarium", 100m, 0.21m, 0m);
+                FinalInvoice invoice = Books.Finalize(concept, "2026-0901");
+
+                var export = Run(new ExportDebtorsToAccountView { InvoiceIds = new[] { invoice.Id } }, september);
+
+                XElement debtor = Assert.Single(XDocument.Load(export.FileName).Root.Elements("debtor"));
+                Assert.Equal("5005", debtor.Element("sub_nr").Value);
+                Assert.Equal("1310", debtor.Element("acct_nr").Value);
+            }
+            finally
+            {
+                Configuration.Instance.SetOfficeSetting(Configuration.OFFICE_STRUCTURE, ((int)Configuration.CompanyStructure.OneCompany).ToString());
+            }
+        }
+
         private static readonly DateTime January2025 = new DateTime(2025, 1, 1);
         private static bool _hundredAndOneInvoices;
 

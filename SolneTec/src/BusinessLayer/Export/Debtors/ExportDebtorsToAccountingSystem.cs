@@ -29,13 +29,13 @@ namespace SolneTec.BusinessLayer.Export.Debtors
                 {
                     invoiceFilter.FromDate = _startDate;
                     invoiceFilter.ToDate = _endDate;
-                    invoiceFilter.EmployeeId = _employeeId;
-                    invoiceFilter.CompanyId = _companyId;
                 }
                 else
                 {
                     invoiceFilter.InvoiceIds = _invoiceIds;
                 }
+                invoiceFilter.EmployeeId = _employeeId;
+                invoiceFilter.CompanyId = _companyId;
                 invoiceFilter.IsConcept = false;
 
                 selectCommand.TableName = ClientCrud.Instance.TableName;
