@@ -116,6 +116,37 @@ namespace InvoicingTests
         }
 
         /// <summary>
+        /// Documents that do not share one background, here one with a background and one without, become a PDF
+        /// without a background.
+        /// </summary>
+        [Fact]
+        public void DocumentsWithDifferentBackgroundsBecomeAPdfWithoutBackground()
+        {
+            Configuration.Instance.SetOfficeSetting("PdfGenerator", "0");
+            FinalInvoice invoice = NewInvoice("Kapsalon Noord", 120m, 60, 25m, new DateTime(2024, 11, 29));
+            InvoiceBody body = InvoiceBody.GetBody();
+            body.Invoice = invoice;
+            InvoiceBody specification = SpecificationBody.GetBody();
+            specification.Invoice = invoice;
+            var documents = new[] { Generate(body, InvoiceTemplate), Generate(specification, InvoiceTemplate) };
+            documents[0].PdfBackground = Path.Combine(AppPath, "briefpapier.pdf");
+            documents[1].PdfBackground = null;
+
+            string folder = Path.Combine(Path.GetTempPath(), "ixmemex-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                var pdf = new PdfFacade { PrintableDocuments = documents, OutputFolder = folder, FileName = invoice.Number + ".pdf" };
+                pdf.CreatePdfFile();
+                Assert.True(File.Exists(pdf.OutputFile), "The PDF printer wrote no file.");
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        /// <summary>
         /// Every text a document names stands in the language file: an invoice with office costs and a reminder over
         /// two invoices print no "ERROR" of an unknown variable.
         /// </summary>

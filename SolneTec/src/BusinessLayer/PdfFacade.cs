@@ -341,9 +341,10 @@ namespace SolneTec.BusinessLayer
                 {
                     if (PrintableDocuments == null) return null;
 
-                    // The documents must agree on one background. SingleOrDefault throws when they
-                    // name different backgrounds, and gives null when there are no documents.
-                    return PrintableDocuments.Select(doc => doc.PdfBackground).Distinct().SingleOrDefault();
+                    // The documents must agree on one background. Null when they name different
+                    // backgrounds (so none is used), and when there are no documents.
+                    var backgrounds = PrintableDocuments.Select(doc => doc.PdfBackground).Distinct().ToList();
+                    return backgrounds.Count == 1 ? backgrounds[0] : null;
                 }
             }
 
