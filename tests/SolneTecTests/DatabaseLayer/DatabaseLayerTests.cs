@@ -88,21 +88,35 @@ namespace SolneTecTests.DatabaseLayer
         }
 
         [Fact]
-        public void ReminderFilter_date_range_holds_both_end_days()
+        public void ReminderFilter_PaymentFilter_and_InvoicedActivityFilter_date_ranges_hold_both_end_days()
         {
             Guid clientId = NewClient(sendPdf: false, econnect: false);
+            Guid invoiceId = Guid.NewGuid();
+            var hours = new System.Collections.Generic.List<Guid>();
             foreach (DateTime date in new[] { new DateTime(2024, 4, 30), new DateTime(2024, 5, 1), new DateTime(2024, 5, 31), new DateTime(2024, 6, 1) })
             {
                 ReminderData reminder = ReminderCrud.Instance.Create();
                 reminder.ClientId.Value = clientId;
                 reminder.Date.Value = date;
                 ReminderCrud.Instance.Write(reminder);
+                PaymentData payment = PaymentCrud.Instance.Create();
+                payment.InvoiceId.Value = invoiceId;
+                payment.Date.Value = date;
+                PaymentCrud.Instance.Write(payment);
+                InvoicedActivityData hour = InvoicedActivityCrud.Instance.Create();
+                hour.Date.Value = date;
+                InvoicedActivityCrud.Instance.Write(hour);
+                hours.Add(hour.RecordInformation.Id);
             }
+            DateTime from = new DateTime(2024, 5, 1), to = new DateTime(2024, 5, 31);
+            var expected = new[] { from, to };
 
-            var filter = new ReminderFilter { ClientId = clientId, FromDate = new DateTime(2024, 5, 1), ToDate = new DateTime(2024, 5, 31) };
-            var dates = ReminderCrud.Instance.ReadList(filter).Select(r => r.Date.Value).OrderBy(d => d).ToList();
-
-            Assert.Equal(new[] { new DateTime(2024, 5, 1), new DateTime(2024, 5, 31) }, dates);
+            var filter = new ReminderFilter { ClientId = clientId, FromDate = from, ToDate = to };
+            Assert.Equal(expected, ReminderCrud.Instance.ReadList(filter).Select(r => r.Date.Value).OrderBy(d => d));
+            var paymentFilter = new PaymentFilter { InvoiceId = invoiceId, FromDate = from, ToDate = to };
+            Assert.Equal(expected, PaymentCrud.Instance.ReadList(paymentFilter).Select(p => p.Date.Value).OrderBy(d => d));
+            var hourFilter = new InvoicedActivityFilter { Ids = hours, FromDate = from, ToDate = to };
+            Assert.Equal(expected, InvoicedActivityCrud.Instance.ReadList(hourFilter).Select(h => h.Date.Value).OrderBy(d => d));
         }
 
         [Fact]

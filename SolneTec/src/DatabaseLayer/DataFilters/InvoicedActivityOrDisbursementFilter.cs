@@ -111,13 +111,12 @@ namespace SolneTec.DatabaseLayer.DataFilters
             if(IsCredited != Trivalent.Unknown)
                 selectCmd.Where.AddWhere(tableName + "IsCredited", TrivalentLogic.ToBool(IsCredited));
 
-            // Both bounds are strict comparisons, so rows dated exactly on FromDate or ToDate are
-            // not returned.
+            // Both bounds are inclusive, so rows dated exactly on FromDate or ToDate are returned.
             if (DateTools.ValidDate(ToDate))
-                selectCmd.Where.AddWhere(tableName + "Date", ToDate, DbFieldComparer.SmallerThan);
+                selectCmd.Where.AddWhere(tableName + "Date", ToDate, DbFieldComparer.NotGreaterThan);
 
             if (DateTools.ValidDate(FromDate))
-                selectCmd.Where.AddWhere(tableName + "Date", FromDate, DbFieldComparer.GreaterThan);
+                selectCmd.Where.AddWhere(tableName + "Date", FromDate, DbFieldComparer.NotSmallerThan);
 
             // One Invoices subquery carries both invoice-date bounds; each bound is added only
             // when it is known.

@@ -168,8 +168,8 @@ namespace SolneTec.DatabaseLayer.DataFilters
         ((IDbSelectCommand) selectCmd).AddOrderByField(tableName + paymentData.Date.DatabaseField);
       }
 
-      // Equal known dates give an exact match, as in ReminderFilter.SetDateWhereClause; otherwise
-      // strict GT/LT bounds exclude the end dates.
+      // This works like ReminderFilter.SetDateWhereClause, with equal known dates giving an exact
+      // match and otherwise inclusive bounds that keep the end dates.
       if (this._from.Equals(this._to) && !NorlaniaTypeConverter.IsDateUnknown(this._from))
       {
         selectCmd.Where.AddWhere(tableName + paymentData.Date.DatabaseField, this._from);
@@ -178,12 +178,12 @@ namespace SolneTec.DatabaseLayer.DataFilters
       {
         if (!NorlaniaTypeConverter.IsDateUnknown(this._from))
         {
-          selectCmd.Where.AddWhere(tableName + paymentData.Date.DatabaseField, this._from, DbFieldComparer.GreaterThan);
+          selectCmd.Where.AddWhere(tableName + paymentData.Date.DatabaseField, this._from, DbFieldComparer.NotSmallerThan);
         }
 
         if (!NorlaniaTypeConverter.IsDateUnknown(this._to))
         {
-          selectCmd.Where.AddWhere(tableName + paymentData.Date.DatabaseField, this._to, DbFieldComparer.SmallerThan);
+          selectCmd.Where.AddWhere(tableName + paymentData.Date.DatabaseField, this._to, DbFieldComparer.NotGreaterThan);
         }
       }
 
