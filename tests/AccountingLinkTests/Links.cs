@@ -52,6 +52,18 @@ namespace AccountingLinkTests
         }
 
         /// <summary>
+        /// Points the one endpoint named at url, as when that service is down or moved.
+        /// </summary>
+        public static void PointEndpointAt(string name, string url)
+        {
+            string path = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
+            XDocument config = XDocument.Load(path);
+            config.Descendants("endpoint").Single(e => (string)e.Attribute("name") == name).SetAttributeValue("address", url);
+            config.Save(path);
+            ReadConfigFile();
+        }
+
+        /// <summary>
         /// Has the clients read the config file as it is now. Mono's RefreshSection does nothing: its cached
         /// configuration is replaced by the file.
         /// </summary>

@@ -69,6 +69,25 @@ namespace AccountingLinkTests
         }
 
         /// <summary>
+        /// When Yuki's list of booked invoices can't be read, an invoice already in Yuki is not sent a second time.
+        /// </summary>
+        [Fact]
+        public void WhenTheBookedInvoicesCannotBeRead_NoInvoiceIsSentAgain()
+        {
+            FinalInvoice invoice = Invoices.New(new Client { CompanyName = "Bakkerij Dubbel", Number = "5003", City = "Utrecht", Country = "NL" });
+            var link = (YukiService)AbstractAccountingService.GetAccountingService(invoice.SenderId);
+            using (var windows = new Windows())
+            {
+                link.UploadInvoice(invoice);
+                Links.PointEndpointAt("AccountingInfoSoap", _services.Url + "/down/AccountingInfo.asmx");
+                try { link.UploadMissingInvoices(DateTime.Today.AddDays(-7)); }
+                finally { Links.PointEndpointAt("AccountingInfoSoap", _services.Url + "/yuki/AccountingInfo.asmx"); }
+            }
+
+            Assert.Single(_services.Yuki.Invoices, i => i.Reference == invoice.Number);
+        }
+
+        /// <summary>
         /// A payment undone in Yuki (the invoice open in full again) takes the synchronized payment off; one entered
         /// by hand stays.
         /// </summary>

@@ -249,6 +249,7 @@ namespace SolneTec.Modules
             if (ixmemexInvoices.Any())
             {
                 List<string> invoiceNumbersInYuki = GetInvoiceNumbersInYuki(ixmemexInvoices.Select(invoice => invoice.InvoiceDate).Min());
+                if (invoiceNumbersInYuki == null) return;
                 ixmemexInvoices.RemoveAll(invoice => !invoiceNumbersInYuki.Contains(invoice.InvoiceNumber));
             }
             
@@ -502,6 +503,11 @@ namespace SolneTec.Modules
             string adminId = GetAdminId();
 
             List<string> invoiceNumbersInYuki = GetInvoiceNumbersInYuki(since);
+            if (invoiceNumbersInYuki == null)
+            {
+                MessageBox.Show(T("Kan lijst van factuurnummers niet inlezen uit Yuki.") + Environment.NewLine + T("Zie het logboek in het instellingenscherm voor meer details."));
+                return;
+            }
 
             List<Guid> invoicesToUpload =
                     invoices.Where(item => !invoiceNumbersInYuki.Contains(item.Value)).Select(item => item.Key).
@@ -605,6 +611,7 @@ namespace SolneTec.Modules
             catch (Exception ex)
             {
                 LogLogic.LogError(LogLogic.Component.YukiService, "Kan lijst van factuurnummers niet inlezen." + Environment.NewLine + ex.Message);
+                return null;
             }
             return invoiceNumbers;
         }
