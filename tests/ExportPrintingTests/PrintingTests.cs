@@ -110,6 +110,32 @@ namespace ExportPrintingTests
             Assert.True(vatRowMoved);
         }
 
+        [Theory]
+        [InlineData(typeof(InvoiceBodyAsTable))]
+        [InlineData(typeof(InvoiceBodyAsColumn))]
+        public void Invoice_TotalRowGoesToTheNextPageWhenItDoesNotFit(Type layout)
+        {
+            var client = new Client { CompanyName = "Smederij West", Number = "2005", Language = Language.Dutch };
+            client.Save();
+            var invoice = new InvoiceWithLines { ClientId = client.Id, Date = new DateTime(2026, 2, 1), Number = "20260202" };
+            invoice.Save();
+            var template = new DocumentTemplate(Template);
+
+            // One line more each round, up to the first one whose total row is on the second page.
+            int totalPage = 0;
+            for (int n = 1; totalPage == 0 && n < 40; n++)
+            {
+                invoice.Lines.Add(new FinalInvoice.InvoiceLine { Description = "Regel " + n, Amount = 100m, VatPercentage = 0.21m });
+                var body = (InvoiceBody)Activator.CreateInstance(layout);
+                body.Invoice = invoice;
+                List<PrintableTable> tables = CreatePageBodies(body).Select(page => page.OfType<PrintableTable>().Single()).ToList();
+
+                totalPage = tables.FindIndex(table => Enumerable.Range(0, table.RowCount).Any(row => table.GetRow(row).Any(cell => cell?.Text == "[%t.+total%]" || cell?.Text == "[%t.+totaldue%]")));
+                Assert.True(tables[totalPage].CmyTop + tables[totalPage].CmyCalculateHeight(template.Styles, body) <= template.CmyPageFootTop, "total past the page foot with " + n + " lines");
+            }
+            Assert.Equal(1, totalPage);
+        }
+
         [Fact]
         public void Invoice_PaymentRowsGoOnTheNextPageWhenTheyFillThePage()
         {

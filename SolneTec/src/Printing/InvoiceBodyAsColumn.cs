@@ -258,6 +258,14 @@ namespace SolneTec.Printing
             totalLine[_colAmount] = NorlaniaToStringConverter.MoneyToPrintableString(_total, _invoice.Language);
             // The total row is framed above and below across the currency and amount columns only.
             table.AddRow(totalLine, TOTAL_LINE_STYLE, PrintableTable.Border.Above | PrintableTable.Border.Below, _colEuro, _colAmount);
+            if (CheckTableHeight(table))
+            {
+                table.RemoveRow();
+                _pageBodies.Add(result);
+                PrepareNextPage(ref cmyTop, ref result, ref table);
+                AddTableColumns(table, cmyTop);
+                table.AddRow(totalLine, TOTAL_LINE_STYLE, PrintableTable.Border.Above | PrintableTable.Border.Below, _colEuro, _colAmount);
+            }
 
             //
             // in case of invoices outside the EU, the tax shift needs to be included

@@ -131,6 +131,15 @@ namespace SolneTec.Printing
 				endCol = int.MaxValue;
 			}
 			table.AddRow(line, TOTAL_LINE_STYLE, PrintableTable.Border.Above, startCol, endCol);
+			if (CheckTableHeight(table))
+			{
+				table.RemoveRow();
+				_pageBodies.Add(result);
+				// prepare the next page
+				PrepareNextPage(ref cmyTop, ref result, ref table);
+				AddTableColumns(table, cmyTop);
+				table.AddRow(line, TOTAL_LINE_STYLE, PrintableTable.Border.Above, startCol, endCol);
+			}
 			AddLineForInvoiceWithoutVAT(table);
 			// add retainer still left
 			SetRetainerStillLeft(table);
