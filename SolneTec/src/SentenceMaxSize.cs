@@ -40,8 +40,8 @@ namespace SolneTec
 
         /// <summary>
         /// A row exists only when the column is known and its CHARACTER_MAXIMUM_LENGTH is below
-        /// NewMaxLength. A missing column, a large enough column or a NULL length gives no row, so
-        /// the result is true.
+        /// NewMaxLength. A missing column, a large enough column, an unlimited one (SQL Server
+        /// reports varchar(max) as -1) or a NULL length gives no row, so the result is true.
         /// </summary>
         private static bool CheckMaxLength(NewFieldSize fieldInfo)
         {
@@ -54,6 +54,7 @@ namespace SolneTec
                 selectCommand.Where.AddWhere("TABLE_NAME", fieldInfo.TableName);
                 selectCommand.Where.AddWhere("COLUMN_NAME", fieldInfo.FieldName);
                 selectCommand.Where.AddWhere("CHARACTER_MAXIMUM_LENGTH", fieldInfo.NewMaxLength, DbFieldComparer.SmallerThan);
+                selectCommand.Where.AddWhere("CHARACTER_MAXIMUM_LENGTH", 0, DbFieldComparer.GreaterThan);
 
                 // MySQL's INFORMATION_SCHEMA spans every schema on the server, so the query is
                 // limited to the current database.
