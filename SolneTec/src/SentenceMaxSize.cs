@@ -15,6 +15,9 @@ namespace SolneTec
             public string TableName;
             public string FieldName;
             public int NewMaxLength;
+            // Read from the database by CheckMaxLength, so the widened column keeps them.
+            public string DataType;
+            public bool IsNullable;
         }
 
         /// <summary>
@@ -50,6 +53,8 @@ namespace SolneTec
                 selectCommand.TableName = "INFORMATION_SCHEMA.COLUMNS";
                 selectCommand.AddField("COLUMN_NAME");
                 selectCommand.AddField("CHARACTER_MAXIMUM_LENGTH");
+                selectCommand.AddField("DATA_TYPE");
+                selectCommand.AddField("IS_NULLABLE");
 
                 selectCommand.Where.AddWhere("TABLE_NAME", fieldInfo.TableName);
                 selectCommand.Where.AddWhere("COLUMN_NAME", fieldInfo.FieldName);
@@ -65,7 +70,13 @@ namespace SolneTec
 
                 selectCommand.Execute();
 
-                return !selectCommand.Read(); 
+                if (!selectCommand.Read())
+                {
+                    return true;
+                }
+                fieldInfo.DataType = selectCommand.GetString("DATA_TYPE");
+                fieldInfo.IsNullable = selectCommand.GetString("IS_NULLABLE") == "YES";
+                return false;
             }
         }
 
@@ -84,7 +95,9 @@ namespace SolneTec
                 }
                 else if (DataCommandFactory.Instance.IsMicrosoftSQL)
                 {
-                    stringBuilder.AppendLine(String.Format("ALTER TABLE [{0}] ALTER COLUMN [{1}] varchar({2})", EscapeSqlServerName(fieldInfo.TableName), EscapeSqlServerName(fieldInfo.FieldName), fieldInfo.NewMaxLength));
+                    // The column stays Unicode (nchar, nvarchar) and NOT NULL when it was.
+                    stringBuilder.AppendLine(String.Format("ALTER TABLE [{0}] ALTER COLUMN [{1}] {3}({2}){4}", EscapeSqlServerName(fieldInfo.TableName), EscapeSqlServerName(fieldInfo.FieldName), fieldInfo.NewMaxLength,
+                        fieldInfo.DataType == "nvarchar" || fieldInfo.DataType == "nchar" ? "nvarchar" : "varchar", fieldInfo.IsNullable ? "" : " NOT NULL"));
                     // GO is a batch separator of SQL Server tools, not a T-SQL statement.
                     stringBuilder.AppendLine("GO");
                 }
