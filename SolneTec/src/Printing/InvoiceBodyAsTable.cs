@@ -68,11 +68,16 @@ namespace SolneTec.Printing
 			while(_lines.MoveNext())
 			{
 				AddInvoiceLine(table, _lines.Current);
-				if (CheckTableHeight(table))
+				// The line must leave room for the subtotal row that RemoveInvoiceLine puts in place
+				// of the next line that does not fit, so the check is made with that row below it.
+				AddSubtotalLine(table);
+				bool overflows = CheckTableHeight(table);
+				table.RemoveRow();
+				if (overflows)
 				{
-					// The line that made the table overflow is removed, and its amount taken off
-					// the sums, before the page is closed. It is then added again on the new page,
-					// so it is counted once.
+					// The line that, with the subtotal row, made the table overflow is removed, and
+					// its amount taken off the sums, before the page is closed. It is then added
+					// again on the new page, so it is counted once.
 					RemoveInvoiceLine(table, _lines.Current);
 					_pageBodies.Add(result);
 					// prepare the next page and clear table
