@@ -136,14 +136,19 @@ namespace ExportPrintingTests
             Assert.True(lineMoved);
         }
 
+        /// <summary>
+        /// With noVat, the "VAT shifted" note after the total row must also stay above the page foot.
+        /// </summary>
         [Theory]
-        [InlineData(typeof(InvoiceBodyAsTable))]
-        [InlineData(typeof(InvoiceBodyAsColumn))]
-        public void Invoice_TotalRowGoesToTheNextPageWhenItDoesNotFit(Type layout)
+        [InlineData(typeof(InvoiceBodyAsTable), false)]
+        [InlineData(typeof(InvoiceBodyAsColumn), false)]
+        [InlineData(typeof(InvoiceBodyAsTable), true)]
+        [InlineData(typeof(InvoiceBodyAsColumn), true)]
+        public void Invoice_TotalRowGoesToTheNextPageWhenItDoesNotFit(Type layout, bool noVat)
         {
             var client = new Client { CompanyName = "Smederij West", Number = "2005", Language = Language.Dutch };
             client.Save();
-            var invoice = new InvoiceWithLines { ClientId = client.Id, Date = new DateTime(2026, 2, 1), Number = "20260202" };
+            var invoice = new InvoiceWithLines { ClientId = client.Id, Date = new DateTime(2026, 2, 1), Number = "20260202", NoVat = noVat };
             invoice.Save();
             var template = new DocumentTemplate(Template);
 
@@ -157,7 +162,7 @@ namespace ExportPrintingTests
                 List<PrintableTable> tables = CreatePageBodies(body).Select(page => page.OfType<PrintableTable>().Single()).ToList();
 
                 totalPage = tables.FindIndex(table => Enumerable.Range(0, table.RowCount).Any(row => table.GetRow(row).Any(cell => cell?.Text == "[%t.+total%]" || cell?.Text == "[%t.+totaldue%]")));
-                Assert.True(tables[totalPage].CmyTop + tables[totalPage].CmyCalculateHeight(template.Styles, body) <= template.CmyPageFootTop, "total past the page foot with " + n + " lines");
+                Assert.True(tables[totalPage].CmyTop + tables[totalPage].CmyCalculateHeight(template.Styles, body) <= template.CmyPageFootTop, "the total's page past the foot with " + n + " lines");
             }
             Assert.Equal(1, totalPage);
         }

@@ -272,6 +272,15 @@ namespace SolneTec.Printing
             //
 
             AddLineForInvoiceWithoutVAT(table);
+            if (CheckTableHeight(table))
+            {
+                // The note's two rows (an empty row and the note) move to the next page together.
+                table.RemoveRows(2);
+                _pageBodies.Add(result);
+                PrepareNextPage(ref cmyTop, ref result, ref table);
+                AddTableColumns(table, cmyTop);
+                AddLineForInvoiceWithoutVAT(table);
+            }
 
             // we must remember the current top and result arrays incase we need to put the payments due line on the next page
             SetTotalMinusPaymentsAndOpenInvoiceLines(ref table, delegate(ref PrintableTable t) { _pageBodies.Add(result); t = new PrintableTable(); PrepareNextPage(ref cmyTop, ref result, ref table); AddTableColumns(table, cmyTop); t = table; });

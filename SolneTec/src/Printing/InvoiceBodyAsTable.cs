@@ -146,6 +146,15 @@ namespace SolneTec.Printing
 				table.AddRow(line, TOTAL_LINE_STYLE, PrintableTable.Border.Above, startCol, endCol);
 			}
 			AddLineForInvoiceWithoutVAT(table);
+			if (CheckTableHeight(table))
+			{
+				// The note's two rows (an empty row and the note) move to the next page together.
+				table.RemoveRows(2);
+				_pageBodies.Add(result);
+				PrepareNextPage(ref cmyTop, ref result, ref table);
+				AddTableColumns(table, cmyTop);
+				AddLineForInvoiceWithoutVAT(table);
+			}
 			// add retainer still left
 			SetRetainerStillLeft(table);
 			if (CheckTableHeight(table))
