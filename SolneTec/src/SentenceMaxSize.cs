@@ -95,9 +95,11 @@ namespace SolneTec
                 }
                 else if (DataCommandFactory.Instance.IsMicrosoftSQL)
                 {
-                    // The column stays Unicode (nchar, nvarchar) and NOT NULL when it was.
-                    stringBuilder.AppendLine(String.Format("ALTER TABLE [{0}] ALTER COLUMN [{1}] {3}({2}){4}", EscapeSqlServerName(fieldInfo.TableName), EscapeSqlServerName(fieldInfo.FieldName), fieldInfo.NewMaxLength,
-                        fieldInfo.DataType == "nvarchar" || fieldInfo.DataType == "nchar" ? "nvarchar" : "varchar", fieldInfo.IsNullable ? "" : " NOT NULL"));
+                    // The column stays Unicode (nchar, nvarchar) and NOT NULL when it was. nvarchar(n)
+                    // takes at most 4000, so a longer Unicode column becomes nvarchar(max).
+                    bool unicode = fieldInfo.DataType == "nvarchar" || fieldInfo.DataType == "nchar";
+                    stringBuilder.AppendLine(String.Format("ALTER TABLE [{0}] ALTER COLUMN [{1}] {3}({2}){4}", EscapeSqlServerName(fieldInfo.TableName), EscapeSqlServerName(fieldInfo.FieldName),
+                        unicode && fieldInfo.NewMaxLength > 4000 ? "max" : fieldInfo.NewMaxLength.ToString(), unicode ? "nvarchar" : "varchar", fieldInfo.IsNullable ? "" : " NOT NULL"));
                     // GO is a batch separator of SQL Server tools, not a T-SQL statement.
                     stringBuilder.AppendLine("GO");
                 }
