@@ -38,27 +38,16 @@ namespace AccountingLinkTests
 
         /// <summary>
         /// The Yuki and e-Connect clients find their address by endpoint name in the config file (App.config).
+        /// With a name, only that endpoint moves, as when its service is down or moved.
         /// </summary>
-        private static void PointEndpointsAt(string url)
+        public static void PointEndpointsAt(string url, string name = null)
         {
             string path = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
             if (!path.EndsWith(typeof(Links).Assembly.GetName().Name + ".dll.config", StringComparison.OrdinalIgnoreCase))
                 throw new InvalidOperationException("The tests need their own config file; run xunit with app domains (-noshadow, not -noappdomain).");
             XDocument config = XDocument.Load(path);
-            foreach (XElement endpoint in config.Descendants("endpoint"))
+            foreach (XElement endpoint in config.Descendants("endpoint").Where(e => name == null || (string)e.Attribute("name") == name))
                 endpoint.SetAttributeValue("address", url + new Uri((string)endpoint.Attribute("address")).AbsolutePath);
-            config.Save(path);
-            ReadConfigFile();
-        }
-
-        /// <summary>
-        /// Points the one endpoint named at url, as when that service is down or moved.
-        /// </summary>
-        public static void PointEndpointAt(string name, string url)
-        {
-            string path = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
-            XDocument config = XDocument.Load(path);
-            config.Descendants("endpoint").Single(e => (string)e.Attribute("name") == name).SetAttributeValue("address", url);
             config.Save(path);
             ReadConfigFile();
         }

@@ -79,9 +79,9 @@ namespace AccountingLinkTests
             using (var windows = new Windows())
             {
                 link.UploadInvoice(invoice);
-                Links.PointEndpointAt("AccountingInfoSoap", _services.Url + "/down/AccountingInfo.asmx");
+                Links.PointEndpointsAt("http://127.0.0.1:" + StandInServer.FreePort(), "AccountingInfoSoap");
                 try { link.UploadMissingInvoices(DateTime.Today.AddDays(-7)); }
-                finally { Links.PointEndpointAt("AccountingInfoSoap", _services.Url + "/yuki/AccountingInfo.asmx"); }
+                finally { Links.PointEndpointsAt(_services.Url, "AccountingInfoSoap"); }
             }
 
             Assert.Single(_services.Yuki.Invoices, i => i.Reference == invoice.Number);
