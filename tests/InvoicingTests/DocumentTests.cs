@@ -86,44 +86,14 @@ namespace InvoicingTests
 
         /// <summary>
         /// With the default settings an invoice becomes a PDF through the PDF printer: the printer writes the job to
-        /// the file that PdfFacade put in its registry key, and the file holds the invoice.
+        /// the file that PdfFacade put in its registry key, and the file holds the invoice. Its specification has no
+        /// background while the invoice has one, so the PDF is made without a background.
         /// </summary>
         [Fact]
         public void InvoiceBecomesAPdfThroughThePdfPrinter()
         {
             Configuration.Instance.SetOfficeSetting("PdfGenerator", "0");
             FinalInvoice invoice = NewInvoice("Bakkerij Zuid", 120m, 60, 25m, new DateTime(2024, 10, 31));
-            InvoiceBody body = InvoiceBody.GetBody();
-            body.Invoice = invoice;
-
-            string folder = Path.Combine(Path.GetTempPath(), "ixmemex-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            try
-            {
-                var pdf = new PdfFacade { PrintableDocuments = new[] { Generate(body, InvoiceTemplate) }, OutputFolder = folder, FileName = invoice.Number + ".pdf" };
-                pdf.CreatePdfFile();
-                Assert.True(File.Exists(pdf.OutputFile), "The PDF printer wrote no file.");
-                var gs = Process.Start(new ProcessStartInfo("gs", "-q -sDEVICE=txtwrite -o - \"" + pdf.OutputFile + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
-                string text = gs.StandardOutput.ReadToEnd();
-                gs.WaitForExit();
-                Assert.Contains(invoice.Number, text);
-                Assert.Contains(NorlaniaToStringConverter.MoneyToPrintableString(invoice.TotalAmount, Language.Dutch), text);
-            }
-            finally
-            {
-                Directory.Delete(folder, true);
-            }
-        }
-
-        /// <summary>
-        /// Documents that do not share one background, here one with a background and one without, become a PDF
-        /// without a background.
-        /// </summary>
-        [Fact]
-        public void DocumentsWithDifferentBackgroundsBecomeAPdfWithoutBackground()
-        {
-            Configuration.Instance.SetOfficeSetting("PdfGenerator", "0");
-            FinalInvoice invoice = NewInvoice("Kapsalon Noord", 120m, 60, 25m, new DateTime(2024, 11, 29));
             InvoiceBody body = InvoiceBody.GetBody();
             body.Invoice = invoice;
             InvoiceBody specification = SpecificationBody.GetBody();
@@ -139,6 +109,11 @@ namespace InvoicingTests
                 var pdf = new PdfFacade { PrintableDocuments = documents, OutputFolder = folder, FileName = invoice.Number + ".pdf" };
                 pdf.CreatePdfFile();
                 Assert.True(File.Exists(pdf.OutputFile), "The PDF printer wrote no file.");
+                var gs = Process.Start(new ProcessStartInfo("gs", "-q -sDEVICE=txtwrite -o - \"" + pdf.OutputFile + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
+                string text = gs.StandardOutput.ReadToEnd();
+                gs.WaitForExit();
+                Assert.Contains(invoice.Number, text);
+                Assert.Contains(NorlaniaToStringConverter.MoneyToPrintableString(invoice.TotalAmount, Language.Dutch), text);
             }
             finally
             {
