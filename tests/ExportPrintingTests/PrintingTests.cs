@@ -88,51 +88,31 @@ namespace ExportPrintingTests
         }
 
         [Fact]
-        public void InvoiceAsTable_VatIsCountedOnceInTheTotalWhenItsRowGoesToTheNextPage()
+        public void InvoiceAsTable_RowsThatGoToTheNextPageStayAboveTheFootAndAreCountedOnce()
         {
             var client = new Client { CompanyName = "Glaszetterij Zuid", Number = "2004", Language = Language.Dutch };
             client.Save();
             var invoice = new InvoiceWithLines { ClientId = client.Id, Date = new DateTime(2026, 2, 1), Number = "20260201" };
             invoice.Save();
-
-            // One line more each round, up to the first one whose 21% row opens the second page.
-            bool vatRowMoved = false;
-            for (int n = 1; !vatRowMoved && n < 40; n++)
-            {
-                invoice.Lines.Add(new FinalInvoice.InvoiceLine { Description = "Regel " + n, Amount = 100m, VatPercentage = 0.21m });
-                List<PrintableTable> tables = CreatePageBodies(new InvoiceBodyAsTable { Invoice = invoice }).SelectMany(page => page).OfType<PrintableTable>().ToList();
-
-                vatRowMoved = tables.Count > 1 && tables[1].RowCount > 1 && tables[1].GetRow(1)[0].Text.StartsWith("21%");
-                PrintableTableCell[] total = tables.SelectMany(table => Enumerable.Range(0, table.RowCount).Select(row => table.GetRow(row)))
-                    .Single(row => row[0]?.Text == "[%t.+total%]");
-                Assert.Equal(NorlaniaToStringConverter.MoneyToPrintableString(121m * n, Language.Dutch), total[2].Text);
-            }
-            Assert.True(vatRowMoved);
-        }
-
-        [Fact]
-        public void InvoiceAsTable_SubtotalRowEndsAboveThePageFootWhenALineGoesToTheNextPage()
-        {
-            var client = new Client { CompanyName = "Timmerwerf Noord", Number = "2006", Language = Language.Dutch };
-            client.Save();
-            var invoice = new InvoiceWithLines { ClientId = client.Id, Date = new DateTime(2026, 2, 1), Number = "20260203" };
-            invoice.Save();
             var template = new DocumentTemplate(Template);
 
-            // One line more each round, up to the first one that is printed on the second page.
-            bool lineMoved = false;
-            for (int n = 1; !lineMoved && n < 40; n++)
+            // One line more each round, up to the first round whose 21% row opens the second page and the first one
+            // whose new line is printed there.
+            bool vatRowMoved = false, lineMoved = false;
+            for (int n = 1; !(vatRowMoved && lineMoved) && n < 40; n++)
             {
                 invoice.Lines.Add(new FinalInvoice.InvoiceLine { Description = "Regel " + n, Amount = 100m, VatPercentage = 0.21m });
                 var body = new InvoiceBodyAsTable { Invoice = invoice };
                 List<PrintableTable> tables = CreatePageBodies(body).Select(page => page.OfType<PrintableTable>().Single()).ToList();
                 List<PrintableTableCell[]> rows = tables.SelectMany(table => Enumerable.Range(0, table.RowCount).Select(row => table.GetRow(row))).ToList();
 
-                lineMoved = tables.Count > 1 && Enumerable.Range(0, tables[1].RowCount).Any(row => tables[1].GetRow(row)[0]?.Text == "Regel " + n);
+                vatRowMoved |= tables.Count > 1 && tables[1].RowCount > 1 && tables[1].GetRow(1)[0].Text.StartsWith("21%");
+                lineMoved |= tables.Count > 1 && Enumerable.Range(0, tables[1].RowCount).Any(row => tables[1].GetRow(row)[0]?.Text == "Regel " + n);
                 Assert.All(tables, table => Assert.True(table.CmyTop + table.CmyCalculateHeight(template.Styles, body) <= template.CmyPageFootTop, "page past the foot with " + n + " lines"));
                 Assert.All(Enumerable.Range(1, n), i => Assert.Single(rows, row => row[0]?.Text == "Regel " + i));
                 Assert.Equal(NorlaniaToStringConverter.MoneyToPrintableString(121m * n, Language.Dutch), rows.Single(row => row[0]?.Text == "[%t.+total%]")[2].Text);
             }
+            Assert.True(vatRowMoved);
             Assert.True(lineMoved);
         }
 
