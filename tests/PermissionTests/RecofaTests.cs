@@ -121,7 +121,8 @@ namespace PermissionTests
         }
 
         /// <summary>
-        /// The salary of the extra hours is counted once, however often the request is saved.
+        /// The salary of the extra hours is counted once, however often the request is saved; a request
+        /// without a case or a factor saves with nothing to total.
         /// </summary>
         [Fact]
         public void SalaryRequestKeepsItsSalaryAndTotalOverSaves()
@@ -140,6 +141,13 @@ namespace PermissionTests
                 request = new RecofaSalaryRequest(request.Id);
                 Assert.Equal((salary, total), (request.TotalSalary, request.TotalAmount));
             }
+
+            // Before its case and its factor are chosen, a request has no curator and totals 0.
+            var unfinished = new RecofaSalaryRequest { BeginDate = new DateTime(2020, 1, 1), EndDate = new DateTime(2020, 12, 31), Date = new DateTime(2021, 1, 4), Retainers = "[]" };
+            unfinished.Save();
+            unfinished.CaseId = @case.Id;
+            unfinished.Save();
+            Assert.Equal(0m, new RecofaSalaryRequest(unfinished.Id).TotalAmount);
         }
 
         [Fact]

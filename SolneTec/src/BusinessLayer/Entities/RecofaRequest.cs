@@ -602,10 +602,16 @@ namespace SolneTec.BusinessLayer.Entities
             get { return ExtraHours * CuratorHourRate; }
         }
 
+        /// <summary>
+        /// FillCache finds the curator only for a request with a case and a Boedelfactor; until then
+        /// there is no curator and the rate is 0.
+        /// </summary>
         public decimal CuratorHourRate
         {
             get
             {
+                if (Curator == null)
+                    return decimal.Zero;
                 return Curator.CalculateExperienceFactor(EndDate) * RecofaTools.GetBasicHourRate(EndDate.Year);
             }
         }
