@@ -18,6 +18,9 @@ namespace SolneTec
             // Read from the database by CheckMaxLength, so the widened column keeps them.
             public string DataType;
             public bool IsNullable;
+            public string CharacterSet;
+            public string Collation;
+            public string DefaultValue;
         }
 
         /// <summary>
@@ -55,6 +58,9 @@ namespace SolneTec
                 selectCommand.AddField("CHARACTER_MAXIMUM_LENGTH");
                 selectCommand.AddField("DATA_TYPE");
                 selectCommand.AddField("IS_NULLABLE");
+                selectCommand.AddField("CHARACTER_SET_NAME");
+                selectCommand.AddField("COLLATION_NAME");
+                selectCommand.AddField("COLUMN_DEFAULT");
 
                 selectCommand.Where.AddWhere("TABLE_NAME", fieldInfo.TableName);
                 selectCommand.Where.AddWhere("COLUMN_NAME", fieldInfo.FieldName);
@@ -76,6 +82,9 @@ namespace SolneTec
                 }
                 fieldInfo.DataType = selectCommand.GetString("DATA_TYPE");
                 fieldInfo.IsNullable = selectCommand.GetString("IS_NULLABLE") == "YES";
+                fieldInfo.CharacterSet = selectCommand.GetString("CHARACTER_SET_NAME");
+                fieldInfo.Collation = selectCommand.GetString("COLLATION_NAME");
+                fieldInfo.DefaultValue = selectCommand.IsNull("COLUMN_DEFAULT") ? null : selectCommand.GetString("COLUMN_DEFAULT");
                 return false;
             }
         }
@@ -89,9 +98,13 @@ namespace SolneTec
             {
                 if (DataCommandFactory.Instance.IsMySQL)
                 {
-                    // MODIFY redefines the column as plain varchar(n). Attributes not written here
-                    // are not restated.
-                    stringBuilder.AppendLine(String.Format("ALTER TABLE `{0}` MODIFY `{1}` varchar({2});", EscapeMySqlName(fieldInfo.TableName), EscapeMySqlName(fieldInfo.FieldName), fieldInfo.NewMaxLength));
+                    // MODIFY redefines the whole column, so its character set, collation, NOT NULL
+                    // and default are written again. MariaDB reports a text default as a quoted
+                    // literal and a NULL default as NULL; MySQL reports the bare text.
+                    string defaultValue = fieldInfo.DefaultValue == null || fieldInfo.DefaultValue == "NULL" ? "" :
+                        " DEFAULT " + (fieldInfo.DefaultValue.StartsWith("'") ? fieldInfo.DefaultValue : "'" + fieldInfo.DefaultValue.Replace("\\", "\\\\").Replace("'", "''") + "'");
+                    stringBuilder.AppendLine(String.Format("ALTER TABLE `{0}` MODIFY `{1}` varchar({2}) CHARACTER SET {3} COLLATE {4}{5}{6};", EscapeMySqlName(fieldInfo.TableName), EscapeMySqlName(fieldInfo.FieldName), fieldInfo.NewMaxLength,
+                        fieldInfo.CharacterSet, fieldInfo.Collation, fieldInfo.IsNullable ? "" : " NOT NULL", defaultValue));
                 }
                 else if (DataCommandFactory.Instance.IsMicrosoftSQL)
                 {

@@ -33,7 +33,7 @@ namespace SolneTecTests.DatabaseLayer
     {
         private static readonly string Server = Environment.GetEnvironmentVariable("IXMEMEX_TEST_MYSQL");
 
-        private static string Raw(string sql)
+        internal static string Raw(string sql)
         {
             using (var connection = new MySqlConnection(Server))
             {
@@ -128,6 +128,26 @@ namespace SolneTecTests.DatabaseLayer
 
             Assert.Equal(data.DataFields.Select(f => new KeyValuePair<string, object>(f.DatabaseField, f.Value)),
                 read.DataFields.Select(f => new KeyValuePair<string, object>(f.DatabaseField, f.Value)));
+        }
+
+        /// <summary>
+        /// MySQL's MODIFY writes a column anew, so a widened column is given again all it had beside its length.
+        /// </summary>
+        [Fact]
+        public void A_widened_column_keeps_its_not_null_default_and_character_set()
+        {
+            DataCommandFactory.Instance.ExecuteCommand("CREATE TABLE WidenedColumns (WidenedColumnsText VARCHAR(10) CHARACTER SET utf8mb4 COLLATE utf8mb4_bin NOT NULL DEFAULT 'geen')");
+            try
+            {
+                SentenceMaxSize.CheckAndGrowMaxLength(new List<SentenceMaxSize.NewFieldSize> { new SentenceMaxSize.NewFieldSize { TableName = "WidenedColumns", FieldName = "WidenedColumnsText", NewMaxLength = 20 } });
+
+                Assert.Equal("20|NO|'geen'|utf8mb4_bin", SchemaTests.Raw("SELECT CONCAT_WS('|', CHARACTER_MAXIMUM_LENGTH, IS_NULLABLE, COLUMN_DEFAULT, COLLATION_NAME) FROM INFORMATION_SCHEMA.COLUMNS"
+                    + " WHERE TABLE_SCHEMA = '" + DataCommandFactory.Instance.Database + "' AND TABLE_NAME = 'WidenedColumns'"));
+            }
+            finally
+            {
+                DataCommandFactory.Instance.ExecuteCommand("DROP TABLE WidenedColumns");
+            }
         }
 
         [Fact]
