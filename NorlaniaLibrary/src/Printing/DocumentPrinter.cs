@@ -136,6 +136,9 @@ namespace Norlania.Library.Printing
                         _printerSettingsFirstPage = new PrinterSettings();
                     
                     document.PrinterSettings = this._printerSettingsFirstPage;
+                    // Assigning PrinterSettings takes that printer's page settings in place of the
+                    // document's own, so the orientation is set again after each assignment.
+                    document.DefaultPageSettings.Landscape = this.Landscape;
 
                     // Evaluate settings, so that if they are equal, only use the printer settings for the first print.
                     if (this._printerSettingExtraPages != null)
@@ -166,6 +169,7 @@ namespace Norlania.Library.Printing
                         // The extra-page settings object is assigned as it is, so its FromPage is
                         // overwritten, and any ToPage it already held still applies.
                         document.PrinterSettings = this._printerSettingExtraPages;                        
+                        document.DefaultPageSettings.Landscape = this.Landscape;
                         document.PrinterSettings.FromPage = firstToPrintNumber + 1;
 
                         document.Print();
