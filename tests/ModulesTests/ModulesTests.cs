@@ -1,9 +1,11 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Security.Cryptography.Xml;
 using System.Xml;
 using Norlania.DataAccess.DataCommands;
+using Norlania.Library.DataTypes;
 using SolneTec;
 using SolneTec.License;
 using SolneTec.Modules.BankImport;
@@ -136,6 +138,30 @@ namespace ModulesTests
             Assert.Equal(2, period.StartDate.Month);
 
             Assert.True(calculator.GetCurrentPeriod(FeePolicyType.QuarterlySubscription, start).StartDate <= DateTime.Today);
+        }
+
+        /// <summary>
+        /// Each period starts on the subscription's own day, clamped to the month's end, and ends the day before the
+        /// next one: a monthly subscription from a 31st runs from 30 November to 30 December.
+        /// </summary>
+        [Fact]
+        public void Subscription_PeriodsStartOnTheSubscriptionsOwnDay()
+        {
+            var calculator = new SubscriptionsCalculator();
+            var starts = Enumerable.Range(1, 12).Select(month => new DateTime(2000, month, DateTime.DaysInMonth(2000, month)));
+            foreach (FeePolicyType type in new[] { FeePolicyType.MonthlySubscription })
+            {
+                foreach (DateTime start in starts)
+                {
+                    int length = type.NumberOfMonthsInSubscription, periods = 0;
+                    while (start.AddMonths(length * (periods + 1)) <= DateTime.Today)
+                        periods++;
+
+                    Period current = calculator.GetCurrentPeriod(type, start), previous = calculator.GetPreviousPeriod(type, start);
+                    Assert.Equal((start.AddMonths(length * periods), start.AddMonths(length * (periods + 1)).AddDays(-1)), (current.StartDate, current.EndDate));
+                    Assert.Equal((start.AddMonths(length * (periods - 1)), start.AddMonths(length * periods).AddDays(-1)), (previous.StartDate, previous.EndDate));
+                }
+            }
         }
 
         [Fact]

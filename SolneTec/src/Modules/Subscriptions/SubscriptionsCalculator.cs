@@ -11,17 +11,20 @@ namespace SolneTec.Modules.Subscriptions
 		public Period GetCurrentPeriod(FeePolicyType feePolicyType, DateTime startSubscription)
 		{
 			var startCurrentPeriod = GetStartCurrentPeriod(feePolicyType, startSubscription);
-			// A period lasts NumberOfMonthsInSubscription months minus one day. For a monthly
-			// policy starting on the 15th, it runs to the 14th of the next month.
-			var endCurrentPeriod = startCurrentPeriod.AddMonths(feePolicyType.NumberOfMonthsInSubscription).AddDays(-1);
+			// A period lasts NumberOfMonthsInSubscription months minus one day, counted from the
+			// subscription's own day. For a monthly policy starting on the 15th, it runs to the 14th
+			// of the next month; one starting on the 31st runs from 30 November to 30 December.
+			var endCurrentPeriod = startSubscription.AddMonths(MonthsSinceStart(startSubscription, startCurrentPeriod) + feePolicyType.NumberOfMonthsInSubscription).AddDays(-1);
 			return new Period(startCurrentPeriod, endCurrentPeriod);
 		}
 
 		public Period GetPreviousPeriod(FeePolicyType feePolicyType, DateTime startSubscription)
 		{
-			// The previous period starts one full subscription length before the current one.
-			var startPreviousPeriod = GetStartCurrentPeriod(feePolicyType, startSubscription).AddMonths(-1 * feePolicyType.NumberOfMonthsInSubscription);
-			var endPreviousPeriod = startPreviousPeriod.AddMonths(feePolicyType.NumberOfMonthsInSubscription).AddDays(-1);
+			// The previous period starts one full subscription length before the current one, on the
+			// subscription's own day, and ends the day before the current one.
+			var startCurrentPeriod = GetStartCurrentPeriod(feePolicyType, startSubscription);
+			var startPreviousPeriod = startSubscription.AddMonths(MonthsSinceStart(startSubscription, startCurrentPeriod) - feePolicyType.NumberOfMonthsInSubscription);
+			var endPreviousPeriod = startCurrentPeriod.AddDays(-1);
 			return new Period(startPreviousPeriod, endPreviousPeriod);
 		}
 
@@ -44,6 +47,11 @@ namespace SolneTec.Modules.Subscriptions
 
 			// Only the monthly, quarterly and yearly policies are supported; any other throws.
 			throw new ArgumentException("Subscriptions.GetStartCurrentPeriod:", nameof(feePolicyType));
+		}
+
+		private static int MonthsSinceStart(DateTime startSubscription, DateTime startPeriod)
+		{
+			return (startPeriod.Year - startSubscription.Year) * 12 + startPeriod.Month - startSubscription.Month;
 		}
 
 		private DateTime GetStartCurrentMonthlyPeriod(DateTime startSubscription)
