@@ -149,7 +149,7 @@ namespace ModulesTests
         {
             var calculator = new SubscriptionsCalculator();
             var starts = Enumerable.Range(1, 12).Select(month => new DateTime(2000, month, DateTime.DaysInMonth(2000, month)));
-            foreach (FeePolicyType type in new[] { FeePolicyType.MonthlySubscription })
+            foreach (FeePolicyType type in new[] { FeePolicyType.MonthlySubscription, FeePolicyType.QuarterlySubscription })
             {
                 foreach (DateTime start in starts)
                 {

@@ -75,14 +75,14 @@ namespace SolneTec.Modules.Subscriptions
 			var today = DateTime.Today;
 
 			// Starts a year ahead and steps back in quarters until the date is not after today.
-			// AddYears turns a 29 February start into 28 February in other years.
-			// AddMonths clamps to month end, and once a day is clamped, later steps keep the
-			// smaller day.
-			var startLastPeriod = startSubscription.AddYears(today.Year + 1 - startSubscription.Year);
+			// Each step counts from the subscription's own day, and AddMonths clamps it to the
+			// month's end: a start on 31 January gives 30 April, then 31 January again.
+			var quarters = 4 * (today.Year + 1 - startSubscription.Year);
+			var startLastPeriod = startSubscription.AddMonths(3 * quarters);
 
 			while (startLastPeriod > today)
 			{
-				startLastPeriod = startLastPeriod.AddMonths(-3);
+				startLastPeriod = startSubscription.AddMonths(3 * --quarters);
 			}
 
 			return startLastPeriod;
