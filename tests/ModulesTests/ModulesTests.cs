@@ -142,14 +142,15 @@ namespace ModulesTests
 
         /// <summary>
         /// Each period starts on the subscription's own day, clamped to the month's end, and ends the day before the
-        /// next one: a monthly subscription from a 31st runs from 30 November to 30 December.
+        /// next one: a monthly subscription from a 31st runs from 30 November to 30 December. A yearly one that began
+        /// on this day of a leap year starts a new period today.
         /// </summary>
         [Fact]
         public void Subscription_PeriodsStartOnTheSubscriptionsOwnDay()
         {
             var calculator = new SubscriptionsCalculator();
-            var starts = Enumerable.Range(1, 12).Select(month => new DateTime(2000, month, DateTime.DaysInMonth(2000, month)));
-            foreach (FeePolicyType type in new[] { FeePolicyType.MonthlySubscription, FeePolicyType.QuarterlySubscription })
+            var starts = Enumerable.Range(1, 12).Select(month => new DateTime(2000, month, DateTime.DaysInMonth(2000, month))).Append(new DateTime(2000, DateTime.Today.Month, DateTime.Today.Day));
+            foreach (FeePolicyType type in new[] { FeePolicyType.MonthlySubscription, FeePolicyType.QuarterlySubscription, FeePolicyType.YearlySubscription })
             {
                 foreach (DateTime start in starts)
                 {

@@ -90,12 +90,11 @@ namespace SolneTec.Modules.Subscriptions
 
 		private DateTime GetStartCurrentYearlyPeriod(DateTime startSubscription)
 		{
-			var dayOfYear = startSubscription.DayOfYear;
 			var today = DateTime.Today;
 
-			// Compares the day of the year: if this year's anniversary has been reached it is the
-			// start, otherwise last year's.
-			if (dayOfYear <= today.DayOfYear)
+			// If this year's anniversary has been reached it is the start, otherwise last year's.
+			// The dates are compared, since a leap day moves the day of the year.
+			if (startSubscription.AddYears(today.Year - startSubscription.Year) <= today)
 				return startSubscription.AddYears(today.Year - startSubscription.Year);
 			else
 				return startSubscription.AddYears(today.Year - 1 - startSubscription.Year);
