@@ -59,10 +59,10 @@ namespace SolneTec.Modules.Subscriptions
 			var day = startSubscription.Day;
 			var today = DateTime.Today;
 
-			// This branch needs no clamping, because a day not after today's day always exists in
-			// the current month.
-			if (day <= today.Day)
-				return new DateTime(today.Year, today.Month, day);
+			// A day not after today's day always exists in the current month. On the month's last
+			// day a later day is clamped to it: a start on the 31st begins a period on 30 April.
+			if (day <= today.Day || today.Day == DateTime.DaysInMonth(today.Year, today.Month))
+				return new DateTime(today.Year, today.Month, Math.Min(day, today.Day));
 
 			var previousMonth = today.AddMonths(-1);
 			// Clamps to the previous month's length. For example, day 31 becomes 30 when the
