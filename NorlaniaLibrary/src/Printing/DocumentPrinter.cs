@@ -94,12 +94,15 @@ namespace Norlania.Library.Printing
                 {
                     printerSettings = new PrinterSettings();
                 }
-                // This changes the caller's settings object, which stays landscape or portrait
-                // after the call.
+                // Where the settings keep one page settings object, this changes the caller's, which
+                // stays landscape or portrait after the call.
                 printerSettings.DefaultPageSettings.Landscape = this.Landscape;
                 using (var document = this.CreatePrintDocument())
                 {
                     document.PrinterSettings = printerSettings;
+                    // Assigning PrinterSettings takes that printer's page settings in place of the
+                    // document's own, so the orientation is set again after it.
+                    document.DefaultPageSettings.Landscape = this.Landscape;
                     document.Print();
                }
             }
